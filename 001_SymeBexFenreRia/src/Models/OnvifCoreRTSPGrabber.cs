@@ -1,0 +1,58 @@
+using Onvif.Core.Client;
+using Onvif.Core.Client.Common;
+using SymeBex.FenreRia.Interfaces;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace SymeBex.FenreRia.Models
+{
+    public class OnvifCoreRTSPGrabber : IRTSPGrabber
+    {
+        public Task<Uri> GetRTSPUriAsync(string username, string password, string ipAddress)
+        {
+            return Task.Run(async () =>
+            {
+                // Runs on the thread pool so the ONVIF calls never block the calling thread.
+                var onvifAccount = new Onvif.Core.Client.Account(ipAddress, username, password);
+                var testing = new Camera(onvifAccount);
+                if (!await testing.Testing(onvifAccount, (ex) =>
+                {
+                }))
+                {
+                    return null;
+                }
+
+                var camera = Camera.Create(onvifAccount, (ex) =>
+                {
+                });
+
+                if (camera == null)
+                {
+                    return null;
+                }
+
+                var srtSetup = new StreamSetup()
+                {
+                    Stream = StreamType.RTPUnicast,
+                    Transport = new Transport()
+                    {
+                        Protocol = TransportProtocol.UDP
+                    }
+                };
+
+                var allProfiles = await camera.Media.GetProfilesAsync();
+                // Only the first media profile is used.
+                var firstProfile = allProfiles.Profiles.FirstOrDefault();
+
+                var streamUri = await camera.Media.GetStreamUriAsync(srtSetup, firstProfile.token);
+                var urlSplit = System.Text.RegularExpressions.Regex.Split(streamUri.Uri, "rtsp://");
+                if (urlSplit.Length == 2)
+                {
+                    return new Uri($"rtsp://{username}:{password}@{urlSplit[1]}");
+                }
+                return null;
+            });
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using DravaFen.Services;
+using DravaFen.Utilities.Helpers;
+using DravaFen.ViewModels;
+using DravaFen.Windows;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DravaFen.Controls
+{
+    /// <summary>
+    /// Interaction logic for ProxySettings.xaml
+    /// </summary>
+    public partial class ProxySettings : UserControl
+    {
+    }
+}

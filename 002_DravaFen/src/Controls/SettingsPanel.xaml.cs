@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DravaFen.Controls
+{
+    /// <summary>
+    /// Interaction logic for SettingsPanel.xaml
+    /// </summary>
+    public partial class SettingsPanel : UserControl
+    {
+        /// <summary>
+        /// Backs the panel header text; no default value, so it starts as null.
+        /// </summary>
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(string), typeof(SettingsPanel));
+        public string Header { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using DravaFen.Features.Cloud.Includes;
+using DravaFen.ViewModels;
+using DravaFen.Utilities.Media;
+using DravaFen.Features.DRM;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SymeBex.FenreRia.Interfaces;
+
+namespace DravaFen.Factories
+{
+    /// <summary>
+    /// Builds the cloud streaming objects; it keeps no state of its own.
+    /// </summary>
+    public static class CloudStreamingFactory
+    {
+    }
+}

@@ -1,0 +1,41 @@
+using GalaSoft.MvvmLight;
+using MPLATFORMLib;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Shared.Dispatch;
+using SoldeNia.WPF.Shared.Gear;
+using SoldeNia.WPF.Shared.Media;
+using SoldeNia.WPF.Shared.TimeSource;
+using SoldeNia.WPF.Shared.Unsorted;
+using DravaFen.DataStore;
+using DravaFen.Features.Recording;
+using DravaFen.Services;
+using System.Reflection;
+
+namespace DravaFen.Features.AudioInput
+{
+    /// <summary>
+    /// Writes the audio of one live input to file while the recorder is recording, timed by the
+    /// shared time source.
+    /// </summary>
+    [Obfuscation(Exclude = true)]
+    public class AudioRecordingService : ObservableObject , ISetting, IId
+    {
+        private readonly MLiveClass audioInput;
+        private readonly DravaFen.Features.Recording.SoldeNiaRecorder recordingVM;
+        private readonly ITimeSourceService timeSource;
+        /// <summary>
+        /// Not readonly, so a new writer can take the place of this one.
+        /// </summary>
+        private MWriterClass audioWriter;
+        private bool isEnabled;
+        /// <summary>
+        /// Counts the file splits, so each split of one recording gets its own number.
+        /// </summary>
+        private int splitNumber;
+
+        [PrimaryKey]
+        public int Id { get; set; }
+        public bool IsEnabled => isEnabled;
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using GalaSoft.MvvmLight.Threading;
+using SoldeNia.Core.Models;
+using SoldeNia.WPF.Shared.Dispatch;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
+using SymeBex.FenreRia.ViewModels;
+using DravaFen.Api;
+using DravaFen.Features.Cloud;
+using DravaFen.Features.Edge;
+using DravaFen.Features.Output;
+using DravaFen.Features.Rayfin;
+
+namespace DravaFen.Features.ClientIO
+{
+    /// <summary>
+    /// Groups camera discovery, input configuration, detection, servers, streamers, stream
+    /// configurations and window grabbing for client IO.
+    /// </summary>
+    public class ClientIOService
+    {
+        private readonly OnvifCameraService cameraFinder;
+        private readonly IDispatcher dispatcher;
+        private readonly InputConfigurationService inputConfigurationService;
+        private readonly RayfinDetectionService rayfinDetectionService;
+        private readonly IEnumerable<ServerId> servers;
+        private readonly IEnumerable<ISoldeNiaStream> streamers;
+        private readonly IStreamConfiguration[] streamingVMs;
+        private readonly IWindowGrabber windowGrabber;
+    }
+}

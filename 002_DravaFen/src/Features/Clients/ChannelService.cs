@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using GalaSoft.MvvmLight.Threading;
+using SoldeNia.Core.Features.Client;
+using SoldeNia.Standard.Models;
+using SoldeNia.WPF.Shared.Dispatch;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
+using SymeBex.FenreRia.ViewModels;
+using DravaFen.Features.Channels;
+using DravaFen.Features.Rayfin;
+using DravaFen.ViewModels;
+
+namespace DravaFen.Features.Clients
+{
+    /// <summary>
+    /// Holds one array per kind of source beside numberOfChannels, along with shared discovery,
+    /// progress and dispatcher services.
+    /// </summary>
+    public class ChannelService
+    {
+        private readonly OnvifCameraService cameraFinder;
+        private readonly CaptureSourceVM[] captureSources;
+        private readonly ChannelNameVM[] channelNameVMs;
+        private readonly PresentationInputVM[] cloudSources;
+        private readonly IDispatcher dispatcher;
+        private readonly MPLink[] ethernetSources;
+        private readonly LiveSourceVM[] livesources;
+        private readonly NetworkStatsService[] networkStatsServices;
+        private readonly int numberOfChannels;
+        private readonly PresentationSourcesService presentationService;
+        private readonly ProgressService progressService;
+        private readonly RayfinService[] rayfinServices;
+        private readonly IRTSPGrabber rtspGrabber;
+        private readonly SoldeNiaMultiStreamingVM[] streamingVMs;
+        /// <summary>
+        /// This is the only field that is not readonly, so the presentation list can be replaced
+        /// after construction.
+        /// </summary>
+        private IEnumerable<Presentation> presentations;
+    }
+}

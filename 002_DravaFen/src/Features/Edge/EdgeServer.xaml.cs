@@ -1,0 +1,14 @@
+using SoldeNia.WPF.Features.Diagnostics.ViewModels;
+using System.Windows.Controls;
+using System.Windows;
+using System.Runtime.CompilerServices;
+
+namespace DravaFen.Features.Edge;
+
+/// <summary>
+/// Interaction logic for EdgeServer.xaml
+/// </summary>
+public partial class EdgeServer : UserControl
+{
+
+}

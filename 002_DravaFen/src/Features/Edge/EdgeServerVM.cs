@@ -1,0 +1,80 @@
+using CommunityToolkit.Mvvm.Messaging;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Services;
+using SymeBex.Zeroconf.Models;
+using SymeBex.Zeroconf.Services;
+using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Infrastructure.Logging;
+using SoldeNia.WPF.Infrastructure.Settings;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
+using SoldeNia.WPF.Shared.Toasts;
+using System.Collections.Concurrent;
+using System.Collections.ObjectModel;
+using System.Diagnostics.CodeAnalysis;
+using System.Net.NetworkInformation;
+using System.Text.Json.Serialization;
+using System.Threading.Channels;
+using SoldeNia.WPF.Shared.Dispatch;
+using System.Runtime.CompilerServices;
+using System.Net.Sockets;
+using System.Net.Http;
+using System.Runtime.Versioning;
+using SoldeNia.WPF.Shared.Unsorted;
+using System.Timers;
+using Timer = System.Timers.Timer;
+
+namespace DravaFen.Features.Edge;
+
+[System.Reflection.Obfuscation(Exclude = true)]
+public class EdgeServerVM : ObservableObject, ISetting, IId
+{
+    private readonly IDispatcher dispatcher;
+    /// <summary>
+    /// Connection state and the source list come from this service; the VM only presents them.
+    /// </summary>
+    private readonly EdgeSourcesService edgeSourcesService;
+    private readonly EdgeServerModel model;
+    private readonly ToasterService toastService;
+    private string address;
+    private RelayCommand connectCmd;
+    private RelayCommand disconnectCmd;
+    /// <summary>
+    /// Saved with the settings because it is not JsonIgnore.
+    /// </summary>
+    private bool isAutoReconnect;
+    /// <summary>
+    /// Null means neither connected nor disconnected.
+    /// </summary>
+    private bool? isConnected;
+    private NetworkStatsService networkStatsService;
+    private RelayCommand refreshCmd;
+
+    public bool? IsConnected => isConnected;
+
+    [JsonIgnore]
+    public RelayCommand ConnectCmd { get; }
+
+    [PrimaryKey]
+    public int Id { get; set; }
+
+    public bool IsAutoReconnect => isAutoReconnect;
+
+    /// <summary>
+    /// JsonIgnore, so sources are rebuilt at runtime and never loaded from settings.
+    /// </summary>
+    [JsonIgnore]
+    public ObservableCollection<EdgeSource> Sources { get; }
+
+    [JsonIgnore]
+    public NetworkStatsService NetworkStatsService => networkStatsService;
+
+    [JsonIgnore]
+    public RelayCommand RefreshCmd { get; }
+
+    public string Address => address;
+
+    [JsonIgnore]
+    public RelayCommand DisconnectCmd { get; }
+}

@@ -1,0 +1,12 @@
+using DravaFen.Features.Grid;
+using SoldeNia.WPF.Features.Eventing.Services;
+
+namespace DravaFen.Features.Eventing;
+
+/// <summary>
+/// Implements IImageCaptureService on top of a multi-channel framegrabber view model.
+/// </summary>
+internal class DVRImageCaptureService : IImageCaptureService
+{
+    private readonly MultiChannelFramegrabberVM framegrabberVM;
+}

@@ -1,0 +1,11 @@
+using SoldeNia.WPF.Shared.Dispatch.WPF;
+using SoldeNia.WPF.Shared.Dispatch;
+using SymeBex.DVR;
+
+
+namespace DravaFen.Features.Grid
+{
+    public partial class GridMediaFolderFiles
+    {
+    }
+}

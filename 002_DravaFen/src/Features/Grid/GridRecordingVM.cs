@@ -1,0 +1,74 @@
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using SoldeNia.WPF.Features.Recording;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Shared.Dialogs;
+using SoldeNia.WPF.Shared.Dispatch;
+using SoldeNia.WPF.Shared.Unsorted;
+using DravaFen.Features.Recording;
+using SymeBex.SubCUI.Shell;
+using System;
+using System.IO;
+using System.Text.Json.Serialization;
+
+namespace DravaFen.Features.Grid
+{
+    [System.Reflection.Obfuscation(Exclude = true)]
+    public class GridRecordingVM : ObservableObject, ISetting, IId
+    {
+        private readonly IDialogService dialogService;
+        private readonly IDispatcher dispatcher;
+        /// <summary>
+        /// Looks up the channel number that belongs to a recorder.
+        /// </summary>
+        private readonly Func<SoldeNiaRecorder, int> getChannelNumber;
+        private readonly IGridModeTracker gridModeTracker;
+        private readonly SyncRecordingService syncRecordingService;
+        private bool isRecording;
+        private TimeSpan recordingDuration;
+        private RecordingStates recordingState;
+        /// <summary>
+        /// Saved with the settings; the runtime recording state is JsonIgnore'd.
+        /// </summary>
+        private bool reevaluateTags;
+        /// <summary>
+        /// Split interval in minutes; it is persisted with the settings.
+        /// </summary>
+        private int splitTimeMinutes;
+        private RelayCommand startCmd;
+        private RelayCommand startRDICmd;
+        private RelayCommand stopCmd;
+        private RelayCommand stopRDICmd;
+        private RelayCommand takeFramegrabsCmd;
+
+        [JsonIgnore]
+        public bool IsRecording => isRecording;
+
+        [JsonIgnore]
+        public TimeSpan RecordingDuration => recordingDuration;
+
+        public int SplitTimeMinutes => splitTimeMinutes;
+
+        [JsonIgnore]
+        public RelayCommand? StopCmd { get; }
+
+        [JsonIgnore]
+        public RelayCommand? StartCmd { get; }
+
+        [PrimaryKey]
+        public int Id { get; set; }
+
+        /// <summary>
+        /// Runtime state only, so it is never persisted.
+        /// </summary>
+        [JsonIgnore]
+        public RecordingStates RecordingState => recordingState;
+        public bool ReevaluateTags => reevaluateTags;
+
+        /// <summary>
+        /// Raised with the chosen recording directory.
+        /// </summary>
+        public event EventHandler<DirectoryInfo>? DirectorySet;
+    }
+}

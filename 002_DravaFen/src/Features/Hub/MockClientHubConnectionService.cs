@@ -1,0 +1,16 @@
+using GalaSoft.MvvmLight;
+using DravaFen.Features.HubEvents;
+using SymeBex.FenreRia.Interfaces;
+using System;
+
+namespace DravaFen.Features.Hub
+{
+    public class MockClientHubConnectionService : ObservableObject, IConnectionService
+    {
+        private bool isConnected;
+
+        public event EventHandler<bool>? IsConnectedChanged;
+
+        public bool IsConnected { get => isConnected; }
+    }
+}

@@ -1,0 +1,21 @@
+using EmbedIO;
+using EmbedIO.Routing;
+using EmbedIO.WebApi;
+using GalaSoft.MvvmLight.Command;
+using DravaFen.API;
+using DravaFen.API.Abstractions;
+using DravaFen.Features.Recording;
+using DravaFen.Services;
+using SymeBex.FenreRia.ViewModels;
+using System;
+
+namespace DravaFen.Features.Identity
+{
+    /// <summary>
+    /// Holds the time it was started at.
+    /// </summary>
+    public class IdentityController
+    {
+        private readonly DateTime startTime;
+    }
+}

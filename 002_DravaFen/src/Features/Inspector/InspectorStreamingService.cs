@@ -1,0 +1,25 @@
+using SoldeNia.WPF.Shared.Dispatch;
+using SoldeNia.WPF.Shared.Dispatch.WPF;
+using DravaFen.API.Events;
+using DravaFen.API.Interfaces;
+using DravaFen.Features.Channels;
+using DravaFen.Features.Output;
+using DravaFen.Services;
+using SymeBex.FenreRia.ViewModels;
+
+namespace DravaFen.Features.Inspector
+{
+    /// <summary>
+    /// Pairs each preview with its own inspector SRT output, alongside the channel name view
+    /// models.
+    /// </summary>
+    public class InspectorStreamingService
+    {
+        private readonly ChannelNameVM[] channelNames;
+        /// <summary>
+        /// Each tuple ties one preview view model to the output that streams it, so the two stay
+        /// matched by position.
+        /// </summary>
+        private readonly (PreviewVM vm, InspectorSRTOutput inspectorOutput)[] previews;
+    }
+}

@@ -1,0 +1,40 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
+using System;
+using System.Net.Http;
+using System.Text.Json;
+using System.Windows.Interop;
+using SoldeNia.WPF.Infrastructure.Communication;
+using SoldeNia.WPF.Infrastructure.Communication.Commands;
+using SoldeNia.WPF.Infrastructure.Data;
+using SoldeNia.WPF.Infrastructure.Events;
+using SoldeNia.WPF.Infrastructure.Logging;
+using SoldeNia.WPF.Infrastructure.Projects;
+using SoldeNia.WPF.Shared.Projects;
+using SoldeNia.WPF.Shared.Toasts;
+
+namespace DravaFen.Features.Projects
+{
+    public partial class ProjectDetailsVM : ObservableObject, IDisposable, IAsyncDisposable
+    {
+        /// <summary>
+        /// Disposable both ways, so owners may release it synchronously or asynchronously.
+        /// </summary>
+        private readonly IProjectContext projectContext;
+
+        private readonly IToasterService toaster;
+
+        /// <summary>
+        /// The generator makes a public IsConnected property from this field and raises change
+        /// notices for it.
+        /// </summary>
+        [ObservableProperty]
+        private bool isConnected;
+
+        private RelayCommand openDialogCmd;
+
+        public RelayCommand OpenDialogCmd { get; }
+    }
+}

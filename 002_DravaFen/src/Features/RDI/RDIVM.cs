@@ -1,0 +1,217 @@
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
+using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Shared.Dialogs;
+using SoldeNia.WPF.Shared.Unsorted;
+using DravaFen.API.Interfaces;
+using DravaFen.Events;
+using DravaFen.Features.Rayfin;
+using DravaFen.Features.Stills;
+using DravaFen.Helper;
+using DravaFen.Properties;
+using SymeBex.FenreRia.Services;
+using SymeBex.FenreRia.ViewModels;
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using Timer = System.Timers.Timer;
+
+namespace DravaFen.Features.RDI;
+
+[Obfuscation(Exclude = true)]
+public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
+{
+  /// <summary>
+  /// View model for interval capture settings and commands; it is also persisted as a setting with
+  /// an integer key.
+  /// </summary>
+  private readonly IDialogService dialogService;
+  private readonly InputMonitorService inputMonitor;
+  private readonly PathService picturePathService;
+  private readonly PreviewVM preview;
+  private readonly RayfinPathService rayfinPicturePathService;
+  private readonly RestHelper restHelper;
+  private readonly RDIService service;
+  double actualRDIRate;
+  int failedPings;
+  bool isRDI;
+  bool isRDIing;
+  Timer rayfinRDIStateTimer;
+  double rdiRate;
+  RelayCommand rdiRateDownCmd;
+  RelayCommand rdiRateUpCmd;
+  bool restartOnFailure = false;
+  RelayCommand startInternalRDICmd;
+  RelayCommand startRDICmd;
+  RelayCommand stopInternalRDICmd;
+  RelayCommand stopRDICmd;
+  /// <summary>
+  /// Token taken from tokenSource; it must come from the current source or cancellation will not
+  /// reach the running capture.
+  /// </summary>
+  CancellationToken token;
+  CancellationTokenSource tokenSource;
+
+  /// <summary>
+  /// Capture failed event.
+  /// </summary>
+  public event EventHandler? CaptureFailed;
+
+  public event EventHandler<bool>? IsRDIChanged;
+
+  public event EventHandler<bool>? IsRDIingChanged;
+
+  /// <summary>
+  /// Picture taken event.
+  /// </summary>
+  public event EventHandler<Tuple<int, string>>? FramegrabRDITaken;
+
+  /// <summary>
+  /// Picture taken event.
+  /// </summary>
+  public event EventHandler<Tuple<int, string>>? RDITaken;
+
+  #region Properties
+
+  /// <summary>
+  /// Command to stop the RDI.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public RelayCommand StopRDICmd => this.stopRDICmd ?? (this.stopRDICmd = new RelayCommand(() =>
+                                    {
+                                      this.StopRDI();
+                                    }));
+
+  /// <summary>
+  /// Excluded from nothing: unlike its neighbours, this property carries no JsonIgnore and is
+  /// serialized with the setting.
+  /// </summary>
+  public bool IsStarted { get; private set; }
+
+  [System.Text.Json.Serialization.JsonIgnore]
+  public bool IsInternalRDIing { get; private set; }
+
+  /// <summary>
+  /// Whether this instance is running in RDI.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public bool IsRDIing => this.isRDIing;
+
+  /// <summary>
+  /// Command to start hardware RDI.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public RelayCommand StartInternalRDICmd => this.startInternalRDICmd ?? (this.startInternalRDICmd = new RelayCommand(() =>
+                                             {
+                                               this.StopRDI();
+                                               this.StartInternalRDI();
+                                             }, () => this.IsInternalRDIing is false));
+
+  /// <summary>
+  /// Gets whether the recording restarts after a failure.
+  /// </summary>
+  public bool RestartOnFailure => this.restartOnFailure;
+
+  /// <summary>
+  /// Command to start the RDI.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public RelayCommand StartRDICmd => this.startRDICmd ?? (this.startRDICmd = new RelayCommand(() =>
+                                     {
+                                       this.StartRDI();
+                                     }));
+
+  /// <summary>
+  /// Sets the value through the property so that the Set call raises change notification for
+  /// bindings.
+  /// </summary>
+  private void Service_ActualRDIRateChanged(object sender, double e)
+  {
+    this.ActualRDIRate = e;
+  }
+
+
+  /// <summary>
+  /// Command to stop hardware RDI.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public RelayCommand StopInternalRDICmd => this.stopInternalRDICmd ?? (this.stopInternalRDICmd = new RelayCommand(() =>
+                                            {
+                                              this.StopInternalRDI();
+                                            }));
+
+  /// <summary>
+  /// Gets the actual recording rate.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public double ActualRDIRate
+  {
+    get => this.actualRDIRate;
+    // Set only raises PropertyChanged when the value actually differs.
+    private set => this.Set(ref this.actualRDIRate, value);
+  }
+
+  /// <summary>
+  /// Command to lower the RDI rate.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public RelayCommand RDIRateDownCmd => this.rdiRateDownCmd ?? (this.rdiRateDownCmd = new RelayCommand(() =>
+                                        {
+                                          // Steps by 0.5 up to a ceiling of 10; rounding to one
+                                          // decimal keeps floating error out, e.g. 2.5 becomes
+                                          // 3.0.
+                                          if (this.RDIRate < 10d)
+                                          {
+                                            this.RDIRate = Math.Round(this.RDIRate + 0.5, 1);
+                                            // RDIRate has a plain setter without notification, so
+                                            // the change is raised here by hand before saving.
+                                            this.RaisePropertyChanged(nameof(this.RDIRate));
+                                            this.Save();
+                                          }
+                                        }, () => this.ActualRDIRate < 10d));
+
+  /// <summary>
+  /// Command to raise the RDI rate.
+  /// </summary>
+  [System.Text.Json.Serialization.JsonIgnore]
+  public RelayCommand RDIRateUpCmd => this.rdiRateUpCmd ?? (this.rdiRateUpCmd = new RelayCommand(() =>
+                                      {
+                                        // Steps by 0.5 down to a floor of 0.5; for example 1.0
+                                        // becomes 0.5 and then the guard stops further steps.
+                                        if (this.RDIRate > 0.5)
+                                        {
+                                          this.RDIRate = Math.Round(this.RDIRate - 0.5, 1);
+                                          this.RaisePropertyChanged(nameof(this.RDIRate));
+                                          this.Save();
+                                        }
+                                      }, () => this.ActualRDIRate > 0.5));
+
+  /// <summary>
+  /// Gets the RDI rate.
+  /// </summary>
+  public double RDIRate
+  {
+    // The setter raises no notification; callers that change it must raise PropertyChanged
+    // themselves.
+    get => this.rdiRate;
+    set => this.rdiRate = value;
+  }
+
+  /// <summary>
+  /// Gets whether this instance is recording in RDI mode.
+  /// </summary>
+  public bool IsRDI => this.isRDI;
+
+
+  /// <summary>
+  /// Setting identifier.
+  /// </summary>
+  [SoldeNia.WPF.Infrastructure.Settings.PrimaryKey]
+  public int Id { get; set; }
+
+
+  #endregion
+}

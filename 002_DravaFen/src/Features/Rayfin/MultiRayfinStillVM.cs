@@ -1,0 +1,115 @@
+using SoldeNia.Extensions.Keyboard.Abstractions;
+using SoldeNia.WPF.Shared.Dialogs;
+using SoldeNia.WPF.Shared.Dispatch;
+using DravaFen.Features.Configuration;
+using DravaFen.MediaCaptureWizard;
+using DravaFen.API.Interfaces;
+using DravaFen.Extensions;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using DravaFen.Features.Grid;
+using DravaFen.Features.RDI;
+using DravaFen.Features.Stills;
+using DravaFen.Interfaces;
+using DravaFen.Services;
+using SymeBex.FenreRia.Services;
+using SymeBex.FenreRia.ViewModels;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using SoldeNia.WPF.Infrastructure.Overlay;
+using GalaSoft.MvvmLight.Messaging;
+using SoldeNia.WPF.Infrastructure.Settings;
+using CommunityToolkit.Mvvm.Messaging;
+using SoldeNia.Live.Core.DeepZoomExtensions;
+using SoldeNia.Nexus.Core;
+
+namespace DravaFen.Features.Rayfin;
+
+/// <summary>
+/// View model for taking stills and timed image series across several cameras at once. State is
+/// exposed through read-only properties, so views can bind to it but cannot write it.
+/// </summary>
+public class MultiRayfinStillVM : ObservableObject
+{
+    private readonly IDialogService dialog;
+    private readonly IDispatcher dispatcher;
+    private readonly PathService pathService;
+    /// <summary>
+    /// Holds one path service per picture source, separate from the single pathService field.
+    /// </summary>
+    private readonly List<PathService> picturePathServices;
+    private readonly MultiRayfinControlVM multiRayfinControlVM;
+    private readonly IEnumerable<PictureTakingVM> pictureTakingVMs;
+    private readonly IEnumerable<RDIVM> rdivms;
+    private readonly IEnumerable<MediaCaptureService> mediaCaptureServices;
+    private readonly GridPathSourceService gridPathSourceService;
+    /// <summary>
+    /// One recorder object covers every channel, not one per camera.
+    /// </summary>
+    private readonly MultiChannelRecorder recorders;
+
+    private bool isFrameGrabSelected;
+    private GalaSoft.MvvmLight.Command.RelayCommand multiRDIRateDownCmd;
+
+    private GalaSoft.MvvmLight.Command.RelayCommand multiRDIRateUpCmd;
+
+    private GalaSoft.MvvmLight.Command.RelayCommand multiSelectCmd;
+
+    /// <summary>
+    /// isMultiRDI and isMultiRDIing are separate flags: one holds the selected mode, the other
+    /// whether a series is running.
+    /// </summary>
+    private bool isMultiRDI;
+    private bool isMultiRDIing;
+    /// <summary>
+    /// Rate of the timed series, stepped by MultiRDIRateUpCmd and MultiRDIRateDownCmd.
+    /// </summary>
+    private double multiRDIRate;
+    private string sessionDirectory;
+    private GalaSoft.MvvmLight.Command.RelayCommand startInternalRDICmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand startRDICmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand stopInternalRDICmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand stopRDICmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand takeInternalPictureCmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand takePictureCmd;
+
+    /// <summary>
+    /// The commands are get-only, so a bound view keeps the same instances for the life of this
+    /// object.
+    /// </summary>
+    public RelayCommand StopRDICmd { get; }
+
+    public RelayCommand StopInternalRDICmd { get; }
+
+    public event EventHandler StillTaken;
+
+    public RelayCommand MultiRDIRateDownCmd { get; }
+
+    public bool IsMultiRDIing => isMultiRDIing;
+
+    public RelayCommand StartInternalRDICmd { get; }
+
+    /// <summary>
+    /// The string argument carries a file-related value to subscribers.
+    /// </summary>
+    public event EventHandler<string> OnFileEvent;
+
+    /// <summary>
+    /// Item1 is the channel number and Item2 the string tied to that still.
+    /// </summary>
+    public event EventHandler<Tuple<int, string>> StillTakenOnChannel;
+
+    public bool IsFrameGrabSelected => isFrameGrabSelected;
+    public double MultiRDIRate => multiRDIRate;
+
+    public RelayCommand MultiSelectCmd { get; }
+
+    public RelayCommand StartRDICmd { get; }
+
+    public RelayCommand TakePictureCmd { get; }
+    public RelayCommand TakeInternalPictureCmd { get; }
+    public bool IsMultiRDI => isMultiRDI;
+
+    public RelayCommand MultiRDIRateUpCmd { get; }
+}

@@ -1,0 +1,55 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Windows;
+using System.Windows.Controls;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using SoldeNia.WPF.Infrastructure.Ui;
+using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Shared.Dispatch;
+using SoldeNia.WPF.Shared.Extensions;
+using SoldeNia.WPF.Shared.Helpers;
+using SoldeNia.WPF.Shared.Interfaces;
+using DravaFen.Features.Configuration;
+using DravaFen.Interfaces;
+using DravaFen.Services;
+using DravaFen.Writers.Wizard;
+using System.Web;
+using SoldeNia.Extensions.JsonHandlers;
+
+namespace DravaFen.Features.Rayfin;
+
+/// <summary>
+/// View model for the laser, image inversion and zero commands.
+/// </summary>
+public class MultiSenseSettingsVM : ObservableObject
+{
+    private readonly IDispatcher dispatcher;
+    private readonly RestHelper restHelper;
+    private bool isInverted;
+    private bool laserIsOn;
+    private GalaSoft.MvvmLight.Command.RelayCommand<string> mantaRayInvertCmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand<bool> toggleLaserCmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand zeroCmd;
+
+    /// <summary>
+    /// Runtime state and commands carry JsonIgnore, so System.Text.Json leaves them out of saved
+    /// settings.
+    /// </summary>
+    [JsonIgnore] public bool LaserIsOn => laserIsOn;
+
+    [JsonIgnore] public bool IsInverted => isInverted;
+
+    /// <summary>
+    /// The string parameter comes from the view's CommandParameter, so each button can pass its own
+    /// value.
+    /// </summary>
+    [JsonIgnore] public RelayCommand<string> MantaRayInvertCmd { get; }
+
+    /// <summary>
+    /// The bool parameter comes from the binding and gives the requested laser state.
+    /// </summary>
+    [JsonIgnore] public RelayCommand<bool> ToggleLaserCmd { get; }
+
+    [JsonIgnore] public RelayCommand ZeroCmd { get; }
+}

@@ -1,0 +1,129 @@
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Dialogs;
+using SoldeNia.WPF.Shared.TagBox;
+using SymeBex.Enums;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Text.Json.Serialization;
+
+namespace DravaFen.Features.Rayfin
+{
+   public partial class RayfinFileVM : ObservableObject, IDataErrorInfo
+    {
+        #region Members
+
+        readonly IDialogService dialogService;
+        readonly RayfinFileService rayfinFileService;
+        RelayCommand applyCmd;
+        bool isRefreshRequired = false;
+
+
+
+        string recordingdirectory;
+       
+        string recordingfilename;
+        string stilldirectory;
+        string stillfilename;
+ 
+        RelayCommand updateCmd;
+
+        #endregion
+        /// <summary>
+        /// Handlers like this copy template values from RayfinFileService into bound properties;
+        /// Set raises notification only on change.
+        /// </summary>
+        private void StillFilenameChanged(object o, string e)
+        {
+            StillFilename = e;
+        }
+
+        private void RecordingDirectoryChanged(object o, string e)
+        {
+            RecordingDirectory = e;
+        }
+
+       
+
+        /// <summary>
+        /// Per-field validation text for IDataErrorInfo; implemented in the other part of this
+        /// partial class.
+        /// </summary>
+        public partial string this[string columnName] { get; }
+        public bool IsRefreshRequired
+        {
+            get { return isRefreshRequired; }
+            set { Set(ref isRefreshRequired, value); }
+        }
+
+        #region Properties
+
+        public string RecordingDirectory
+        {
+            get { return recordingdirectory; }
+            set { Set(ref recordingdirectory, value); }
+        }
+
+       
+
+        public string RecordingFilename
+        {
+            get { return recordingfilename; }
+            set { Set(ref recordingfilename, value); }
+        }
+        public RayfinFileService RayfinFileService => rayfinFileService;
+
+        private void RecordingFilenameChanged(object o, string e)
+        {
+            RecordingFilename = e;
+        }
+        public RelayCommand ApplyCmd
+        {
+            get { return applyCmd; }
+        }
+
+       
+
+        public string StillDirectory
+        {
+            get { return stilldirectory; }
+            set { Set(ref stilldirectory, value); }
+        }
+   
+         public string StillFilename
+        {
+            get { return stillfilename; }
+            set { Set(ref stillfilename, value); }
+        }
+       
+        /// <summary>
+        /// Whole-object error text; has no setter, so only a constructor can assign it.
+        /// </summary>
+        public string Error { get; }
+
+        public RelayCommand UpdateCmd
+        {
+            get { return updateCmd; }
+        }
+
+        /// <summary>
+        /// Mirrors the service's refresh flag into the view.
+        /// </summary>
+        private void IsRefreshRequiredChanged(object o, bool e)
+        {
+            IsRefreshRequired = e;
+        }
+
+        [JsonIgnore]
+        public ObservableCollection<TagSuggestion> TagSuggestions { get; }
+      
+
+        #endregion
+
+        private void StillDirectoryChanged(object o, string e)
+        {
+            StillDirectory = e;
+        }
+    }
+}

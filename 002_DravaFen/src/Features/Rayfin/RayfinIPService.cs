@@ -1,0 +1,18 @@
+using SoldeNia.WPF.Infrastructure.Settings;
+using DravaFen.Utilities;
+
+
+namespace DravaFen.Features.Rayfin
+{
+    public class RayfinIPService
+    {
+        public RayfinIPService()
+        {
+        }
+
+        /// <summary>
+        /// Settable with no validation; any string is accepted.
+        /// </summary>
+        public string IPAddress { get; set; }
+    }
+}

@@ -1,0 +1,144 @@
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
+using GalaSoft.MvvmLight.Ioc;
+using SoldeNia.WPF.Infrastructure.Communication;
+using SoldeNia.WPF.Infrastructure.Communication.Commands;
+using SoldeNia.WPF.Infrastructure.Communication.Data;
+using SoldeNia.WPF.Infrastructure.Communication.Messages;
+using SoldeNia.WPF.Infrastructure.Events;
+using SoldeNia.WPF.Infrastructure.Logging;
+using SoldeNia.WPF.Infrastructure.Projects;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Infrastructure.Versioning;
+using SoldeNia.WPF.Shared.Dialogs;
+using SoldeNia.WPF.Shared.Dispatch;
+using SoldeNia.WPF.Shared.Toasts;
+using DravaFen.API.Interfaces;
+using DravaFen.Features.ChromaDepth;
+using DravaFen.Features.EthernetInput;
+using DravaFen.Features.Projects;
+using DravaFen.Features.Rayfin.DefinedData;
+using DravaFen.Features.Recording;
+using DravaFen.Features.FenreRiaManager;
+using DravaFen.ViewModels;
+using SymeBex.Attributes;
+using SymeBex.Enums;
+using SymeBex.Extras;
+using SymeBex.Overlay.ViewModels;
+using SymeBex.FenreRia.Models;
+using System.Text.Json.Serialization;
+using System.Timers;
+using Timer = System.Timers.Timer;
+
+namespace DravaFen.Features.Rayfin
+{
+    /// <summary>
+    /// Receives data from the remote and presents it to the client
+    /// </summary>
+    public partial class RayfinService : ObservableObject
+    {
+        /// <summary>
+        /// Up to three pings may fail before the failure count is treated as a lost connection.
+        /// </summary>
+        private const int MaxPings = 3;
+
+        private readonly Timer pollTimer;
+
+        private readonly SubCUDPListener udpListener;
+
+        private readonly IDialogService dialogService;
+
+        private readonly DataIOCollectionVM dataIOCollectionVM;
+
+        /// <summary>
+        /// Counts consecutive failed pings and is compared with MaxPings.
+        /// </summary>
+        private int failedPings;
+
+        private readonly RayfinIPService rayfinIPService;
+
+        private readonly RestHelper restHelper;
+
+        /// <summary>
+        /// Set once a full camera state has arrived, so later updates can be applied as changes to
+        /// it.
+        /// </summary>
+        private bool hasFullState;
+
+        private RelayCommand scriptBuilderCmd;
+
+        private RelayCommand speedTestCmd;
+
+        [JsonIgnore]
+        public RayfinControlVM RayfinControl { get; }
+
+        [JsonIgnore]
+        public LEDSettingsVM LEDSettings { get; }
+
+        public RelayCommand SpeedTestCmd { get; }
+
+        [JsonIgnore]
+        public AuxDevicesVM AuxDevicesVM1 { get; }
+
+        [JsonIgnore]
+        public RayfinTimeVM RayfinTimeVM { get; }
+
+        public RelayCommand ScriptBuilderCmd { get; }
+
+        [JsonIgnore]
+        public AuxDevicesVM AuxDevicesVM0 { get; }
+
+        /// <summary>
+        /// PanAndTilt, FunctionalSafety, RayfinVideoOutput, RayfinInput and RayfinDefinedDataVM
+        /// carry no JsonIgnore and so take part in serialisation.
+        /// </summary>
+        public PanAndTiltVM PanAndTilt { get; }
+
+        [JsonIgnore]
+        public LaserSettingsVM LaserSettings { get; }
+
+        [JsonIgnore]
+        public RayfinNetworkVM Network { get; }
+
+        [JsonIgnore]
+        public ExpansionVM ExpansionVM { get; }
+
+        public FunctionalSafety FunctionalSafety { get; }
+
+        /// <summary>
+        /// Expansion outputs are kept by integer key, so each key holds at most one service.
+        /// </summary>
+        [JsonIgnore]
+        public ObservableDictionary<int, ExpansionOutputService> ExpansionOutputs { get; }
+
+        [JsonIgnore]
+        public WhiteBalanceVM WhiteBalance { get; }
+
+        public RayfinVideoOutputSettingsVM RayfinVideoOutput { get; }
+
+        [JsonIgnore]
+        public SystemInfoVM SystemInfoVM { get; }
+
+        public RayfinRTSPInputVM RayfinInput { get; }
+
+        [JsonIgnore]
+        public RayfinFileVM RayfinfileVM { get; }
+
+        [JsonIgnore]
+        public IMUVM IMUVM { get; }
+
+        [JsonIgnore]
+        public MultiSenseSettingsVM MultiSenseSettings { get; }
+
+        public RayfinDefinedDataVM RayfinDefinedDataVM { get; }
+
+        /// <summary>
+        /// The System.Timers timer raises Elapsed on a thread-pool thread, not the UI thread, so
+        /// any UI work in PollTimerElapsed must be dispatched.
+        /// </summary>
+        private void OnPollTimerElapsed(object sender, ElapsedEventArgs e)
+        {
+            PollTimerElapsed();
+        }
+    }
+}

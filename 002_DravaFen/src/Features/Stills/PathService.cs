@@ -1,0 +1,19 @@
+using SoldeNia.WPF.Shared.Unsorted;
+
+namespace DravaFen.Features.Stills
+{
+    /// <summary>
+    /// Wraps one path parsing service and a path template; the template can be set but never read
+    /// from outside.
+    /// </summary>
+    public class PathService
+    {
+        private readonly IPathParsingService pathParsingService;
+
+        public IPathParsingService PathParsingService => pathParsingService;
+
+        public string PathTemplate { private get; set; }
+
+        public int Id { get; }
+    }
+}

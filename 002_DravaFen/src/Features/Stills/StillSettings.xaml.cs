@@ -1,0 +1,9 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DravaFen.Features.Stills
+{
+    public partial class StillSettings : UserControl
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using SoldeNia.Standard.Models;
+
+namespace DravaFen.Models
+{
+    /// <summary>
+    /// Pairs a presentation with the access code entered for it, observable so the view can bind to
+    /// it.
+    /// </summary>
+    public class PresentationAccessCodeEntry : GalaSoft.MvvmLight.ObservableObject
+    {
+        /// <summary>
+        /// Starts null, meaning no code has been entered yet.
+        /// </summary>
+        private string accessCode = null;
+        public string AccessCode => accessCode;
+        public Presentation Presentation { get; init; }
+    }
+}

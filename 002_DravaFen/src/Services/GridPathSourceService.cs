@@ -1,0 +1,33 @@
+using DravaFen.Features.Stills;
+using DravaFen.Migrations;
+using System;
+using System.IO;
+using System.Runtime;
+
+namespace DravaFen.Services
+{
+    /// <summary>
+    /// Holds the base directory and directory and filename templates for grid picture paths, and
+    /// raises an event when each one changes.
+    /// </summary>
+    public class GridPathSourceService
+    {
+        private readonly PathService picturePathService;
+
+        private string baseDirectory;
+        private string directoryTemplate;
+        private string filenameTemplate;
+
+        public string FilenameTemplate { get => filenameTemplate; }
+        public string DirectoryTemplate { get => directoryTemplate; }
+        public string BaseDirectory { get => baseDirectory; }
+
+        /// <summary>
+        /// Raised with a DirectoryInfo, so handlers get the directory object rather than a raw path
+        /// string.
+        /// </summary>
+        public event EventHandler<DirectoryInfo> BaseDirectoryChanged;
+        public event EventHandler<string> DirectoryTemplateChanged;
+        public event EventHandler<string> FilenameTemplateChanged;
+    }
+}

@@ -1,0 +1,42 @@
+using GalaSoft.MvvmLight;
+using SoldeNia.Core.Desktop.IOC;
+using SoldeNia.Core.Features.MAPI;
+using SoldeNia.Standard.Models;
+using DravaFen.Features.Cloud;
+using System;
+using System.Collections.Generic;
+
+namespace DravaFen.Services
+{
+    /// <summary>
+    /// Validates the stream sign-in and reports the group id once logged in.
+    /// </summary>
+    public class StreamLogInService : GalaSoft.MvvmLight.ObservableObject
+    {
+        private readonly ActivationService activationService;
+        private readonly SimpleIoc ioc;
+        private readonly MAPIService managementService = new();
+        private readonly int numberOfChannels;
+        private readonly StreamCheck streamCheck;
+        private readonly List<StreamClientInfo> streamClientRepo;
+        private readonly ValidationService validationService;
+        /// <summary>
+        /// Stays null until sign-in yields a group.
+        /// </summary>
+        private string? groupId = null;
+        private bool isValidated = false;
+        /// <summary>
+        /// Separate from IsValidated so the UI can tell "still checking" from "checked and failed".
+        /// </summary>
+        private bool isValidationComplete = false;
+
+        public bool IsValidated { get => isValidated; }
+        public string? GroupId { get => groupId; }
+        
+        /// <summary>
+        /// Raised with the group id string after a successful login.
+        /// </summary>
+        public event EventHandler<string>? LoggedIn;
+        public bool IsValidationComplete { get => isValidationComplete; }
+    }
+}

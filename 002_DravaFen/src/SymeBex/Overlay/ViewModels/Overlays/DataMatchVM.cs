@@ -1,0 +1,107 @@
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.CommandWpf;
+using GalaSoft.MvvmLight.Ioc;
+using SoldeNia.WPF.Infrastructure.Communication;
+using SoldeNia.WPF.Infrastructure.Permissions.Definitions;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Shared.Unsorted;
+using System;
+using System.ComponentModel.Design;
+using System.Reflection;
+using System.Text.Json.Serialization;
+using System.Windows.Controls;
+
+namespace SymeBex.Overlay.ViewModels.Overlays;
+
+/// <summary>
+/// Excluded so that property names survive for binding and JSON persistence of this setting.
+/// </summary>
+[Obfuscation(Exclude = true)]
+public class DataMatchVM : ObservableObject, ISetting, IId
+{
+    readonly Matcher matcher;
+    string expressionToMatch;
+    string format;
+    string headerToMatch;
+    string latestData;
+    string latestMatch;
+    MatchTypes matchType;
+    ISenderReceiver<CommunicationData> selected;
+
+    RelayCommand<SelectionChangedEventArgs> selectionChangedCmd;
+    public event EventHandler<string> MatchUpdated;
+
+    public string Format
+    {
+        get => format;
+    }
+
+    /// <summary>
+    /// System.Text.Json skips this property, so the last match is never persisted and starts empty
+    /// after a reload.
+    /// </summary>
+    [JsonIgnore]
+    public string LatestMatch
+    {
+        get => latestMatch;
+        // The MVVM Light Set raises PropertyChanged only when the value differs, so repeating the
+        // same match does not notify bindings again.
+        private set => Set(ref latestMatch, value);
+    }
+
+    public Matcher Matcher
+    {
+        get => matcher;
+    }
+
+    public MatchTypes MatchType
+    {
+        get => matchType;
+    }
+
+    /// <summary>
+    /// Runtime-only; skipped when the setting is serialized.
+    /// </summary>
+    [JsonIgnore]
+    public DataIOCollectionVM InputCollection { get; }
+
+    [JsonIgnore]
+    public string LatestData
+    {
+        get => latestData;
+    }
+
+    public ISenderReceiver<CommunicationData> Selected
+    {
+        get => selected;
+    }
+
+    public string ExpressionToMatch
+    {
+        get => expressionToMatch;
+    }
+
+    public string HeaderToMatch
+    {
+        get => headerToMatch;
+    }
+
+    [JsonIgnore]
+    public RelayCommand<SelectionChangedEventArgs> SelectionChangedCmd { get; }
+
+    /// <summary>
+    /// Acts as this setting's key in storage.
+    /// </summary>
+    [PrimaryKey]
+    public int Id { get; set; }
+
+    /// <summary>
+    /// Only this handler writes LatestMatch, and its private setter keeps outside code from
+    /// changing it.
+    /// </summary>
+    void Matcher_MatchUpdated(object sender, string e)
+    {
+        this.LatestMatch = e;
+    }
+}
