@@ -1,6 +1,3 @@
-using ExifLibrary;
-using SymeBex.Messaging;
-using SymeBex.Messaging.Connector;
 using System;
 
 using static com.teldevel.cps.rt.Constants;

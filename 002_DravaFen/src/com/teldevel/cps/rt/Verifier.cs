@@ -348,7 +348,7 @@ namespace com.teldevel.cps.rt
 			short result = 0;
 			try
 			{
-				short vtablePosition = System.Convert.ToInt16(tablePosition - ReadInt(buffer, tablePosition));
+				int vtablePosition = tablePosition - ReadInt(buffer, tablePosition);
 				// The first short of the vtable is its size in bytes.
 				if (vtableOffset < ReadShort(buffer, vtablePosition))
 				{
