@@ -5,33 +5,6 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using CommonServiceLocator;
-using SoldeNia.Core.Desktop;
-using SoldeNia.Core.Desktop.Logging;
-using SoldeNia.Core.Desktop.Reflection;
-using SoldeNia.Nexus;
-using SoldeNia.Nexus.Desktop;
-using SoldeNia.Nexus.Messages;
-using SoldeNia.WPF.Infrastructure.Communication;
-using SoldeNia.WPF.Infrastructure.Licensing;
-using SoldeNia.WPF.Infrastructure.Settings;
-using SoldeNia.WPF.Infrastructure.Versioning;
-using SoldeNia.WPF.Infrastructure.Widgets;
-using SoldeNia.WPF.Widgets.Locators;
-using DravaFen.MLProtect;
-using DravaFen.Services;
-using DravaFen.ViewModels.Settings;
-using SymeBex.Debug;
-using SymeBex.Debug.Components;
-using SymeBex.DVR;
-using SymeBex.Messages;
-using SymeBex.FenreRia;
-using SymeBex.SubCUI.Locators;
-using SymeBex.SubCUI.Services;
-using SymeBex.SubCUI.ViewModels;
-using SymeBex.SubCUI.ViewModels.Settings;
-using SymeBex.Utilities;
-using SymeBex.Utilities.Messages;
-using SymeBex.Zeroconf;
 using System.Threading.Tasks;
 using System.Timers;
 
@@ -57,6 +30,34 @@ public partial class App : Application
     /// </summary>
     void Application_Startup(object sender, StartupEventArgs e)
     {
+        ProtectionBootstrap.Initialize();
+        MPlatformSDKLic.ApplyLicense();
+        DecoderlibLic.ApplyLicense();
+        EncoderlibLic.ApplyLicense();
+        StreamingPackLic.ApplyLicense();
         this.InitIOC();
+    }
+
+    /// <summary>
+    /// Points the common service locator at MVVM Light's default container, so a service
+    /// registered there is found through either of them.
+    /// </summary>
+    void InitIOC()
+    {
+        ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+    }
+
+    /// <summary>
+    /// Runs the shutdown once: the first request starts it, and every later request, from any
+    /// window, gets the same task. Closing handlers queue work (output disposal, file writes) on
+    /// the dispatcher; an idle-priority operation runs only after all of it, so the task ends when
+    /// that work is done.
+    /// </summary>
+    internal Task ShutdownAsync()
+    {
+        lock (shutdownSync)
+        {
+            return shutdownTask ??= Dispatcher.InvokeAsync(() => { }, DispatcherPriority.ApplicationIdle).Task;
+        }
     }
 }

@@ -1,37 +1,12 @@
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Threading;
-using SoldeNia.Core.Desktop;
-using SoldeNia.Core.Desktop.Logging;
-using SoldeNia.Core.Desktop.Reflection;
 using System.Windows;
 using System.Windows.Forms;
-using SoldeNia.Nexus.Desktop;
 using Windows = System.Windows;
-using SoldeNia.Nexus.Messages.Messages;
 using SoldeNia.WPF.Infrastructure.Communication;
-using SoldeNia.WPF.Infrastructure.Licensing;
-using SoldeNia.WPF.Infrastructure.Messages;
-using SoldeNia.WPF.Infrastructure.Permissions.Definitions;
-using SoldeNia.WPF.Infrastructure.Settings;
-using SoldeNia.WPF.Infrastructure.Widgets;
-using SoldeNia.WPF.Shared.Abstractions;
-using SoldeNia.WPF.Widgets.Locators;
-using DravaFen.Features.Progress;
-using DravaFen.MLProtect;
-using DravaFen.Services;
-using DravaFen.ViewModels.Settings;
-using SymeBex.DVR;
-using SymeBex.FenreRia;
-using SymeBex.SubCUI.Locators;
-using SymeBex.SubCUI.Services;
-using SymeBex.SubCUI.ViewModels;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shell;
-using SoldeNia.Nexus;
-using SymeBex.Overlay;
-using DravaFen.ViewModels;
-using DravaFen.Features.Grid;
 
 namespace DravaFen;
 
@@ -47,6 +22,40 @@ public partial  class DVROMainWindow : Window
     bool closeRequested = false;
     DeploymentEnvironments currentEnvironment;
     bool shutdownComplete = false;
+
+    public DVROMainWindow()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// The settings button opens the side panel at its full width and closes it again.
+    /// </summary>
+    void ToggleSettings(object sender, RoutedEventArgs e)
+    {
+        SettingsPanel.Width = SettingsPanel.Width == 0 ? SettingsWidth : 0;
+    }
+
+    /// <summary>
+    /// The first close request is cancelled while App's shutdown routine runs, and so is any
+    /// request made meanwhile; once the shutdown is complete the window closes for real.
+    /// </summary>
+    async void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+    {
+        if (shutdownComplete)
+        {
+            return;
+        }
+        e.Cancel = true;
+        if (closeRequested)
+        {
+            return;
+        }
+        closeRequested = true;
+        await ((App)System.Windows.Application.Current).ShutdownAsync();
+        shutdownComplete = true;
+        Close();
+    }
 
     /// <summary>
     /// Uses the system command so the result matches the native maximize button.

@@ -1,5 +1,4 @@
 using System.Text;
-using MPLATFORMLib;
 using MLPROXYLib;
 
 public class DecoderlibLic
@@ -57,4 +56,14 @@ public class DecoderlibLic
         "License.Signature=<license-signature>\n" +
         "\n" +
         "";
+
+    /// <summary>
+    /// Hands the licence text to the SDK's licence proxy. The proxy is created on the first call
+    /// and kept, so later calls reuse it.
+    /// </summary>
+    public static void ApplyLicense()
+    {
+        m_objMLProxy ??= new CoMLProxyClass();
+        m_objMLProxy.SetLicenseInfo(strLicInfo);
+    }
 }

@@ -1,5 +1,4 @@
 using System.Text;
-using MPLATFORMLib;
 using MLPROXYLib;
 
 public class EncoderlibLic
@@ -55,5 +54,15 @@ public class EncoderlibLic
 
     public EncoderlibLic()
     {
+    }
+
+    /// <summary>
+    /// Hands the licence text to the SDK's licence proxy. The proxy is created on the first call
+    /// and kept, so later calls reuse it.
+    /// </summary>
+    public static void ApplyLicense()
+    {
+        m_objMLProxy ??= new CoMLProxyClass();
+        m_objMLProxy.SetLicenseInfo(strLicInfo);
     }
 }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using MLPROXYLib;
-using MPLATFORMLib;
 
 /// <summary>
 /// Holds the largest licence text of these classes. Several of its module UUIDs also appear in the
@@ -163,5 +162,15 @@ public class MPlatformSDKLic
     /// </summary>
     public MPlatformSDKLic()
     {
+    }
+
+    /// <summary>
+    /// Hands the licence text to the SDK's licence proxy. The proxy is created on the first call
+    /// and kept, so later calls reuse it.
+    /// </summary>
+    public static void ApplyLicense()
+    {
+        m_objMLProxy ??= new CoMLProxyClass();
+        m_objMLProxy.SetLicenseInfo(strLicInfo);
     }
 }

@@ -1,47 +1,13 @@
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Threading;
-using SoldeNia.Core.Desktop;
-using SoldeNia.Core.Desktop.Logging;
-using SoldeNia.Core.Desktop.Reflection;
-using SoldeNia.Nexus;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
-using SoldeNia.Nexus.Desktop;
 using Windows = System.Windows;
-using SoldeNia.Nexus.Messages.Messages;
 using SoldeNia.WPF.Infrastructure.Communication;
-using SoldeNia.WPF.Infrastructure.Licensing;
-using SoldeNia.WPF.Infrastructure.Messages;
-using SoldeNia.WPF.Infrastructure.Permissions.Definitions;
-using SoldeNia.WPF.Infrastructure.Settings;
-using SoldeNia.WPF.Infrastructure.Versioning;
-using SoldeNia.WPF.Infrastructure.Widgets;
-using SoldeNia.WPF.Shared.Abstractions;
-using SoldeNia.WPF.Widgets.Locators;
-using DravaFen.Features.Progress;
-using DravaFen.MLProtect;
-using DravaFen.Services;
-using DravaFen.ViewModels.Settings;
-using SymeBex.Debug;
-using SymeBex.Debug.Components;
-using SymeBex.DVR;
-using SymeBex.Imaging.Extras.Messages;
-using SymeBex.Messages;
-using SymeBex.FenreRia;
-using SymeBex.Zeroconf;
-using SymeBex.SubCUI.Locators;
-using SymeBex.SubCUI.Services;
-using SymeBex.SubCUI.ViewModels;
-using SymeBex.SubCUI.ViewModels.Settings;
-using SymeBex.Utilities.Messages;
-using SymeBex.Utilities;
 using System.Windows.Controls;
 using System.Windows.Shell;
 using System.Windows.Threading;
-using SymeBex.Overlay;
-using DravaFen.ViewModels;
-using DravaFen.Features.Grid;
 
 namespace DravaFen;
 
@@ -58,6 +24,48 @@ public partial class MainWindow : Window
     bool closeRequested = false;
     DeploymentEnvironments currentEnvironment;
     bool shutdownComplete = false;
+
+    public MainWindow()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// Opens the settings side panel at its full width.
+    /// </summary>
+    void OpenSettings(object sender, RoutedEventArgs e)
+    {
+        SettingsPanel.Width = SettingsWidth;
+    }
+
+    /// <summary>
+    /// A width of zero hides the settings side panel.
+    /// </summary>
+    void CloseSettings()
+    {
+        SettingsPanel.Width = 0;
+    }
+
+    /// <summary>
+    /// The first close request is cancelled while App's shutdown routine runs, and so is any
+    /// request made meanwhile; once the shutdown is complete the window closes for real.
+    /// </summary>
+    async void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+    {
+        if (shutdownComplete)
+        {
+            return;
+        }
+        e.Cancel = true;
+        if (closeRequested)
+        {
+            return;
+        }
+        closeRequested = true;
+        await ((App)System.Windows.Application.Current).ShutdownAsync();
+        shutdownComplete = true;
+        Close();
+    }
 
     /// <summary>
     /// Going through SystemCommands changes the window state the same way the standard caption

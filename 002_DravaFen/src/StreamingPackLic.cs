@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using MPLATFORMLib;
 using MLPROXYLib;
 
 public class StreamingPackLic
@@ -42,4 +41,14 @@ public class StreamingPackLic
         "License.Signature=<license-signature>\n" +
         "\n" +
         "";
+
+    /// <summary>
+    /// Hands the licence text to the SDK's licence proxy. The proxy is created on the first call
+    /// and kept, so later calls reuse it.
+    /// </summary>
+    public static void ApplyLicense()
+    {
+        m_objMLProxy ??= new CoMLProxyClass();
+        m_objMLProxy.SetLicenseInfo(strLicInfo);
+    }
 }
