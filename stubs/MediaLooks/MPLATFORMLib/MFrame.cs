@@ -1,0 +1,38 @@
+// Stand-in for the MediaLooks MPlatform SDK (COM library MPLATFORMLib): a grabbed frame, MFrame.
+// Nothing is decoded, so a frame is blank in its object's format; saved to a file, it is written there
+// as an uncompressed BMP image of that size.
+
+namespace MPLATFORMLib;
+
+public class MFrame
+{
+    private readonly M_VID_PROPS format;
+    private bool released;
+
+    internal MFrame(M_VID_PROPS format) => this.format = format;
+
+    public void FrameVideoSaveToFile(string path)
+    {
+        ObjectDisposedException.ThrowIf(released, this);
+        var width = Math.Max(format.nWidth, 0);
+        var height = Math.Max(format.nHeight, 0);
+        var stride = (width * 3 + 3) / 4 * 4;
+        using var writer = new BinaryWriter(File.Create(path));
+        writer.Write((byte)'B');
+        writer.Write((byte)'M');
+        writer.Write(54 + stride * height);
+        writer.Write(0);
+        writer.Write(54);
+        writer.Write(40);
+        writer.Write(width);
+        writer.Write(height);
+        writer.Write((short)1);
+        writer.Write((short)24);
+        writer.Write(0);
+        writer.Write(stride * height);
+        writer.Write(new byte[16]);
+        writer.Write(new byte[stride * height]);
+    }
+
+    public void FrameRelease() => released = true;
+}

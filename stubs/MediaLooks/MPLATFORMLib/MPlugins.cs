@@ -1,0 +1,23 @@
+// Stand-in for the MediaLooks MPlatform SDK (COM library MPLATFORMLib): the mixer, preview and
+// renderer objects. They keep their properties and their preview switch; writers can be started on
+// the mixer and the preview (IMPlugins). Nothing is mixed, shown or sent to an output card.
+
+namespace MPLATFORMLib;
+
+public class MMixerClass : MObject, IMPlugins
+{
+}
+
+public class MPreviewClass : MObject, IMPlugins
+{
+    private (string Device, int Audio, int Video) enabled;
+
+    /// <summary>Switches the preview's audio and video on (1) or off (0).</summary>
+    public void PreviewEnable(string device, int audio, int video) => enabled = (device, audio, video);
+
+    public void PreviewEnableGet(out string device, out int audio, out int video) => (device, audio, video) = enabled;
+}
+
+public class MRendererClass : MObject
+{
+}
