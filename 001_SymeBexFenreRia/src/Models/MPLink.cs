@@ -167,9 +167,8 @@ namespace SymeBex.FenreRia.Models
 
         public async Task StartAsync(string address, string properties)
         {
-            // The source is disposed when this method returns, so tokenSource may point at a
-            // disposed source afterwards.
-            using var source = new CancellationTokenSource();
+            // Not disposed here, so CancelStartAsync can still cancel it after the start finished.
+            var source = new CancellationTokenSource();
             tokenSource = source;
             // The token is published before waiting on the semaphore, so a cancel can reach a
             // start that is still queued behind a stop.

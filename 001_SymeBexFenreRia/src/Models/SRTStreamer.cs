@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using SymeBex.FenreRia.Interfaces;
 using System.Text.Json;
 
@@ -139,6 +140,9 @@ namespace SymeBex.FenreRia.Models
         {
             return Task.Run(() =>
             {
+                reconnectionTimer.Stop();
+                reconnectedTimer.Stop();
+
                 // Stop is also called from UtilityVM.StopGUI directly, which bypasses
                 // FenreRiaService.RemoveSRTStreamerAsync where the handler was removed,
                 // so detach here too before any of the error paths below can skip it.

@@ -1,4 +1,5 @@
 using MPLATFORMLib;
+using SymeBex.FenreRia.Interfaces;
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
