@@ -1,15 +1,6 @@
 using SoldeNia.Core.Desktop.Services;
 using SoldeNia.WPF.Infrastructure.Settings;
-using DravaFen.Features.Cloud;
-using DravaFen.Features.Cloud.Models;
-using DravaFen.Features.Server;
-using DravaFen.MediaCaptureWizard;
-using DravaFen.Support.Utilities;
-using DravaFen.ViewModels;
-using SymeBex.Overlay.ViewModels;
-using SymeBex.Shared.Services;
-using SymeBex.Shared.ViewModels;
-using SymeBex.FenreRia.ViewModels;
+using SoldeNia.WPF.Shared.Abstractions;
 using System;
 using System.Text.Json.Serialization;
 using System.Timers;
@@ -37,5 +28,53 @@ namespace DravaFen.Services
         /// Raised with a message when loaded settings cannot be applied.
         /// </summary>
         public event EventHandler<string>? ApplySettingsError;
+
+        private readonly System.Timers.Timer saveTimer;
+
+        public TimedSettingsService(ICRUD settingsCrud, SettingsService settings, TimeSpan saveInterval)
+        {
+            this.settingsCrud = settingsCrud;
+            this.settings = settings;
+            saveTimer = new System.Timers.Timer(saveInterval.TotalMilliseconds);
+            saveTimer.Elapsed += OnSaveTimerElapsed;
+        }
+
+        /// <summary>
+        /// Applies the saved copy of each setting, then starts the save timer, so that values not yet
+        /// restored are never saved over the saved ones. A setting whose saved copy can't be read or
+        /// applied keeps its values and is reported through ApplySettingsError; the others still load.
+        /// </summary>
+        public async Task LoadAsync()
+        {
+            foreach (ISetting setting in settings.Settings)
+            {
+                try
+                {
+                    object saved = settingsCrud.Read(setting.GetType(), PrimaryKeyAttribute.KeyOf(setting));
+                    if (saved is not null)
+                    {
+                        await setting.ApplySettingsAsync(saved);
+                    }
+                }
+                catch (Exception e)
+                {
+                    ApplySettingsError?.Invoke(this, $"{setting.GetType().Name} {PrimaryKeyAttribute.KeyOf(setting)}: {e.Message}");
+                }
+            }
+            saveTimer.Start();
+            SettingsLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Writes every setting to the store under its id.
+        /// </summary>
+        public void Save()
+        {
+            foreach (ISetting setting in settings.Settings)
+            {
+                (setting as IPrepareToSave)?.PrepareToSave();
+                settingsCrud.Update(setting);
+            }
+        }
     }
 }
