@@ -5,6 +5,11 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using CommonServiceLocator;
+using SoldeNia.Core.Desktop.Services;
+using SoldeNia.WPF.Infrastructure.Dialog;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Dialogs;
+using DravaFen.Services;
 using System.Threading.Tasks;
 using System.Timers;
 
@@ -39,12 +44,23 @@ public partial class App : Application
     }
 
     /// <summary>
+    /// How often TimedSettingsService writes the settings once they are restored.
+    /// </summary>
+    static readonly TimeSpan SettingsSaveInterval = TimeSpan.FromSeconds(10);
+
+    /// <summary>
     /// Points the common service locator at MVVM Light's default container, so a service
-    /// registered there is found through either of them.
+    /// registered there is found through either of them, and registers the services that views
+    /// resolve: the dialogs and the settings store. Settings objects join SettingsService as they
+    /// are created; TimedSettingsService.LoadAsync then restores them and starts saving them.
     /// </summary>
     void InitIOC()
     {
         ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+        SimpleIoc.Default.Register<IDialogService, DialogService>();
+        SettingsService settings = new();
+        SimpleIoc.Default.Register(() => settings);
+        SimpleIoc.Default.Register(() => new TimedSettingsService(new JSONFileCRUD(), settings, SettingsSaveInterval));
     }
 
     /// <summary>
