@@ -91,6 +91,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
             }
         }
         preview.IsStartedChanged += Preview_IsStartedChanged;
+        preview.OnEvent += MPreview_OnEvent;
         previewImage.IsFrontBufferAvailableChanged += PreviewSource_IsFrontBufferAvailableChanged;
     }
 
@@ -394,8 +395,8 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
 
     public async Task<bool> TakeFramegrabAsync(string path)
     {
-        // When previewObject is not an IMObject the cast gives null, and the call returns false.
-        return await TakeFramegrabAsync(path, previewObject as IMObject);
+        // Grabs from the input's media object, as the other grabs do; with no input it returns false.
+        return await TakeFramegrabAsync(path, previewObject?.GetMObject());
     }
 
     /// <summary>

@@ -107,8 +107,8 @@ public class ProxyVM : GalaSoft.MvvmLight.ObservableObject, ISetting, IId
         ProxyPassword = clonedVM.ProxyPassword;
         ProxyUsername = clonedVM.ProxyUsername;
         ProxyServerUrl = clonedVM.ProxyServerUrl;
-        // Execute does not check CanExecute, so Apply runs even when the credentials are empty.
-        // Only the URL check inside Apply stops it.
+        // Execute checks CanExecute, so nothing is applied unless the URL, user name and password
+        // are all set.
         ApplyCmd.Execute(null);
         return Task.CompletedTask;
     }

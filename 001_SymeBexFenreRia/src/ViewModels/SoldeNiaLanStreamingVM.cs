@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight.CommandWpf;
+using SoldeNia.Core.Desktop.Services;
 using SoldeNia.WPF.Infrastructure.Communication;
 using SymeBex.FenreRia.Interfaces;
 using System;
@@ -21,7 +22,7 @@ public class SoldeNiaLanStreamingVM
     private RelayCommand copyCmd;
     private IPAddress selectedAddress;
 
-    public SoldeNiaLanStreamingVM(IEnumerable<IPreviewInput> inputs, IStreamer streamer, string vAddress, ISettingsService settings, string id)
+    public SoldeNiaLanStreamingVM(IEnumerable<IPreviewInput> inputs, ISoldeNiaStream streamer, string vAddress, SettingsService settings, string id)
     {
         // Only IPv4 addresses of this host are offered, so the copied link uses an IPv4 address.
         this.IPAddresses = new ObservableCollection<IPAddress>(Dns.GetHostEntry(Dns.GetHostName()).AddressList.Where((IPAddress ip) => ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork));
@@ -53,6 +54,11 @@ public class SoldeNiaLanStreamingVM
         get
         {
             return this.selectedAddress;
+        }
+
+        set
+        {
+            this.selectedAddress = value;
         }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the MediaLooks MPlatform SDK (COM library MPLATFORMLib): a grabbed frame, MFrame.
-// Nothing is decoded, so a frame is blank in its object's format; saved to a file, it is written there
-// as an uncompressed BMP image of that size.
+// Nothing is decoded, so a frame is blank in its object's format: its pixels are zero bytes in rows of
+// 32-bit pixels; saved to a file, it is written there as an uncompressed BMP image of that size.
+
+using System.Runtime.InteropServices;
 
 namespace MPLATFORMLib;
 
@@ -8,6 +10,7 @@ public class MFrame
 {
     private readonly M_VID_PROPS format;
     private bool released;
+    private GCHandle pixels;
 
     internal MFrame(M_VID_PROPS format) => this.format = format;
 
@@ -34,5 +37,31 @@ public class MFrame
         writer.Write(new byte[stride * height]);
     }
 
-    public void FrameRelease() => released = true;
+    public void FrameVideoGetProps(out M_VID_PROPS props)
+    {
+        props = format;
+        props.nRowBytes = Math.Max(format.nWidth, 0) * 4;
+    }
+
+    /// <summary>Hands out the frame's pixels, which stay in place until the frame is released.</summary>
+    public void FrameVideoGetBytes(out int cbSize, out long pbVideo)
+    {
+        ObjectDisposedException.ThrowIf(released, this);
+        FrameVideoGetProps(out var props);
+        cbSize = props.nRowBytes * Math.Max(props.nHeight, 0);
+        if (!pixels.IsAllocated)
+        {
+            pixels = GCHandle.Alloc(new byte[cbSize], GCHandleType.Pinned);
+        }
+        pbVideo = pixels.AddrOfPinnedObject();
+    }
+
+    public void FrameRelease()
+    {
+        released = true;
+        if (pixels.IsAllocated)
+        {
+            pixels.Free();
+        }
+    }
 }

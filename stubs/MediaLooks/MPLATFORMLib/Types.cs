@@ -49,4 +49,5 @@ public struct M_VID_PROPS
 {
     public int nWidth;
     public int nHeight;
+    public int nRowBytes;
 }
