@@ -28,7 +28,6 @@ namespace SymeBex.FenreRia.Services
         private readonly IDispatcher dispatcher;
         private CancellationTokenSource enhancing;
         private BitmapSource enhancedImage;
-        private bool isEnhancing;
 
         public ImageEnhancementService(SoldeNiaImage image, IDispatcher dispatcher)
         {
@@ -45,12 +44,6 @@ namespace SymeBex.FenreRia.Services
             private set => Set(ref enhancedImage, value);
         }
 
-        public bool IsEnhancing
-        {
-            get => isEnhancing;
-            private set => Set(ref isEnhancing, value);
-        }
-
         /// <summary>
         /// Starts enhancing the preview's frames; a second call while it runs does nothing.
         /// </summary>
@@ -62,7 +55,6 @@ namespace SymeBex.FenreRia.Services
             }
 
             enhancing = new CancellationTokenSource();
-            IsEnhancing = true;
             _ = EnhanceAsync(enhancing.Token);
         }
 
@@ -73,7 +65,6 @@ namespace SymeBex.FenreRia.Services
         {
             enhancing?.Cancel();
             enhancing = null;
-            IsEnhancing = false;
             EnhancedImage = null;
         }
 
