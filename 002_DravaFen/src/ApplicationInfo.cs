@@ -1,4 +1,3 @@
-using SoldeNia.Core.Desktop.Versioning;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Unsorted;
 using System;

@@ -1,10 +1,5 @@
 using Microsoft.AspNetCore.SignalR.Client;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.EventAggregator;
-using SoldeNia.XPlatform.Interop.MLProxy;
-using DravaFen.Messages;
-using DravaFen.Services.API.Messages;
-using DravaFen.Utilities.Helpers;
 using System.Windows.Controls;
 
 namespace DravaFen.Controls

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using SoldeNia.WPF.Shared.Presentation.SubCUI;
 
 namespace DravaFen.Controls
 {

@@ -1,5 +1,4 @@
 using DravaFen.Services;
-using DravaFen.Utilities.Helpers;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using DravaFen.Windows.CaptureMedia;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,7 +1,5 @@
 using DravaFen.Services;
-using DravaFen.Utilities.Helpers;
 using DravaFen.ViewModels;
-using DravaFen.Windows;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,4 @@
-using DravaFen.Features.Cloud.Includes;
 using DravaFen.ViewModels;
-using DravaFen.Utilities.Media;
-using DravaFen.Features.DRM;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SymeBex.FenreRia.Interfaces;
 

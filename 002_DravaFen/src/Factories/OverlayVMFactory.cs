@@ -1,7 +1,3 @@
-using SoldeNia.Mpeg.Common.Models;
-using SoldeNia.Mpeg.Common.Services;
-using DravaFen.DataStore;
-using DravaFen.Features.Streaming;
 using DravaFen.ViewModels;
 using DravaFen.Services;
 using DravaFen.Features.Recording;

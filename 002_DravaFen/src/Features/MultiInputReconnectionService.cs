@@ -6,6 +6,7 @@ using DravaFen.Features.Reconnection;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows.Threading;
 
 namespace DravaFen.Features

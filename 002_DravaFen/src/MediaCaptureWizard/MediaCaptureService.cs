@@ -64,7 +64,7 @@ namespace DravaFen.MediaCaptureWizard
         [JsonIgnore] public BlackboxService? BlackboxService { get; set; }
         [JsonIgnore] public string? LatestPictureFile => latestPictureFile;
         [JsonIgnore] public RayfinControlVM? RayfinControlVM { get; private set; }
-        [PrimaryKey] public int Id { get => id; }
+        [PrimaryKey] public int Id { get => id; set => id = value; }
         /// <summary>
         /// Not ignored, so the path source is written with the saved media capture settings.
         /// </summary>

@@ -9,5 +9,9 @@ namespace DravaFen.Models
     /// </summary>
     public class ForeverRetryPolicy : IRetryPolicy
     {
+        public TimeSpan? NextRetryDelay(RetryContext retryContext)
+        {
+            throw new NotImplementedException("gap: issue 11");
+        }
     }
 }

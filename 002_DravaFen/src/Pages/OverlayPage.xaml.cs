@@ -4,12 +4,8 @@ namespace DravaFen.Pages {
     using SoldeNia.Standard.Models;
     using DravaFen.ViewModels;
     using DravaFen.Views;
-    using DravaFen.Features.Alerts.Requests;
-    using SoldeNia.WPF.Shared.ClosingToken;
     using SoldeNia.WPF.Shared.Unsorted;
     using System.Windows.Media.Converters;
-    using SoldeNia.WPF.Shared.Message;
-    using DravaFen.Features.WorkScheduling;
     using SymeBex.FenreRia.ViewModels;
 
     /// <summary>

@@ -1,19 +1,13 @@
 namespace DravaFen.Pages
 {
 	using System.Windows.Controls;
-	using DravaFen.Models.Enum;
 	using DravaFen.Services;
 	using System.Windows;
-	using Unosquare.FFME;
 	using SoldeNia.WPF.Infrastructure.Settings;
 	using DravaFen.ViewModels;
 	using SymeBex.FenreRia.ViewModels;
-	using DravaFen.Pages.Abstractions;
-	using DravaFen.Features.Alerts.Requests;
 	using SoldeNia.WPF.Infrastructure.Logging;
-	using SoldeNia.WPF.Shared.Dispatch.Extensions;
 	using Microsoft.Extensions.DependencyInjection;
-	using SoldeNia.WPF.Shared.Message;
 
 	/// <summary>
 	/// Interaction logic for PriorityMode.xaml

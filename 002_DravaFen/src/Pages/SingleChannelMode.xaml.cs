@@ -1,17 +1,12 @@
 namespace DravaFen.Pages
 {
 	using System.Windows.Controls;
-	using DravaFen.Models.Enum;
 	using DravaFen.Services;
 	using System.Windows;
 	using SoldeNia.WPF.Infrastructure.Settings;
 	using DravaFen.ViewModels;
 	using SymeBex.FenreRia.ViewModels;
-	using DravaFen.Pages.Abstractions;
-	using DravaFen.Features.Alerts.Requests;
 	using SoldeNia.WPF.Infrastructure.Logging;
-	using SoldeNia.WPF.Shared.Dispatch.Extensions;
-	using SoldeNia.WPF.Shared.Message;
 	using Microsoft.Extensions.DependencyInjection;
 
 	/// <summary>

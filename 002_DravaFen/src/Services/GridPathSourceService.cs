@@ -1,5 +1,4 @@
 using DravaFen.Features.Stills;
-using DravaFen.Migrations;
 using System;
 using System.IO;
 using System.Runtime;

@@ -3,7 +3,6 @@ using SoldeNia.WPF.Features.DataDefinition;
 using SoldeNia.WPF.Shared.Projects;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Unsorted;
-using SymeBex.RouterDrivers.RouterDriverTypes;
 using System;
 
 namespace DravaFen.Services

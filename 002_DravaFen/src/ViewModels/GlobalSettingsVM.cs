@@ -3,7 +3,6 @@ namespace DravaFen.ViewModels {
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.CommandWpf;
     using SoldeNia.WPF.Infrastructure.Settings;
-    using DravaFen.Communication.Abstractions;
     using DravaFen.Services;
     using System.Text.Json.Serialization;
     using SoldeNia.WPF.Shared.Abstractions;
@@ -12,16 +11,11 @@ namespace DravaFen.ViewModels {
     using SoldeNia.WPF.Shared.Dispatch;
     using System.Collections.Generic;
     using SymeBex.FenreRia.ViewModels;
-    using SymeBex.DVR.Features.Recording;
     using DravaFen.Features.Recording;
-    using DravaFen.Features.Recording.Registry;
-    using DravaFen.Features.Theming;
     using SymeBex.DVR.Features.Encoding;
     using System.Reflection;
     using SoldeNia.WPF.Features.DataDefinition;
     using SoldeNia.Core.Features.Identity;
-    using DravaFen.Settings;
-    using SoldeNia.WPF.Application;
     using SoldeNia.WPF.Shared.Unsorted;
 
     /// <summary>

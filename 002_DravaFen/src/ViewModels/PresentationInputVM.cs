@@ -18,7 +18,6 @@ namespace DravaFen.ViewModels {
     using SymeBex.FenreRia.ViewModels;
     using SoldeNia.WPF.Infrastructure.Logging;
     using SoldeNia.WPF.Infrastructure.Settings;
-    using SoldeNia.Standard.Radio;
     using System.Text.Json.Serialization;
     using Microsoft.Extensions.DependencyInjection;
     using SoldeNia.Core.Features.Client;

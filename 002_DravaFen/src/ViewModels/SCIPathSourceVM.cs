@@ -13,7 +13,6 @@ namespace DravaFen.ViewModels {
     using DravaFen.Services;
     using System.IO;
     using System.Windows;
-    using DravaFen.Message.ItemSource;
     using System.Text.Json.Serialization;
     using System.Reflection;
     using SoldeNia.WPF.Shared.Dialogs;

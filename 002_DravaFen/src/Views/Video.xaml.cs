@@ -2,18 +2,13 @@ namespace DravaFen.Views {
     using System;
     using System.Linq;
     using Microsoft.AspNetCore.SignalR.Client;
-    using SoldeNia.WPF.Shared.Dispatch.Extensions;
     using SymeBex.DVR.Services;
     using SymeBex.FenreRia.ViewModels;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Threading;
-    using Membership;
     using DravaFen.Services;
-    using SymeBex.FenreRia.Enum;
-    using SymeBex.FenreRia.Helpers;
     using SoldeNia.WPF.Shared.Dispatch;
-    using DravaFen.API.HostedServices;
     using Microsoft.Extensions.DependencyInjection;
     using System.Windows.Media.Effects;
 

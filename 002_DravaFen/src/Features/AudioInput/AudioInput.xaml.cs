@@ -1,13 +1,8 @@
 using MPLATFORMLib;
-using SoldeNia.WPF.Infrastructure.Helpers;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.AudioInput;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Gear;
-using SoldeNia.WPF.Shared.Media;
-using SoldeNia.WPF.Shared.WindowManager;
-using DravaFen.DataStore;
 using DravaFen.Features.Recording;
 using DravaFen.Services;
 using SymeBex.FenreRia.Models;

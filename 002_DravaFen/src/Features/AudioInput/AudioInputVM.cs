@@ -1,16 +1,10 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using SoldeNia.Mpeg.Common.Services;
-using SoldeNia.WPF.Infrastructure.Services;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.AudioInput;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Gear;
-using SoldeNia.WPF.Shared.Media;
 using SoldeNia.WPF.Shared.Unsorted;
-using SoldeNia.WPF.Shared.WindowManager;
-using DravaFen.DataStore;
 using DravaFen.Features.Recording;
 using DravaFen.Services;
 using SymeBex.FenreRia.Models;

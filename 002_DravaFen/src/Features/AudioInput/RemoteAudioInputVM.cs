@@ -1,10 +1,7 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using MPLATFORMLib;
-using SoldeNia.WPF.Shared.Gear;
-using DravaFen.Features.DVR;
 using DravaFen.Features.Recording;
-using DravaFen.StreamingLive;
 using DravaFen.ViewModels;
 using SymeBex.FenreRia.Models;
 

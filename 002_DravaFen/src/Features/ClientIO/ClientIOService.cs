@@ -6,7 +6,6 @@ using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
-using DravaFen.Api;
 using DravaFen.Features.Cloud;
 using DravaFen.Features.Edge;
 using DravaFen.Features.Output;

@@ -4,7 +4,6 @@ using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dialogs;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using SoldeNia.WPF.Shared.FileSystems;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.Features.ClientIO;
 using DravaFen.Features.DataSync;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using DravaFen.Features.Presentations;
 using DravaFen.Features.Rayfin;
 
 namespace DravaFen.Features.Data

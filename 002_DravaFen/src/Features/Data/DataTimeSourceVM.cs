@@ -84,5 +84,10 @@ namespace DravaFen.Features.Data
                 });
             }
         }
+
+        public void PrepareToSave()
+        {
+            throw new NotImplementedException("gap: issue 11");
+        }
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.SignalR.Client;
 using SoldeNia.WPF.Infrastructure.Communication;
-using DravaFen.Features.Presentations;
 using DravaFen.ViewModels;
 using System;
 using System.Reflection;

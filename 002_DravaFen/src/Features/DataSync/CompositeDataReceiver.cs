@@ -1,5 +1,4 @@
 using SoldeNia.WPF.Infrastructure.Communication;
-using DravaFen.Features.Presentations;
 using System;
 using System.Reflection;
 

@@ -1,4 +1,3 @@
-using SoldeNia.WPF.Features.Diagnostics.ViewModels;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using System.Windows;

@@ -23,6 +23,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using GalaSoft.MvvmLight.CommandWpf;
 using SymeBex.FenreRia.Interfaces;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.EthernetInput;
 

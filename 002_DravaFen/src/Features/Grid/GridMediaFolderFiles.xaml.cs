@@ -1,4 +1,3 @@
-using SoldeNia.WPF.Shared.Dispatch.WPF;
 using SoldeNia.WPF.Shared.Dispatch;
 using SymeBex.DVR;
 

@@ -10,8 +10,6 @@ using SoldeNia.WPF.Shared.Toasts;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.Features.Rayfin;
 using DravaFen.Services;
-using SymeBex.DVR.Overlay;
-using SymeBex.DVR.Paths;
 using SymeBex.FenreRia.Services;
 using SymeBex.SubCUI;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.Features.Recording;
-using SymeBex.SubCUI.Shell;
 using System;
 using System.IO;
 using System.Text.Json.Serialization;

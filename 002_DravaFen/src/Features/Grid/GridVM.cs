@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using SoldeNia.WPF.Shared.Dispatch;
-using DravaFen.Features.VisualOptions;
 using SymeBex.SubCUI.Controls;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -1,6 +1,4 @@
-using SoldeNia.WPF.Infrastructure.Formats;
 using SoldeNia.WPF.Infrastructure.Settings;
-using DravaFen.Shared.Telemetry;
 using System.Windows.Controls;
 
 namespace DravaFen.Features.Grid

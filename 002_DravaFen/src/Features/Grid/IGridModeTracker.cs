@@ -1,4 +1,3 @@
-using SoldeNia.WPF.Infrastructure.Telemetry;
 using DravaFen.Features.Grid;
 using DravaFen.ViewModels;
 

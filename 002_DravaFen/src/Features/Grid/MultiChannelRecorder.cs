@@ -2,7 +2,6 @@ using SoldeNia.WPF.Features.Recording;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.Features.Recording;
 using SymeBex.FenreRia.ViewModels;
-using SymeBex.DVR.Overlay;
 using SymeBex.FenreRia.Services;
 using SymeBex;
 using System;

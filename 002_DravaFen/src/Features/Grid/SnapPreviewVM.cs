@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Shared.Unsorted;
 using SymeBex.FenreRia.ViewModels;
 using SymeBex.SubCUI.Controls;
 using System;

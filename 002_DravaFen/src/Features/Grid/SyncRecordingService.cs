@@ -1,19 +1,16 @@
 using Microsoft.Win32;
-using SoldeNia.Core.Logging;
 using SoldeNia.WPF.Features.Eventing.Interfaces;
 using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Features.Recording;
-using SoldeNia.WPF.Shared.Time;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Toasts;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
-using DravaFen.Features.Timeline.IO;
 using SoldeNia.WPF.Shared.Projects;
-using SymeBex.FileIO;
 using System;
 using System.IO;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.Grid;
 

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using Microsoft.AspNetCore.SignalR.Client;
-using DravaFen.Features.HubEvents;
 using SymeBex.FenreRia.Interfaces;
 using System;
 

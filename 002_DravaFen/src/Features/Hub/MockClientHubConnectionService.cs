@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using DravaFen.Features.HubEvents;
 using SymeBex.FenreRia.Interfaces;
 using System;
 

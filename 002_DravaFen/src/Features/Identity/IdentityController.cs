@@ -3,7 +3,6 @@ using EmbedIO.Routing;
 using EmbedIO.WebApi;
 using GalaSoft.MvvmLight.Command;
 using DravaFen.API;
-using DravaFen.API.Abstractions;
 using DravaFen.Features.Recording;
 using DravaFen.Services;
 using SymeBex.FenreRia.ViewModels;

@@ -1,4 +1,3 @@
-using SoldeNia.WPF.Shared.Dispatch.WPF;
 using SoldeNia.WPF.Shared.Dispatch;
 using DravaFen.Features.EthernetInput;
 using SymeBex.FenreRia.Interfaces;

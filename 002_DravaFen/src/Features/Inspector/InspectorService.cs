@@ -1,10 +1,8 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using SoldeNia.Core.Extensions;
 using SoldeNia.WPF.Features.DataDefinition;
 using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Services;
 using DravaFen.Features.Grid;
 using DravaFen.Services;
 using DravaFen.ViewModels;

@@ -1,6 +1,4 @@
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Dispatch.WPF;
-using DravaFen.API.Events;
 using DravaFen.API.Interfaces;
 using DravaFen.Features.Channels;
 using DravaFen.Features.Output;

@@ -1,5 +1,4 @@
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Dispatch.WPF;
 using DravaFen.API.Interfaces;
 using SymeBex.FenreRia.ViewModels;
 using SymeBex.FenreRia.Services;

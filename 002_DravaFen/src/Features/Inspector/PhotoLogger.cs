@@ -1,6 +1,5 @@
 using SoldeNia.WPF.Infrastructure.Logging;
 using SoldeNia.WPF.Shared.TimeSource;
-using DravaFen.Extensions;
 using DravaFen.Features.Grid;
 using DravaFen.Services;
 using DravaFen.ViewModels;

@@ -1,5 +1,4 @@
 using MLCHARGENLib;
-using SoldeNia.Core.Extensions;
 using DravaFen.API.Interfaces;
 using SymeBex.FenreRia.ViewModels;
 

@@ -1,6 +1,5 @@
 using EmbedIO;
 using EmbedIO.WebApi;
-using DravaFen.Features.Performance;
 using DravaFen.Features.Recording;
 
 namespace DravaFen.Features.LocalAPI

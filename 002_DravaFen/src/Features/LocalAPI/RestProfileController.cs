@@ -1,7 +1,6 @@
 using EmbedIO;
 using EmbedIO.WebApi;
 using SoldeNia.Core.Features.Client;
-using SoldeNia.Core.Features.ClientIO;
 using SoldeNia.WPF.Infrastructure.Settings;
 using DravaFen.Features.Clients;
 using DravaFen.Features.ClientIO;

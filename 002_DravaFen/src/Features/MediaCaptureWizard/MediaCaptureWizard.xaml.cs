@@ -1,5 +1,4 @@
 using SoldeNia.Core.Desktop.Services;
-using SoldeNia.WPF.ViewModels;
 using DravaFen.Features.Recording;
 using DravaFen.Services;
 using SymeBex.DVR.ViewModels;

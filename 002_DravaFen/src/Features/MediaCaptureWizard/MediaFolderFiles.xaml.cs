@@ -1,4 +1,3 @@
-using SymeBex.DVR.Helpers;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using MLCHARGENLib;
-using SoldeNia.Core.Extensions;
 using SymeBex.FenreRia.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.SignalR.Client;
-using DravaFen.Features.SignalR;
 using System.Collections.Concurrent;
 
 namespace DravaFen.Features.Output

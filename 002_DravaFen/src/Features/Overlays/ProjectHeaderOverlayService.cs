@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using MLCHARGENLib;
-using SoldeNia.WPF.Infrastructure.Overlays;
 using SymeBex.Overlay.ViewModels;
 using System.Windows.Input;
 

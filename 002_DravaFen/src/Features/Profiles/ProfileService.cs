@@ -3,7 +3,6 @@ using MLPROXYLib;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Services;
 using DravaFen.Features.Clients;
 using DravaFen.Features.ClientIO;
 using SymeBex.FenreRia.Services;

@@ -1,6 +1,5 @@
 using SoldeNia.WPF.Shared.Projects;
 using SoldeNia.WPF.Shared.TimeSource;
-using DravaFen.Extensions;
 using DravaFen.ViewModels;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using SoldeNia.WPF.Shared.Events;
 using SoldeNia.WPF.Shared.Projects;
 using SoldeNia.WPF.Shared.TimeSource;
 using DravaFen.ViewModels;

@@ -7,11 +7,7 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Windows.Interop;
 using SoldeNia.WPF.Infrastructure.Communication;
-using SoldeNia.WPF.Infrastructure.Communication.Commands;
-using SoldeNia.WPF.Infrastructure.Data;
-using SoldeNia.WPF.Infrastructure.Events;
 using SoldeNia.WPF.Infrastructure.Logging;
-using SoldeNia.WPF.Infrastructure.Projects;
 using SoldeNia.WPF.Shared.Projects;
 using SoldeNia.WPF.Shared.Toasts;
 
@@ -36,5 +32,15 @@ namespace DravaFen.Features.Projects
         private RelayCommand openDialogCmd;
 
         public RelayCommand OpenDialogCmd { get; }
+
+        public void Dispose()
+        {
+            throw new NotImplementedException("gap: issue 17");
+        }
+
+        public ValueTask DisposeAsync()
+        {
+            throw new NotImplementedException("gap: issue 17");
+        }
     }
 }

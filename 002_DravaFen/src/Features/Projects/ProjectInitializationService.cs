@@ -1,5 +1,4 @@
 using SoldeNia.Core.Interfaces;
-using SoldeNia.Standard.Utils.ExtensionMethods;
 using SoldeNia.WPF.Features.DataDefinition;
 using SoldeNia.WPF.Features.Eventing.Interfaces;
 using SoldeNia.WPF.Features.Eventing.ViewModels;

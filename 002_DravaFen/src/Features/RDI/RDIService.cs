@@ -1,7 +1,6 @@
 using DravaFen.API.Interfaces;
 using DravaFen.Features.Rayfin;
 using DravaFen.Features.Stills;
-using DravaFen.Properties;
 using DravaFen.ViewModels;
 using System;
 using System.Collections.Generic;

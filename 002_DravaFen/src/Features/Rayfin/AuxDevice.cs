@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using DravaFen.API.Enums;
 using DravaFen.API.Interfaces;
 using System.Net.Sockets;
 using System.Text.Json;

@@ -9,4 +9,13 @@ namespace DravaFen.Features.Rayfin;
 /// </summary>
 public partial class AuxDeviceToFriendlyNameConverter : IValueConverter
 {
+    public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+        throw new NotImplementedException("gap: issue 13");
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+    {
+        throw new NotImplementedException();
+    }
 }

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using DravaFen.API.Enums;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;

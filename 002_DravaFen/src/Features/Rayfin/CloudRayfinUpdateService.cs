@@ -1,8 +1,4 @@
-using Microsoft.Identity.Client;
-using Microsoft.Identity.Client.Extensions.Msal;
 using DravaFen.API.Interfaces;
-using DravaFen.Features.Network.Graph;
-using DravaFen.Properties;
 using System.Diagnostics.Eventing.Reader;
 using System.Net.Http;
 using System.Runtime.CompilerServices;

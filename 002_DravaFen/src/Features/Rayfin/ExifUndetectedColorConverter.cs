@@ -17,4 +17,9 @@ public partial class ExifUndetectedColorConverter : IValueConverter
   {
     throw new NotImplementedException();
   }
+
+  public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+  {
+      throw new NotImplementedException("gap: issue 13");
+  }
 }

@@ -18,4 +18,9 @@ public partial class GridColumnConverter : IValueConverter
   {
     throw new NotImplementedException();
   }
+
+  public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+  {
+      throw new NotImplementedException("gap: issue 13");
+  }
 }

@@ -17,4 +17,9 @@ public partial class GridRowConverter : IValueConverter
   {
     throw new System.NotImplementedException();
   }
+
+  public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+  {
+      throw new NotImplementedException("gap: issue 13");
+  }
 }

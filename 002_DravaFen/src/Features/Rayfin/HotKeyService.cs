@@ -1,8 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using DravaFen.Features.Stills;
-using DravaFen.Helper;
-using DravaFen.Properties;
 using System.Linq.Expressions;
 using System.Windows.Input;
 

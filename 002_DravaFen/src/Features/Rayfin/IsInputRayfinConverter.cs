@@ -15,4 +15,9 @@ internal partial class IsInputRayfinConverter : System.Windows.Data.IValueConver
   {
     throw new System.NotImplementedException();
   }
+
+  public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+  {
+      throw new NotImplementedException("gap: issue 13");
+  }
 }

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using DravaFen.Helper;
 
 namespace DravaFen.Features.Rayfin;
 

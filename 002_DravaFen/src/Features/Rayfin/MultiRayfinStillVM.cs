@@ -1,28 +1,21 @@
-using SoldeNia.Extensions.Keyboard.Abstractions;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Dispatch;
-using DravaFen.Features.Configuration;
 using DravaFen.MediaCaptureWizard;
 using DravaFen.API.Interfaces;
-using DravaFen.Extensions;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using DravaFen.Features.Grid;
 using DravaFen.Features.RDI;
 using DravaFen.Features.Stills;
-using DravaFen.Interfaces;
 using DravaFen.Services;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using SoldeNia.WPF.Infrastructure.Overlay;
 using GalaSoft.MvvmLight.Messaging;
 using SoldeNia.WPF.Infrastructure.Settings;
 using CommunityToolkit.Mvvm.Messaging;
-using SoldeNia.Live.Core.DeepZoomExtensions;
-using SoldeNia.Nexus.Core;
 
 namespace DravaFen.Features.Rayfin;
 

@@ -4,18 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using SoldeNia.WPF.Infrastructure.Ui;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Extensions;
-using SoldeNia.WPF.Shared.Helpers;
-using SoldeNia.WPF.Shared.Interfaces;
-using DravaFen.Features.Configuration;
-using DravaFen.Interfaces;
 using DravaFen.Services;
-using DravaFen.Writers.Wizard;
 using System.Web;
-using SoldeNia.Extensions.JsonHandlers;
 
 namespace DravaFen.Features.Rayfin;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DravaFen.Features.Stills;
-using DravaFen.Interfaces;
 using GalaSoft.MvvmLight.CommandWpf;
 
 namespace DravaFen.Features.Rayfin;

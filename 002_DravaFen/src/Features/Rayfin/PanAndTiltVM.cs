@@ -1,8 +1,5 @@
-using SoldeNia.Extensions.Keyboard.Abstractions;
 using SoldeNia.WPF.Shared.Dispatch;
-using DravaFen.Features.Configuration;
 using DravaFen.Features.Stills;
-using DravaFen.Interfaces;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using DravaFen.Services;
@@ -12,11 +9,10 @@ using System.Windows;
 using System.Windows.Controls;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
-using SoldeNia.WPF.Shared.Helpers;
 using SoldeNia.WPF.Shared.Unsorted;
 using System.Text.Json.Serialization;
 using System.Timers;
-using SoldeNia.Extensions.JsonHandlers;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.Rayfin;
 

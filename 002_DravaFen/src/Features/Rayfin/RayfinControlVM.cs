@@ -5,8 +5,6 @@ using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Notifications;
-using SoldeNia.WPF.Shared.Security;
 using SoldeNia.WPF.Shared.Unsorted;
 using System;
 using System.Collections.Generic;

@@ -34,5 +34,10 @@ namespace DravaFen.Features.Rayfin
         {
 
         }
+
+        public void Dispose()
+        {
+            throw new NotImplementedException("gap: issue 13");
+        }
     }
 }

@@ -3,6 +3,7 @@ using SymeBex.Extras;
 using System;
 using System.Collections.Generic;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.Rayfin
 {

@@ -1,5 +1,4 @@
 using SoldeNia.WPF.Infrastructure.Settings;
-using SoldeNia.WPF.Shared.Stage;
 using SoldeNia.WPF.Shared.Unsorted;
 using System;
 

@@ -125,5 +125,7 @@ namespace DravaFen.Features.Rayfin
         {
             StillDirectory = e;
         }
+
+        public partial string this[string columnName] => throw new NotImplementedException("gap: issue 19");
     }
 }

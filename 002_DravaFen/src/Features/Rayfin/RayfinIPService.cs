@@ -1,5 +1,4 @@
 using SoldeNia.WPF.Infrastructure.Settings;
-using DravaFen.Utilities;
 
 
 namespace DravaFen.Features.Rayfin

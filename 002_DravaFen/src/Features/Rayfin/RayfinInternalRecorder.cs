@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.Rayfin
 {

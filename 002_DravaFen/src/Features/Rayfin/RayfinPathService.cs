@@ -1,7 +1,5 @@
 namespace DravaFen.Features.Rayfin;
 
-using global::DravaFen.API.Services;
-
 /// <summary>
 /// Relies on a RayfinFileService that is assigned once.
 /// </summary>

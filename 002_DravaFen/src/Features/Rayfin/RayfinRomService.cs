@@ -4,7 +4,6 @@ using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Infrastructure.Versioning;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Notifications;
 using DravaFen.Services;
 using System;
 using System.Collections.Generic;

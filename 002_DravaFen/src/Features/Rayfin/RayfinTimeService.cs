@@ -1,11 +1,11 @@
 using SoldeNia.WPF.Infrastructure.Communication;
-using SoldeNia.WPF.Infrastructure.Events;
 using SymeBex.Attributes;
 using SymeBex.Converters;
 using SymeBex.Enums;
 using System;
 using System.Net.Http;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.Rayfin
 {

@@ -1,17 +1,13 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.AspNetCore.SignalR.Client;
-using SoldeNia.WPF.Infrastructure.Communication.Commands;
 using SoldeNia.WPF.Infrastructure.Versioning;
-using SoldeNia.WPF.Infrastructure.Versioning.Data;
 using SoldeNia.WPF.Shared.Dialogs;
-using DravaFen.API.Enums;
 using DravaFen.API.Interfaces;
 using DravaFen.Features.Input;
 using SymeBex.Converters;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.ViewModels;
-using SymeBex.Versioning;
 
 namespace DravaFen.Features.Rayfin
 {

@@ -1,7 +1,5 @@
 using DravaFen.Services;
-using SymeBex.RouterDrivers;
 using SymeBex.FenreRia;
-using SymeBex.FenreRia.Formatters;
 using System.Windows;
 using System.Windows.Controls;
 using SoldeNia.WPF.Shared.Projects;

@@ -1,17 +1,11 @@
-using SoldeNia.Core.Constants;
-using SoldeNia.Core.Exceptions;
-using SoldeNia.Core.I18n;
-using SoldeNia.Core.Messages;
 using SoldeNia.Core.Models;
 using SoldeNia.WPF.Features.Recording;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Extensions;
-using SoldeNia.WPF.Shared.Settings;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.API.Interfaces;
 using SymeBex.DVR.Features.Encoding;
-using SymeBex.DVR.Features.Encoding.Settings;
 using SymeBex.FenreRia.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using DravaFen.Stills.Microservices;
 using System;
 using System.Reflection.Metadata;
 

@@ -14,5 +14,10 @@ namespace DravaFen.Features.Stills
         {
             throw new NotImplementedException();
         }
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException("gap: issue 14");
+        }
     }
 }

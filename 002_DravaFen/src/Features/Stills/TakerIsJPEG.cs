@@ -4,7 +4,6 @@ using DravaFen.Services;
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using DravaFen.Features.FramegrabCheckerSlate;
 
 namespace DravaFen.Features.Stills
 {
@@ -16,6 +15,11 @@ namespace DravaFen.Features.Stills
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             throw new NotImplementedException();
+        }
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException("gap: issue 14");
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Windows;
 using DravaFen;
-using DravaFen.Video;
 using EmbedIO.WebApi;
 using EmbedIO;
 using DravaFen.Features.Stills;

@@ -1,12 +1,8 @@
-using DravaFen.FunctionalityLayers;
-using SymeBex.DVR.Rayfin.RestClient;
 using System.Windows;
 using DravaFen;
-using DravaFen.Video;
 using EmbedIO.WebApi;
 using EmbedIO;
 using DravaFen.Features.Stills;
-using SoldeNia.WPF.Features.ContextMenus;
 
 namespace DravaFen.Services.Rayfin
 {

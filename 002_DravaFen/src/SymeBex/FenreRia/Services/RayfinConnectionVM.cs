@@ -11,9 +11,6 @@ using SoldeNia.WPF.Shared.Dispatch;
 
 using DravaFen.Features.Rayfin;
 
-using SymeBex.FenreRia.Device;
-using SymeBex.FenreRia.Model;
-using SymeBex.FenreRia.Properties;
 
 namespace SymeBex.FenreRia.Services;
 

@@ -1,0 +1,5 @@
+namespace DravaFen.API.Interfaces;
+
+public interface IAsyncPictureSaver
+{
+}

@@ -1,0 +1,5 @@
+namespace DravaFen.Features.Nexus;
+
+public class Layout
+{
+}

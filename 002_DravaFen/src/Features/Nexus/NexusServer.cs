@@ -1,0 +1,8 @@
+namespace DravaFen.Features.Nexus;
+
+public class NexusServer
+{
+    public class OverlayField
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.Core.Desktop.Services;
+
+public class TransitionerService
+{
+}

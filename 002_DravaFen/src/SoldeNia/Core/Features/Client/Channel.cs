@@ -1,0 +1,5 @@
+namespace SoldeNia.Core.Features.Client;
+
+public class Channel
+{
+}

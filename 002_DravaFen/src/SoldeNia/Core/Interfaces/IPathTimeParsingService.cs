@@ -1,0 +1,5 @@
+namespace SoldeNia.Core.Interfaces;
+
+public interface IPathTimeParsingService
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Features.DataDefinition;
+
+public interface IDataDefinitionProvider
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Features.DataLogging;
+
+public class DataLoggingService
+{
+}

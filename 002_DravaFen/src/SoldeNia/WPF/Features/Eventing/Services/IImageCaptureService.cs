@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Features.Eventing.Services;
+
+public interface IImageCaptureService
+{
+}

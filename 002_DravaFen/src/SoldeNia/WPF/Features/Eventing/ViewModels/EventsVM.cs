@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Features.Eventing.ViewModels;
+
+public class EventsVM
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Features.Recording;
+
+public enum RecordingStates
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Infrastructure.Communication;
+
+public interface ISenderReceiver<T>
+{
+}

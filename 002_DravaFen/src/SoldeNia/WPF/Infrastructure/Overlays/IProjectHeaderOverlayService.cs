@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Infrastructure.Overlays;
+
+public interface IProjectHeaderOverlayService
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Infrastructure.Versioning;
+
+public class SoldeNiaVersion
+{
+}

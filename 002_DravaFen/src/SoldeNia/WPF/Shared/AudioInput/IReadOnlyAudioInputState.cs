@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.AudioInput;
+
+public interface IReadOnlyAudioInputState
+{
+}

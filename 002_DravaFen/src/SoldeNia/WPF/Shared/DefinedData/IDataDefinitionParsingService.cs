@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.DefinedData;
+
+public interface IDataDefinitionParsingService
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.Dialogs;
+
+public class ForegroundWindowService
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.Dispatch;
+
+public interface IAppStateService
+{
+}

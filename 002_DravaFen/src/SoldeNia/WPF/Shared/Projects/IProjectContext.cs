@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.Projects;
+
+public interface IProjectContext
+{
+}

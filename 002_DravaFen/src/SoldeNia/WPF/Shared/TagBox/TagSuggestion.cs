@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.TagBox;
+
+public class TagSuggestion
+{
+}

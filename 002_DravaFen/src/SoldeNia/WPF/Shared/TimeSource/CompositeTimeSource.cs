@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.TimeSource;
+
+public class CompositeTimeSource
+{
+}

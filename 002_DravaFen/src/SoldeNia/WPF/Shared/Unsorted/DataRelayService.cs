@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.Unsorted;
+
+public class DataRelayService
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.Converters;
+
+public class StringToDateTime
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.DVR.Features.Encoding;
+
+public class SoldeNiaWriter
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.DVR.Services;
+
+public class RecordingStatsService
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.DVR.ViewModels;
+
+public class BlackboxService
+{
+}

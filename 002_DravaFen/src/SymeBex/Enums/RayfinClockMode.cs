@@ -1,0 +1,5 @@
+namespace SymeBex.Enums;
+
+public enum RayfinClockMode
+{
+}

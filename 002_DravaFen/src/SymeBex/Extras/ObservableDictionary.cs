@@ -1,0 +1,5 @@
+namespace SymeBex.Extras;
+
+public class ObservableDictionary<TKey, TValue>
+{
+}

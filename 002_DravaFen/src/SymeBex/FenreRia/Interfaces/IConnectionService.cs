@@ -1,0 +1,5 @@
+namespace SymeBex.FenreRia.Interfaces;
+
+public interface IConnectionService
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.FenreRia.Models;
+
+public class FenreRiaSource
+{
+}

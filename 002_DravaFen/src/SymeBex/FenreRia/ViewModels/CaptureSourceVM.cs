@@ -1,0 +1,5 @@
+namespace SymeBex.FenreRia.ViewModels;
+
+public class CaptureSourceVM
+{
+}

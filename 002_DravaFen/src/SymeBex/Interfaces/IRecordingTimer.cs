@@ -1,0 +1,5 @@
+namespace SymeBex.Interfaces;
+
+public interface IRecordingTimer
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.Overlay.ViewModels;
+
+public class SoldeNiaOverlayVM
+{
+}

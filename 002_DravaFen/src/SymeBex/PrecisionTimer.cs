@@ -1,0 +1,5 @@
+namespace SymeBex;
+
+public class PrecisionTimer
+{
+}

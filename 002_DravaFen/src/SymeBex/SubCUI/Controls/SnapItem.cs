@@ -1,0 +1,5 @@
+namespace SymeBex.SubCUI.Controls;
+
+public class SnapItem
+{
+}

@@ -1,0 +1,6 @@
+// Stand-in for ExifLibrary (ExifLibNet), which no registry serves: the EXIF tags.
+namespace ExifLibrary;
+
+public enum ExifTag
+{
+}
