@@ -1,6 +1,4 @@
 using SoldeNia.WPF.Shared.Abstractions;
-using SoldeNia.XPlatform.Interop.MLProxy;
-using DravaFen.Features.Streaming;
 using DravaFen.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

@@ -41,5 +41,10 @@ namespace DravaFen.Services
         {
             StartInputs();
         }
+
+        private void StartInputs()
+        {
+            throw new NotImplementedException("gap: issue 12");
+        }
     }
 }

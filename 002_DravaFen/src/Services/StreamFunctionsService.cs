@@ -4,7 +4,6 @@ using System;
 using DravaFen.Services.Rayfin;
 using DravaFen.Features.StreamDeck;
 using EmbedIO;
-using SoldeNia.WPF.Features.ContextMenus;
 
 namespace DravaFen.Services
 {

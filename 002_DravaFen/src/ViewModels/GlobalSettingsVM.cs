@@ -209,5 +209,10 @@ namespace DravaFen.ViewModels {
         /// Indicates that there should be a visual indicator that a stream is needed.
         /// </summary>
         public bool ShowMustStreamMessage => this.showMustStreamMessage;
+
+        private void SetIsGridLayout(bool value)
+        {
+            throw new NotImplementedException("gap: issue 9");
+        }
     }
 }

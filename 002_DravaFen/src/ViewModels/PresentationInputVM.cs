@@ -254,5 +254,16 @@ namespace DravaFen.ViewModels {
         /// </summary>
         [JsonIgnore]
         public RelayCommand StartCmd { get; }
+
+        public PresentationInputVM(PresentationSourcesService presentationService)
+        {
+            this.presentationService = presentationService;
+        }
+
+        public IStreamInput Input { get => this.input; set => this.input = value; }
+
+        public bool IsSended { get; set; }
+
+        public event EventHandler UserStopped;
     }
 }

@@ -4,6 +4,7 @@ namespace DravaFen.Views {
     using Microsoft.AspNetCore.SignalR.Client;
     using SymeBex.DVR.Services;
     using SymeBex.FenreRia.ViewModels;
+    using SymeBex.FenreRia.Enum;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Threading;
@@ -114,6 +115,11 @@ namespace DravaFen.Views {
         public bool ShowFullscreen {
             get { return (bool)this.GetValue(ShowFullscreenProperty); }
             set { this.SetValue(ShowFullscreenProperty, value); }
+        }
+
+        private void SetupFilterAnimation(VidType type)
+        {
+            throw new NotImplementedException("gap: issue 15");
         }
     }
 }

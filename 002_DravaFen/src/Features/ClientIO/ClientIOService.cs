@@ -27,5 +27,10 @@ namespace DravaFen.Features.ClientIO
         private readonly IEnumerable<ISoldeNiaStream> streamers;
         private readonly IStreamConfiguration[] streamingVMs;
         private readonly IWindowGrabber windowGrabber;
+
+        public void ExecuteAs(IDispatcher dispatcher, Action action)
+        {
+            throw new NotImplementedException("gap: issue 11");
+        }
     }
 }

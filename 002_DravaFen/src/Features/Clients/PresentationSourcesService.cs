@@ -49,5 +49,6 @@ namespace DravaFen.Features.Clients
         /// </summary>
         public string GroupId { get; set; }
 
+        public System.Collections.ObjectModel.ObservableCollection<Channel> Channels { get; } = new();
     }
 }

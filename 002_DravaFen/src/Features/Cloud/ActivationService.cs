@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Windows;
-using SoldeNia.Standard.Http;
 using SoldeNia.Standard.Models;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;

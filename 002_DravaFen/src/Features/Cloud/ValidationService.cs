@@ -2,7 +2,6 @@ using System;
 using System.Net.NetworkInformation;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
-using SoldeNia.Standard.Http;
 using SoldeNia.Standard.Models;
 using DravaFen.ViewModels;
 

@@ -159,5 +159,10 @@ namespace DravaFen.Features.Data
         {
             return Directory is not null;
         }
+
+        private void RevealInFileExplorer(FileInfo file)
+        {
+            throw new NotImplementedException("gap: issue 11");
+        }
     }
 }

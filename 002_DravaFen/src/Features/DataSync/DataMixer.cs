@@ -5,7 +5,7 @@ using MPLATFORMLib;
 using QRCoder;
 using DravaFen.Features.ClientIO;
 using System.Timers;
-using DravaFen.Features.TimeCode;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.DataSync
 {
@@ -32,6 +32,21 @@ namespace DravaFen.Features.DataSync
         private void EncodeTimer_Elapsed(object sender, ElapsedEventArgs __)
         {
             encodeFlag = true;
+        }
+
+        public void SetFrequency(int value)
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        public void AddOverlay()
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        public void Close()
+        {
+            throw new NotImplementedException("gap: issue 16");
         }
     }
 }

@@ -4,7 +4,7 @@ using MPLATFORMLib;
 using SoldeNia.WPF.Shared.TimeSource;
 using DravaFen.Features.ClientIO;
 using System.Timers;
-using DravaFen.Features.TimeCode;
+using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.DataSync
 {
@@ -25,6 +25,26 @@ namespace DravaFen.Features.DataSync
         private void EncodeTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             EmbedData();
+        }
+
+        public void SetFrequency(int value)
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        public void AddOverlay()
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        public void Close()
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        private void EmbedData()
+        {
+            throw new NotImplementedException("gap: issue 16");
         }
     }
 }

@@ -105,4 +105,9 @@ public partial class EdgeInputVM : ObservableObject, IPreviewInputVM, ISetting, 
 
     [JsonIgnore]
     public RelayCommand StopCmd { get; }
+
+    private void PropertChanged(PropertyChangedEventArgs e)
+    {
+        throw new NotImplementedException("gap: issue 12");
+    }
 }

@@ -1,4 +1,3 @@
-using SoldeNia.WPF.Features.Diagnostics.ViewModels;
 using System.Windows.Controls;
 using System.Windows;
 using System.Runtime.CompilerServices;

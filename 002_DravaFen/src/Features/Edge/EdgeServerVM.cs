@@ -2,8 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Services;
-using SymeBex.Zeroconf.Models;
-using SymeBex.Zeroconf.Services;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Infrastructure.Logging;
 using SoldeNia.WPF.Infrastructure.Settings;

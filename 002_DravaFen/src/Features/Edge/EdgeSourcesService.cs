@@ -9,7 +9,6 @@ using DravaFen.Features.Channels;
 using SoldeNia.WPF.Shared.Dispatch;
 using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.WPF.Shared.Dialogs;
-using SymeBex.DVR.Interfaces;
 
 namespace DravaFen.Features.Edge;
 

@@ -51,5 +51,15 @@ namespace DravaFen.Features.Edge
         }
 
         public string SelectedSource => selectedSource;
+
+        private Task StartAsync()
+        {
+            throw new NotImplementedException("gap: issue 12");
+        }
+
+        private Task StopAsync()
+        {
+            throw new NotImplementedException("gap: issue 12");
+        }
     }
 }

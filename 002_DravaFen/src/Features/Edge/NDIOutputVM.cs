@@ -29,5 +29,15 @@ namespace DravaFen.Features.Edge
                 return stopCmd ??= new RelayCommand(() => StopAsync());
             }
         }
+
+        private Task StartAsync()
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        private Task StopAsync()
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
     }
 }

@@ -68,5 +68,10 @@ namespace DravaFen.Features.Grid
         public string GetFilename() => filename;
 
         public TimeSpan RecordingDuration => recordingDuration;
+
+        private void SplitCore(string directory)
+        {
+            throw new NotImplementedException("gap: issue 15");
+        }
     }
 }

@@ -33,6 +33,11 @@ namespace DravaFen.Features.MSAL
         public void Log(Microsoft.IdentityModel.Abstractions.LogEntry entry)
         {
         }
+
+        public bool IsEnabled(Microsoft.IdentityModel.Abstractions.EventLogLevel eventLogLevel)
+        {
+            throw new NotImplementedException("gap: issue 10");
+        }
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ namespace DravaFen.Features.MSAL
         /// <summary>
         /// Null while signed out.
         /// </summary>
-        private Microsoft.Graph.User user;
+        private Microsoft.Graph.Models.User user;
 
         public GalaSoft.MvvmLight.CommandWpf.RelayCommand SignOutCmd { get; }
         /// <summary>
@@ -49,6 +49,6 @@ namespace DravaFen.Features.MSAL
         public System.Tuple<string, string> SelectedGroup => selectedGroup;
         public GalaSoft.MvvmLight.CommandWpf.RelayCommand SignInCmd { get; }
         public bool IsStreamAuthenticated => isStreamAuthenticated;
-        public Microsoft.Graph.User User => user;
+        public Microsoft.Graph.Models.User User => user;
     }
 }

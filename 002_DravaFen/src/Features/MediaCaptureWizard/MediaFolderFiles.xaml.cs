@@ -55,5 +55,10 @@ namespace DravaFen.Features.MediaCaptureWizard
         {
             SetIsValidAsync();
         }
+
+        private Task SetIsValidAsync()
+        {
+            throw new NotImplementedException("gap: issue 14");
+        }
     }
 }

@@ -1,7 +1,3 @@
-using SoldeNia.Core.Extensions;
-using DravaFen.Features.Models;
-using DravaFen.Features.SRT;
-using SymeBex.DVR.Helpers;
 using SymeBex.DVR.Models;
 using SymeBex.DVR.ViewModels;
 using System;

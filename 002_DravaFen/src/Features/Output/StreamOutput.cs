@@ -1,5 +1,4 @@
 using SoldeNia.Standard.Enum;
-using SoldeNia.Standard.Utils.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

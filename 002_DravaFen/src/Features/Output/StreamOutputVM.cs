@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.WPF.Shared.Dispatch;
 using DravaFen.Services;
 using SymeBex.DVR.Models;
-using SymeBex.DVR.ValueObjects;
 using SymeBex.DVR.ViewModels;
 using System.Collections.Generic;
 

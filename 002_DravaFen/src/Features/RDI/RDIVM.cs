@@ -211,4 +211,29 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
 
 
   #endregion
+
+  private void StartRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void StopRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void StartInternalRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void StopInternalRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void Save()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
 }

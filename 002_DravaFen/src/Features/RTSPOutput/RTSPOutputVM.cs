@@ -1,12 +1,10 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using MPLATFORMLib;
-using SoldeNia.WPF.Features.Ping;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Unsorted;
-using SymeBex.DVR.Hosting;
 using SymeBex.DVR.Services;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.Extensions;

@@ -30,7 +30,7 @@ public class AuxDevicesVM : ObservableObject
     this.laser = laser;
 
     // The names come from the Devices enum, so adding an enum member adds a choice here.
-    this.AvailableDevices = Enum.GetNames(typeof(Devices));
+    this.AvailableDevices = Enum.GetNames(typeof(AuxDeviceTypes));
     // No device is selected until the user picks one; consumers must handle null.
     this.selectedDevice = null;
   }

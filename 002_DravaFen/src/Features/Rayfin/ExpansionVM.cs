@@ -24,4 +24,6 @@ public partial class ExpansionVM : ObservableObject
                                       // waiting for the helper to raise it again.
                                       this.rest.RestHelper_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(this.rest.ReceivedExpansionPorts)));
                                     }));
+
+  public System.Collections.ObjectModel.ObservableCollection<ExpansionOutputService> Outputs { get; } = new();
 }

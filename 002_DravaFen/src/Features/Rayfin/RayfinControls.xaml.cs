@@ -227,4 +227,24 @@ public partial class RayfinControls : UserControl
     public ICommand SetFocusCmd { get; set; }
 
     public ICommand ISODownCmd { get; set; }
+
+   private static void OnExposureValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+   {
+       throw new NotImplementedException("gap: issue 18");
+   }
+
+   private static void OnShutterSpeedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+   {
+       throw new NotImplementedException("gap: issue 18");
+   }
+
+   private static void OnISOChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+   {
+       throw new NotImplementedException("gap: issue 18");
+   }
+
+   private static void OnFocusValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+   {
+       throw new NotImplementedException("gap: issue 18");
+   }
 }

@@ -1,4 +1,5 @@
 using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Stage;
 using SoldeNia.WPF.Shared.Unsorted;
 using System;
 

@@ -94,5 +94,10 @@ namespace DravaFen.Features.Rayfin
         }
 
         #endregion
+
+        private void EnableStaticIP()
+        {
+            throw new NotImplementedException("gap: issue 18");
+        }
     }
 }

@@ -132,5 +132,10 @@ namespace DravaFen.Features.Rayfin
         {
             PollTimerElapsed();
         }
+
+        private void PollTimerElapsed()
+        {
+            throw new NotImplementedException("gap: issue 13");
+        }
     }
 }

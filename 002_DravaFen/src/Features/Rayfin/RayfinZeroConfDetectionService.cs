@@ -31,5 +31,10 @@ namespace DravaFen.Features.Rayfin
         {
             FindEthernetCameras();
         }
+
+        private void FindEthernetCameras()
+        {
+            throw new NotImplementedException("gap: issue 13");
+        }
     }
 }

@@ -15,5 +15,10 @@ namespace DravaFen.Features.Stills
         public string PathTemplate { private get; set; }
 
         public int Id { get; }
+
+        public static string FolderBrowserDialog()
+        {
+            throw new NotImplementedException("gap: issue 11");
+        }
     }
 }

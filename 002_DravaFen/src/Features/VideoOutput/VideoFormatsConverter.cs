@@ -1,5 +1,4 @@
 using MPLATFORMLib;
-using SoldeNia.WPF.Support.Extensions;
 using System.Windows.Data;
 
 namespace DravaFen.Features.VideoOutput
@@ -9,5 +8,14 @@ namespace DravaFen.Features.VideoOutput
     /// </summary>
     internal class VideoFormatsConverter : IValueConverter
     {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

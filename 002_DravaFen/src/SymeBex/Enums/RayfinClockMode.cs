@@ -2,4 +2,5 @@ namespace SymeBex.Enums;
 
 public enum RayfinClockMode
 {
+    GNSS,
 }

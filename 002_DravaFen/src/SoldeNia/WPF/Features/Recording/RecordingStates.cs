@@ -2,4 +2,5 @@ namespace SoldeNia.WPF.Features.Recording;
 
 public enum RecordingStates
 {
+    Stopped,
 }

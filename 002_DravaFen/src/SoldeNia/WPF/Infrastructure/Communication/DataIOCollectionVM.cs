@@ -1,5 +1,7 @@
+using System.Collections.ObjectModel;
+
 namespace SoldeNia.WPF.Infrastructure.Communication;
 
-public class DataIOCollectionVM
+public class DataIOCollectionVM : ObservableCollection<ISenderReceiver<CommunicationData>>
 {
 }

@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Infrastructure.Licensing;
+
+public class LicenseService
+{
+}

@@ -1,0 +1,6 @@
+namespace SoldeNia.WPF.Infrastructure.Settings;
+
+public static class Config
+{
+    public static string S3Bucket { get; set; }
+}

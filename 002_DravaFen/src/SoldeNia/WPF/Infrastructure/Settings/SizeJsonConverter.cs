@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Infrastructure.Settings;
+
+public class SizeJsonConverter
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.DVR.Models;
+
+public interface ITransport
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.FenreRia.Enum;
+
+public enum VidType
+{
+}
