@@ -19,7 +19,7 @@ namespace DravaFen.Features.ClientIO
     /// </summary>
     public class ClientIOService
     {
-        private readonly OnvifCameraService cameraFinder;
+        private readonly OnvifCameraFinder cameraFinder;
         private readonly IDispatcher dispatcher;
         private readonly InputConfigurationService inputConfigurationService;
         private readonly RayfinDetectionService rayfinDetectionService;

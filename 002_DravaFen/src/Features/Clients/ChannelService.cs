@@ -19,7 +19,7 @@ namespace DravaFen.Features.Clients
     /// </summary>
     public class ChannelService
     {
-        private readonly OnvifCameraService cameraFinder;
+        private readonly OnvifCameraFinder cameraFinder;
         private readonly CaptureSourceVM[] captureSources;
         private readonly ChannelNameVM[] channelNameVMs;
         private readonly PresentationInputVM[] cloudSources;

@@ -1,5 +1,0 @@
-namespace SymeBex.FenreRia.Services;
-
-public class OnvifCameraService
-{
-}
