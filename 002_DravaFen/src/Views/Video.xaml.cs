@@ -4,11 +4,11 @@ namespace DravaFen.Views {
     using Microsoft.AspNetCore.SignalR.Client;
     using SymeBex.DVR.Services;
     using SymeBex.FenreRia.ViewModels;
-    using SymeBex.FenreRia.Enum;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Threading;
     using DravaFen.Services;
+    using SymeBex.FenreRia.Enum;
     using SoldeNia.WPF.Shared.Dispatch;
     using Microsoft.Extensions.DependencyInjection;
     using System.Windows.Media.Effects;
