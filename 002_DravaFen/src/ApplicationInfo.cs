@@ -1,3 +1,4 @@
+using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Unsorted;
 using System;
@@ -19,6 +20,19 @@ public class ApplicationInfo : SoldeNia.WPF.Shared.Abstractions.ISetting, IId
     public string Version { get; }
 
     public DateTime CompileDate { get; }
+
+    public DateTime BuildDate => CompileDate;
+
+    /// <summary>
+    /// The deployment the program is released to.
+    /// </summary>
+    public DeploymentEnvironments Channel { get; } = new DravaFen.Services.EnvironmentService().DeploymentEnvironment;
+
+    public ApplicationInfo()
+    {
+        Version = typeof(ApplicationInfo).Assembly.GetName().Version.ToString();
+        CompileDate = System.IO.File.GetLastWriteTime(typeof(ApplicationInfo).Assembly.Location);
+    }
 
     /// <summary>
     /// Settable so the storage layer can assign the key.

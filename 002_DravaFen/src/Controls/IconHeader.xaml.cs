@@ -25,5 +25,10 @@ namespace DravaFen.Controls
         /// The new modifier is implied here, so this member hides the inherited Margin.
         /// </summary>
         public Thickness Margin { get; set; }
+
+        public IconHeader()
+        {
+            InitializeComponent();
+        }
     }
 }

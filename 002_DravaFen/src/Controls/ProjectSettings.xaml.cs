@@ -12,7 +12,7 @@ namespace DravaFen.Controls
         /// <summary>
         /// The callback mirrors each new value into the plain Title property.
         /// </summary>
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("TitleProperty", typeof(string), typeof(ProjectSettings), new PropertyMetadata(new PropertyChangedCallback((d,e) => {
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(ProjectSettings), new PropertyMetadata(new PropertyChangedCallback((d,e) => {
             if (d is ProjectSettings projectSettings)
                 projectSettings.Title = (string)e.NewValue;
         })));
@@ -21,5 +21,10 @@ namespace DravaFen.Controls
         /// </summary>
         private int lastCaretIndex;
         public string Title { get; set; }
+
+        public ProjectSettings()
+        {
+            InitializeComponent();
+        }
     }
 }

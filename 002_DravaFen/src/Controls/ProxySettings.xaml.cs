@@ -10,5 +10,9 @@ namespace DravaFen.Controls
     /// </summary>
     public partial class ProxySettings : UserControl
     {
+        public ProxySettings()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -8,5 +8,9 @@ namespace DravaFen.Controls
     /// </summary>
     public partial class Settings : UserControl
     {
+        public Settings()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -12,6 +12,11 @@ namespace DravaFen.Controls
         /// Backs the panel header text; no default value, so it starts as null.
         /// </summary>
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(string), typeof(SettingsPanel));
-        public string Header { get; set; }
+        public string Header { get => (string)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
+
+        public SettingsPanel()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -9,6 +9,12 @@ namespace DravaFen.Services
     public class EnvironmentService : ObservableObject
     {
         private DeploymentEnvironments deploymentEnvironments = DeploymentEnvironments.Production;
+
+        public EnvironmentService()
+        {
+            DisplayEnvironment = deploymentEnvironments.ToString();
+        }
+
         public DeploymentEnvironments DeploymentEnvironment => deploymentEnvironments;
         /// <summary>
         /// Display form of the environment for the UI.

@@ -212,7 +212,7 @@ namespace DravaFen.ViewModels {
 
         private void SetIsGridLayout(bool value)
         {
-            throw new NotImplementedException("gap: issue 9");
+            Set(nameof(IsGridLayout), ref isGridLayout, value);
         }
     }
 }

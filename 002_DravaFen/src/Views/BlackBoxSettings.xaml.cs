@@ -11,5 +11,9 @@ namespace DravaFen.Views
     /// </summary>
     public partial class BlackBoxSettings : UserControl
     {
+        public BlackBoxSettings()
+        {
+            InitializeComponent();
+        }
     }
 }

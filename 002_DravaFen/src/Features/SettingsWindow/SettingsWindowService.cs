@@ -10,6 +10,11 @@ namespace DravaFen.Features.SettingsWindow
         private bool isVisible = false;
         private RelayCommand<bool>? showSettingsCmd;
 
+        public SettingsWindowService()
+        {
+            ShowSettingsCmd = new RelayCommand<bool>(ShowSettings);
+        }
+
         public bool IsVisible { get => isVisible; set => Set(ref isVisible, value); }
 
         public RelayCommand<bool> ShowSettingsCmd { get; }

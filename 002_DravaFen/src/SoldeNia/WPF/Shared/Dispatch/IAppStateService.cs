@@ -2,4 +2,5 @@ namespace SoldeNia.WPF.Shared.Dispatch;
 
 public interface IAppStateService
 {
+    bool IsShuttingDown();
 }
