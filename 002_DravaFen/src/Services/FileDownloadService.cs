@@ -22,11 +22,6 @@ namespace DravaFen.Services
         /// </summary>
         public async Task DownloadAsync(Uri source, string path)
         {
-            if (!NetworkInterface.GetIsNetworkAvailable())
-            {
-                DownloadFailed?.Invoke(this, "No network is available.");
-                return;
-            }
             try
             {
                 using HttpClient client = new();
