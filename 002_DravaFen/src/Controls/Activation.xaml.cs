@@ -10,5 +10,9 @@ namespace DravaFen.Controls
     /// </summary>
     public partial class Activation : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
     {
+        public Activation()
+        {
+            InitializeComponent();
+        }
     }
 }

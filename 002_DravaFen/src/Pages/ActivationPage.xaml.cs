@@ -1,11 +1,9 @@
-using DravaFen.Pages.Huevos;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 #pragma warning disable CS0618 // Type or member is obsolete
 #pragma warning restore CS0618 // Type or member is obsolete
-using DravaFen.Pages.Huevos.Activation;
 
 namespace DravaFen.Pages
 {
@@ -14,5 +12,9 @@ namespace DravaFen.Pages
     /// </summary>
     public partial class ActivationPage : UserControl
     {
+        public ActivationPage()
+        {
+            InitializeComponent();
+        }
     }
 }

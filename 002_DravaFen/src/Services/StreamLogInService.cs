@@ -30,6 +30,41 @@ namespace DravaFen.Services
         /// </summary>
         private bool isValidationComplete = false;
 
+        /// <summary>
+        /// An activation that succeeds is followed by a validation; each validation's answer sets
+        /// the login.
+        /// </summary>
+        public StreamLogInService(ActivationService activationService, ValidationService validationService)
+        {
+            this.activationService = activationService;
+            this.validationService = validationService;
+            activationService.Activated += (s, result) =>
+            {
+                if (result.IsActivated)
+                {
+                    _ = validationService.ValidateAsync();
+                }
+            };
+            validationService.Validated += OnValidated;
+        }
+
+        /// <summary>
+        /// A validation server that accepts the login names the group it belongs to.
+        /// </summary>
+        private void OnValidated(object sender, ValidationResult result)
+        {
+            isValidated = result.IsValid;
+            isValidationComplete = true;
+            groupId = result.IsValid ? result.StatusMessage : null;
+            RaisePropertyChanged(nameof(IsValidated));
+            RaisePropertyChanged(nameof(IsValidationComplete));
+            RaisePropertyChanged(nameof(GroupId));
+            if (result.IsValid)
+            {
+                LoggedIn?.Invoke(this, groupId);
+            }
+        }
+
         public bool IsValidated { get => isValidated; }
         public string? GroupId { get => groupId; }
         

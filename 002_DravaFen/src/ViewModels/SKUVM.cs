@@ -1,4 +1,5 @@
 namespace DravaFen.ViewModels {
+	using DravaFen.Services;
 	using GalaSoft.MvvmLight;
 	using SoldeNia.WPF.Infrastructure.Licensing;
 	using SoldeNia.WPF.Infrastructure.Logging;
@@ -41,6 +42,39 @@ namespace DravaFen.ViewModels {
         /// The source of the license data behind these values.
         /// </summary>
         private readonly LicenseService licenseService;
+
+        public SKUVM(LicenseService licenseService)
+        {
+            this.licenseService = licenseService;
+            System.Version assemblyVersion = typeof(SKUVM).Assembly.GetName().Version;
+            this.version = new SoldeNiaVersion(assemblyVersion.Major, assemblyVersion.Minor, assemblyVersion.Build, assemblyVersion.Revision);
+            this.displayVersion = this.version.ToString();
+            this.applicationTitle = SKUService.ApplicationTitle;
+            this.manualFilename = SKUService.ManualFilename;
+            licenseService.LicenseChanged += (s, e) => this.ReadLicense();
+            this.ReadLicense();
+        }
+
+        /// <summary>
+        /// Whether the overlay shows: the edition must offer it and the settings ask for it.
+        /// </summary>
+        public bool ShowOverlay { get; private set; }
+
+        public void SetShowOverlay(bool show)
+        {
+            this.ShowOverlay = show && SKUService.ShowOverlay;
+            this.RaisePropertyChanged(nameof(ShowOverlay));
+        }
+
+        private void ReadLicense()
+        {
+            this.isValidLaunchCode = this.licenseService.IsValidLaunchCode;
+            this.numberOfChannels = this.licenseService.NumberOfChannels;
+            this.allowEdgeStreaming = this.licenseService.AllowEdgeStreaming;
+            this.RaisePropertyChanged(nameof(IsValidLaunchCode));
+            this.RaisePropertyChanged(nameof(NumberOfChannels));
+            this.RaisePropertyChanged(nameof(AllowEdgeStreaming));
+        }
 
         /// <summary>
         /// Indicates whether the license header is valid.

@@ -37,7 +37,7 @@ namespace DravaFen.Features.MSAL
         /// <summary>
         /// Null while signed out.
         /// </summary>
-        private Microsoft.Graph.User user;
+        private Microsoft.Graph.Models.User user;
 
         public GalaSoft.MvvmLight.CommandWpf.RelayCommand SignOutCmd { get; }
         /// <summary>
@@ -49,6 +49,35 @@ namespace DravaFen.Features.MSAL
         public System.Tuple<string, string> SelectedGroup => selectedGroup;
         public GalaSoft.MvvmLight.CommandWpf.RelayCommand SignInCmd { get; }
         public bool IsStreamAuthenticated => isStreamAuthenticated;
-        public Microsoft.Graph.User User => user;
+        public Microsoft.Graph.Models.User User => user;
+
+        public SignInVM(SoldeNia.WPF.Shared.Dispatch.IDispatcher dispatcher, SoldeNia.Core.Features.MAPI.MAPIService service, SignInService signInService, DravaFen.Services.StreamLogInService streamLogInService)
+        {
+            this.dispatcher = dispatcher;
+            this.service = service;
+            this.signInService = signInService;
+            this.streamLogInService = streamLogInService;
+            Groups = new System.Collections.ObjectModel.ObservableCollection<System.Tuple<string, string>>();
+            SignInCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(async () => await signInService.SignInAsync(message => dispatcher.Invoke(() => Set(nameof(SignInMessage), ref signInMessage, message))));
+            SignOutCmd = signInService.LogoutCommand;
+            signInService.IsSignedInChanged += (s, signedIn) => dispatcher.Invoke(() =>
+            {
+                Set(nameof(User), ref user, signInService.User);
+                Set(nameof(IsSignedIn), ref isSignedIn, signedIn);
+            });
+            streamLogInService.PropertyChanged += (s, e) => dispatcher.Invoke(() => Set(nameof(IsStreamAuthenticated), ref isStreamAuthenticated, streamLogInService.IsValidated));
+        }
+
+        /// <summary>
+        /// The sign-in service, whose LogoutCommand signs out.
+        /// </summary>
+        public SignInService SignIn => signInService;
+
+        /// <summary>
+        /// What the identity provider asks the user to do to complete the sign-in.
+        /// </summary>
+        public string SignInMessage => signInMessage;
+
+        private string signInMessage;
     }
 }

@@ -9,5 +9,9 @@ namespace DravaFen.Features.SignIn
     /// </summary>
     public partial class SignIn : UserControl
     {
+        public SignIn()
+        {
+            InitializeComponent();
+        }
     }
 }
