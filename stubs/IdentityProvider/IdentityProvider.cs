@@ -25,8 +25,8 @@ public class IdentityProvider : IDisposable
 
     public IdentityProvider()
     {
-        using RSA key = RSA.Create(2048);
-        CertificateRequest request = new("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        using ECDsa key = ECDsa.Create();
+        CertificateRequest request = new("CN=127.0.0.1", key, HashAlgorithmName.SHA256);
         SubjectAlternativeNameBuilder names = new();
         names.AddIpAddress(IPAddress.Loopback);
         request.CertificateExtensions.Add(names.Build());
@@ -87,7 +87,10 @@ public class IdentityProvider : IDisposable
                     headers[header[..header.IndexOf(':')]] = header[(header.IndexOf(':') + 1)..].Trim();
                 }
                 char[] body = new char[headers.TryGetValue("Content-Length", out string length) ? int.Parse(length) : 0];
-                await reader.ReadBlockAsync(body);
+                if (body.Length > 0)
+                {
+                    await reader.ReadBlockAsync(body);
+                }
                 (int status, object answer) = Answer(line[0], line[1].Split('?')[0], HttpUtility.ParseQueryString(new string(body)), headers.GetValueOrDefault("Authorization"));
                 byte[] json = JsonSerializer.SerializeToUtf8Bytes(answer);
                 await stream.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 {status} {(HttpStatusCode)status}\r\nContent-Type: application/json\r\nContent-Length: {json.Length}\r\nConnection: close\r\n\r\n"));

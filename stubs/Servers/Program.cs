@@ -8,6 +8,17 @@ void Started(string name, IDisposable server, string address)
 }
 
 // One line a stand-in, e.g. Started("Edge server", edge, edge.Address);
+var management = new Stubs.Management.ManagementServer();
+management.Put("receptions/StatusListener", management.Address);
+Started("Management server (EdgeServiceProtocol, EdgeServiceUri, EdgeServicePort)", management, management.Address);
+var licence = new Stubs.Licensing.RefusingServer();
+Started("Licence server (LicenseServer)", licence, licence.Address);
+var activation = new Stubs.Licensing.RefusingServer();
+Started("Activation server (ActivationServer)", activation, activation.Address);
+var validation = new Stubs.Licensing.RefusingServer();
+Started("Validation server (ValidationServer)", validation, validation.Address);
+var identity = new Stubs.IdentityProvider.IdentityProvider();
+Started("Identity provider and Graph (AzureAD.Authority, MSGraph.MSGraphBaseUrl; trust its certificate)", identity, identity.Address);
 
 Console.WriteLine("Press Enter to stop.");
 Console.ReadLine();

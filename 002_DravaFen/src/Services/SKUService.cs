@@ -27,7 +27,7 @@ namespace DravaFen.Services
         public static string ApplicationTitle => "SoldeNia DVR+";
         public static bool ShowDataLog => true;
         public static bool ShowVideoSync => false;
-        public static Color AccentLightColor { get; } = Color.FromRgb(0x70, 0xC2, 0xD7);
+        public static Color AccentLightColor => Color.FromRgb(0x70, 0xC2, 0xD7);
         public static bool ShowOrphie => true;
         public static bool ShowBlackbox => true;
         public static bool IsRDIEnabled => true;
@@ -38,7 +38,7 @@ namespace DravaFen.Services
         public static int NumberOfInputs => 1;
         public static bool ShowVideoOutput => true;
         public static string Container => "prirabexo";
-        public static Color AccentColor { get; } = Color.FromRgb(0x33, 0xBD, 0xCC);
+        public static Color AccentColor => Color.FromRgb(0x33, 0xBD, 0xCC);
         public static bool ShowRTSPOutput => true;
         public static bool ShowDivePlan => false;
         public static bool ShowAdminSettings => true;

@@ -66,13 +66,15 @@ namespace DravaFen.Features.MSAL
         public Microsoft.Identity.Client.AuthenticationResult AuthResult { get; private set; }
 
         /// <summary>
-        /// The tokens are kept in the cache file, so a sign-in outlasts the program.
+        /// The tokens are kept in the cache file, so a sign-in outlasts the program. The configured
+        /// authority is used as it is, asking no other server about it.
         /// </summary>
         public MSALClientHelper(AzureADConfig azureADConfig)
         {
             AzureADConfig = azureADConfig;
             PublicClientApplicationBuilder = Microsoft.Identity.Client.PublicClientApplicationBuilder.Create(azureADConfig.ClientId)
                 .WithAuthority(azureADConfig.Authority, false)
+                .WithInstanceDiscovery(false)
                 .WithRedirectUri(azureADConfig.RedirectURI)
                 .WithLogging(new IdentityLogger(), false);
             PublicClientApplication = PublicClientApplicationBuilder.Build();

@@ -1,0 +1,54 @@
+// The HTTP listening that the server stand-ins of stubs/ share: an HttpListener on a free port of
+// 127.0.0.1 that hands each request to the stand-in and sends back its answer.
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+
+namespace Stubs.Http;
+
+public abstract class HttpStandIn : IDisposable
+{
+    private readonly HttpListener listener = new();
+
+    protected HttpStandIn()
+    {
+        TcpListener probe = new(IPAddress.Loopback, 0);
+        probe.Start();
+        Address = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        listener.Prefixes.Add(Address);
+        listener.Start();
+        _ = ServeAsync();
+    }
+
+    public string Address { get; }
+
+    public void Dispose() => listener.Close();
+
+    /// <summary>
+    /// The status and JSON body that answer a request to the path (without its slashes).
+    /// </summary>
+    protected abstract (int Status, string Body) Answer(HttpListenerRequest request, string path, string body);
+
+    private async Task ServeAsync()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = await listener.GetContextAsync();
+            }
+            catch (Exception e) when (e is HttpListenerException or ObjectDisposedException or InvalidOperationException)
+            {
+                return;
+            }
+            string body = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
+            (int status, string answer) = Answer(context.Request, context.Request.Url.AbsolutePath.Trim('/'), body);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer));
+            context.Response.Close();
+        }
+    }
+}
