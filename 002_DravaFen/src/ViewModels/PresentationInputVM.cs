@@ -18,7 +18,6 @@ namespace DravaFen.ViewModels {
     using SymeBex.FenreRia.ViewModels;
     using SoldeNia.WPF.Infrastructure.Logging;
     using SoldeNia.WPF.Infrastructure.Settings;
-    using SoldeNia.Standard.Radio;
     using System.Text.Json.Serialization;
     using Microsoft.Extensions.DependencyInjection;
     using SoldeNia.Core.Features.Client;
@@ -255,5 +254,16 @@ namespace DravaFen.ViewModels {
         /// </summary>
         [JsonIgnore]
         public RelayCommand StartCmd { get; }
+
+        public PresentationInputVM(PresentationSourcesService presentationService)
+        {
+            this.presentationService = presentationService;
+        }
+
+        public IStreamInput Input { get => this.input; set => this.input = value; }
+
+        public bool IsSended { get; set; }
+
+        public event EventHandler UserStopped;
     }
 }

@@ -2,24 +2,16 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Ioc;
 using SoldeNia.WPF.Infrastructure.Communication;
-using SoldeNia.WPF.Infrastructure.Communication.Commands;
-using SoldeNia.WPF.Infrastructure.Communication.Data;
-using SoldeNia.WPF.Infrastructure.Communication.Messages;
-using SoldeNia.WPF.Infrastructure.Events;
 using SoldeNia.WPF.Infrastructure.Logging;
-using SoldeNia.WPF.Infrastructure.Projects;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Infrastructure.Versioning;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Toasts;
 using DravaFen.API.Interfaces;
-using DravaFen.Features.ChromaDepth;
 using DravaFen.Features.EthernetInput;
 using DravaFen.Features.Projects;
-using DravaFen.Features.Rayfin.DefinedData;
 using DravaFen.Features.Recording;
-using DravaFen.Features.FenreRiaManager;
 using DravaFen.ViewModels;
 using SymeBex.Attributes;
 using SymeBex.Enums;
@@ -139,6 +131,11 @@ namespace DravaFen.Features.Rayfin
         private void OnPollTimerElapsed(object sender, ElapsedEventArgs e)
         {
             PollTimerElapsed();
+        }
+
+        private void PollTimerElapsed()
+        {
+            throw new NotImplementedException("gap: issue 13");
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Net.Http.Json;
 using CodeMeter;
 using DravaFen.Services;
 using SoldeNia.Standard.Models;
+using SoldeNia.WPF.Shared.TimeSource;
 
 namespace SoldeNia.WPF.Infrastructure.Licensing;
 
@@ -58,13 +59,13 @@ public class LicenseService
     /// <summary>
     /// Asks the licence server for this client's state every interval until the server is closed.
     /// </summary>
-    public void StartStatePolling(int interval)
-    {
-        lock (sync)
-        {
-            timers.Add(new Timer(_ => Ask("state"), null, interval, interval));
-        }
-    }
+    public void StartStatePolling(int interval) => StartAsking("state", TimeSpan.FromMilliseconds(interval));
+
+    /// <summary>
+    /// Asks the licence server once a minute whether the Nexus time source's functionality is still
+    /// granted; its answer sets the grants as any other does.
+    /// </summary>
+    public void StartNexusSuccessOrFailureTimers(ITimeSourceService nexusTimeSource) => StartAsking("nexus", TimeSpan.FromMinutes(1));
 
     public void CloseServer()
     {
@@ -72,6 +73,14 @@ public class LicenseService
         {
             timers.ForEach(t => t.Dispose());
             timers.Clear();
+        }
+    }
+
+    private void StartAsking(string path, TimeSpan interval)
+    {
+        lock (sync)
+        {
+            timers.Add(new Timer(_ => Ask(path), null, interval, interval));
         }
     }
 

@@ -1,6 +1,6 @@
 using System.Net.NetworkInformation;
 
-namespace DravaFen.Features.Cloud
+namespace SoldeNia.Standard.Models
 {
     /// <summary>
     /// Checks what streaming and the cloud services need before they are tried: a network.

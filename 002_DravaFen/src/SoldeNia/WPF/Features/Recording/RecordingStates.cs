@@ -1,0 +1,6 @@
+namespace SoldeNia.WPF.Features.Recording;
+
+public enum RecordingStates
+{
+    Stopped,
+}
