@@ -8,6 +8,8 @@ void Started(string name, IDisposable server, string address)
 }
 
 // One line a stand-in, e.g. Started("Edge server", edge, edge.Address);
+var edge = new Stubs.Servers.Edge.EdgeServer();
+Started("Edge server", edge, edge.Address);
 
 Console.WriteLine("Press Enter to stop.");
 Console.ReadLine();

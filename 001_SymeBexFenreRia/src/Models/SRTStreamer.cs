@@ -18,7 +18,7 @@ using System.Text.Json;
 
 namespace SymeBex.FenreRia.Models
 {
-    public class SRTStreamer : ObservableObject, ISoldeNiaStream
+    public class SRTStreamer : ObservableObject, ISoldeNiaStream, SymeBex.DVR.Models.IEncoder, SymeBex.DVR.Models.ITransport
     {
         private string encoder;
         private bool isInputBWEnabled;

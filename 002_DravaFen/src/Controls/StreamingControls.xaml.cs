@@ -1,6 +1,4 @@
 using SoldeNia.WPF.Shared.Abstractions;
-using SoldeNia.XPlatform.Interop.MLProxy;
-using DravaFen.Features.Streaming;
 using DravaFen.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
@@ -30,14 +28,19 @@ namespace DravaFen.Controls
         public static readonly DependencyProperty ShowAudioProperty = DependencyProperty.Register("ShowAudio", typeof(bool), typeof(StreamingControls), new PropertyMetadata(false));
         public static readonly DependencyProperty ShowOneTimeAddressProperty = DependencyProperty.Register("ShowOneTimeAddress", typeof(bool), typeof(StreamingControls), new PropertyMetadata(true));
         /// <summary>
-        /// Plain properties that pair with the dependency properties above; the registered defaults
-        /// apply only to values read through those properties.
+        /// Wrappers of the dependency properties above, so code reads what bindings and the registered
+        /// defaults set.
         /// </summary>
-        public bool ShowPresentation { get; set; }
-        public bool ShowServer { get; set; }
-        public bool ShowAudio { get; set; }
-        public bool ShowOneTimeAddress { get; set; }
-        public bool ShowNetworkFactor { get; set; }
-        public bool ShowTransmissionType { get; set; }
+        public bool ShowPresentation { get => (bool)GetValue(ShowPresentationProperty); set => SetValue(ShowPresentationProperty, value); }
+        public bool ShowServer { get => (bool)GetValue(ShowServerProperty); set => SetValue(ShowServerProperty, value); }
+        public bool ShowAudio { get => (bool)GetValue(ShowAudioProperty); set => SetValue(ShowAudioProperty, value); }
+        public bool ShowOneTimeAddress { get => (bool)GetValue(ShowOneTimeAddressProperty); set => SetValue(ShowOneTimeAddressProperty, value); }
+        public bool ShowNetworkFactor { get => (bool)GetValue(ShowNetworkFactorProperty); set => SetValue(ShowNetworkFactorProperty, value); }
+        public bool ShowTransmissionType { get => (bool)GetValue(ShowTransmissionTypeProperty); set => SetValue(ShowTransmissionTypeProperty, value); }
+
+        public StreamingControls()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -9,9 +9,7 @@ namespace DravaFen.ViewModels
     using System.Drawing;
     using System.Collections.Generic;
     using SoldeNia.Standard.Enum;
-    using SoldeNia.WPF.Shared.Dispatch.Extensions;
     using SoldeNia.WPF.Shared.Dialogs;
-    using DravaFen.Models.Enum;
     using SoldeNia.WPF.Shared.TimeSource;
     using SoldeNia.WPF.Shared.Unsorted;
     using DravaFen.Services;
@@ -20,21 +18,20 @@ namespace DravaFen.ViewModels
     using System.Security.Cryptography;
     using SoldeNia.WPF.Infrastructure.Logging;
     using System.Reflection;
-    using SoldeNia.WPF.Infrastructure.Errors;
     using DravaFen.Features.Output;
     using System.Drawing.Text;
-    using ExifLibrary;
     using DravaFen.Features.DataSync;
     using Microsoft.Extensions.DependencyInjection;
     using DravaFen.Features.Clients;
     using DravaFen.Features.Channels;
-    using DravaFen.Features.Memberships;
     using SymeBex.FenreRia.Services;
-    using DravaFen.Models;
-    using DravaFen.Features.Memberships.Registry;
     using System.Text.Json.Serialization;
     using SoldeNia.WPF.Infrastructure.Settings;
     using SoldeNia.Core.Models;
+    using SoldeNia.WPF.Shared.Abstractions;
+    using SoldeNia.WPF.Infrastructure.Logging.Data;
+    using System.Diagnostics;
+    using System.Threading.Tasks;
 
     /// <summary>
     /// Abstracts a streaming SCI to support projects that may not require an actual .dll
@@ -170,6 +167,76 @@ namespace DravaFen.ViewModels
 
         private string watermarkId;
 
+        public SoldeNiaMultiStreamingVM(IEnumerable<IPreviewInput> inputs, IEnumerable<ISoldeNiaStream> streamers, IEnumerable<ServerId> servers, ChannelNameVM channelNameVM, VideoScalingService scaler, DataRelayService dataOutput, ITimeSourceService timeSource, IDialogService dialog, ILogger logger, PresentationSourcesService presentationService)
+        {
+            this.inputs = inputs;
+            this.channelNameVM = channelNameVM;
+            this.scaler = scaler;
+            this.dataOutput = dataOutput;
+            this.timeSource = timeSource;
+            this.dialog = dialog;
+            this.logger = logger;
+            this.presentationService = presentationService;
+            Streamers = streamers;
+            Servers = servers;
+            Presentations = new ObservableCollection<Presentation>();
+            BitRates = new[] { 500, 1000, 2000, 4000, 8000 };
+            FrameRates = new[] { 15, 25, 29.97, 30, 50, 60 };
+            Resolutions = new[] { new Size(640, 360), new Size(1280, 720), new Size(1920, 1080) };
+            framerate = 30;
+            audioBitrate = 64;
+            dataEmbedFrequency = 1;
+            loginTimeout = 5;
+            reRequestFactor = 3;
+        }
+
+        /// <summary>
+        /// Where the stream is watched: the peer's address for a point to point stream, else the
+        /// server's.
+        /// </summary>
+        private string Url => string.IsNullOrWhiteSpace(this.peerIP) ? this.address : this.peerIP;
+
+        /// <summary>
+        /// Streams the first started input at the chosen size and rate, with the timecode (or the data,
+        /// when embedded) and the channel name as watermark burned in.
+        /// </summary>
+        private async Task StartAsync()
+        {
+            var input = this.inputs.FirstOrDefault(i => i.IsStarted == true) ?? this.inputs.First();
+            this.SourceResolution = input.GetResolution();
+            this.videoSource = this.scaler.Scale(input, this.resolution, this.framerate);
+            this.mixer = this.IsDataEmbedded ? new DataMixer(this.dataOutput, this.videoSource) : new TimecodeMixer(this.timeSource, this.videoSource);
+            this.mixer.SetFrequency(this.dataEmbedFrequency);
+            this.mixer.AddOverlay();
+            this.watermark = new MLCHARGENLib.CoMLCharGenClass();
+            this.watermark.AddNewItem(this.channelNameVM.ChannelName, 0, 0, 0, 1, ref this.watermarkId);
+            this.mixer.Mixer.PluginsAdd(this.watermark, 0);
+            this.videoDeliverable = this.mixer.Mixer;
+            this.selectedStreamer = this.Streamers.FirstOrDefault(s => s.TransmissionType == this.SelectedStreamerType) ?? this.Streamers.First();
+            await this.selectedStreamer.StartAsync(this.videoDeliverable);
+            this.SetIsStreaming(true);
+        }
+
+        private async Task StopAsync()
+        {
+            try
+            {
+                await this.selectedStreamer.StopAsync();
+            }
+            finally
+            {
+                this.mixer.Close();
+                this.SetIsStreaming(false);
+            }
+        }
+
+        private void SetIsStreaming(bool? value)
+        {
+            this.isStreaming = value;
+            this.RaisePropertyChanged(nameof(this.IsStreaming));
+            this.IsStreamingChanged?.Invoke(this, value);
+        }
+
         /// <summary>
         /// Provides a collection of frame rates that should be displayed for selection.
         /// </summary>
@@ -185,12 +252,12 @@ namespace DravaFen.ViewModels
         /// Stops the edge stream.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand StopCmd { get; }
+        public RelayCommand StopCmd => this.stopCmd ??= new RelayCommand(() => _ = this.StopAsync());
 
         /// <summary>
         /// The embedded data transmission frequency.
         /// </summary>
-        public int DataEmbedFrequency => this.dataEmbedFrequency;
+        public int DataEmbedFrequency { get => this.dataEmbedFrequency; set => this.Set(ref this.dataEmbedFrequency, value); }
 
         /// <summary>
         /// A collection of known <see cref="Streamer"/> servers.
@@ -201,13 +268,29 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// Indicates if this input should start when the application starts.
         /// </summary>
-        public bool StreamOnStart => this.streamOnStart;
+        public bool StreamOnStart { get => this.streamOnStart; set => this.Set(ref this.streamOnStart, value); }
 
         /// <summary>
         /// Refreshes the stream until successful.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand RefreshCmd { get; }
+        public RelayCommand RefreshCmd => this.refreshCmd ??= new RelayCommand(async () =>
+        {
+            this.Set(ref this.isReconnecting, true, nameof(this.IsReconnecting));
+            for (var tries = 1; this.isStreaming != true; tries++)
+            {
+                try
+                {
+                    await this.StartAsync();
+                }
+                catch (Exception e)
+                {
+                    this.logger.LogEvent(SoldeNiaLogCategory.AppEvent, SoldeNiaLogSeverity.Warning, $"Stream not started ({tries}): {e.Message}");
+                    await Task.Delay(TimeSpan.FromSeconds(this.loginTimeout * this.reRequestFactor * tries));
+                }
+            }
+            this.Set(ref this.isReconnecting, false, nameof(this.IsReconnecting));
+        });
 
         /// <summary>
         /// A collection of resolutions that represent the input source for this edge stream.
@@ -219,13 +302,13 @@ namespace DravaFen.ViewModels
         /// Opens the URL associated with this edge stream.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand OpenUrlCmd { get; }
+        public RelayCommand OpenUrlCmd => this.openUrlCmd ??= new RelayCommand(() => Process.Start(new ProcessStartInfo(this.Url) { UseShellExecute = true }));
 
         /// <summary>
         /// Starts the edge stream.
         /// </summary>
         [JsonIgnore]
-        public virtual RelayCommand StartCmd { get; }
+        public virtual RelayCommand StartCmd => this.startCmd ??= new RelayCommand(() => _ = this.StartAsync());
 
         /// <summary>
         /// Indicates if the stream can support Point to Point connections depending on what
@@ -248,7 +331,7 @@ namespace DravaFen.ViewModels
         /// Copies the URL of this input to the clipboard.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand CopyUrlCmd { get; }
+        public RelayCommand CopyUrlCmd => this.copyUrlCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(this.Url));
 
         /// <summary>
         /// Multipliers the number of tries against <see cref="IStreamConfiguration.LoginTimeout"/> to determine the total amount of time between
@@ -266,12 +349,12 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// The IP Address of the peer to stream to.
         /// </summary>
-        public string PeerIP => this.peerIP;
+        public string PeerIP { get => this.peerIP; set => this.Set(ref this.peerIP, value); }
 
         /// <summary>
         /// The server address of the streamer.
         /// </summary>
-        public string Address => this.address;
+        public string Address { get => this.address; set => this.Set(ref this.address, value); }
 
         /// <summary>
         /// The actual selected streamer. If left as null, the actual streamer will be chosen based on the
@@ -282,7 +365,7 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// The bitrate of the audio stream.
         /// </summary>
-        public int AudioBitrate => this.audioBitrate;
+        public int AudioBitrate { get => this.audioBitrate; set => this.Set(ref this.audioBitrate, value); }
 
         /// <summary>
         /// A range of bitrates that can be displayed for selection.
@@ -304,14 +387,14 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// The frame rate for the stream.
         /// </summary>
-        public double FrameRate => this.framerate;
+        public double FrameRate { get => this.framerate; set => this.Set(ref this.framerate, value); }
 
         /// <summary>
         /// The resolution of the video stream. By setting this property, the input source is resized so that it is scaled to this size
         /// when writing to the actual output of the stream. If left as null, the full input resolution is used.
         /// </summary>
         [JsonConverter(typeof(SizeJsonConverter))]
-        public Size Resolution => this.resolution;
+        public Size Resolution { get => this.resolution; set => this.Set(ref this.resolution, value); }
 
         /// <summary>
         /// An object that wraps required information for connecting video and audio to the SoldeNia Streaming services.
@@ -322,12 +405,19 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// The server to stream to.
         /// </summary>
-        public ServerId SelectedServer => this.selectedServer;
+        public ServerId SelectedServer
+        {
+            get => this.selectedServer;
+            set
+            {
+                if (this.Set(ref this.selectedServer, value)) this.SelectedServerChanged?.Invoke(this, value);
+            }
+        }
 
         /// <summary>
         /// The amount of time to wait to try and connect again to login.
         /// </summary>
-        public int LoginTimeout => this.loginTimeout;
+        public int LoginTimeout { get => this.loginTimeout; set => this.Set(ref this.loginTimeout, value); }
 
         /// <summary>
         /// Indicates if data should be embedded into video.
@@ -337,13 +427,13 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// Indicates whether the client should try and recover a lost connection.
         /// </summary>
-        public bool IsAutoReconnect => this.isAutoReconnect;
+        public bool IsAutoReconnect { get => this.isAutoReconnect; set => this.Set(ref this.isAutoReconnect, value); }
 
         /// <summary>
         /// Copies a link for the current client to the clipboard.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand CopyLinkCmd { get; }
+        public RelayCommand CopyLinkCmd => this.copyLinkCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(this.Url));
 
         /// <summary>
         /// Represents the size of the input video source.
@@ -360,7 +450,7 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// Indicates if the audio should be enabled or disabled on the audio input.
         /// </summary>
-        public bool IsAudioEnabled => this.isAudioEnabled;
+        public bool IsAudioEnabled { get => this.isAudioEnabled; set => this.Set(ref this.isAudioEnabled, value); }
 
         /// <summary>
         /// Indicates whether this input is online via a remote connection.
@@ -384,7 +474,7 @@ namespace DravaFen.ViewModels
         /// A command that will display the URL associated with this stream.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand ShowUrlDialogCmd { get; }
+        public RelayCommand ShowUrlDialogCmd => this.showUrlDialogCmd ??= new RelayCommand(() => this.dialog.ShowDialog(this.Url, "Stream URL", System.Windows.MessageBoxButton.OK));
 
         /// <summary>
         /// The id used to look up the empty streamer.

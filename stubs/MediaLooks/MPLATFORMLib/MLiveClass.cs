@@ -1,30 +1,11 @@
 // Stand-in for the MediaLooks MPlatform SDK (COM library MPLATFORMLib): the live input MLiveClass.
-// It keeps the devices and properties it is given and gives them back; starting raises "start".
+// It keeps the devices and properties it is given (MObject) and gives them back; starting raises "start".
 // There are no capture or NDI devices behind it.
 
 namespace MPLATFORMLib;
 
 public class MLiveClass : MObject
 {
-    private readonly Dictionary<string, (string Name, string Param)> devices = new();
-
-    public void DeviceSet(string type, string name, string param)
-    {
-        lock (devices)
-        {
-            devices[type] = (name, param);
-        }
-    }
-
-    public void DeviceGet(string type, out string name, out string param)
-    {
-        lock (devices)
-        {
-            devices.TryGetValue(type, out var device);
-            (name, param) = device;
-        }
-    }
-
     /// <summary>The NDI sources seen on the network: none, as nothing is searched.</summary>
     public object GetNDISources() => Array.Empty<string>();
 }

@@ -11,6 +11,9 @@ public abstract class MObject : IMObject
     private readonly List<MObject> sinks = new();
     private MObject source;
     private string name = string.Empty;
+    private readonly M_VID_PROPS[] formats = new M_VID_PROPS[2];
+    private readonly Dictionary<string, (string Name, string Param)> devices = new();
+    private readonly List<object> plugins = new();
 
     public event MEventHandler OnEvent;
     public event MEventHandler OnEventSafe;
@@ -74,12 +77,31 @@ public abstract class MObject : IMObject
         }
     }
 
-    /// <summary>Nothing is decoded, so no side has a known format: the format comes back empty.</summary>
+    /// <summary>Nothing is decoded: a side's format is the one set on it, empty until then.</summary>
     public void FormatVideoGet(eMFormatType type, out M_VID_PROPS props, out int formatIndex, out string formatName)
     {
-        props = default;
+        props = formats[(int)type];
         formatIndex = 0;
         formatName = string.Empty;
+    }
+
+    public void FormatVideoSet(eMFormatType type, ref M_VID_PROPS props) => formats[(int)type] = props;
+
+    public void DeviceSet(string type, string name, string param)
+    {
+        lock (devices)
+        {
+            devices[type] = (name, param);
+        }
+    }
+
+    public void DeviceGet(string type, out string name, out string param)
+    {
+        lock (devices)
+        {
+            devices.TryGetValue(type, out var device);
+            (name, param) = device;
+        }
     }
 
     /// <summary>Sends a named message to an object started on this one; "stop-req" stops it.</summary>
@@ -92,6 +114,17 @@ public abstract class MObject : IMObject
             channel.State = eMState.eMS_Stopped;
         }
         channel.Raise(name, value, param);
+    }
+
+    /// <summary>Keeps the plugins (writers, overlays) added to this object; nothing runs them.</summary>
+    public void PluginsAdd(object plugin, int reserved)
+    {
+        lock (plugins) plugins.Add(plugin);
+    }
+
+    public void PluginsRemove(object plugin)
+    {
+        lock (plugins) plugins.Remove(plugin);
     }
 
     protected eMState State { get; set; } = eMState.eMS_Closed;

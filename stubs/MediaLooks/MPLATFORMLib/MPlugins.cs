@@ -18,6 +18,13 @@ public class MPreviewClass : MObject, IMPlugins
     public void PreviewEnableGet(out string device, out int audio, out int video) => (device, audio, video) = enabled;
 }
 
+/// <summary>A renderer to an output card or the network (NDI); this machine has no output cards.</summary>
 public class MRendererClass : MObject
 {
+    public void DeviceGetCount(string type, out int count) => count = 0;
+
+    public void DeviceGetByIndex(string type, int index, out string name)
+    {
+        throw new ArgumentOutOfRangeException(nameof(index), "There are no output cards.");
+    }
 }

@@ -1,15 +1,8 @@
 using System.Windows;
-using SymeBex.DVR.Includes;
-using SymeBex.SubCUI.Commands;
-using SoldeNia.WPF.Shared.WindowManager;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dispatch;
-using SoldeNia.WPF.Shared.Gear;
 using SoldeNia.WPF.Shared.Unsorted;
-using DravaFen.DataStore;
-using DravaFen.Features.Cloud.Includes;
-using SoldeNia.WPF.Controls;
 using GalaSoft.MvvmLight;
 using System.Reflection;
 

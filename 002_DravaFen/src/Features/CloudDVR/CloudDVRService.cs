@@ -11,4 +11,16 @@ public class CloudDVRService
     private readonly HubConnection hub;
     private readonly SoldeNia.Core.Features.Hub.HubService hubService;
     private readonly SoldeNiaMultiStreamingVM streamingVM;
+
+    /// <summary>
+    /// The cloud DVR starts and stops the channel's stream over the hub.
+    /// </summary>
+    public CloudDVRService(HubConnection hub, SoldeNia.Core.Features.Hub.HubService hubService, SoldeNiaMultiStreamingVM streamingVM)
+    {
+        this.hub = hub;
+        this.hubService = hubService;
+        this.streamingVM = streamingVM;
+        hub.On("StartStreaming", () => streamingVM.StartCmd.Execute(null));
+        hub.On("StopStreaming", () => streamingVM.StopCmd.Execute(null));
+    }
 }

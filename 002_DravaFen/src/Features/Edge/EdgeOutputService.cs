@@ -6,10 +6,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Text.Json.Serialization;
+using System.Net.Sockets;
+using DravaFen.Features.Output;
+using SymeBex.FenreRia.Models;
 
 namespace DravaFen.Features.Edge;
 
-public class EdgeOutputService
+public class EdgeOutputService : IStreamOutput
 {
     private readonly EdgeDataOutputService dataOutput;
     private readonly IEnumerable<IPreviewInput> inputs;
@@ -28,6 +31,76 @@ public class EdgeOutputService
     private bool? isStreaming;
     private Size resolution;
     private ISoldeNiaStream selectedStreamer;
+
+    public EdgeOutputService(EdgeServerModel model, IEnumerable<ISoldeNiaStream> outputs, VideoScalingService scaler, EdgeDataOutputService dataOutput)
+    {
+        this.model = model;
+        this.outputs = outputs;
+        this.scaler = scaler;
+        this.dataOutput = dataOutput;
+        Room = Environment.MachineName;
+        Key = Guid.NewGuid().ToString("N");
+        BitRates = new[] { 500, 1000, 2000, 4000, 8000 };
+        FrameRates = new[] { 15, 25, 29.97, 30, 50, 60 };
+        Resolutions = new[] { new Size(640, 360), new Size(1280, 720), new Size(1920, 1080) };
+        Encoders = new[] { "mpeg4", "n265" };
+    }
+
+    public event EventHandler<bool> IsStartedChanged;
+
+    public bool IsStarted => isStreaming == true;
+
+    public Task StartAsync(object input) => StartAsync((IPreviewInput)input, null);
+
+    /// <summary>
+    /// Streams the input, at the chosen size and rate, with the streamer of the given type (the first
+    /// one when none is named), and gives the address the Edge server shows it at.
+    /// </summary>
+    public async Task StartAsync(IPreviewInput input, string streamerType)
+    {
+        SelectedInput = input ?? throw new EdgeStreamingException("Input must be selected");
+        SelectedStreamer = outputs.FirstOrDefault(o => o.TransmissionType.ToString() == streamerType) ?? outputs.First();
+        if (SelectedStreamer is SRTStreamer srt)
+        {
+            srt.BitRate = bitrate;
+            srt.Encoder = encoder;
+            srt.AudioBitrate = audioBitrate;
+        }
+        using (var socket = new Socket(model.Address.AddressFamily, SocketType.Dgram, ProtocolType.Udp))
+        {
+            socket.Connect(model.Address, model.Port);
+            IP = ((System.Net.IPEndPoint)socket.LocalEndPoint).Address.ToString();
+        }
+        await SelectedStreamer.StartAsync(scaler.Scale(input, resolution, framerate));
+        FPS = framerate;
+        address = $"{model.Url}/{Room}/{Key}";
+        AddressChanged?.Invoke(this, address);
+        SetIsStreaming(true);
+        dataOutput.Start();
+    }
+
+    /// <summary>
+    /// The output counts as stopped even when its streamer fails to stop.
+    /// </summary>
+    public async Task StopAsync()
+    {
+        dataOutput.Stop();
+        try
+        {
+            await SelectedStreamer.StopAsync();
+        }
+        finally
+        {
+            SetIsStreaming(false);
+        }
+    }
+
+    private void SetIsStreaming(bool value)
+    {
+        isStreaming = value;
+        IsStreamingChanged?.Invoke(this, value);
+        IsStartedChanged?.Invoke(this, value);
+    }
 
     /// <summary>
     /// Separate from FrameRate; the setter is private, so only this class can set it.
@@ -83,7 +156,7 @@ public class EdgeOutputService
     /// <summary>
     /// Get-only and not JsonIgnore, so it is written to JSON but not read back.
     /// </summary>
-    public IPreviewInput SelectedInput { get; }
+    public IPreviewInput SelectedInput { get; private set; }
 
     /// <summary>
     /// Setter is private, so only this class can change the active streamer.
@@ -106,7 +179,7 @@ public class EdgeOutputService
         set => bitrate = value;
     }
 
-    public string IP { get; }
+    public string IP { get; private set; }
 
     public bool IsAudioEnabled
     {

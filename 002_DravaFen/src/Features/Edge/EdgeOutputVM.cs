@@ -41,10 +41,40 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     private RelayCommand startCmd;
     private RelayCommand stopCmd;
 
+    public EdgeOutputVM(EdgeOutputService edgeOutput, IEnumerable<ISoldeNiaStream> streamers, IDialogService dialogService, IDispatcher dispatcher)
+    {
+        this.edgeOutput = edgeOutput;
+        this.dialogService = dialogService;
+        this.dispatcher = dispatcher;
+        Streamers = new ObservableCollection<ISoldeNiaStream>(streamers);
+        BitRates = edgeOutput.BitRates;
+        Resolutions = edgeOutput.Resolutions;
+        Encoders = edgeOutput.Encoders;
+        FrameRates = edgeOutput.FrameRates;
+        encoder = Encoders.First();
+        framerate = 30;
+        bitrate = 2000;
+        audioBitrate = 64;
+        edgeOutput.AddressChanged += (s, e) => dispatcher.Invoke(() => Set(ref address, e, nameof(Address)));
+        edgeOutput.IsStreamingChanged += (s, e) => dispatcher.Invoke(() =>
+        {
+            Set(ref selectedStreamer, edgeOutput.SelectedStreamer, nameof(SelectedStreamer));
+            Set(ref isStreaming, e, nameof(IsStreaming));
+        });
+    }
+
+    /// <summary>
+    /// Tells the user why the output did not start.
+    /// </summary>
+    private void ShowError(string message)
+    {
+        dispatcher.Invoke(() => dialogService.ShowDialog(message, "Edge output", System.Windows.MessageBoxButton.OK));
+    }
+
     /// <summary>
     /// Read-only view of the bitrate field, which is separate from the service's own BitRate.
     /// </summary>
-    public int BitRate => bitrate;
+    public int BitRate { get => bitrate; set => Set(ref bitrate, value); }
 
     [JsonIgnore]
     public ObservableCollection<ISoldeNiaStream> Streamers { get; }
@@ -53,7 +83,7 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     public ISoldeNiaStream SelectedStreamer => selectedStreamer;
 
     [JsonIgnore]
-    public RelayCommand CopyUrlCmd { get; }
+    public RelayCommand CopyUrlCmd => copyUrlCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(address));
 
     /// <summary>
     /// Settable string saved with the settings, separate from the JsonIgnore SelectedStreamer
@@ -77,15 +107,34 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     /// Size needs a custom converter for System.Text.Json to write it.
     /// </summary>
     [JsonConverter(typeof(SizeJsonConverter))]
-    public Size Resolution => resolution;
+    public Size Resolution { get => resolution; set => Set(ref resolution, value); }
 
     [PrimaryKey]
     public int Id { get; set; }
 
-    public double FrameRate => framerate;
+    public double FrameRate { get => framerate; set => Set(ref framerate, value); }
 
+    /// <summary>
+    /// Hands this output's settings to the service and starts it on the selected input.
+    /// </summary>
     [JsonIgnore]
-    public RelayCommand StartCmd { get; }
+    public RelayCommand StartCmd => startCmd ??= new RelayCommand(async () =>
+    {
+        edgeOutput.BitRate = bitrate;
+        edgeOutput.FrameRate = framerate;
+        edgeOutput.Resolution = resolution;
+        edgeOutput.Encoder = encoder;
+        edgeOutput.AudioBitrate = audioBitrate;
+        edgeOutput.IsAudioEnabled = isAudioEnabled;
+        try
+        {
+            await edgeOutput.StartAsync(SelectedInput, SelectedStreamerType);
+        }
+        catch (EdgeStreamingException e)
+        {
+            ShowError(e.Message);
+        }
+    });
 
     /// <summary>
     /// JsonIgnore, so the service is not serialized as part of this setting.
@@ -96,17 +145,17 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     [JsonIgnore]
     public IEnumerable<double> FrameRates { get; }
 
-    public int AudioBitrate => audioBitrate;
+    public int AudioBitrate { get => audioBitrate; set => Set(ref audioBitrate, value); }
 
-    public bool IsAudioEnabled => isAudioEnabled;
+    public bool IsAudioEnabled { get => isAudioEnabled; set => Set(ref isAudioEnabled, value); }
 
-    public string Encoder => encoder;
+    public string Encoder { get => encoder; set => Set(ref encoder, value); }
 
     /// <summary>
     /// JsonIgnore here, whereas the service's SelectedInput is not marked that way.
     /// </summary>
     [JsonIgnore]
-    public IPreviewInput SelectedInput { get; }
+    public IPreviewInput SelectedInput { get; set; }
 
     /// <summary>
     /// Null means neither streaming nor stopped.
@@ -114,7 +163,7 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     public bool? IsStreaming => isStreaming;
 
     [JsonIgnore]
-    public RelayCommand StopCmd { get; }
+    public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() => _ = edgeOutput.StopAsync());
 
     public string Address => address;
 }

@@ -1,4 +1,3 @@
-using SoldeNia.WPF.Features.Diagnostics.ViewModels;
 using System.Windows.Controls;
 using System.Windows;
 using System.Runtime.CompilerServices;
@@ -10,5 +9,9 @@ namespace DravaFen.Features.Edge;
 /// </summary>
 public partial class EdgeServer : UserControl
 {
+    public EdgeServer()
+    {
+        InitializeComponent();
+    }
 
 }

@@ -22,4 +22,21 @@ public class EdgeServerModel
     public string HostAddress => hostAddress;
 
     public IPAddress Address => address;
+
+    /// <summary>
+    /// The server's base address as the hub is reached there.
+    /// </summary>
+    public string Url => $"http://{hostAddress}:{port}";
+
+    /// <summary>
+    /// Takes a "host:port" address; the host may be a name or an IP.
+    /// </summary>
+    public void SetAddress(string hostAndPort)
+    {
+        var uri = new Uri("http://" + hostAndPort);
+        hostAddress = uri.Host;
+        port = uri.Port;
+        address = IPAddress.TryParse(hostAddress, out var ip) ? ip : Dns.GetHostAddresses(hostAddress)[0];
+        AddressChanged?.Invoke(this, address);
+    }
 }

@@ -2,8 +2,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Services;
-using SymeBex.Zeroconf.Models;
-using SymeBex.Zeroconf.Services;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Infrastructure.Logging;
 using SoldeNia.WPF.Infrastructure.Settings;
@@ -51,15 +49,45 @@ public class EdgeServerVM : ObservableObject, ISetting, IId
     private NetworkStatsService networkStatsService;
     private RelayCommand refreshCmd;
 
+    public EdgeServerVM(EdgeSourcesService edgeSourcesService, EdgeServerModel model, IDispatcher dispatcher, ToasterService toastService)
+    {
+        this.edgeSourcesService = edgeSourcesService;
+        this.model = model;
+        this.dispatcher = dispatcher;
+        this.toastService = toastService;
+        Sources = edgeSourcesService.EdgeSources;
+        edgeSourcesService.IsConnectedChanged += (s, connected) => dispatcher.Invoke(() => SetIsConnected(connected));
+    }
+
+    private void SetIsConnected(bool? value)
+    {
+        isConnected = value;
+        RaisePropertyChanged(nameof(IsConnected));
+    }
+
     public bool? IsConnected => isConnected;
 
+    /// <summary>
+    /// Connects to the server at Address; a server that can't be reached leaves it disconnected.
+    /// </summary>
     [JsonIgnore]
-    public RelayCommand ConnectCmd { get; }
+    public RelayCommand ConnectCmd => connectCmd ??= new RelayCommand(async () =>
+    {
+        try
+        {
+            model.SetAddress(address);
+            await edgeSourcesService.ConnectAsync(model.Url, isAutoReconnect);
+        }
+        catch (HttpRequestException)
+        {
+            dispatcher.Invoke(() => SetIsConnected(false));
+        }
+    });
 
     [PrimaryKey]
     public int Id { get; set; }
 
-    public bool IsAutoReconnect => isAutoReconnect;
+    public bool IsAutoReconnect { get => isAutoReconnect; set => Set(ref isAutoReconnect, value); }
 
     /// <summary>
     /// JsonIgnore, so sources are rebuilt at runtime and never loaded from settings.
@@ -71,10 +99,13 @@ public class EdgeServerVM : ObservableObject, ISetting, IId
     public NetworkStatsService NetworkStatsService => networkStatsService;
 
     [JsonIgnore]
-    public RelayCommand RefreshCmd { get; }
+    public RelayCommand RefreshCmd => refreshCmd ??= new RelayCommand(async () => await edgeSourcesService.RefreshAsync());
 
-    public string Address => address;
+    /// <summary>
+    /// The Edge server, as "host:port".
+    /// </summary>
+    public string Address { get => address; set => Set(ref address, value); }
 
     [JsonIgnore]
-    public RelayCommand DisconnectCmd { get; }
+    public RelayCommand DisconnectCmd => disconnectCmd ??= new RelayCommand(async () => await edgeSourcesService.DisconnectAsync());
 }

@@ -13,6 +13,13 @@ namespace DravaFen.Features.Edge
         private RelayCommand startCmd;
         private RelayCommand stopCmd;
 
+        public MultiChannelEdgeOutputVM(List<EdgeOutputVM> edgeOutputs)
+        {
+            outputVMs = EdgeOutputs = edgeOutputs;
+        }
+
+        public List<EdgeOutputVM> EdgeOutputs { get; }
+
         public RelayCommand StopCmd
         {
             get
@@ -46,11 +53,19 @@ namespace DravaFen.Features.Edge
                         MessageBox.Show("Input must be selected", "Northwind Edge.BM", MessageBoxButton.OK);
                         return;
                     }
-                    foreach (var output in outputVMs) output.StartCmd.Execute(null);
-                    isStreaming = true;
-                    RaisePropertyChanged(nameof(IsStreaming));
+                    Start();
                 });
             }
+        }
+
+        /// <summary>
+        /// Starts every output, once each has an input.
+        /// </summary>
+        internal void Start()
+        {
+            foreach (var output in outputVMs) output.StartCmd.Execute(null);
+            isStreaming = true;
+            RaisePropertyChanged(nameof(IsStreaming));
         }
     }
 }

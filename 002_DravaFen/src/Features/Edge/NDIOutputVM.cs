@@ -12,6 +12,24 @@ namespace DravaFen.Features.Edge
         private RelayCommand startCmd;
         private RelayCommand stopCmd;
 
+        public NDIOutputVM(SoldeNiaPreview preview, int channel)
+        {
+            this.preview = preview;
+            this.channel = channel;
+            output = new MRendererClass();
+        }
+
+        /// <summary>
+        /// Offers the channel's preview on the network as an NDI source named after the channel.
+        /// </summary>
+        private Task StartAsync() => Task.Run(() =>
+        {
+            output.DeviceSet("renderer", "NDI Renderer", $"DravaFen Channel {channel}");
+            output.ObjectStart(preview);
+        });
+
+        private Task StopAsync() => Task.Run(output.ObjectClose);
+
         public RelayCommand StartCmd
         {
             get

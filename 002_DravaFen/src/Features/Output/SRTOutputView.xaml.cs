@@ -1,4 +1,3 @@
-using SoldeNia.Standard.Utils.ExtensionMethods;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,5 +1,4 @@
 using SoldeNia.Standard.Enum;
-using SoldeNia.Standard.Utils.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -17,7 +16,32 @@ public class StreamOutput : IStreamConfiguration
     private object selectedInput;
     private IStreamOutput selectedOutput;
 
-    public IStreamOutput SelectedOutput { get => selectedOutput; }
+    public StreamOutput(IEnumerable<object> inputs, IEnumerable<IStreamOutput> outputs)
+    {
+        Inputs = inputs;
+        Outputs = outputs;
+        selectedInput = inputs.FirstOrDefault();
+        SelectedOutput = outputs.FirstOrDefault();
+    }
+
+    /// <summary>
+    /// The model follows the started state of the output it has selected.
+    /// </summary>
+    public IStreamOutput SelectedOutput
+    {
+        get => selectedOutput;
+        set
+        {
+            if (selectedOutput != null) selectedOutput.IsStartedChanged -= Item_IsStartedChanged;
+            selectedOutput = value;
+            if (value != null) value.IsStartedChanged += Item_IsStartedChanged;
+            SelectedOutputChanged?.Invoke(this, value);
+        }
+    }
+
+    public Task StartAsync() => selectedOutput.StartAsync(selectedInput);
+
+    public Task StopAsync() => selectedOutput.StopAsync();
 
     /// <summary>
     /// Passes the selected output's started state on to this object.
@@ -38,7 +62,15 @@ public class StreamOutput : IStreamConfiguration
     public IEnumerable<IStreamOutput> Outputs { get; }
     public IEnumerable<object> Inputs { get; }
 
-    public bool IsStarted { get => isStarted; private set => isStarted = value; }
+    public bool IsStarted
+    {
+        get => isStarted;
+        private set
+        {
+            isStarted = value;
+            IsStartedChanged?.Invoke(this, value);
+        }
+    }
 
     public event System.EventHandler<bool> IsStartedChanged;
 
@@ -52,5 +84,13 @@ public class StreamOutput : IStreamConfiguration
 
     [System.Text.Json.Serialization.JsonIgnore]
     public IEnumerable<int> BitRates { get; }
-    public object SelectedInput { get => selectedInput; }
+    public object SelectedInput
+    {
+        get => selectedInput;
+        set
+        {
+            selectedInput = value;
+            SelectedInputChanged?.Invoke(this, value);
+        }
+    }
 }

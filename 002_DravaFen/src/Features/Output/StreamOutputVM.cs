@@ -2,9 +2,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.WPF.Shared.Dispatch;
 using DravaFen.Services;
-using SymeBex.DVR.Models;
-using SymeBex.DVR.ValueObjects;
-using SymeBex.DVR.ViewModels;
 using System.Collections.Generic;
 
 namespace DravaFen.Features.Output
@@ -21,6 +18,16 @@ namespace DravaFen.Features.Output
         private GalaSoft.MvvmLight.CommandWpf.RelayCommand startCmd;
         private GalaSoft.MvvmLight.CommandWpf.RelayCommand stopCmd;
 
+        public StreamOutputVM(StreamOutput streamOutput)
+        {
+            this.streamOutput = streamOutput;
+            Inputs = streamOutput.Inputs;
+            Outputs = streamOutput.Outputs;
+            selectedOutput = streamOutput.SelectedOutput;
+            streamOutput.SelectedOutputChanged += StreamOutput_SelectedOutputChanged;
+            streamOutput.IsStartedChanged += StreamOutput_IsStartedChanged;
+        }
+
         /// <summary>
         /// Runs on the model's event. The property setter raises PropertyChanged for the view.
         /// </summary>
@@ -29,9 +36,9 @@ namespace DravaFen.Features.Output
             SelectedOutput = e;
         }
 
-        public GalaSoft.MvvmLight.CommandWpf.RelayCommand StartCmd { get; }
+        public GalaSoft.MvvmLight.CommandWpf.RelayCommand StartCmd => startCmd ??= new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() => _ = streamOutput.StartAsync());
         public object SelectedOutput { get => selectedOutput; private set => Set(ref selectedOutput, value); }
-        public GalaSoft.MvvmLight.CommandWpf.RelayCommand StopCmd { get; }
+        public GalaSoft.MvvmLight.CommandWpf.RelayCommand StopCmd => stopCmd ??= new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() => _ = streamOutput.StopAsync());
         public System.Collections.Generic.IEnumerable<object> Inputs { get; }
         /// <summary>
         /// Keeps the start and stop buttons in step with the real stream state.

@@ -1,15 +1,11 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using MPLATFORMLib;
-using SoldeNia.WPF.Features.Ping;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Unsorted;
-using SymeBex.DVR.Hosting;
-using SymeBex.DVR.Services;
 using SymeBex.FenreRia.Services;
-using SymeBex.FenreRia.Extensions;
 using SymeBex.FenreRia.Interfaces;
 using System.Collections.Generic;
 using System.Drawing;
@@ -51,12 +47,41 @@ namespace DravaFen.Features.RTSPOutput
         private bool userStarted;
         private MWriterClass writer;
 
+        public RTSPOutputVM(IEnumerable<IPreviewInput> inputs, VideoScalingService scaler)
+        {
+            this.inputs = inputs;
+            this.scaler = scaler;
+            Encoders = new[] { "h264", "mpeg4" };
+            IPAddresses = NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .Select(a => a.Address)
+                .Where(a => a.AddressFamily == AddressFamily.InterNetwork)
+                .ToList();
+            IPAddress = IPAddresses.FirstOrDefault();
+        }
+
         /// <summary>
         /// Commands, address lists and encoder choices are runtime state and are kept out of the
         /// saved JSON.
         /// </summary>
+        /// <summary>
+        /// Serves the first started input, scaled, over RTSP on the chosen local address.
+        /// </summary>
         [JsonIgnore]
-        public RelayCommand StartCmd { get; }
+        public RelayCommand StartCmd => startCmd ??= new RelayCommand(() =>
+        {
+            streamingInput = inputs.FirstOrDefault(i => i.IsStarted == true) ?? inputs.First();
+            streamAddress = $"rtsp://{IPAddress}:{port}/{Id}";
+            writer = new MWriterClass();
+            writer.ConfigSet("format", "rtsp", out var attributes);
+            writer.ConfigSetValue(attributes, "video", encoder, out _);
+            writer.ConfigSetValue(attributes, "url", streamAddress, out _);
+            writer.ObjectStart(scaler.Scale(streamingInput, resolution, framerate));
+            userStarted = true;
+            isStarted = true;
+            RaisePropertyChanged(nameof(StreamAddress));
+            RaisePropertyChanged(nameof(IsStarted));
+        });
 
         [JsonIgnore]
         public Size Resolution => resolution;
@@ -65,7 +90,7 @@ namespace DravaFen.Features.RTSPOutput
         public IPAddress IPAddress { get; set; }
 
         [JsonIgnore]
-        public RelayCommand CopyCmd { get; }
+        public RelayCommand CopyCmd => copyCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(streamAddress));
 
         [JsonIgnore]
         public IEnumerable<string> Encoders { get; }
@@ -78,7 +103,13 @@ namespace DravaFen.Features.RTSPOutput
         public double Framerate => framerate;
 
         [JsonIgnore]
-        public RelayCommand StopCmd { get; }
+        public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() =>
+        {
+            writer.ObjectClose();
+            userStarted = false;
+            isStarted = false;
+            RaisePropertyChanged(nameof(IsStarted));
+        });
         /// <summary>
         /// Persisted without JsonIgnore, unlike the commands, so the last started state is stored
         /// with the setting.

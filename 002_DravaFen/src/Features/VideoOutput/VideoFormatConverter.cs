@@ -1,5 +1,4 @@
 using MPLATFORMLib;
-using SoldeNia.WPF.Support.Extensions;
 using System.Windows.Data;
 
 namespace DravaFen.Features.VideoOutput
@@ -9,5 +8,16 @@ namespace DravaFen.Features.VideoOutput
     /// </summary>
     internal class VideoFormatConverter : IValueConverter
     {
+        private const string Prefix = "eVidFormat";
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return value.ToString().Replace(Prefix, string.Empty);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Enum.Parse<eMVideoFormat>(Prefix + value);
+        }
     }
 }

@@ -1,5 +1,4 @@
 using MPLATFORMLib;
-using SoldeNia.WPF.Support.Extensions;
 using System.Windows.Data;
 
 namespace DravaFen.Features.VideoOutput
@@ -9,5 +8,16 @@ namespace DravaFen.Features.VideoOutput
     /// </summary>
     internal class VideoFormatsConverter : IValueConverter
     {
+        private readonly VideoFormatConverter format = new();
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return ((IEnumerable<eMVideoFormat>)value).Select(f => format.Convert(f, typeof(string), parameter, culture)).ToList();
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return ((IEnumerable<object>)value).Select(f => (eMVideoFormat)format.ConvertBack(f, typeof(eMVideoFormat), parameter, culture)).ToList();
+        }
     }
 }

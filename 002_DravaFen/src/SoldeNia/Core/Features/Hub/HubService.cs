@@ -1,0 +1,5 @@
+namespace SoldeNia.Core.Features.Hub;
+
+public class HubService
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.Core.Features.Identity;
+
+public class IdentityService
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldeNia.Core.Features.MAPI;
+
+public class MAPIService
+{
+}

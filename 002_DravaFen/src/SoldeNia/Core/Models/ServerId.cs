@@ -1,0 +1,5 @@
+namespace SoldeNia.Core.Models;
+
+public class ServerId
+{
+}

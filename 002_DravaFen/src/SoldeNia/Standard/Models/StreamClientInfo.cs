@@ -1,0 +1,5 @@
+namespace SoldeNia.Standard.Models;
+
+public class StreamClientInfo
+{
+}

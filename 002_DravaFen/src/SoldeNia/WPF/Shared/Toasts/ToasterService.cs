@@ -1,0 +1,5 @@
+namespace SoldeNia.WPF.Shared.Toasts;
+
+public class ToasterService
+{
+}

@@ -1,0 +1,5 @@
+namespace SymeBex.FenreRia.Services;
+
+public class NetworkStatsService
+{
+}

@@ -1,0 +1,99 @@
+using DravaFen.Features.Edge;
+using SoldeNia.WPF.Shared.Dispatch;
+using SoldeNia.WPF.Shared.Unsorted;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
+using Xunit;
+
+namespace DravaFen.Tests.Outputs;
+
+// Stopping goes through SRTStreamer's stop, whose Marshal.ReleaseComObject throws on Linux; the stop
+// command leaves that in its task, and the output counts as stopped all the same.
+public class EdgeOutputTests : IDisposable
+{
+    private readonly Stubs.Servers.Edge.EdgeServer server = new();
+    private readonly InlineDispatcher dispatcher = new();
+    private readonly EdgeServerModel model = new();
+    private EdgeSourcesService sources;
+
+    [Fact]
+    public async Task AnOutputStartedOnTheEdgeServerIsListedStreamingThereUntilStopped()
+    {
+        var (service, vm) = Output();
+        await ConnectAsync((service, () => "Deck"));
+        vm.SelectedInput = await InputAsync();
+
+        vm.StartCmd.Execute(null);
+        await Until(() => Channels().Any(c => c.IsStreaming));
+
+        var channel = Assert.Single(Channels());
+        Assert.Equal("Deck", channel.Name);
+        Assert.Equal(service.Key, channel.Key);
+        Assert.Equal("127.0.0.1", channel.IP);
+        Assert.Equal($"http://{server.Address}/{Environment.MachineName}/{service.Key}", vm.Address);
+        Assert.True(vm.IsStreaming);
+
+        vm.StopCmd.Execute(null);
+        await Until(() => !Assert.Single(Channels()).IsStreaming);
+        Assert.False(vm.IsStreaming);
+    }
+
+    // The start command first checks that each output has an input, and tells the user with a WPF
+    // MessageBox if one has none; the test starts past that check.
+    [Fact]
+    public async Task SeveralChannelsStartTogether()
+    {
+        var (first, firstVM) = Output();
+        var (second, secondVM) = Output();
+        await ConnectAsync((first, () => "Deck"), (second, () => "Arm"));
+        var multi = new MultiChannelEdgeOutputVM(new List<EdgeOutputVM> { firstVM, secondVM });
+        firstVM.SelectedInput = await InputAsync();
+        secondVM.SelectedInput = await InputAsync();
+
+        multi.Start();
+        await Until(() => Channels().Count(c => c.IsStreaming) == 2);
+
+        Assert.True(multi.IsStreaming);
+        Assert.Equal(new[] { "Deck", "Arm" }, Channels().Select(c => c.Name));
+        Assert.NotEqual(first.Key, second.Key);
+    }
+
+    public void Dispose() => server.Dispose();
+
+    private (EdgeOutputService, EdgeOutputVM) Output()
+    {
+        var streamers = new ISoldeNiaStream[] { new SRTStreamer() };
+        var data = new EdgeDataOutputService(() => sources.GetHubConnection(), new DataRelayService());
+        var service = new EdgeOutputService(model, streamers, new VideoScalingService(), data);
+        return (service, new EdgeOutputVM(service, streamers, null, dispatcher));
+    }
+
+    private async Task ConnectAsync(params (EdgeOutputService, Func<string>)[] outputs)
+    {
+        sources = new EdgeSourcesService(dispatcher, outputs);
+        var serverVM = new EdgeServerVM(sources, model, dispatcher, null) { Address = server.Address };
+        serverVM.ConnectCmd.Execute(null);
+        await Until(() => serverVM.IsConnected == true && sources.EdgeSources.Count == 1);
+    }
+
+    private static async Task<IPreviewInput> InputAsync()
+    {
+        var input = new MPLink();
+        await input.StartAsync("srt://127.0.0.1:9000");
+        return input;
+    }
+
+    private EdgeChannel[] Channels() => sources.EdgeSources.Single().Channels?.ToArray() ?? [];
+
+    internal static async Task Until(Func<bool> condition)
+    {
+        for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(25);
+        Assert.True(condition());
+    }
+}
+
+internal class InlineDispatcher : IDispatcher
+{
+    public void Invoke(Action action) => action();
+}
