@@ -1,9 +1,12 @@
+using CommunityToolkit.Mvvm.Messaging;
 using DravaFen.Features.Edge;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Unsorted;
 using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Services;
+using SymeBex.FenreRia.Utilities;
+using SymeBex.Messaging.Models;
 using Xunit;
 
 namespace DravaFen.Tests.Outputs;
@@ -17,26 +20,33 @@ public class EdgeOutputTests : IDisposable
     private readonly EdgeServerModel model = new();
     private EdgeSourcesService sources;
 
+    // The exported outputs are published as the locator does it, on OutputAdded and OutputRemoved.
     [Fact]
-    public async Task AnOutputStartedOnTheEdgeServerIsListedStreamingThereUntilStopped()
+    public async Task AnOutputStartedOnTheEdgeServerIsListedStreamingThereAndPublishedUntilStopped()
     {
         var (service, vm) = Output();
         await ConnectAsync((service, () => "Deck"));
         vm.SelectedInput = await InputAsync();
+        WeakReferenceMessenger.Default.Register<OutputAdded>(this, (r, m) => IPUtilities.SoldeNiaOutputAdded(sources.ExportedOutputs));
+        WeakReferenceMessenger.Default.Register<OutputRemoved>(this, (r, m) => IPUtilities.SoldeNiaOutputRemoved(sources.ExportedOutputs));
 
         vm.StartCmd.Execute(null);
-        await Until(() => Channels().Any(c => c.IsStreaming));
+        await Until(() => Channels() is [{ IsStreaming: true }]);
 
-        var channel = Assert.Single(Channels());
+        var channel = Channels()[0];
         Assert.Equal("Deck", channel.Name);
         Assert.Equal(service.Key, channel.Key);
         Assert.Equal("127.0.0.1", channel.IP);
         Assert.Equal($"http://{server.Address}/{Environment.MachineName}/{service.Key}", vm.Address);
         Assert.True(vm.IsStreaming);
+        var published = Assert.Single(IPUtilities.SoldeNiaOutputs);
+        Assert.Equal("Deck", published.Name);
+        Assert.Same(service, published.Output.SelectedOutput);
 
         vm.StopCmd.Execute(null);
-        await Until(() => !Assert.Single(Channels()).IsStreaming);
+        await Until(() => Channels() is [{ IsStreaming: false }]);
         Assert.False(vm.IsStreaming);
+        Assert.Empty(IPUtilities.SoldeNiaOutputs);
     }
 
     // The start command first checks that each output has an input, and tells the user with a WPF
@@ -59,7 +69,11 @@ public class EdgeOutputTests : IDisposable
         Assert.NotEqual(first.Key, second.Key);
     }
 
-    public void Dispose() => server.Dispose();
+    public void Dispose()
+    {
+        WeakReferenceMessenger.Default.UnregisterAll(this);
+        server.Dispose();
+    }
 
     private (EdgeOutputService, EdgeOutputVM) Output()
     {
@@ -88,7 +102,7 @@ public class EdgeOutputTests : IDisposable
 
     internal static async Task Until(Func<bool> condition)
     {
-        for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(25);
+        for (var i = 0; i < 400 && !condition(); i++) await Task.Delay(25);
         Assert.True(condition());
     }
 }

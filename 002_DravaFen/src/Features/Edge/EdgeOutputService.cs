@@ -98,8 +98,8 @@ public class EdgeOutputService : IStreamOutput
     private void SetIsStreaming(bool value)
     {
         isStreaming = value;
-        IsStreamingChanged?.Invoke(this, value);
         IsStartedChanged?.Invoke(this, value);
+        IsStreamingChanged?.Invoke(this, value);
     }
 
     /// <summary>

@@ -28,6 +28,7 @@ public class EdgeSourcesService
     private bool isConnected;
     private PeerService peerService;
     private readonly StreamOutput[] exported;
+    private readonly SemaphoreSlim refreshing = new(1);
 
     public EdgeSourcesService(IDispatcher dispatcher, params (EdgeOutputService, Func<string>)[] outputs)
     {
@@ -40,9 +41,9 @@ public class EdgeSourcesService
             var index = i;
             outputs[i].Item1.IsStreamingChanged += (s, streaming) =>
             {
-                _ = PublishAsync(index);
                 if (streaming == true) WeakReferenceMessenger.Default.Send(new OutputAdded());
                 else WeakReferenceMessenger.Default.Send(new OutputRemoved());
+                _ = PublishAsync(index);
             };
         }
     }
@@ -79,19 +80,30 @@ public class EdgeSourcesService
         await SetIsConnected(false);
     }
 
+    /// <summary>
+    /// One list at a time, so the last one asked for is the one that stays.
+    /// </summary>
     public async Task RefreshAsync()
     {
-        var sources = await hubConnection.InvokeAsync<EdgeSource[]>("GetSources");
-        foreach (var source in sources)
+        await refreshing.WaitAsync();
+        try
         {
-            source.Channels = await hubConnection.InvokeAsync<EdgeChannel[]>("GetChannels", source.Identity.ConnectionId);
+            var sources = await hubConnection.InvokeAsync<EdgeSource[]>("GetSources");
+            foreach (var source in sources)
+            {
+                source.Channels = await hubConnection.InvokeAsync<EdgeChannel[]>("GetChannels", source.Identity.ConnectionId);
+            }
+            dispatcher.Invoke(() =>
+            {
+                EdgeSources.Clear();
+                foreach (var source in sources) EdgeSources.Add(source);
+            });
+            EdgeSourcesChanged?.Invoke(this, sources);
         }
-        dispatcher.Invoke(() =>
+        finally
         {
-            EdgeSources.Clear();
-            foreach (var source in sources) EdgeSources.Add(source);
-        });
-        EdgeSourcesChanged?.Invoke(this, sources);
+            refreshing.Release();
+        }
     }
 
     private async Task JoinAsync()

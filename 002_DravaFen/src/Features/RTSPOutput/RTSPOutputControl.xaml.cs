@@ -9,5 +9,9 @@ namespace DravaFen.Features.RTSPOutput
     /// </summary>
     public partial class RTSPOutputControl : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
     {
+        public RTSPOutputControl()
+        {
+            InitializeComponent();
+        }
     }
 }
