@@ -12,6 +12,7 @@ namespace DravaFen.ViewModels
     using SoldeNia.WPF.Shared.Dialogs;
     using SoldeNia.WPF.Shared.TimeSource;
     using SoldeNia.WPF.Shared.Unsorted;
+    using SoldeNia.WPF.Shared.Abstractions;
     using DravaFen.Services;
     using SoldeNia.Standard.Models;
     using System.Net.NetworkInformation;
@@ -20,15 +21,16 @@ namespace DravaFen.ViewModels
     using System.Reflection;
     using DravaFen.Features.Output;
     using System.Drawing.Text;
+    using ExifLibrary;
     using DravaFen.Features.DataSync;
     using Microsoft.Extensions.DependencyInjection;
     using DravaFen.Features.Clients;
     using DravaFen.Features.Channels;
     using SymeBex.FenreRia.Services;
+    using DravaFen.Models;
     using System.Text.Json.Serialization;
     using SoldeNia.WPF.Infrastructure.Settings;
     using SoldeNia.Core.Models;
-    using SoldeNia.WPF.Shared.Abstractions;
     using SoldeNia.WPF.Infrastructure.Logging.Data;
     using System.Diagnostics;
     using System.Threading.Tasks;

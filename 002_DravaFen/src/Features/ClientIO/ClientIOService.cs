@@ -6,7 +6,6 @@ using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
-using DravaFen.Api;
 using DravaFen.Features.Cloud;
 using DravaFen.Features.Edge;
 using DravaFen.Features.Output;
@@ -20,7 +19,7 @@ namespace DravaFen.Features.ClientIO
     /// </summary>
     public class ClientIOService
     {
-        private readonly OnvifCameraService cameraFinder;
+        private readonly OnvifCameraFinder cameraFinder;
         private readonly IDispatcher dispatcher;
         private readonly InputConfigurationService inputConfigurationService;
         private readonly RayfinDetectionService rayfinDetectionService;
@@ -28,5 +27,10 @@ namespace DravaFen.Features.ClientIO
         private readonly IEnumerable<ISoldeNiaStream> streamers;
         private readonly IStreamConfiguration[] streamingVMs;
         private readonly IWindowGrabber windowGrabber;
+
+        public void ExecuteAs(IDispatcher dispatcher, Action action)
+        {
+            throw new NotImplementedException("gap: issue 11");
+        }
     }
 }

@@ -1,16 +1,21 @@
+using ExifLibrary;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Win32;
+using SoldeNia.Core.Features.Client;
 using SoldeNia.Core.Features.Identity;
-using SoldeNia.Core.Features.MAPI;
 using SoldeNia.Standard.Models;
 using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Infrastructure.Dialog;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dispatch;
+using DravaFen.Features.AudioInput;
 using DravaFen.Features.Channels;
+using DravaFen.Features.Cloud;
+using DravaFen.Features.Recording;
+using DravaFen.Factories;
 using DravaFen.Services;
 using DravaFen.ViewModels;
 using SymeBex.FenreRia.Models;
@@ -44,5 +49,6 @@ namespace DravaFen.Features.Clients
         /// </summary>
         public string GroupId { get; set; }
 
+        public System.Collections.ObjectModel.ObservableCollection<Channel> Channels { get; } = new();
     }
 }

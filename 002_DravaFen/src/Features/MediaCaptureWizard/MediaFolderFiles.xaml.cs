@@ -1,4 +1,3 @@
-using SymeBex.DVR.Helpers;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -55,6 +54,11 @@ namespace DravaFen.Features.MediaCaptureWizard
         private void FilenameTemplate_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             SetIsValidAsync();
+        }
+
+        private Task SetIsValidAsync()
+        {
+            throw new NotImplementedException("gap: issue 14");
         }
     }
 }

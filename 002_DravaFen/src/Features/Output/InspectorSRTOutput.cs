@@ -1,3 +1,5 @@
+using SymeBex.DVR.Models;
+using SymeBex.DVR.ViewModels;
 using System;
 using System.Text.Json.Serialization;
 using MPLATFORMLib;

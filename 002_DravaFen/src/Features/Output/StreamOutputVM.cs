@@ -2,6 +2,8 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.WPF.Shared.Dispatch;
 using DravaFen.Services;
+using SymeBex.DVR.Models;
+using SymeBex.DVR.ViewModels;
 using System.Collections.Generic;
 
 namespace DravaFen.Features.Output

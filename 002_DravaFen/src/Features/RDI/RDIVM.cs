@@ -4,11 +4,8 @@ using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.API.Interfaces;
-using DravaFen.Events;
 using DravaFen.Features.Rayfin;
 using DravaFen.Features.Stills;
-using DravaFen.Helper;
-using DravaFen.Properties;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
 using System;
@@ -214,4 +211,29 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
 
 
   #endregion
+
+  private void StartRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void StopRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void StartInternalRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void StopInternalRDI()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
+
+  private void Save()
+  {
+    throw new NotImplementedException("gap: issue 14");
+  }
 }

@@ -5,6 +5,7 @@ using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Unsorted;
+using SymeBex.DVR.Services;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.Interfaces;
 using System.Collections.Generic;

@@ -17,7 +17,7 @@ namespace DravaFen.Features.VideoOutput
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return Enum.Parse<eMVideoFormat>(Prefix + value);
+            throw new NotImplementedException();
         }
     }
 }

@@ -17,7 +17,7 @@ namespace DravaFen.Features.VideoOutput
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return ((IEnumerable<object>)value).Select(f => (eMVideoFormat)format.ConvertBack(f, typeof(eMVideoFormat), parameter, culture)).ToList();
+            throw new NotImplementedException();
         }
     }
 }

@@ -1,0 +1,6 @@
+namespace SymeBex.Enums;
+
+public enum RayfinClockMode
+{
+    GNSS,
+}
