@@ -62,8 +62,13 @@ namespace DravaFen.Features.VideoOutput
             }
             catch (System.Runtime.InteropServices.COMException e)
             {
-                dialogService.ShowDialog(e.Message, "Video output", System.Windows.MessageBoxButton.OK);
+                ShowError(e.Message);
             }
+        }
+
+        private void ShowError(string message)
+        {
+            dialogService.ShowDialog(message, "Video output", System.Windows.MessageBoxButton.OK);
         }
         public eMVideoFormat InputFormat { get => inputFormat; set => Set(ref inputFormat, value); }
         [PrimaryKey] public int Id { get; set; }
