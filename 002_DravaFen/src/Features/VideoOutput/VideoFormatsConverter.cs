@@ -8,9 +8,11 @@ namespace DravaFen.Features.VideoOutput
     /// </summary>
     internal class VideoFormatsConverter : IValueConverter
     {
+        private readonly VideoFormatConverter format = new();
+
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            throw new NotImplementedException("gap: issue 16");
+            return ((IEnumerable<eMVideoFormat>)value).Select(f => format.Convert(f, typeof(string), parameter, culture)).ToList();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
