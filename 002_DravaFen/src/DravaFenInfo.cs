@@ -13,6 +13,16 @@ public class DravaFenInfo
     private static readonly JsonElement Settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "appsettings.json"))).RootElement;
 
     /// <summary>
+    /// The program's name, as the window title and the management server show it.
+    /// </summary>
+    public static string ClientName => nameof(DravaFen);
+
+    /// <summary>
+    /// The program's version (its assembly's).
+    /// </summary>
+    public string Version => new ApplicationInfo().Version;
+
+    /// <summary>
     /// The management server (MAPI) is reached at EdgeServiceProtocol + EdgeServiceUri : EdgeServicePort.
     /// </summary>
     public static string EdgeServiceProtocol { get; set; } = Setting<string>(nameof(EdgeServiceProtocol));
