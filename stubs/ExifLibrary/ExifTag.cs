@@ -3,4 +3,10 @@ namespace ExifLibrary;
 
 public enum ExifTag
 {
+    DateTimeOriginal,
+    Flash,
+    GPSLatitude,
+    GPSLatitudeRef,
+    GPSLongitude,
+    GPSLongitudeRef
 }

@@ -5,5 +5,9 @@ namespace SymeBex.FenreRia.Interfaces
     /// </summary>
     public interface IFramegrabbable
     {
+        /// <summary>
+        /// The current frame as a PNG picture.
+        /// </summary>
+        Task<byte[]> TakeFramegrabAsync();
     }
 }

@@ -23,5 +23,56 @@ namespace DravaFen.Services
         /// Observable so the UI sees tags as they are added or expire.
         /// </summary>
         public ObservableDictionary<ExifTag, object?> Tags { get; } = new();
+
+        /// <summary>
+        /// Each tag that is set is kept for the ttl; the flag tells whether the flash fires with a still.
+        /// </summary>
+        public ExifService(Func<bool> isFlashEnabled, TimeSpan ttl)
+        {
+            this.isFlashEnabled = isFlashEnabled;
+            this.ttl = ttl;
+            tagTimestamps = new Dictionary<ExifTag, DateTime>();
+            cleanupTimer = new Timer(ttl.TotalMilliseconds);
+            cleanupTimer.Elapsed += (s, e) => RemoveExpiredTags();
+            cleanupTimer.Start();
+        }
+
+        public void SetTag(ExifTag tag, object? value)
+        {
+            lock (tagTimestamps)
+            {
+                tagTimestamps[tag] = DateTime.UtcNow;
+            }
+            Tags[tag] = value;
+        }
+
+        /// <summary>
+        /// The tags to write into a picture taken now: those set within the ttl, and the flash.
+        /// </summary>
+        public Dictionary<ExifTag, object> GetTags()
+        {
+            RemoveExpiredTags();
+            var tags = new Dictionary<ExifTag, object>();
+            foreach (var tag in Tags)
+            {
+                if (tag.Value is not null)
+                {
+                    tags[tag.Key] = tag.Value;
+                }
+            }
+            tags[ExifTag.Flash] = isFlashEnabled() ? 1 : 0;
+            return tags;
+        }
+
+        private void RemoveExpiredTags()
+        {
+            List<ExifTag> expired;
+            lock (tagTimestamps)
+            {
+                expired = tagTimestamps.Where(t => DateTime.UtcNow - t.Value > ttl).Select(t => t.Key).ToList();
+                expired.ForEach(tag => tagTimestamps.Remove(tag));
+            }
+            expired.ForEach(tag => Tags.Remove(tag));
+        }
     }
 }

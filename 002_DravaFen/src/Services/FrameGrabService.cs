@@ -25,6 +25,18 @@ namespace DravaFen.Services
         /// False by default, so grabbed frames use the non-JPEG format unless this is set.
         /// </summary>
         private bool isJpeg = false;
-        public bool IsJpeg { get => isJpeg; }
+        public bool IsJpeg { get => isJpeg; set => Set(ref isJpeg, value); }
+
+        [JsonConstructor]
+        public FrameGrabService()
+        {
+        }
+
+        public FrameGrabService(SymeBex.FenreRia.ViewModels.PreviewVM preview)
+        {
+            Preview = preview;
+        }
+
+        public Task<byte[]> TakePictureAsync() => Preview.TakeFramegrabAsync(IsJpeg ? SoldeNia.Core.Enums.ImageFileTypes.JPG : SoldeNia.Core.Enums.ImageFileTypes.PNG);
     }
 }

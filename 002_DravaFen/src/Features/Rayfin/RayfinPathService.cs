@@ -6,4 +6,12 @@ namespace DravaFen.Features.Rayfin;
 public class RayfinPathService
 {
     private readonly RayfinFileService rayfinfile;
+
+    /// <summary>
+    /// The path on the camera that a still taken there is saved under.
+    /// </summary>
+    public string GetStillPath()
+    {
+        throw new NotImplementedException("gap: issue 19");
+    }
 }

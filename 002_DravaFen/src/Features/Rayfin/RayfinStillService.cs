@@ -12,4 +12,9 @@ public class RayfinStillService : IAsyncPictureTaker
     private readonly RestHelper restHelper;
     private readonly ExifService exifService;
     private readonly SystemInfoVM cameraDevice;
+
+    public Task<byte[]> TakePictureAsync()
+    {
+        throw new NotImplementedException("gap: issue 19");
+    }
 }

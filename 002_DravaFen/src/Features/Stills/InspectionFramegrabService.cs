@@ -14,14 +14,18 @@ namespace DravaFen.Features.Stills
         private readonly PicturePathVM picturePath;
         private readonly PictureTakingVM pictureTakingVM;
 
+        public InspectionFramegrabService(PicturePathVM picturePath, PictureTakingVM pictureTakingVM)
+        {
+            this.picturePath = picturePath;
+            this.pictureTakingVM = pictureTakingVM;
+            pictureTakingVM.FramegrabTaken += (s, path) => FramegrabTaken?.Invoke(this, path);
+        }
+
         public string FilenameTemplate { get; set; }
 
         public DirectoryInfo Directory { get; set; }
 
-        /// <summary>
-        /// Always reports "jpg", whatever file type the picture settings hold.
-        /// </summary>
-        public string GetFileExtension() => "jpg";
+        public string GetFileExtension() => picturePath.FileExtension;
 
         public string DirectoryTemplate { get; set; }
 

@@ -16,6 +16,17 @@ namespace DravaFen.Features.Stills
 
         public int Id { get; }
 
+        public PathService(IPathParsingService pathParsingService, int id)
+        {
+            this.pathParsingService = pathParsingService;
+            Id = id;
+        }
+
+        /// <summary>
+        /// The path template with its fields filled in for now.
+        /// </summary>
+        public string GetPath() => pathParsingService.Parse(PathTemplate);
+
         public static string FolderBrowserDialog()
         {
             throw new NotImplementedException("gap: issue 11");

@@ -37,18 +37,86 @@ namespace DravaFen.Features.Stills
         /// </summary>
         public event EventHandler<string> FilenameTemplateChanged;
 
+        [JsonConstructor]
+        public PicturePathVM()
+        {
+            filenameTemplate = DefaultFilenameTemplate;
+            fileType = DefaultFileType;
+            directoryTemplate = string.Empty;
+            baseDirectory = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures));
+        }
+
+        /// <summary>
+        /// Keeps the path service's template to the base directory, the two templates and the file
+        /// type's extension.
+        /// </summary>
+        public PicturePathVM(PathService picturePathService) : this()
+        {
+            this.picturePathService = picturePathService;
+            PropertyChanged += (s, e) => UpdatePathTemplate();
+            UpdatePathTemplate();
+        }
+
         [PrimaryKey]
         public int Id { get; set; }
 
-        public string FilenameTemplate => filenameTemplate;
-        public string DirectoryTemplate => directoryTemplate;
-        public ImageFileTypes FileType => fileType;
+        public string FilenameTemplate
+        {
+            get => filenameTemplate;
+            set
+            {
+                if (Set(ref filenameTemplate, value))
+                {
+                    FilenameTemplateChanged?.Invoke(this, value);
+                }
+            }
+        }
 
-        public DirectoryInfo BaseDirectory => baseDirectory;
+        public string DirectoryTemplate
+        {
+            get => directoryTemplate;
+            set
+            {
+                if (Set(ref directoryTemplate, value))
+                {
+                    DirectoryTemplateChanged?.Invoke(this, value);
+                }
+            }
+        }
+
+        public ImageFileTypes FileType
+        {
+            get => fileType;
+            set => Set(ref fileType, value);
+        }
+
+        public DirectoryInfo BaseDirectory
+        {
+            get => baseDirectory;
+            set => Set(ref baseDirectory, value);
+        }
 
         public event EventHandler<string> DirectoryTemplateChanged;
 
         [JsonIgnore]
-        public RelayCommand SelectDirectoryCmd { get; }
+        public RelayCommand SelectDirectoryCmd => selectDirectoryCmd ??= new RelayCommand(() =>
+        {
+            string folder = PathService.FolderBrowserDialog();
+            if (!string.IsNullOrEmpty(folder))
+            {
+                BaseDirectory = new DirectoryInfo(folder);
+            }
+        });
+
+        /// <summary>
+        /// The extension of the file type: "png", else "jpg".
+        /// </summary>
+        [JsonIgnore]
+        public string FileExtension => FileType == ImageFileTypes.PNG ? "png" : "jpg";
+
+        private void UpdatePathTemplate()
+        {
+            picturePathService.PathTemplate = Path.Combine(BaseDirectory.FullName, DirectoryTemplate, FilenameTemplate) + "." + FileExtension;
+        }
     }
 }

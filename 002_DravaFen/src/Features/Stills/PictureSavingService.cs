@@ -28,5 +28,34 @@ namespace DravaFen.Features.Stills
         /// In milliseconds: 5000 is five seconds.
         /// </summary>
         private const int Timeout = 5000;
+
+        public PictureSavingService(ExifService exifService, ITimeSourceService timeSourceService)
+        {
+            ExifService = exifService;
+            this.timeSourceService = timeSourceService;
+        }
+
+        /// <summary>
+        /// Writes the picture with the EXIF tags that are set now and the time source's time; a
+        /// write that takes longer than the timeout fails.
+        /// </summary>
+        public async Task<FileInfo> SavePictureAsync(byte[] picture, string path)
+        {
+            Dictionary<ExifTag, object> tags = ExifService.GetTags();
+            tags[ExifTag.DateTimeOriginal] = timeSourceService.Now();
+            await Task.Run(() =>
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                using var image = ImageFile.FromStream(new MemoryStream(picture));
+                foreach (var tag in tags)
+                {
+                    image.Properties[tag.Key] = tag.Value;
+                }
+                image.Save(path);
+            }).WaitAsync(TimeSpan.FromMilliseconds(Timeout));
+            var file = new FileInfo(path);
+            PictureSaved?.Invoke(this, file);
+            return file;
+        }
     }
 }

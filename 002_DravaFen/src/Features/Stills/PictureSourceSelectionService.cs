@@ -27,14 +27,49 @@ namespace DravaFen.Features.Stills
         private bool wasRayfinOnFramegrab;
         public event EventHandler<IAsyncPictureTaker> SelectedPictureTakerChanged;
 
+        [JsonConstructor]
+        public PictureSourceSelectionService()
+        {
+        }
+
+        /// <summary>
+        /// The first taker is selected until another one is.
+        /// </summary>
+        public PictureSourceSelectionService(IEnumerable<IAsyncPictureTaker> pictureTakers, InputMonitorService inputMonitorService)
+        {
+            PictureTakers = pictureTakers.ToList();
+            this.inputMonitorService = inputMonitorService;
+            SelectedPictureTaker = PictureTakers.FirstOrDefault();
+        }
+
         [JsonIgnore]
         public IEnumerable<IAsyncPictureTaker> PictureTakers { get; }
 
         [JsonIgnore]
-        public IAsyncPictureTaker SelectedPictureTaker => selectedPictureTaker;
+        public IAsyncPictureTaker SelectedPictureTaker
+        {
+            get => selectedPictureTaker;
+            set
+            {
+                if (Set(ref selectedPictureTaker, value))
+                {
+                    RaisePropertyChanged(nameof(SelectedPictureTakerName));
+                    SelectedPictureTakerChanged?.Invoke(this, value);
+                }
+            }
+        }
 
+        /// <summary>
+        /// Selects the next picture taker, after the last one the first.
+        /// </summary>
         [JsonIgnore]
-        public RelayCommand SelectCmd { get; }
+        public RelayCommand SelectCmd => selectCmd ??= new RelayCommand(() =>
+        {
+            var takers = PictureTakers.ToList();
+            SelectedPictureTaker = takers[(takers.IndexOf(SelectedPictureTaker) + 1) % takers.Count];
+        });
+
+        public Task<byte[]> TakePictureAsync() => SelectedPictureTaker.TakePictureAsync();
 
         [PrimaryKey]
         public int Id { get; set; }
@@ -43,6 +78,10 @@ namespace DravaFen.Features.Stills
         /// The taker is stored by name, since the taker object is JsonIgnore and cannot be
         /// serialized.
         /// </summary>
-        public string SelectedPictureTakerName { get; set; }
+        public string SelectedPictureTakerName
+        {
+            get => selectedPictureTaker?.GetType().Name;
+            set => SelectedPictureTaker = PictureTakers?.FirstOrDefault(t => t.GetType().Name == value) ?? selectedPictureTaker;
+        }
     }
 }

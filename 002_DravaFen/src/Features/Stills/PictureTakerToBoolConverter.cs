@@ -15,9 +15,12 @@ namespace DravaFen.Features.Stills
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Whether the picture taker is the one that the parameter names.
+        /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            throw new NotImplementedException("gap: issue 14");
+            return value?.GetType().Name == parameter as string;
         }
     }
 }

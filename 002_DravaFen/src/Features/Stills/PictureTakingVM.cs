@@ -8,6 +8,8 @@ using DravaFen.Features.Rayfin;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
 using System;
+using System.IO;
+using SymeBex.FenreRia.Interfaces;
 using System.Reflection;
 
 namespace DravaFen.Features.Stills
@@ -29,6 +31,7 @@ namespace DravaFen.Features.Stills
         private bool isTakingPicture;
         private RelayCommand takeInternalPictureCmd;
         private RelayCommand takePictureCmd;
+        private RelayCommand<IFramegrabbable> takeFramegrabCommand;
         public event EventHandler<string> FramegrabTaken;
         /// <summary>
         /// The tuple carries a channel number and a path string.
@@ -42,10 +45,72 @@ namespace DravaFen.Features.Stills
 
         public bool IsStarted { get; private set; }
 
-        public RelayCommand TakeInternalPictureCmd { get; }
+        public PictureTakingVM(IAsyncPictureTaker pictureTaker, IAsyncPictureSaver pictureSaver, PathService picturePathService, RayfinPathService rayfinPicturePathService, PreviewVM previewVM, IDialogService dialogService)
+        {
+            this.pictureTaker = pictureTaker;
+            this.pictureSaver = pictureSaver;
+            this.picturePathService = picturePathService;
+            this.rayfinPicturePathService = rayfinPicturePathService;
+            this.previewVM = previewVM;
+            this.dialogService = dialogService;
+        }
 
-        public bool IsTakingPicture => isTakingPicture;
+        public RelayCommand TakeInternalPictureCmd => takeInternalPictureCmd ??= new RelayCommand(async () => await TakePictureAsync(true), () => !IsTakingPicture);
 
-        public RelayCommand TakePictureCmd { get; }
+        public bool IsTakingPicture
+        {
+            get => isTakingPicture;
+            private set => Set(ref isTakingPicture, value);
+        }
+
+        public RelayCommand TakePictureCmd => takePictureCmd ??= new RelayCommand(async () => await TakePictureAsync(false), () => !IsTakingPicture);
+
+        /// <summary>
+        /// Grabs a frame from the preview it is given and saves it as a still.
+        /// </summary>
+        public RelayCommand<IFramegrabbable> TakeFramegrabCommand => takeFramegrabCommand ??= new RelayCommand<IFramegrabbable>(async preview => await TakeFramegrabAsync(preview));
+
+        public IFramegrabbable SelectedPreview => previewVM;
+
+        /// <summary>
+        /// Takes a still with the picture taker: topside it is saved under the still path; on the
+        /// camera it stays there, under the camera's still path.
+        /// </summary>
+        public async Task TakePictureAsync(bool isInternal)
+        {
+            IsTakingPicture = true;
+            try
+            {
+                byte[] picture = await pictureTaker.TakePictureAsync();
+                string path = isInternal ? rayfinPicturePathService.GetStillPath() : (await SaveAsync(picture)).FullName;
+                PictureTaken?.Invoke(this, Tuple.Create(picturePathService.Id, path));
+            }
+            catch (Exception e)
+            {
+                ShowError(e.Message);
+            }
+            finally
+            {
+                IsTakingPicture = false;
+            }
+        }
+
+        public async Task TakeFramegrabAsync(IFramegrabbable preview)
+        {
+            FileInfo file = await SaveAsync(await preview.TakeFramegrabAsync());
+            FramegrabTaken?.Invoke(this, file.FullName);
+        }
+
+        private void ShowError(string message)
+        {
+            dialogService?.ShowDialog(message, "Picture not taken", System.Windows.MessageBoxButton.OK);
+        }
+
+        private async Task<FileInfo> SaveAsync(byte[] picture)
+        {
+            FileInfo file = await pictureSaver.SavePictureAsync(picture, picturePathService.GetPath());
+            PictureSaved?.Invoke(this, new PictureSavedEventArgs { SavedFile = file, ChannelNumber = picturePathService.Id });
+            return file;
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace DravaFen.Features.Stills
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            throw new NotImplementedException("gap: issue 14");
+            return value is FrameGrabService { IsJpeg: true };
         }
     }
 }

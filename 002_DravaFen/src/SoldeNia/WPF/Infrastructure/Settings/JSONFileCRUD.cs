@@ -8,7 +8,7 @@ namespace SoldeNia.WPF.Infrastructure.Settings;
 /// </summary>
 public class JSONFileCRUD : ICRUD
 {
-    private static readonly JsonSerializerOptions Options = new() { WriteIndented = true };
+    private static readonly JsonSerializerOptions Options = new() { WriteIndented = true, Converters = { new DirectoryInfoJsonConverter() } };
     private readonly string folder;
     private readonly object sync = new();
 

@@ -2,4 +2,5 @@ namespace SoldeNia.WPF.Shared.Projects;
 
 public interface IProjectContext
 {
+    string ProjectName { get; }
 }
