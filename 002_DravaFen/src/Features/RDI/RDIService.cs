@@ -4,6 +4,8 @@ using DravaFen.Features.Stills;
 using DravaFen.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Threading;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -76,4 +78,147 @@ public class RDIService
   public bool IsInternalRDI { get; private set; }
 
   #endregion
+
+  public RDIService(IAsyncPictureTaker compositeTaker, Stills.PictureSavingService pictureSaver, PathService picturePathService, Rayfin.RestHelper restHelper)
+  {
+    this.compositeTaker = compositeTaker;
+    this.pictureSaver = pictureSaver;
+    this.picturePathService = picturePathService;
+    this.restHelper = restHelper;
+    rdiTimes = new Queue<DateTime>();
+    RDIInternalActualRateTimer = new Timer(1000);
+    RDIInternalActualRateTimer.Elapsed += (s, e) => UpdateActualRDIRate();
+    rdiDriftCompensationTimer = new Timer(QueueMaxSeconds * 1000);
+    rdiDriftCompensationTimer.Elapsed += (s, e) => CompensateDrift();
+  }
+
+  /// <summary>
+  /// Takes a still every rdiRate seconds (kept within 0.5 to 10) until Stop.
+  /// </summary>
+  public void Start(double rdiRate)
+  {
+    Stop();
+    RDIRate = Math.Clamp(rdiRate, RDIRateMin, RDIRateMax);
+    rdiDriftCompensation = DefaultDriftCompensation;
+    lock (rdiTimes)
+    {
+      rdiTimes.Clear();
+    }
+    var source = tokenSource = new CancellationTokenSource();
+    SetIsRDIing(true);
+    RDIInternalActualRateTimer.Start();
+    rdiDriftCompensationTimer.Start();
+    _ = Task.Run(async () =>
+    {
+      while (!source.IsCancellationRequested)
+      {
+        DateTime started = DateTime.UtcNow;
+        await TakeAsync();
+        TimeSpan wait = TimeSpan.FromSeconds(RDIRate) - rdiDriftCompensation - (DateTime.UtcNow - started);
+        try
+        {
+          await Task.Delay(wait > TimeSpan.Zero ? wait : TimeSpan.Zero, source.Token);
+        }
+        catch (OperationCanceledException)
+        {
+        }
+      }
+    });
+  }
+
+  public void Stop()
+  {
+    tokenSource?.Cancel();
+    tokenSource = null;
+    RDIInternalActualRateTimer.Stop();
+    rdiDriftCompensationTimer.Stop();
+    SetIsRDIing(false);
+  }
+
+  /// <summary>
+  /// Has the camera take the stills itself, every rdiRate seconds.
+  /// </summary>
+  public async Task StartInternalAsync(double rdiRate)
+  {
+    Stop();
+    RDIRate = Math.Clamp(rdiRate, RDIRateMin, RDIRateMax);
+    await restHelper.StartRDIAsync(RDIRate);
+    IsInternalRDI = true;
+    SetIsRDIing(true);
+  }
+
+  public async Task StopInternalAsync()
+  {
+    await restHelper.StopRDIAsync();
+    IsInternalRDI = false;
+    SetIsRDIing(false);
+  }
+
+  private async Task TakeAsync()
+  {
+    try
+    {
+      byte[] picture = await compositeTaker.TakePictureAsync();
+      string path = null;
+      if (picture is not null)
+      {
+        path = (await pictureSaver.SavePictureAsync(picture, picturePathService.GetPath())).FullName;
+        FramegrabRDITaken?.Invoke(this, path);
+      }
+      pictureCount++;
+      lock (rdiTimes)
+      {
+        rdiTimes.Enqueue(DateTime.UtcNow);
+      }
+      RDITaken?.Invoke(this, path);
+    }
+    catch (Exception e)
+    {
+      CaptureFailed?.Invoke(this, e.Message);
+    }
+  }
+
+  /// <summary>
+  /// The mean time between the stills of the last ten seconds.
+  /// </summary>
+  private void UpdateActualRDIRate()
+  {
+    double rate = 0;
+    lock (rdiTimes)
+    {
+      while (rdiTimes.Count > 0 && DateTime.UtcNow - rdiTimes.Peek() > TimeSpan.FromSeconds(QueueMaxSeconds))
+      {
+        rdiTimes.Dequeue();
+      }
+      if (rdiTimes.Count > 1)
+      {
+        rate = (rdiTimes.Last() - rdiTimes.Peek()).TotalSeconds / (rdiTimes.Count - 1);
+      }
+    }
+    if (rate != actualRDIRate)
+    {
+      actualRDIRate = rate;
+      ActualRDIRateChanged?.Invoke(this, rate);
+    }
+  }
+
+  /// <summary>
+  /// Shortens the wait by as much as the stills came later than the set rate.
+  /// </summary>
+  private void CompensateDrift()
+  {
+    if (actualRDIRate > 0)
+    {
+      rdiDriftCompensation += TimeSpan.FromSeconds(actualRDIRate - RDIRate);
+    }
+  }
+
+  private void SetIsRDIing(bool value)
+  {
+    if (isRDIing != value)
+    {
+      isRDIing = value;
+      IsRDIingChanged?.Invoke(this, value);
+    }
+  }
 }

@@ -11,6 +11,7 @@ using SymeBex.FenreRia.ViewModels;
 using System;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
@@ -110,7 +111,11 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
   /// <summary>
   /// Gets whether the recording restarts after a failure.
   /// </summary>
-  public bool RestartOnFailure => this.restartOnFailure;
+  public bool RestartOnFailure
+  {
+    get => this.restartOnFailure;
+    set => this.Set(ref this.restartOnFailure, value);
+  }
 
   /// <summary>
   /// Command to start the RDI.
@@ -168,7 +173,7 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
                                             this.RaisePropertyChanged(nameof(this.RDIRate));
                                             this.Save();
                                           }
-                                        }, () => this.ActualRDIRate < 10d));
+                                        }, () => this.RDIRate < 10d));
 
   /// <summary>
   /// Command to raise the RDI rate.
@@ -184,7 +189,7 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
                                           this.RaisePropertyChanged(nameof(this.RDIRate));
                                           this.Save();
                                         }
-                                      }, () => this.ActualRDIRate > 0.5));
+                                      }, () => this.RDIRate > 0.5));
 
   /// <summary>
   /// Gets the RDI rate.
@@ -212,28 +217,108 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
 
   #endregion
 
+  [System.Text.Json.Serialization.JsonConstructor]
+  public RDIVM()
+  {
+  }
+
+  public RDIVM(RDIService service, PathService picturePathService, RestHelper restHelper, IDialogService dialogService)
+  {
+    this.service = service;
+    this.picturePathService = picturePathService;
+    this.restHelper = restHelper;
+    this.dialogService = dialogService;
+    service.ActualRDIRateChanged += Service_ActualRDIRateChanged;
+    service.IsRDIingChanged += (s, e) =>
+    {
+      this.Set(ref this.isRDIing, e, nameof(this.IsRDIing));
+      IsRDIingChanged?.Invoke(this, e);
+    };
+    service.RDITaken += (s, path) => RDITaken?.Invoke(this, Tuple.Create(picturePathService.Id, path));
+    service.FramegrabRDITaken += (s, path) => FramegrabRDITaken?.Invoke(this, Tuple.Create(picturePathService.Id, path));
+    service.CaptureFailed += (s, e) => CaptureFailed?.Invoke(this, EventArgs.Empty);
+    rayfinRDIStateTimer = new Timer(1000);
+    rayfinRDIStateTimer.Elapsed += async (s, e) => await CheckInternalRDIAsync();
+  }
+
   private void StartRDI()
   {
-    throw new NotImplementedException("gap: issue 14");
+    this.service.Start(this.RDIRate);
+    this.IsStarted = true;
   }
 
   private void StopRDI()
   {
-    throw new NotImplementedException("gap: issue 14");
+    this.service.Stop();
+    this.IsStarted = false;
   }
 
-  private void StartInternalRDI()
+  private async void StartInternalRDI()
   {
-    throw new NotImplementedException("gap: issue 14");
+    try
+    {
+      await this.service.StartInternalAsync(this.RDIRate);
+      this.failedPings = 0;
+      this.IsInternalRDIing = true;
+      this.rayfinRDIStateTimer.Start();
+    }
+    catch (Exception e)
+    {
+      this.ShowError(e.Message);
+    }
   }
 
-  private void StopInternalRDI()
+  private async void StopInternalRDI()
   {
-    throw new NotImplementedException("gap: issue 14");
+    this.rayfinRDIStateTimer.Stop();
+    this.IsInternalRDIing = false;
+    try
+    {
+      await this.service.StopInternalAsync();
+    }
+    catch (Exception e)
+    {
+      this.ShowError(e.Message);
+    }
   }
 
+  /// <summary>
+  /// Asks the camera whether it is still taking stills; after three unanswered asks, or when it has
+  /// stopped, internal RDI is over, and starts again if RestartOnFailure is set.
+  /// </summary>
+  private async Task CheckInternalRDIAsync()
+  {
+    bool isRDIing;
+    try
+    {
+      isRDIing = await this.restHelper.GetIsRDIingAsync();
+      this.failedPings = 0;
+    }
+    catch (Exception)
+    {
+      isRDIing = ++this.failedPings < 3;
+    }
+    if (!isRDIing)
+    {
+      this.rayfinRDIStateTimer.Stop();
+      this.IsInternalRDIing = false;
+      if (this.RestartOnFailure)
+      {
+        this.StartInternalRDI();
+      }
+    }
+  }
+
+  private void ShowError(string message)
+  {
+    this.dialogService?.ShowDialog(message, "RDI", MessageBoxButton.OK);
+  }
+
+  /// <summary>
+  /// Saves the settings now rather than at the next timed save.
+  /// </summary>
   private void Save()
   {
-    throw new NotImplementedException("gap: issue 14");
+    SoldeNia.Core.Desktop.IOC.SimpleIoc.Default.GetService<DravaFen.Services.TimedSettingsService>()?.Save();
   }
 }

@@ -93,5 +93,15 @@ namespace DravaFen.Features.Rayfin
         [JsonIgnore]
         public IEnumerable<IPreviewInput> Inputs { get { return inputs; } }
         public string Resolution => resolution;
+
+        public void StartRecording()
+        {
+            throw new NotImplementedException("gap: issue 19");
+        }
+
+        public void StopRecording()
+        {
+            throw new NotImplementedException("gap: issue 19");
+        }
     }
 }

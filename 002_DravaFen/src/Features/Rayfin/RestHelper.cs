@@ -82,6 +82,27 @@ namespace DravaFen.Features.Rayfin
             throw new NotImplementedException("gap: issue 13");
         }
 
+        /// <summary>
+        /// Has the camera take a still every interval seconds until StopRDIAsync.
+        /// </summary>
+        public Task StartRDIAsync(double interval)
+        {
+            throw new NotImplementedException("gap: issue 13");
+        }
+
+        public Task StopRDIAsync()
+        {
+            throw new NotImplementedException("gap: issue 13");
+        }
+
+        /// <summary>
+        /// Whether the camera is taking timed stills.
+        /// </summary>
+        public Task<bool> GetIsRDIingAsync()
+        {
+            throw new NotImplementedException("gap: issue 13");
+        }
+
         public class ConnectedUnit
         {
             public int ID { get; set; }

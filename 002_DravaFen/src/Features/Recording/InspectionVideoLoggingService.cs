@@ -3,6 +3,7 @@ using SymeBex.FenreRia;
 using System.Windows;
 using System.Windows.Controls;
 using SoldeNia.WPF.Shared.Projects;
+using SoldeNia.WPF.Shared.Abstractions;
 
 namespace DravaFen.Features.Recording
 {
@@ -16,5 +17,26 @@ namespace DravaFen.Features.Recording
         /// Read-only, so the project context reference is fixed for this instance's lifetime.
         /// </summary>
         private readonly IProjectContext projectContext;
+
+        public InspectionVideoLoggingService(GridPathSourceService gridPathSourceService, IProjectContext projectContext)
+        {
+            this.gridPathSourceService = gridPathSourceService;
+            this.projectContext = projectContext;
+        }
+
+        /// <summary>
+        /// Adds a recorded file to the open project's media, by its path under the base directory.
+        /// </summary>
+        public Task LogVideoAsync(VideoInfo video)
+        {
+            return projectContext.Stores.Media.AddVideoAsync(new VideoInfo
+            {
+                ChannelNumber = video.ChannelNumber,
+                Created = video.Created,
+                Duration = video.Duration,
+                Path = System.IO.Path.GetRelativePath(gridPathSourceService.BaseDirectory, video.Path),
+                SessionId = video.SessionId
+            });
+        }
     }
 }

@@ -36,17 +36,71 @@ namespace DravaFen.Features.Recording
         /// </summary>
         private bool useRayfin;
 
+        public RecordingSelectionService(SoldeNiaRecorder topsideRecorder, RayfinInternalRecorder rayfinInternalRecorder, Func<DirectoryInfo> recordingDirectory, IDispatcher dispatcher, IDialogService dialogService)
+        {
+            this.topsideRecorder = topsideRecorder;
+            RayfinInternalRecorder = rayfinInternalRecorder;
+            this.recordingDirectory = recordingDirectory;
+            this.dispatcher = dispatcher;
+            this.dialogService = dialogService;
+            topsideRecorder.RecordingStateChanged += Recorder_RecordingStateChanged;
+            topsideRecorder.RecordingDurationChanged += Recorder_RecordingDurationChanged;
+            if (rayfinInternalRecorder is not null)
+            {
+                rayfinInternalRecorder.RecordingStateChanged += Recorder_RecordingStateChanged;
+                rayfinInternalRecorder.RecordingDurationChanged += Recorder_RecordingDurationChanged;
+            }
+        }
+
+        /// <summary>
+        /// Stops the recorder that was chosen before.
+        /// </summary>
         [JsonIgnore]
-        public RelayCommand StopCmd { get; }
+        public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() =>
+        {
+            if (UseRayfin)
+            {
+                RayfinInternalRecorder.StopRecording();
+            }
+            else
+            {
+                topsideRecorder.StopRecording();
+            }
+        });
 
         public TimeSpan RecordingDuration => recordingDuration;
 
         public RayfinInternalRecorder RayfinInternalRecorder { get; }
 
-        public bool UseRayfin => useRayfin;
+        public bool UseRayfin { get => useRayfin; set => Set(ref useRayfin, value); }
 
+        /// <summary>
+        /// Starts the camera's recorder, or the topside one in the recording directory.
+        /// </summary>
         [JsonIgnore]
-        public RelayCommand StartCmd { get; }
+        public RelayCommand StartCmd => startCmd ??= new RelayCommand(() =>
+        {
+            if (UseRayfin)
+            {
+                RayfinInternalRecorder.StartRecording();
+            }
+            else
+            {
+                topsideRecorder.Directory = recordingDirectory();
+                topsideRecorder.StartRecording();
+            }
+        });
+
+        private void Recorder_RecordingStateChanged(object sender, RecordingStates state)
+        {
+            dispatcher.Invoke(() => Set(ref recordingState, state, nameof(RecordingState)));
+            RecordingStateChanged?.Invoke(this, state);
+        }
+
+        private void Recorder_RecordingDurationChanged(object sender, TimeSpan duration)
+        {
+            dispatcher.Invoke(() => Set(ref recordingDuration, duration, nameof(RecordingDuration)));
+        }
 
         [JsonIgnore]
         public RecordingStates RecordingState => recordingState;

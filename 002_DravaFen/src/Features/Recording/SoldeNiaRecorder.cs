@@ -69,24 +69,29 @@ namespace DravaFen.Features.Recording
         private Size resolution = new(1280, 720);
         private bool restartOnFailure;
         private int splitTime = DefaultSplitTime;
+        private readonly System.Timers.Timer durationTimer;
+        private Guid sessionId;
+        private DateTime sessionStarted;
+        private DateTime fileStarted;
+        private VideoInfo video;
 
         public event EventHandler<string> EncoderChanged;
 
-        public bool IsSmartEncoding => isSmartEncoding;
+        public bool IsSmartEncoding { get => isSmartEncoding; set => SetValue(ref isSmartEncoding, value, IsSmartEncodingChanged); }
 
         public event EventHandler<bool> ReevaluateTagsOnSplitChanged;
 
-        public bool RestartOnFailure => restartOnFailure;
+        public bool RestartOnFailure { get => restartOnFailure; set => SetValue(ref restartOnFailure, value, RestartOnFailureChanged); }
 
         public event EventHandler<string> PathTimeParsed;
 
-        public string ProjectPath { get; }
+        public string ProjectPath { get; set; }
 
         public event EventHandler<string> FileSplit;
         public event EventHandler RecordingStopped;
         public event EventHandler<bool> RestartOnFailureChanged;
 
-        public double FrameRate => framerate;
+        public double FrameRate { get => framerate; set => SetValue(ref framerate, value, FrameRateChanged); }
 
         public event EventHandler<VideoInfo> VideoStarted;
 
@@ -95,9 +100,9 @@ namespace DravaFen.Features.Recording
         public event EventHandler<string> FileStarted;
         public event EventHandler<int> BitrateChanged;
 
-        public bool ReevaluateTagsOnSplit => reevaluateTagsOnSplit;
+        public bool ReevaluateTagsOnSplit { get => reevaluateTagsOnSplit; set => SetValue(ref reevaluateTagsOnSplit, value, ReevaluateTagsOnSplitChanged); }
 
-        public bool IsEmbeddingAudio => isEmbeddingAudio;
+        public bool IsEmbeddingAudio { get => isEmbeddingAudio; set => SetValue(ref isEmbeddingAudio, value, IsEmbeddingAudioChanged); }
 
         [JsonIgnore]
         public IEnumerable<Size> Resolutions { get; }
@@ -125,25 +130,25 @@ namespace DravaFen.Features.Recording
 
         public event EventHandler<bool> IsRecordingChanged;
 
-        public string Encoder => encoderValue;
+        public string Encoder { get => encoderValue; set => SetValue(ref encoderValue, value, EncoderChanged); }
 
         public void EnableSplitting() => isSplittingEnabled = true;
 
         public event EventHandler<double> FrameRateChanged;
 
-        public DirectoryInfo Directory => directory;
+        public DirectoryInfo Directory { get => directory; set => SetValue(ref directory, value, DirectoryChanged); }
 
-        public string DirectoryTemplate => directoryTemplate;
+        public string DirectoryTemplate { get => directoryTemplate; set => SetValue(ref directoryTemplate, value, DirectoryTemplateChanged); }
 
-        public int Bitrate => bitrate;
+        public int Bitrate { get => bitrate; set => SetValue(ref bitrate, value, BitrateChanged); }
 
         public void ClearDirectory() => directory = null;
 
-        public string FilenameTemplate => filenameTemplate;
+        public string FilenameTemplate { get => filenameTemplate; set => SetValue(ref filenameTemplate, value, FilenameTemplateChanged); }
 
-        public int SplitTimeMinutes => splitTime;
+        public int SplitTimeMinutes { get => splitTime; set => SetValue(ref splitTime, value, SplitTimeMinutesChanged); }
 
-        public Size Resolution => resolution;
+        public Size Resolution { get => resolution; set => SetValue(ref resolution, value, ResolutionChanged); }
 
         public event EventHandler<bool> IsSmartEncodingChanged;
 
@@ -153,10 +158,7 @@ namespace DravaFen.Features.Recording
         public event EventHandler<RecordingStates> RecordingStateChanged;
         public event EventHandler<string> DirectoryTemplateChanged;
 
-        /// <summary>
-        /// Returns the raw template, not a parsed file name.
-        /// </summary>
-        public string GetFilename() => FilenameTemplate;
+        public string GetFilename() => filename;
 
         public IPathParsingService PathParsingService => pathParsingService;
 
@@ -175,6 +177,139 @@ namespace DravaFen.Features.Recording
 
         public event EventHandler<int> SplitTimeMinutesChanged;
 
-        public string Path { get; }
+        public string Path { get; private set; }
+
+        public SoldeNiaRecorder(int channel, IEnumerable<IPreviewInput> inputs, IPathParsingService pathParsingService, SoldeNia.Core.Interfaces.IPathTimeParsingService pathTimeParsingService)
+        {
+            this.channel = channel;
+            this.inputs = inputs;
+            this.pathParsingService = pathParsingService;
+            this.pathTimeParsingService = pathTimeParsingService;
+            writer = new SoldeNiaWriter();
+            writer.Error += Writer_Error;
+            durationTimer = new System.Timers.Timer(1000);
+            durationTimer.Elapsed += (s, e) => Tick();
+            Resolutions = [new Size(1280, 720), new Size(1920, 1080), new Size(3840, 2160)];
+            Encoders = ["h264", "h265"];
+            FrameRates = [25, 30, 50, 60];
+            filenameTemplate = "${yyyy}${MM}${dd}${HH}${mm}${ss}${fff}@${channelname}";
+        }
+
+        /// <summary>
+        /// Starts a recording of the started input (else the first) into a new file.
+        /// </summary>
+        public void StartRecording()
+        {
+            lock (writer)
+            {
+                if (isRecording)
+                {
+                    return;
+                }
+                sessionId = Guid.NewGuid();
+                sessionStarted = DateTime.UtcNow;
+                StartFile();
+                SetValue(ref isRecording, true, IsRecordingChanged);
+                SetValue(ref recordingState, RecordingStates.Recording, RecordingStateChanged);
+                durationTimer.Start();
+            }
+            RecordingStarted?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void StopRecording()
+        {
+            lock (writer)
+            {
+                if (!isRecording)
+                {
+                    return;
+                }
+                durationTimer.Stop();
+                CompleteFile();
+                SetValue(ref isRecording, false, IsRecordingChanged);
+                SetValue(ref recordingState, RecordingStates.Stopped, RecordingStateChanged);
+                SetValue(ref recordingDuration, TimeSpan.Zero, RecordingDurationChanged);
+            }
+            RecordingStopped?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Ends the file being recorded and goes on in a new one, named anew from the templates.
+        /// </summary>
+        public void Split()
+        {
+            lock (writer)
+            {
+                if (!isRecording)
+                {
+                    return;
+                }
+                CompleteFile();
+                StartFile();
+            }
+            FileSplit?.Invoke(this, Path);
+        }
+
+        private void StartFile()
+        {
+            string folder = directory?.FullName ?? string.Empty;
+            if (isTemplatingEnabled && !string.IsNullOrEmpty(directoryTemplate))
+            {
+                folder = System.IO.Path.Combine(folder, pathParsingService.Parse(directoryTemplate));
+            }
+            filename = pathParsingService.Parse(filenameTemplate) + ".mp4";
+            Path = System.IO.Path.Combine(folder, filename);
+            System.IO.Directory.CreateDirectory(folder);
+            IPreviewInput input = inputs.FirstOrDefault(i => i?.IsStarted == true) ?? inputs.First();
+            writer.Start(input.GetMObject(), Path, encoderValue, bitrate, resolution, framerate, isEmbeddingAudio);
+            video = new VideoInfo { ChannelNumber = channel, Created = pathTimeParsingService.Now(), Path = Path, SessionId = sessionId };
+            fileStarted = DateTime.UtcNow;
+            FileStarted?.Invoke(this, Path);
+            VideoStarted?.Invoke(this, video);
+        }
+
+        private void CompleteFile()
+        {
+            writer.Stop();
+            video.Duration = DateTime.UtcNow - fileStarted;
+            FileCompleted?.Invoke(this, Path);
+            VideoCompleted?.Invoke(this, video);
+        }
+
+        /// <summary>
+        /// Counts the recording's time, and splits once a file is as long as the split time.
+        /// </summary>
+        private void Tick()
+        {
+            SetValue(ref recordingDuration, DateTime.UtcNow - sessionStarted, RecordingDurationChanged);
+            if (isSplittingEnabled && DateTime.UtcNow - fileStarted >= TimeSpan.FromMinutes(splitTime))
+            {
+                Split();
+            }
+        }
+
+        /// <summary>
+        /// A broken-off recording is stopped; with RestartOnFailure it starts again.
+        /// </summary>
+        private void Writer_Error(object sender, string message)
+        {
+            errorMessage = message;
+            didPreviouslyFail = true;
+            Error?.Invoke(this, message);
+            StopRecording();
+            if (restartOnFailure)
+            {
+                StartRecording();
+            }
+        }
+
+        private void SetValue<T>(ref T field, T value, EventHandler<T> changed)
+        {
+            if (!EqualityComparer<T>.Default.Equals(field, value))
+            {
+                field = value;
+                changed?.Invoke(this, value);
+            }
+        }
     }
 }

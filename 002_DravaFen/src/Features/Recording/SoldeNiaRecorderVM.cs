@@ -58,8 +58,8 @@ namespace DravaFen.Features.Recording
         public IEnumerable<string> Encoders { get; }
 
         public string RecordingStats => recordingStats;
-        public bool ReevaluateTagsOnSplit => reevaluateTagsOnSplit;
-        public string ProjectPath { get; }
+        public bool ReevaluateTagsOnSplit { get => reevaluateTagsOnSplit; set => Set(ref reevaluateTagsOnSplit, value); }
+        public string ProjectPath => recorder?.ProjectPath;
 
         [JsonIgnore]
         public IEnumerable<Size> Resolutions { get; }
@@ -67,7 +67,7 @@ namespace DravaFen.Features.Recording
         [PrimaryKey]
         public int Id { get; set; }
 
-        public bool IsSmartEncoding => isSmartEncoding;
+        public bool IsSmartEncoding { get => isSmartEncoding; set => Set(ref isSmartEncoding, value); }
         public int CurrentBuffer => currentBuffer;
 
         /// <summary>
@@ -76,27 +76,29 @@ namespace DravaFen.Features.Recording
         public bool HasThisRecorder(SoldeNiaRecorder rec) => recorder == rec;
 
         [JsonIgnore]
-        public IEnumerable<IPreviewInput> Inputs { get; }
+        public IEnumerable<IPreviewInput> Inputs => recorder?.Inputs;
 
-        public bool RestartOnFailure => restartOnFailure;
+        public bool RestartOnFailure { get => restartOnFailure; set => Set(ref restartOnFailure, value); }
 
-        public double FrameRate => framerate;
+        public double FrameRate { get => framerate; set => Set(ref framerate, value); }
 
-        public Size Resolution => resolution;
+        public Size Resolution { get => resolution; set => Set(ref resolution, value); }
 
         public int MaxBuffer => maxBuffer;
-        public int SplitTimeMinutes => splitTime;
+        public int SplitTimeMinutes { get => splitTime; set => Set(ref splitTime, value); }
 
         [JsonIgnore]
         public TimeSpan RecordingDuration => recordingDuration;
 
-        public bool IsRecording { get; }
+        [JsonIgnore]
+        public bool IsRecording => recordingState == RecordingStates.Recording;
 
-        public string Path { get; }
+        [JsonIgnore]
+        public string Path => recorder?.Path;
 
-        public int Bitrate => bitrate;
+        public int Bitrate { get => bitrate; set => Set(ref bitrate, value); }
 
-        public string Encoder => encoderValue;
+        public string Encoder { get => encoderValue; set => Set(ref encoderValue, value); }
 
         [JsonIgnore]
         public RecordingStates RecordingState => recordingState;
@@ -105,11 +107,58 @@ namespace DravaFen.Features.Recording
         public IEnumerable<double> FrameRates { get; }
 
         [JsonIgnore]
-        public RelayCommand StartCmd { get; }
+        public RelayCommand StartCmd => startCmd ??= new RelayCommand(() => recorder.StartRecording(), () => !IsRecording);
 
         [JsonIgnore]
-        public RelayCommand StopCmd { get; }
+        public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() => recorder.StopRecording(), () => IsRecording);
 
-        public bool IsEmbeddingAudio => isEmbeddingAudio;
+        public bool IsEmbeddingAudio { get => isEmbeddingAudio; set => Set(ref isEmbeddingAudio, value); }
+
+        [JsonConstructor]
+        public SoldeNiaRecorderVM()
+        {
+        }
+
+        /// <summary>
+        /// Starts from the recorder's settings and hands each change of them on to it; shows its state.
+        /// </summary>
+        public SoldeNiaRecorderVM(SoldeNiaRecorder recorder, RecordingStatsService recordingStatsService, IDialogService dialogService)
+        {
+            this.recorder = recorder;
+            this.recordingStatsService = recordingStatsService;
+            this.dialogService = dialogService;
+            bitrate = recorder.Bitrate;
+            encoderValue = recorder.Encoder;
+            framerate = recorder.FrameRate;
+            resolution = recorder.Resolution;
+            splitTime = recorder.SplitTimeMinutes;
+            isEmbeddingAudio = recorder.IsEmbeddingAudio;
+            isSmartEncoding = recorder.IsSmartEncoding;
+            restartOnFailure = recorder.RestartOnFailure;
+            reevaluateTagsOnSplit = recorder.ReevaluateTagsOnSplit;
+            Encoders = recorder.Encoders;
+            Resolutions = recorder.Resolutions;
+            FrameRates = recorder.FrameRates;
+            PropertyChanged += (s, e) =>
+            {
+                recorder.Bitrate = Bitrate;
+                recorder.Encoder = Encoder;
+                recorder.FrameRate = FrameRate;
+                recorder.Resolution = Resolution;
+                recorder.SplitTimeMinutes = SplitTimeMinutes;
+                recorder.IsEmbeddingAudio = IsEmbeddingAudio;
+                recorder.IsSmartEncoding = IsSmartEncoding;
+                recorder.RestartOnFailure = RestartOnFailure;
+                recorder.ReevaluateTagsOnSplit = ReevaluateTagsOnSplit;
+            };
+            recorder.RecordingStateChanged += (s, state) =>
+            {
+                Set(ref recordingState, state, nameof(RecordingState));
+                RaisePropertyChanged(nameof(IsRecording));
+                RaisePropertyChanged(nameof(Path));
+            };
+            recorder.RecordingDurationChanged += (s, duration) => Set(ref recordingDuration, duration, nameof(RecordingDuration));
+            recorder.FileCompleted += (s, path) => FileCompleted?.Invoke(this, path);
+        }
     }
 }

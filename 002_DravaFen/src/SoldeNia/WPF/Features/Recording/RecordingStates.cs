@@ -3,4 +3,5 @@ namespace SoldeNia.WPF.Features.Recording;
 public enum RecordingStates
 {
     Stopped,
+    Recording,
 }
