@@ -12,6 +12,7 @@ using DravaFen.Features.Rayfin;
 using DravaFen.Features.RDI;
 using DravaFen.Features.Stills;
 using DravaFen.ViewModels;
+using DravaFen.Features.MediaCaptureWizard;
 using SymeBex.DVR.ViewModels;
 using SymeBex.FenreRia.Services;
 using System;
@@ -71,7 +72,7 @@ namespace DravaFen.MediaCaptureWizard
         public SCIPathSourceVM? PathSourceVM { get; set; }
         [JsonIgnore] public SoldeNiaRecorderVM? SoldeNiaRecordingVM { get; private set; }
         [JsonIgnore] public TransitionerService? MediaCaptureTransitionerService { get; set; }
-        public string? MediaFilename => mediaFilename;
+        public string? MediaFilename { get => mediaFilename; set => Set(ref mediaFilename, value); }
         [JsonIgnore] public string? LatestRecordingFile => latestRecordingFile;
         [JsonIgnore] public BitmapImage? LatestPictureThumbnail => latestPictureThumbnail;
         [JsonIgnore] public PictureTakingVM PictureTakingVM { get; }
@@ -81,14 +82,105 @@ namespace DravaFen.MediaCaptureWizard
         /// <summary>
         /// Serialized, so wizard visibility survives a settings save and reload.
         /// </summary>
-        public bool ShowMediaCaptureWizard => showMediaCaptureWizard;
+        public bool ShowMediaCaptureWizard { get => showMediaCaptureWizard; set => Set(ref showMediaCaptureWizard, value); }
         [JsonIgnore] public IDialogService? Dialog => dialog;
         public HotKeyService HotKeyService { get; }
-        [JsonIgnore] public RelayCommand<string> ReviewInternalMediaCmd { get; }
+        /// <summary>
+        /// Opens the camera's media at the address or folder it is given.
+        /// </summary>
+        [JsonIgnore] public RelayCommand<string> ReviewInternalMediaCmd => reviewInternalMediaCmd ??= new RelayCommand<string>(location => mediaReviewService.Review(location));
         public RDIVM RDIVM { get; }
-        [JsonIgnore] public RelayCommand<string> OpenFileCmd { get; }
-        [JsonIgnore] public RelayCommand ReviewMediaCmd { get; }
-        [JsonIgnore] public RelayCommand ResetMediaWizardCmd { get; }
+        [JsonIgnore] public RelayCommand<string> OpenFileCmd => openFileCmd ??= new RelayCommand<string>(file => mediaReviewService.Review(file));
+        /// <summary>
+        /// Opens the folder of the latest picture or recording.
+        /// </summary>
+        [JsonIgnore] public RelayCommand ReviewMediaCmd => reviewMediaCmd ??= new RelayCommand(() => mediaReviewService.Review(mediaCaptureDirectory), () => mediaCaptureDirectory is not null);
+        /// <summary>
+        /// Forgets the latest media, so the wizard starts empty.
+        /// </summary>
+        [JsonIgnore] public RelayCommand ResetMediaWizardCmd => resetMediaWizardCmd ??= new RelayCommand(() =>
+        {
+            latestPictureFile = latestRecordingFile = null;
+            latestPictureThumbnail = latestRecordingThumbnail = null;
+            RaisePropertyChanged(string.Empty);
+        });
+        [JsonIgnore] public RelayCommand SelectDirectoryCmd => selectDirectoryCmd ??= new RelayCommand(() =>
+        {
+            if (PathService.FolderBrowserDialog() is { } folder)
+            {
+                mediaCaptureDirectory = folder;
+                PicturePathVM.BaseDirectory = new System.IO.DirectoryInfo(folder);
+            }
+        });
         [JsonIgnore] public BitmapImage? DataThumbnail => dataThumbnail;
+
+        private readonly MediaReviewService mediaReviewService = new();
+
+        [JsonConstructor]
+        public MediaCaptureService()
+        {
+        }
+
+        /// <summary>
+        /// Shows each picture and recording as it is saved.
+        /// </summary>
+        public MediaCaptureService(PictureSourceSelectionService pictureSourceSelectionService, PicturePathVM picturePathVM, PictureTakingVM pictureTakingVM, PictureSavingService pictureSavingService, RDIVM rdiVM, HotKeyService hotKeyService, SoldeNiaRecorderVM soldeNiaRecordingVM, IDispatcher dispatcher, IDialogService dialog)
+        {
+            PictureSourceSelectionService = pictureSourceSelectionService;
+            PicturePathVM = picturePathVM;
+            PictureTakingVM = pictureTakingVM;
+            PictureSavingService = pictureSavingService;
+            RDIVM = rdiVM;
+            HotKeyService = hotKeyService;
+            SoldeNiaRecordingVM = soldeNiaRecordingVM;
+            this.dispatcher = dispatcher;
+            this.dialog = dialog;
+            pictureTakingVM.PictureSaved += (s, e) => ShowLatestPicture(e.SavedFile.FullName);
+            soldeNiaRecordingVM.FileCompleted += (s, path) => ShowLatestRecording(path);
+        }
+
+        /// <summary>
+        /// Opens the wizard.
+        /// </summary>
+        public void LaunchWizard()
+        {
+            ShowMediaCaptureWizard = true;
+        }
+
+        private void ShowLatestPicture(string path)
+        {
+            latestPictureFile = path;
+            ShowLatestMedia(path, nameof(LatestPictureFile));
+            dispatcher.Invoke(() =>
+            {
+                latestPictureThumbnail = Thumbnail(path);
+                RaisePropertyChanged(nameof(LatestPictureThumbnail));
+            });
+        }
+
+        private void ShowLatestRecording(string path)
+        {
+            latestRecordingFile = path;
+            ShowLatestMedia(path, nameof(LatestRecordingFile));
+        }
+
+        private void ShowLatestMedia(string path, string propertyName)
+        {
+            mediaCaptureDirectory = System.IO.Path.GetDirectoryName(path);
+            MediaFilename = System.IO.Path.GetFileName(path);
+            RaisePropertyChanged(propertyName);
+        }
+
+        private static BitmapImage Thumbnail(string path)
+        {
+            var image = new BitmapImage();
+            image.BeginInit();
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.DecodePixelWidth = 160;
+            image.UriSource = new Uri(path);
+            image.EndInit();
+            image.Freeze();
+            return image;
+        }
     }
 }

@@ -14,5 +14,14 @@ namespace DravaFen.Features.MediaCaptureWizard
         public MediaReviewService()
         {
         }
+
+        /// <summary>
+        /// Opens a media file, a folder of media or a camera's media address with the program that
+        /// the system has for it.
+        /// </summary>
+        public void Review(string location)
+        {
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(location) { UseShellExecute = true });
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace DravaFen.Features.Stills
             filenameTemplate = DefaultFilenameTemplate;
             fileType = DefaultFileType;
             directoryTemplate = string.Empty;
-            baseDirectory = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures));
+            baseDirectory = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.DoNotVerify));
         }
 
         /// <summary>

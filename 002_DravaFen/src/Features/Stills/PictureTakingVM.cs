@@ -26,7 +26,7 @@ namespace DravaFen.Features.Stills
         private readonly PathService picturePathService;
         private readonly IAsyncPictureSaver pictureSaver;
         private readonly IAsyncPictureTaker pictureTaker;
-        private readonly PreviewVM previewVM;
+        private readonly IFramegrabbable previewVM;
         private readonly RayfinPathService rayfinPicturePathService;
         private bool isTakingPicture;
         private RelayCommand takeInternalPictureCmd;
@@ -45,7 +45,7 @@ namespace DravaFen.Features.Stills
 
         public bool IsStarted { get; private set; }
 
-        public PictureTakingVM(IAsyncPictureTaker pictureTaker, IAsyncPictureSaver pictureSaver, PathService picturePathService, RayfinPathService rayfinPicturePathService, PreviewVM previewVM, IDialogService dialogService)
+        public PictureTakingVM(IAsyncPictureTaker pictureTaker, IAsyncPictureSaver pictureSaver, PathService picturePathService, RayfinPathService rayfinPicturePathService, IFramegrabbable previewVM, IDialogService dialogService)
         {
             this.pictureTaker = pictureTaker;
             this.pictureSaver = pictureSaver;
@@ -71,6 +71,8 @@ namespace DravaFen.Features.Stills
         public RelayCommand<IFramegrabbable> TakeFramegrabCommand => takeFramegrabCommand ??= new RelayCommand<IFramegrabbable>(async preview => await TakeFramegrabAsync(preview));
 
         public IFramegrabbable SelectedPreview => previewVM;
+
+        public PathService PicturePathService => picturePathService;
 
         /// <summary>
         /// Takes a still with the picture taker: topside it is saved under the still path; on the

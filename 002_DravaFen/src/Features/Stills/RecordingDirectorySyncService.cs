@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight;
 using SoldeNia.WPF.Features.DataLogging;
 using SoldeNia.WPF.Shared.Unsorted;
+using System.IO;
 
 namespace DravaFen.Features.Stills
 {
@@ -18,5 +19,27 @@ namespace DravaFen.Features.Stills
         private readonly PathService picturePathService;
         private readonly PicturePathVM picturePathVM;
         private string dataPath;
+
+        public RecordingDirectorySyncService(PicturePathVM picturePathVM, PathService picturePathService, DataLoggingService dataLoggingService, IPathParsingService pictureParsingService, IPathParsingService dataParsingService)
+        {
+            this.picturePathVM = picturePathVM;
+            this.picturePathService = picturePathService;
+            this.dataLoggingService = dataLoggingService;
+            this.pictureParsingService = pictureParsingService;
+            this.dataParsingService = dataParsingService;
+        }
+
+        /// <summary>
+        /// While listening, stills and the data log go where the recordings go.
+        /// </summary>
+        public void Recorder_DirectoryChanged(object sender, DirectoryInfo directory)
+        {
+            if (IsListening && directory is not null)
+            {
+                picturePathVM.BaseDirectory = directory;
+                dataPath = directory.FullName;
+                dataLoggingService.Directory = directory;
+            }
+        }
     }
 }

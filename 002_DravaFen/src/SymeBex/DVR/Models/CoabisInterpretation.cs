@@ -52,4 +52,111 @@ public class CoabisInterpretation
     /// Only this class can set this value; outside code can only read it.
     /// </summary>
     public string AnomalyStatus { get; private set; }
+
+    private const string TimeTemplate = "${yyyy}${MM}${dd}${HH}${mm}${ss}";
+    private string storePath = string.Empty;
+    private string storePrefix = string.Empty;
+
+    /// <summary>
+    /// Stills go to the picture taker; recordings to the recorder, anomaly clips to the second one.
+    /// </summary>
+    public CoabisInterpretation(PictureTakingVM framegrabClass, SoldeNiaRecorder recordingClass, SoldeNiaRecorder anomRecording)
+    {
+        this.framegrabClass = framegrabClass;
+        this.recordingClass = recordingClass;
+        this.anomRecording = anomRecording;
+        soldeNiaCommands = [still, take_still, record, start_recording, stop_recording, clipstart, clipstop, clipstatus, anom, set, get, status, update_status];
+    }
+
+    /// <summary>
+    /// Carries out one command line ("record", "set store_path D:/stills", "anom open"...) and
+    /// answers with the status, or with the value asked for; null for a line that is no command.
+    /// </summary>
+    public string Interpret(string line)
+    {
+        string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        string command = words.Length > 0 ? words[0].ToLowerInvariant() : string.Empty;
+        string argument = words.Length > 1 ? words[1].ToLowerInvariant() : null;
+        if (!soldeNiaCommands.Contains(command))
+        {
+            return null;
+        }
+        switch (command)
+        {
+            case still:
+            case take_still:
+                framegrabClass.TakePictureCmd.Execute(null);
+                break;
+            case record when argument == stop:
+            case stop_recording:
+                recordingClass.StopRecording();
+                break;
+            case record:
+            case start_recording:
+                recordingClass.StartRecording();
+                break;
+            case clipstart:
+                anomRecording.StartRecording();
+                break;
+            case clipstop:
+                anomRecording.StopRecording();
+                break;
+            case clipstatus:
+                return anomRecording.IsRecording ? record : stop;
+            case anom:
+                AnomalyStatus = argument ?? AnomalyStatus;
+                if (argument == open)
+                {
+                    anomRecording.StartRecording();
+                }
+                else if (argument == close)
+                {
+                    anomRecording.StopRecording();
+                }
+                break;
+            case set when words.Length == 3:
+                Set(argument, words[2]);
+                break;
+            case get:
+                return Get(argument);
+        }
+        return Status();
+    }
+
+    private void Set(string name, string value)
+    {
+        switch (name)
+        {
+            case recording_path:
+                recordingClass.Directory = new System.IO.DirectoryInfo(value);
+                break;
+            case recording_prefix:
+                recordingClass.FilenameTemplate = value + TimeTemplate;
+                break;
+            case store_path:
+                storePath = value;
+                break;
+            case store_prefix:
+                storePrefix = value;
+                break;
+        }
+        if (name is store_path or store_prefix)
+        {
+            framegrabClass.PicturePathService.PathTemplate = System.IO.Path.Combine(storePath, storePrefix + TimeTemplate) + ".jpg";
+        }
+    }
+
+    private string Get(string name) => name switch
+    {
+        recording_path => recordingClass.Directory?.FullName,
+        recording_prefix => recordingClass.FilenameTemplate,
+        store_path => storePath,
+        store_prefix => storePrefix,
+        _ => Status()
+    };
+
+    /// <summary>
+    /// Whether the recorder is recording, then the anomaly status.
+    /// </summary>
+    private string Status() => $"{(recordingClass.IsRecording ? record : stop)} {AnomalyStatus}".Trim();
 }
