@@ -1,0 +1,159 @@
+using DravaFen.Features.Recording;
+using DravaFen.Features.Stills;
+using DravaFen.MediaCaptureWizard;
+using DravaFen.Services;
+using MPLATFORMLib;
+using SoldeNia.WPF.Features.Recording;
+using SoldeNia.WPF.Shared.Dispatch;
+using SymeBex.DVR.Models;
+using SymeBex.FenreRia.Interfaces;
+using Xunit;
+using static DravaFen.Tests.Stills.StillsTests;
+
+namespace DravaFen.Tests.Recording;
+
+public sealed class RecordingTests : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "DravaFen.Tests", Guid.NewGuid().ToString("N"));
+    private int tick;
+
+    public void Dispose()
+    {
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    [Fact]
+    public void ARecording_StartsSplitsAndStops_UnderItsTemplatedName()
+    {
+        var recorder = Recorder("Port");
+        recorder.DirectoryTemplate = "${yyyy}/${channelname}";
+        recorder.FilenameTemplate = "${HH}${mm}${ss}";
+        recorder.EnableTemplating();
+        var completed = new List<string>();
+        string split = null;
+        recorder.FileCompleted += (s, path) => completed.Add(path);
+        recorder.FileSplit += (s, path) => split = path;
+
+        recorder.StartRecording();
+        string first = Path.Combine(folder, "2024", "Port", "140002.mp4");
+        Assert.Equal((true, RecordingStates.Recording, first), (recorder.IsRecording, recorder.RecordingState, recorder.Path));
+        recorder.Split();
+        string second = Path.Combine(folder, "2024", "Port", "140005.mp4");
+        recorder.StopRecording();
+
+        Assert.Equal(second, split);
+        Assert.Equal([first, second], completed);
+        Assert.True(File.Exists(first) && File.Exists(second));
+        Assert.Equal(("140005.mp4", false, RecordingStates.Stopped), (recorder.GetFilename(), recorder.IsRecording, recorder.RecordingState));
+    }
+
+    [Fact]
+    public void RecordingSelection_StartsTheTopsideRecorderInTheRecordingDirectory()
+    {
+        var recorder = Recorder("Cam");
+        var selection = new RecordingSelectionService(recorder, null, () => new DirectoryInfo(Path.Combine(folder, "rec")), new Inline(), null);
+
+        selection.StartCmd.Execute(null);
+        Assert.Equal(RecordingStates.Recording, selection.RecordingState);
+        Assert.StartsWith(Path.Combine(folder, "rec"), recorder.Path);
+        selection.StopCmd.Execute(null);
+        Assert.Equal(RecordingStates.Stopped, selection.RecordingState);
+    }
+
+    [Fact]
+    public async Task EachCommandWord_ReachesTheStillsOrTheRecorders()
+    {
+        var (vm, _) = Stills();
+        var recorder = Recorder("Main");
+        var anomaly = Recorder("Anomaly");
+        var coabis = new CoabisInterpretation(vm, recorder, anomaly);
+        var saved = new List<string>();
+        vm.PictureSaved += (s, e) => { lock (saved) saved.Add(e.SavedFile.FullName); };
+        async Task Saved(int count)
+        {
+            for (int i = 0; i < 100 && saved.Count < count; i++) await Task.Delay(20);
+            Assert.Equal(count, saved.Count);
+        }
+
+        Assert.Null(coabis.Interpret("hello"));
+        coabis.Interpret($"set store_path {folder}/stills");
+        coabis.Interpret("set store_prefix dive_");
+        coabis.Interpret("still");
+        await Saved(1);
+        coabis.Interpret("take_still");
+        await Saved(2);
+        Assert.Equal("record", coabis.Interpret("record"));
+        Assert.Equal("stop", coabis.Interpret("record stop"));
+        coabis.Interpret("start_recording");
+        Assert.Equal("stop", coabis.Interpret("stop_recording"));
+        coabis.Interpret($"set recording_path {folder}/dive");
+        coabis.Interpret("set recording_prefix run_");
+        Assert.Equal($"{folder}/dive", coabis.Interpret("get recording_path"));
+        coabis.Interpret("clipstart");
+        Assert.Equal("record", coabis.Interpret("clipstatus"));
+        coabis.Interpret("clipstop");
+        Assert.Equal("stop", coabis.Interpret("clipstatus"));
+        Assert.Equal("stop open", coabis.Interpret("anom open"));
+        Assert.True(anomaly.IsRecording);
+        coabis.Interpret("anom close");
+
+        Assert.Equal(("close", false), (coabis.AnomalyStatus, anomaly.IsRecording));
+        Assert.Equal("run_${yyyy}${MM}${dd}${HH}${mm}${ss}", recorder.FilenameTemplate);
+        Assert.All(saved, path => Assert.StartsWith(Path.Combine(folder, "stills", "dive_2024"), path));
+    }
+
+    [Fact]
+    public async Task TheWizard_ShowsTheLatestPictureAndRecording()
+    {
+        var (vm, picturePath) = Stills();
+        var recorder = Recorder("Cam");
+        var wizard = new MediaCaptureService(null, picturePath, vm, null, null, null, new SoldeNiaRecorderVM(recorder, null, null), new Inline(run: false), null);
+
+        wizard.LaunchWizard();
+        await vm.TakePictureAsync(false);
+        Assert.True(wizard.ShowMediaCaptureWizard);
+        Assert.Equal(Path.Combine(folder, "140001_000.jpg"), wizard.LatestPictureFile);
+        recorder.StartRecording();
+        recorder.StopRecording();
+        Assert.Equal((recorder.Path, recorder.GetFilename()), (wizard.LatestRecordingFile, wizard.MediaFilename));
+    }
+
+    private (PictureTakingVM, PicturePathVM) Stills()
+    {
+        var pathService = new PathService(new PathParsingService(1, "still", () => "Cam", new Clock(Now), null, null), 1);
+        var picturePath = new PicturePathVM(pathService) { BaseDirectory = new DirectoryInfo(folder) };
+        var saver = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(Now));
+        return (new PictureTakingVM(new Picture(), saver, pathService, null, null, null), picturePath);
+    }
+
+    private SoldeNiaRecorder Recorder(string channel)
+    {
+        var parsing = new PathParsingService(1, "video", () => channel, new Clock(Now), null, null);
+        return new SoldeNiaRecorder(1, [new Input()], parsing, parsing) { Directory = new DirectoryInfo(folder) };
+    }
+
+    /// <summary>Each reading one second later than the one before.</summary>
+    private DateTimeOffset Now() => new DateTimeOffset(2024, 5, 6, 14, 0, 0, TimeSpan.Zero).AddSeconds(Interlocked.Increment(ref tick));
+
+    private sealed class Input : IPreviewInput
+    {
+        private readonly MLiveClass live = new();
+
+        public event EventHandler<bool?> IsStartedChanged;
+
+        public bool? IsStarted => true;
+
+        public IMObject GetMObject() => live;
+
+        public System.Drawing.Size GetResolution() => new(1280, 720);
+    }
+
+    /// <summary>Runs the work at once, or not at all where the work would reach WPF.</summary>
+    private sealed class Inline(bool run = true) : IDispatcher
+    {
+        public void Invoke(Action action)
+        {
+            if (run) action();
+        }
+    }
+}
