@@ -12,5 +12,10 @@ namespace DravaFen.Features.MediaCaptureWizard
         /// Named child control holding the folder and file template settings.
         /// </summary>
         internal MediaFolderFiles MediaFolderFiles;
+
+        public MediaCaptureSettings()
+        {
+            Content = MediaFolderFiles = new MediaFolderFiles();
+        }
     }
 }

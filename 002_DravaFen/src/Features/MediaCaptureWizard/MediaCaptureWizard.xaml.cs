@@ -16,20 +16,20 @@ namespace DravaFen.Features.MediaCaptureWizard
         /// Dependency properties so the wizard's services can be bound from XAML rather than passed
         /// in code.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty BlackboxServiceProperty;
-        public static readonly System.Windows.DependencyProperty FrameGrabServiceProperty;
-        public static readonly System.Windows.DependencyProperty SoldeNiaRecordingVMProperty;
-        public static readonly System.Windows.DependencyProperty TransitionerProperty;
+        public static readonly System.Windows.DependencyProperty BlackboxServiceProperty = System.Windows.DependencyProperty.Register(nameof(BlackboxService), typeof(SymeBex.DVR.ViewModels.BlackboxService), typeof(MediaCaptureWizard));
+        public static readonly System.Windows.DependencyProperty FrameGrabServiceProperty = System.Windows.DependencyProperty.Register(nameof(FrameGrabService), typeof(DravaFen.Services.FrameGrabService), typeof(MediaCaptureWizard));
+        public static readonly System.Windows.DependencyProperty SoldeNiaRecordingVMProperty = System.Windows.DependencyProperty.Register(nameof(SoldeNiaRecordingVM), typeof(DravaFen.Features.Recording.SoldeNiaRecorderVM), typeof(MediaCaptureWizard));
+        public static readonly System.Windows.DependencyProperty TransitionerProperty = System.Windows.DependencyProperty.Register(nameof(Transitioner), typeof(SoldeNia.Core.Desktop.Services.TransitionerService), typeof(MediaCaptureWizard));
 
         /// <summary>
         /// Moves between wizard pages.
         /// </summary>
-        public SoldeNia.Core.Desktop.Services.TransitionerService Transitioner { get; set; }
+        public SoldeNia.Core.Desktop.Services.TransitionerService Transitioner { get => (SoldeNia.Core.Desktop.Services.TransitionerService)GetValue(TransitionerProperty); set => SetValue(TransitionerProperty, value); }
         /// <summary>
         /// Recorder the chosen media settings apply to.
         /// </summary>
-        public DravaFen.Features.Recording.SoldeNiaRecorderVM SoldeNiaRecordingVM { get; set; }
-        public SymeBex.DVR.ViewModels.BlackboxService BlackboxService { get; set; }
-        public DravaFen.Services.FrameGrabService FrameGrabService { get; set; }
+        public DravaFen.Features.Recording.SoldeNiaRecorderVM SoldeNiaRecordingVM { get => (DravaFen.Features.Recording.SoldeNiaRecorderVM)GetValue(SoldeNiaRecordingVMProperty); set => SetValue(SoldeNiaRecordingVMProperty, value); }
+        public SymeBex.DVR.ViewModels.BlackboxService BlackboxService { get => (SymeBex.DVR.ViewModels.BlackboxService)GetValue(BlackboxServiceProperty); set => SetValue(BlackboxServiceProperty, value); }
+        public DravaFen.Services.FrameGrabService FrameGrabService { get => (DravaFen.Services.FrameGrabService)GetValue(FrameGrabServiceProperty); set => SetValue(FrameGrabServiceProperty, value); }
     }
 }

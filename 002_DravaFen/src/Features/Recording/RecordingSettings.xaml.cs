@@ -9,10 +9,15 @@ namespace DravaFen.Features.Recording
         /// Dependency properties backing the audio and separate-save options of the settings
         /// control.
         /// </summary>
-        public static readonly DependencyProperty IsAudioEnabledProperty;
-        public static readonly DependencyProperty SaveAsSeparateProperty;
-        public bool SaveAsSeparate { get; set; }
+        public static readonly DependencyProperty IsAudioEnabledProperty = DependencyProperty.Register(nameof(IsAudioEnabled), typeof(bool), typeof(RecordingSettings));
+        public static readonly DependencyProperty SaveAsSeparateProperty = DependencyProperty.Register(nameof(SaveAsSeparate), typeof(bool), typeof(RecordingSettings));
+        public bool SaveAsSeparate { get => (bool)GetValue(SaveAsSeparateProperty); set => SetValue(SaveAsSeparateProperty, value); }
 
-        public bool IsAudioEnabled { get; set; }
+        public bool IsAudioEnabled { get => (bool)GetValue(IsAudioEnabledProperty); set => SetValue(IsAudioEnabledProperty, value); }
+
+        public RecordingSettings()
+        {
+            InitializeComponent();
+        }
     }
 }

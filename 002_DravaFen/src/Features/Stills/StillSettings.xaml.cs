@@ -5,5 +5,9 @@ namespace DravaFen.Features.Stills
 {
     public partial class StillSettings : UserControl
     {
+        public StillSettings()
+        {
+            InitializeComponent();
+        }
     }
 }
