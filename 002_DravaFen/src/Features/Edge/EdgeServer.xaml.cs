@@ -9,5 +9,9 @@ namespace DravaFen.Features.Edge;
 /// </summary>
 public partial class EdgeServer : UserControl
 {
+    public EdgeServer()
+    {
+        InitializeComponent();
+    }
 
 }
