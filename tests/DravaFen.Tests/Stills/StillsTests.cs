@@ -68,6 +68,19 @@ public sealed class StillsTests : IDisposable
     }
 
     [Fact]
+    public async Task ThePictureFolderAndTemplates_AreSavedAndRestored()
+    {
+        var crud = new SoldeNia.WPF.Infrastructure.Settings.JSONFileCRUD(folder);
+        crud.Update(new PicturePathVM { Id = 3, BaseDirectory = new DirectoryInfo(folder), FilenameTemplate = "${ss}" });
+        var pathService = new PathService(new PathParsingService(3, "still", () => "Cam", new Clock(() => Noon), null, null), 3);
+        SoldeNia.WPF.Shared.Abstractions.ISetting restored = new PicturePathVM(pathService) { Id = 3 };
+
+        await restored.ApplySettingsAsync(crud.Read(typeof(PicturePathVM), 3));
+
+        Assert.Equal(Path.Combine(folder, "07.jpg"), pathService.GetPath());
+    }
+
+    [Fact]
     public async Task RDI_TakesStillsAtItsRate_UntilStopped()
     {
         var pathService = new PathService(new PathParsingService(1, "still", () => "Cam", new Clock(() => DateTimeOffset.Now), null, null), 1);
