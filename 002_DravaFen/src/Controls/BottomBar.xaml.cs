@@ -9,5 +9,9 @@ namespace DravaFen.Controls
     /// </summary>
     public partial class BottomBar : UserControl
     {
+        public BottomBar()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -10,5 +10,9 @@ namespace DravaFen.Controls
     /// </summary>
     public partial class MultiRecording : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
     {
+        public MultiRecording()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -14,12 +14,29 @@ namespace DravaFen.Services
         private readonly PathService picturePathService;
 
         private string baseDirectory;
-        private string directoryTemplate;
-        private string filenameTemplate;
+        private string directoryTemplate = string.Empty;
+        private string filenameTemplate = string.Empty;
 
-        public string FilenameTemplate { get => filenameTemplate; }
-        public string DirectoryTemplate { get => directoryTemplate; }
-        public string BaseDirectory { get => baseDirectory; }
+        /// <summary>
+        /// Keeps the picture path service's template as the base directory, directory template and
+        /// filename template together.
+        /// </summary>
+        public GridPathSourceService(PathService picturePathService)
+        {
+            this.picturePathService = picturePathService;
+        }
+
+        public string FilenameTemplate { get => filenameTemplate; set { filenameTemplate = value; UpdatePicturePath(); FilenameTemplateChanged?.Invoke(this, value); } }
+        public string DirectoryTemplate { get => directoryTemplate; set { directoryTemplate = value; UpdatePicturePath(); DirectoryTemplateChanged?.Invoke(this, value); } }
+        public string BaseDirectory { get => baseDirectory; set { baseDirectory = value; UpdatePicturePath(); BaseDirectoryChanged?.Invoke(this, new DirectoryInfo(value)); } }
+
+        private void UpdatePicturePath()
+        {
+            if (picturePathService != null)
+            {
+                picturePathService.PathTemplate = Path.Combine(baseDirectory ?? string.Empty, directoryTemplate ?? string.Empty, filenameTemplate ?? string.Empty);
+            }
+        }
 
         /// <summary>
         /// Raised with a DirectoryInfo, so handlers get the directory object rather than a raw path

@@ -41,9 +41,9 @@ namespace DravaFen.Services
         public UDPOutputVM? SRTOutputVM { get; set; }
         public InputMonitorService? InputMonitorService { get; set; }
         /// <summary>
-        /// Only readable here; activity is set from inside the class.
+        /// Whether the video's channel is in use: one of the channels the licence grants.
         /// </summary>
-        public bool IsActive { get => isActive; }
+        public bool IsActive { get => isActive; set => Set(ref isActive, value); }
         public RDIVM? RDIVM { get; set; }
         public UDPInputVM? UDPInputVM { get; set; }
         public RTSPOutputVM? RTSPOutputVM { get; set; }

@@ -18,6 +18,11 @@ namespace DravaFen.Views {
     /// </summary>
     public partial class Video : UserControl
     {
+        public Video()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// All margin and flag properties below bind two-way by default, so a plain binding in XAML
         /// writes back to the source without an explicit Mode.
@@ -117,9 +122,12 @@ namespace DravaFen.Views {
             set { this.SetValue(ShowFullscreenProperty, value); }
         }
 
+        /// <summary>
+        /// The ripples of the filter buttons show only while the buttons do.
+        /// </summary>
         private void SetupFilterAnimation(VidType type)
         {
-            throw new NotImplementedException("gap: issue 15");
+            RippleCanvas.Visibility = ShowEnhancementButtons ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }

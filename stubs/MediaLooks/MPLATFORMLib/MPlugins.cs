@@ -1,11 +1,24 @@
 // Stand-in for the MediaLooks MPlatform SDK (COM library MPLATFORMLib): the mixer, preview and
-// renderer objects. They keep their properties and their preview switch; writers can be started on
-// the mixer and the preview (IMPlugins). Nothing is mixed, shown or sent to an output card.
+// renderer objects. They keep their properties, the mixer's sources and their places, and the
+// preview switch; writers can be started on the mixer and the preview (IMPlugins). Nothing is mixed,
+// shown or sent to an output card.
 
 namespace MPLATFORMLib;
 
 public class MMixerClass : MObject, IMPlugins
 {
+    private readonly Dictionary<string, (object Source, string Position)> streams = new();
+
+    /// <summary>Adds a source to the mix under an id, at a position ("x= y= w= h=", shares of the frame).</summary>
+    public void StreamsAdd(string streamId, object source, string position)
+    {
+        lock (streams) streams[streamId] = (source, position);
+    }
+
+    public void StreamsRemove(string streamId)
+    {
+        lock (streams) streams.Remove(streamId);
+    }
 }
 
 public class MPreviewClass : MObject, IMPlugins

@@ -135,7 +135,7 @@ public sealed class RecordingTests : IDisposable
     /// <summary>Each reading one second later than the one before.</summary>
     private DateTimeOffset Now() => new DateTimeOffset(2024, 5, 6, 14, 0, 0, TimeSpan.Zero).AddSeconds(Interlocked.Increment(ref tick));
 
-    private sealed class Input : IPreviewInput
+    internal sealed class Input : IPreviewInput
     {
         private readonly MLiveClass live = new();
 
@@ -149,7 +149,7 @@ public sealed class RecordingTests : IDisposable
     }
 
     /// <summary>Runs the work at once, or not at all where the work would reach WPF.</summary>
-    private sealed class Inline(bool run = true) : IDispatcher
+    internal sealed class Inline(bool run = true) : IDispatcher
     {
         public void Invoke(Action action)
         {

@@ -6,5 +6,9 @@ namespace DravaFen.Features.Grid
 {
     public partial class GridMediaFolderFiles
     {
+        public GridMediaFolderFiles()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -10,5 +10,9 @@ namespace DravaFen.Features.Grid
 {
     public partial class GridMode
     {
+        public GridMode()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -53,24 +53,46 @@ namespace DravaFen.Features.Grid
         private string stillfilename;
         private RelayCommand updateCmd;
 
-        public string FilenameTemplate => mediaFilenameTemplate;
+        [JsonConstructor]
+        public GridPathSourceVM()
+        {
+        }
 
-        public string DirectoryTemplate => directoryTemplate;
+        /// <summary>
+        /// The grid's media folder and templates as the user edits them; Apply hands them to the
+        /// grid's path source, which starts with the default templates.
+        /// </summary>
+        public GridPathSourceVM(GridPathSourceService service)
+        {
+            this.service = service;
+            directoryTemplate = string.Empty;
+            mediaFilenameTemplate = DefaultFilenameTemplate;
+            selectDirectoryCmd = new RelayCommand(SelectDirectory);
+            applyCmd = new RelayCommand(Apply);
+            updateCmd = new RelayCommand(Update);
+            reviewMediaCmd = new RelayCommand(() => new DravaFen.Features.MediaCaptureWizard.MediaReviewService().Review(recordingdirectory), () => Directory.Exists(recordingdirectory));
+            service.BaseDirectoryChanged += Service_BaseDirectoryChanged;
+            Apply();
+        }
+
+        public string FilenameTemplate { get => mediaFilenameTemplate; set => SetTemplate(ref mediaFilenameTemplate, value); }
+
+        public string DirectoryTemplate { get => directoryTemplate; set => SetTemplate(ref directoryTemplate, value); }
         public string RecordingDirectory => recordingdirectory;
 
         /// <summary>
         /// Commands are marked JsonIgnore so that they stay out of the saved settings.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand SelectDirectoryCmd { get; }
+        public RelayCommand SelectDirectoryCmd => selectDirectoryCmd;
 
         [JsonIgnore]
-        public RelayCommand ApplyCmd { get; }
+        public RelayCommand ApplyCmd => applyCmd;
 
         /// <summary>
         /// Has no JsonIgnore, unlike the other commands.
         /// </summary>
-        public RelayCommand UpdateCmd { get; }
+        public RelayCommand UpdateCmd => updateCmd;
 
         /// <summary>
         /// Every column reports an empty error string, which means no validation errors.
@@ -80,7 +102,7 @@ namespace DravaFen.Features.Grid
         public string RecordingFilename => recordingfilename;
 
         [JsonIgnore]
-        public RelayCommand ReviewMediaCmd { get; }
+        public RelayCommand ReviewMediaCmd => reviewMediaCmd;
 
         public string Error { get; }
 
@@ -99,10 +121,68 @@ namespace DravaFen.Features.Grid
         private void Service_BaseDirectoryChanged(object sender, DirectoryInfo e)
         {
             BaseDirectory = e;
+            Update();
         }
 
         public string StillFilename => stillfilename;
         public bool IsRefreshRequired => isRefreshRequired;
-        public DirectoryInfo? BaseDirectory { get => baseDirectory; set => Set(ref baseDirectory, value); }
+        public DirectoryInfo? BaseDirectory { get => baseDirectory; set => SetTemplate(ref baseDirectory, value); }
+
+        /// <summary>
+        /// The saved folder and templates are applied as the user applies them.
+        /// </summary>
+        Task ISetting.ApplySettingsAsync(object clone)
+        {
+            var saved = (GridPathSourceVM)clone;
+            BaseDirectory = saved.BaseDirectory;
+            DirectoryTemplate = saved.DirectoryTemplate ?? string.Empty;
+            FilenameTemplate = saved.FilenameTemplate ?? DefaultFilenameTemplate;
+            Apply();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// An edit shows until it is applied.
+        /// </summary>
+        private void SetTemplate<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            if (Set(propertyName, ref field, value))
+            {
+                Set(nameof(IsRefreshRequired), ref isRefreshRequired, true);
+            }
+        }
+
+        private void SelectDirectory()
+        {
+            string folder = DravaFen.Features.Stills.PathService.FolderBrowserDialog();
+            if (!string.IsNullOrEmpty(folder))
+            {
+                BaseDirectory = new DirectoryInfo(folder);
+            }
+        }
+
+        private void Apply()
+        {
+            service.DirectoryTemplate = directoryTemplate;
+            service.FilenameTemplate = mediaFilenameTemplate;
+            if (baseDirectory != null && baseDirectory.FullName != service.BaseDirectory)
+            {
+                service.BaseDirectory = baseDirectory.FullName;
+            }
+            Update();
+        }
+
+        /// <summary>
+        /// Shows where the recordings and stills go with the folder and templates as they are.
+        /// </summary>
+        private void Update()
+        {
+            string folder = Path.Combine(baseDirectory?.FullName ?? string.Empty, directoryTemplate);
+            Set(nameof(RecordingDirectory), ref recordingdirectory, folder);
+            Set(nameof(StillDirectory), ref stilldirectory, folder);
+            Set(nameof(RecordingFilename), ref recordingfilename, mediaFilenameTemplate + ".mp4");
+            Set(nameof(StillFilename), ref stillfilename, mediaFilenameTemplate + ".jpg");
+            Set(nameof(IsRefreshRequired), ref isRefreshRequired, false);
+        }
     }
 }

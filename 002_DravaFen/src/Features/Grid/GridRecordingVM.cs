@@ -41,19 +41,55 @@ namespace DravaFen.Features.Grid
         private RelayCommand stopRDICmd;
         private RelayCommand takeFramegrabsCmd;
 
+        [JsonConstructor]
+        public GridRecordingVM()
+        {
+        }
+
+        /// <summary>
+        /// Starts and stops the synced recording, and shows its state and duration as they change.
+        /// </summary>
+        public GridRecordingVM(SyncRecordingService syncRecordingService, IDialogService dialogService, IDispatcher dispatcher)
+        {
+            this.syncRecordingService = syncRecordingService;
+            this.dialogService = dialogService;
+            this.dispatcher = dispatcher;
+            startCmd = new RelayCommand(syncRecordingService.StartRecording);
+            stopCmd = new RelayCommand(syncRecordingService.StopRecording);
+            syncRecordingService.RecordingStateChanged += (s, state) => dispatcher.Invoke(() =>
+            {
+                Set(nameof(RecordingState), ref recordingState, state);
+                Set(nameof(IsRecording), ref isRecording, syncRecordingService.IsRecording);
+            });
+            syncRecordingService.RecordingDurationChanged += (s, duration) => dispatcher.Invoke(() => Set(nameof(RecordingDuration), ref recordingDuration, duration));
+            syncRecordingService.DirectorySet += (s, directory) => DirectorySet?.Invoke(this, directory);
+            syncRecordingService.RecordingError += (s, message) => dispatcher.Invoke(() => ShowError(message));
+        }
+
         [JsonIgnore]
         public bool IsRecording => isRecording;
 
         [JsonIgnore]
         public TimeSpan RecordingDuration => recordingDuration;
 
-        public int SplitTimeMinutes => splitTimeMinutes;
+        public int SplitTimeMinutes
+        {
+            get => splitTimeMinutes;
+            set
+            {
+                Set(ref splitTimeMinutes, value);
+                if (syncRecordingService != null)
+                {
+                    syncRecordingService.SplitTimeMinutes = value;
+                }
+            }
+        }
 
         [JsonIgnore]
-        public RelayCommand? StopCmd { get; }
+        public RelayCommand? StopCmd => stopCmd;
 
         [JsonIgnore]
-        public RelayCommand? StartCmd { get; }
+        public RelayCommand? StartCmd => startCmd;
 
         [PrimaryKey]
         public int Id { get; set; }
@@ -63,11 +99,27 @@ namespace DravaFen.Features.Grid
         /// </summary>
         [JsonIgnore]
         public RecordingStates RecordingState => recordingState;
-        public bool ReevaluateTags => reevaluateTags;
+        public bool ReevaluateTags
+        {
+            get => reevaluateTags;
+            set
+            {
+                Set(ref reevaluateTags, value);
+                if (syncRecordingService != null)
+                {
+                    syncRecordingService.ReevaluateTags = value;
+                }
+            }
+        }
 
         /// <summary>
         /// Raised with the chosen recording directory.
         /// </summary>
         public event EventHandler<DirectoryInfo>? DirectorySet;
+
+        private void ShowError(string message)
+        {
+            dialogService?.ShowDialog(message, "Recording", System.Windows.MessageBoxButton.OK);
+        }
     }
 }

@@ -21,6 +21,27 @@ namespace DravaFen.Features.Grid
     /// </summary>
     public class GridService
     {
+        private readonly GridVM gridVM;
+
+        public GridService(GridVM gridVM, GlobalStateListener globalStateListener, ProjectDetailsVM projectDetailsVM, GridPathSourceVM pathSourceVM, PictureSavingService pictureSavingService,
+            GridRecordingVM clipRecordingVM, GridRecordingVM gridRecordingVM, MultiChannelFramegrabberVM multiChannelFramegrabberVM, GridMixerService gridMixerService)
+        {
+            this.gridVM = gridVM;
+            GlobalStateListener = globalStateListener;
+            ProjectDetailsVM = projectDetailsVM;
+            PathSourceVM = pathSourceVM;
+            PictureSavingService = pictureSavingService;
+            ClipRecordingVM = clipRecordingVM;
+            GridRecordingVM = gridRecordingVM;
+            MultiChannelFramegrabberVM = multiChannelFramegrabberVM;
+            GridMixerService = gridMixerService;
+        }
+
+        /// <summary>
+        /// Opens the grid with the startup layout saved at the last close.
+        /// </summary>
+        public void LoadInitialLayout() => gridVM.LoadStartupLayout();
+
         public GlobalStateListener GlobalStateListener { get; }
     
         public ProjectDetailsVM ProjectDetailsVM { get; }

@@ -8,5 +8,9 @@ namespace DravaFen.Features.Grid
     /// </summary>
     public partial class GridView : UserControl
     {
+        public GridView()
+        {
+            InitializeComponent();
+        }
     }
 }

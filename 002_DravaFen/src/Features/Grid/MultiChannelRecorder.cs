@@ -26,6 +26,22 @@ namespace DravaFen.Features.Grid
         private TimeSpan recordingDuration;
         private RecordingStates recordingState;
 
+        /// <summary>
+        /// Records every channel at once while grid mode is active.
+        /// </summary>
+        public MultiChannelRecorder(IEnumerable<SoldeNiaRecorder> recorders, IGridModeTracker gridModeTracker)
+        {
+            this.recorders = recorders;
+            this.gridModeTracker = gridModeTracker;
+            timer = new PrecisionTimer(TimeSpan.FromSeconds(1));
+            timer.Tick += (s, elapsed) => SetValue(ref recordingDuration, elapsed, RecordingDurationChanged);
+            foreach (SoldeNiaRecorder recorder in recorders)
+            {
+                recorder.FileStarted += (s, path) => OnFileEvent?.Invoke(this, path);
+                recorder.FileCompleted += (s, path) => OnFileEvent?.Invoke(this, path);
+            }
+        }
+
         public event EventHandler<bool>? IsRecordingChanged;
 
         public event EventHandler<string>? OnFileEvent;
@@ -69,9 +85,87 @@ namespace DravaFen.Features.Grid
 
         public TimeSpan RecordingDuration => recordingDuration;
 
+        /// <summary>
+        /// Starts every channel's recording in the directory, each file named from the filename
+        /// template set with SetFilename; outside grid mode nothing starts.
+        /// </summary>
+        public void StartRecording(string directory)
+        {
+            if (isRecording || gridModeTracker?.IsActive == false)
+            {
+                return;
+            }
+            foreach (SoldeNiaRecorder recorder in recorders)
+            {
+                Prepare(recorder, directory);
+                recorder.StartRecording();
+            }
+            timer.Start();
+            SetValue(ref isRecording, true, IsRecordingChanged);
+            SetValue(ref recordingState, RecordingStates.Recording, RecordingStateChanged);
+            SessionStarted?.Invoke(this, directory);
+        }
+
+        public void StopRecording()
+        {
+            if (!isRecording)
+            {
+                return;
+            }
+            timer.Stop();
+            foreach (SoldeNiaRecorder recorder in recorders)
+            {
+                recorder.StopRecording();
+            }
+            SetValue(ref isRecording, false, IsRecordingChanged);
+            SetValue(ref recordingState, RecordingStates.Stopped, RecordingStateChanged);
+            SetValue(ref recordingDuration, TimeSpan.Zero, RecordingDurationChanged);
+        }
+
+        /// <summary>
+        /// Every channel goes on in a new file, in the new directory when one is given; a split asked
+        /// for while one runs is dropped.
+        /// </summary>
         private void SplitCore(string directory)
         {
-            throw new NotImplementedException("gap: issue 15");
+            if (!isRecording || Interlocked.Exchange(ref splitInProgress, 1) == 1)
+            {
+                return;
+            }
+            try
+            {
+                Splitting?.Invoke(this, EventArgs.Empty);
+                foreach (SoldeNiaRecorder recorder in recorders)
+                {
+                    Prepare(recorder, directory);
+                    recorder.Split();
+                }
+            }
+            finally
+            {
+                splitInProgress = 0;
+            }
+        }
+
+        private void Prepare(SoldeNiaRecorder recorder, string directory)
+        {
+            if (directory != null)
+            {
+                recorder.Directory = new System.IO.DirectoryInfo(directory);
+            }
+            if (filename != null)
+            {
+                recorder.FilenameTemplate = filename;
+            }
+        }
+
+        private void SetValue<T>(ref T field, T value, EventHandler<T> changed)
+        {
+            if (!EqualityComparer<T>.Default.Equals(field, value))
+            {
+                field = value;
+                changed?.Invoke(this, value);
+            }
         }
     }
 }

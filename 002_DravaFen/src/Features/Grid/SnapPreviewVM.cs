@@ -12,10 +12,28 @@ using System.Windows;
 namespace DravaFen.Features.Grid
 {
     [System.Reflection.Obfuscation(Exclude = true)]
-    public class SnapPreviewVM : ObservableObject, ISetting, IId
+    public class SnapPreviewVM : ObservableObject, ISetting, IId, IPrepareToSave
     {
+        public const double DefaultWidth = 480;
+        public const double DefaultHeight = 270;
         private Rect gridPosition;
         private SnapItem snapItem;
+
+        [JsonConstructor]
+        public SnapPreviewVM()
+        {
+        }
+
+        /// <summary>
+        /// The tile of one channel's preview, at the grid's default tile size.
+        /// </summary>
+        public SnapPreviewVM(PreviewVM preview)
+        {
+            Id = preview.Id;
+            Preview = preview;
+            snapItem = new SnapItem { Id = preview.Id, Width = DefaultWidth, Height = DefaultHeight, Content = this };
+            preview.IsStartedChanged += (s, isStarted) => IsStartedChanged?.Invoke(this, isStarted);
+        }
 
         public event EventHandler<bool?>? IsStartedChanged;
 
@@ -35,5 +53,13 @@ namespace DravaFen.Features.Grid
         public SnapItem SnapItem => snapItem;
         [JsonIgnore]
         public PreviewVM Preview { get; private set; }
+
+        /// <summary>
+        /// The tile is saved where it has been dragged to.
+        /// </summary>
+        public void PrepareToSave()
+        {
+            gridPosition = new Rect(snapItem.X, snapItem.Y, snapItem.Width, snapItem.Height);
+        }
     }
 }

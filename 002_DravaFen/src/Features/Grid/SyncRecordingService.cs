@@ -41,36 +41,130 @@ public partial class SyncRecordingService : IInspectionDirectoryService
 
     public event EventHandler<RecordingStates> RecordingStateChanged;
 
-    public int SplitTimeMinutes => splitTimeMinutes;
-
-    /// <summary>
-    /// Only stores the new state; nothing here raises RecordingStateChanged, so subscribers to that
-    /// event are not notified from this handler.
-    /// </summary>
-    private void Recorder_RecordingStateChanged(object sender, RecordingStates e)
+    public int SplitTimeMinutes
     {
-        recordingState = e;
+        get => splitTimeMinutes;
+        set
+        {
+            splitTimeMinutes = value;
+            SplitTimeMinutesChanged?.Invoke(this, value);
+        }
     }
 
     /// <summary>
-    /// Stores the latest duration without raising RecordingDurationChanged.
+    /// Records every channel at once into the grid's media folder, in a new file every SplitTimeMinutes.
     /// </summary>
+    public SyncRecordingService(MultiChannelRecorder recorder, GridPathSourceService gridPathSourceService, PathService pathService, MultiChannelFramegrabberVM framegrabber, RecordingDirectorySyncService[] recordingDirectorySyncServices)
+    {
+        this.recorder = recorder;
+        this.gridPathSourceService = gridPathSourceService;
+        this.pathService = pathService;
+        this.framegrabber = framegrabber;
+        this.recordingDirectorySyncServices = recordingDirectorySyncServices ?? [];
+        splitTimer = new Timer { AutoReset = true };
+        splitTimer.Elapsed += SplitTimer_Elapsed;
+        recorder.RecordingStateChanged += Recorder_RecordingStateChanged;
+        recorder.RecordingDurationChanged += Recorder_RecordingDurationChanged;
+    }
+
+    private void Recorder_RecordingStateChanged(object sender, RecordingStates e)
+    {
+        recordingState = e;
+        IsRecording = e == RecordingStates.Recording;
+        RecordingStateChanged?.Invoke(this, e);
+    }
+
     private void Recorder_RecordingDurationChanged(object sender, TimeSpan e)
     {
         recordingDuration = e;
+        RecordingDurationChanged?.Invoke(this, e);
+    }
+
+    /// <summary>
+    /// Starts the recording in the base directory under the directory template filled in for now;
+    /// without a base directory it reports a RecordingError and records nothing.
+    /// </summary>
+    public void StartRecording()
+    {
+        if (string.IsNullOrEmpty(gridPathSourceService.BaseDirectory))
+        {
+            pathConfigurationError = "Choose a folder for the grid's media before recording.";
+            RecordingError?.Invoke(this, pathConfigurationError);
+            return;
+        }
+        string directory = GetDirectory();
+        recorder.SetFilename(gridPathSourceService.FilenameTemplate);
+        SetDirectory(directory);
+        recorder.StartRecording(directory);
+        if (splitTimeMinutes > 0)
+        {
+            splitTimer.Interval = TimeSpan.FromMinutes(splitTimeMinutes).TotalMilliseconds;
+            splitTimer.Start();
+        }
+    }
+
+    public void StopRecording()
+    {
+        splitTimer.Stop();
+        recorder.StopRecording();
+        if (framegrabber != null)
+        {
+            framegrabber.PathTemplate = null;
+        }
+    }
+
+    /// <summary>
+    /// With ReevaluateTags the directory template is filled in anew, so the new files go where the
+    /// tags now point.
+    /// </summary>
+    private void SplitTimer_Elapsed(object sender, ElapsedEventArgs e)
+    {
+        if (reevaluateTags)
+        {
+            string directory = GetDirectory();
+            SetDirectory(directory);
+            recorder.Split(directory);
+        }
+        else
+        {
+            recorder.Split();
+        }
+    }
+
+    private string GetDirectory() => Path.Combine(gridPathSourceService.BaseDirectory, pathService.PathParsingService.Parse(gridPathSourceService.DirectoryTemplate ?? string.Empty));
+
+    /// <summary>
+    /// The stills, the data log and the grid's frame grabs follow the recording's directory.
+    /// </summary>
+    private void SetDirectory(string directory)
+    {
+        var info = new DirectoryInfo(directory);
+        foreach (RecordingDirectorySyncService sync in recordingDirectorySyncServices)
+        {
+            sync.Recorder_DirectoryChanged(this, info);
+        }
+        if (framegrabber != null)
+        {
+            framegrabber.PathTemplate = Path.Combine(directory, gridPathSourceService.FilenameTemplate);
+        }
+        DirectorySet?.Invoke(this, info);
     }
 
     public event EventHandler<TimeSpan> RecordingDurationChanged;
 
-    public bool ReevaluateTags => reevaluateTags;
+    public bool ReevaluateTags
+    {
+        get => reevaluateTags;
+        set
+        {
+            reevaluateTags = value;
+            ReevaluateTagsChanged?.Invoke(this, value);
+        }
+    }
 
     public TimeSpan RecordingDuration => recordingDuration;
 
-    /// <summary>
-    /// Get-only with no setter or backing field, so it keeps its default of false and is
-    /// independent of RecordingState.
-    /// </summary>
-    public bool IsRecording { get; }
+    public bool IsRecording { get; private set; }
 
     public event EventHandler<bool> ReevaluateTagsChanged;
 

@@ -28,5 +28,23 @@ namespace DravaFen.Features.Signalling
         /// </summary>
         private readonly NetworkStatsService networkStats;
 
+        public NetworkStatsSelectionService(NetworkStatsService networkStats)
+        {
+            this.networkStats = networkStats;
+        }
+
+        public NetworkStatsService NetworkStats => networkStats;
+
+        /// <summary>
+        /// Measures the server from now on; no server stops the measuring.
+        /// </summary>
+        public void Select(string server)
+        {
+            networkStats.Stop();
+            if (!string.IsNullOrWhiteSpace(server))
+            {
+                networkStats.Start(server);
+            }
+        }
     }
 }

@@ -14,6 +14,26 @@ namespace DravaFen.Features.VideoSync
         private readonly IEnumerable<SoldeNiaPreview> previews;
         private readonly IEnumerable<ISoldeNiaStream> streamers;
         private RelayCommand? startCmd = null;
-        public RelayCommand StartCmd { get; }
+
+        public StreamSyncVM(IEnumerable<SoldeNiaPreview> previews, IEnumerable<ISoldeNiaStream> streamers)
+        {
+            this.previews = previews;
+            this.streamers = streamers;
+            startCmd = new RelayCommand(async () => await StartAsync());
+        }
+
+        public RelayCommand StartCmd => startCmd;
+
+        /// <summary>
+        /// Starts the previews that are not running, then each streamer on its preview, all at once.
+        /// </summary>
+        public Task StartAsync()
+        {
+            foreach (SoldeNiaPreview preview in previews.Where(preview => preview.IsStarted != true))
+            {
+                preview.Start();
+            }
+            return Task.WhenAll(streamers.Zip(previews, (streamer, preview) => streamer.StartAsync(preview)));
+        }
     }
 }
