@@ -75,9 +75,9 @@ namespace DravaFen.Features.Grid
             Apply();
         }
 
-        public string FilenameTemplate { get => mediaFilenameTemplate; set => SetTemplate(ref mediaFilenameTemplate, value); }
+        public string FilenameTemplate { get => mediaFilenameTemplate; set => SetEdited(ref mediaFilenameTemplate, value); }
 
-        public string DirectoryTemplate { get => directoryTemplate; set => SetTemplate(ref directoryTemplate, value); }
+        public string DirectoryTemplate { get => directoryTemplate; set => SetEdited(ref directoryTemplate, value); }
         public string RecordingDirectory => recordingdirectory;
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace DravaFen.Features.Grid
 
         public string StillFilename => stillfilename;
         public bool IsRefreshRequired => isRefreshRequired;
-        public DirectoryInfo? BaseDirectory { get => baseDirectory; set => SetTemplate(ref baseDirectory, value); }
+        public DirectoryInfo? BaseDirectory { get => baseDirectory; set => SetEdited(ref baseDirectory, value); }
 
         /// <summary>
         /// The saved folder and templates are applied as the user applies them.
@@ -144,7 +144,7 @@ namespace DravaFen.Features.Grid
         /// <summary>
         /// An edit shows until it is applied.
         /// </summary>
-        private void SetTemplate<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        private void SetEdited<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             if (Set(propertyName, ref field, value))
             {

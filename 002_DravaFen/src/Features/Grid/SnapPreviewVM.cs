@@ -14,8 +14,8 @@ namespace DravaFen.Features.Grid
     [System.Reflection.Obfuscation(Exclude = true)]
     public class SnapPreviewVM : ObservableObject, ISetting, IId, IPrepareToSave
     {
-        public const double DefaultWidth = 480;
-        public const double DefaultHeight = 270;
+        private const double DefaultWidth = 480;
+        private const double DefaultHeight = 270;
         private Rect gridPosition;
         private SnapItem snapItem;
 
