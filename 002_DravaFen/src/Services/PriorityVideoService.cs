@@ -1,5 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
+using SoldeNia.WPF.Shared.Dispatch;
 using DravaFen.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -30,13 +31,21 @@ namespace DravaFen.Services
         private readonly IEnumerable<PriorityVideo> videos;
 
         /// <summary>
-        /// The videos are those of every channel the program has built, each with its parts.
+        /// The videos are those of every channel the program has built, each with its parts. Once
+        /// assigned, they are assigned again when the licence's channels change.
         /// </summary>
-        public PriorityVideoService(DravaFen.ViewModels.GlobalSettingsVM globalSettings, SKUVM skuVM, IEnumerable<PriorityVideo> videos)
+        public PriorityVideoService(DravaFen.ViewModels.GlobalSettingsVM globalSettings, SKUVM skuVM, IEnumerable<PriorityVideo> videos, IDispatcher dispatcher)
         {
             this.globalSettings = globalSettings;
             this.skuVM = skuVM;
             this.videos = videos;
+            skuVM.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(SKUVM.NumberOfChannels) && Videos.Length > 0)
+                {
+                    dispatcher.Invoke(AssignPriorityVideos);
+                }
+            };
             Videos = Array.Empty<PriorityVideo>();
             ActiveVideos = new ObservableCollection<PriorityVideo>();
             setPriorityVideoCmd = new RelayCommand<PriorityVideo>(SetPriorityVideo);
@@ -106,8 +115,14 @@ namespace DravaFen.Services
         {
             if (video.PreviewVM != null)
             {
-                video.PreviewVM.IsStartedChanged += (s, e) => UpdateIsAnyStarted();
+                video.PreviewVM.IsStartedChanged -= Preview_IsStartedChanged;
+                video.PreviewVM.IsStartedChanged += Preview_IsStartedChanged;
             }
+        }
+
+        private void Preview_IsStartedChanged(object? sender, bool? e)
+        {
+            UpdateIsAnyStarted();
         }
 
         private void UpdateIsAnyStarted()

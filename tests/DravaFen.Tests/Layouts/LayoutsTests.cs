@@ -27,7 +27,7 @@ public sealed class LayoutsTests : IDisposable
     public void PriorityVideos_AreAssignedForTheChannelsThereAre_NoneActiveWithoutALicence()
     {
         PriorityVideo[] videos = [new() { ID = 2 }, new() { ID = 1 }];
-        var service = new PriorityVideoService(new GlobalSettingsVM(), new SKUVM(new LicenseService(new Uri("http://127.0.0.1:9/"))), videos);
+        var service = new PriorityVideoService(new GlobalSettingsVM(), new SKUVM(new LicenseService(new Uri("http://127.0.0.1:9/"))), videos, new Inline());
         PriorityVideo changed = null;
         service.PriorityVideoChanged += (s, video) => changed = video;
 
