@@ -13,6 +13,11 @@ namespace DravaFen.Pages {
     /// </summary>
     public partial class OverlayPage : UserControl
     {
+        public OverlayPage()
+        {
+            InitializeComponent();
+        }
+
         //---------------------------------------------------------------------------
         /// <summary>
         /// Holds the dependency property value for the <see cref="PreviewVM" /> property.

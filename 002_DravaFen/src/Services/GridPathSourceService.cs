@@ -19,7 +19,7 @@ namespace DravaFen.Services
 
         public string FilenameTemplate { get => filenameTemplate; }
         public string DirectoryTemplate { get => directoryTemplate; }
-        public string BaseDirectory { get => baseDirectory; }
+        public string BaseDirectory { get => baseDirectory; set { baseDirectory = value; BaseDirectoryChanged?.Invoke(this, new DirectoryInfo(value)); } }
 
         /// <summary>
         /// Raised with a DirectoryInfo, so handlers get the directory object rather than a raw path

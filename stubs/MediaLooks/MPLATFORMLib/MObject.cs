@@ -11,6 +11,7 @@ public abstract class MObject : IMObject
     private readonly List<MObject> sinks = new();
     private MObject source;
     private string name = string.Empty;
+    private readonly List<object> plugins = new();
 
     public event MEventHandler OnEvent;
     public event MEventHandler OnEventSafe;
@@ -92,6 +93,17 @@ public abstract class MObject : IMObject
             channel.State = eMState.eMS_Stopped;
         }
         channel.Raise(name, value, param);
+    }
+
+    /// <summary>Keeps the plugins (writers, overlays) added to this object; nothing runs them.</summary>
+    public void PluginsAdd(object plugin, int reserved)
+    {
+        lock (plugins) plugins.Add(plugin);
+    }
+
+    public void PluginsRemove(object plugin)
+    {
+        lock (plugins) plugins.Remove(plugin);
     }
 
     protected eMState State { get; set; } = eMState.eMS_Closed;

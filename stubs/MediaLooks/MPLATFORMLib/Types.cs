@@ -20,6 +20,8 @@ public interface IMObject
 public interface IMPlugins
 {
     void ChSend(object target, string name, string value, object param);
+    void PluginsAdd(object plugin, int reserved);
+    void PluginsRemove(object plugin);
 }
 
 public enum eMFormatType

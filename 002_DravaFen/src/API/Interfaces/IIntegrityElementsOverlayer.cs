@@ -2,4 +2,5 @@ namespace DravaFen.API.Interfaces;
 
 public interface IIntegrityElementsOverlayer
 {
+    string[] OverlaysText { get; set; }
 }

@@ -9,4 +9,17 @@ namespace DravaFen.Features.Eventing;
 internal class DVRImageCaptureService : IImageCaptureService
 {
     private readonly MultiChannelFramegrabberVM framegrabberVM;
+
+    public DVRImageCaptureService(MultiChannelFramegrabberVM framegrabberVM)
+    {
+        this.framegrabberVM = framegrabberVM;
+    }
+
+    /// <summary>
+    /// A still of every channel, as the grid's frame grab button takes them.
+    /// </summary>
+    public void CaptureImages()
+    {
+        framegrabberVM.TakeFramegrabsCmd.Execute(null);
+    }
 }

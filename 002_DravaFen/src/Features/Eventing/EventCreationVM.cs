@@ -12,10 +12,25 @@ public class EventCreationVM
     private RelayCommand addingEventCmd;
     private RelayCommand addingEventCategoryCmd;
 
-    /// <summary>
-    /// Get-only auto-property, separate from the addingEventCmd field; the field is not read
-    /// through this getter.
-    /// </summary>
+    public EventCreationVM(EventsVM vm)
+    {
+        this.vm = vm;
+        AddingEventCmd = addingEventCmd = new RelayCommand(async () =>
+        {
+            if (vm.ShowDialog(() => new NewEventDialog(), "New event"))
+            {
+                await vm.AddEventAsync();
+            }
+        }, () => vm.IsProjectOpen);
+        AddingEventCategoryCmd = addingEventCategoryCmd = new RelayCommand(async () =>
+        {
+            if (vm.ShowDialog(() => new NewEventCategoryDialog(), "New event category"))
+            {
+                await vm.AddCategoryAsync();
+            }
+        }, () => vm.IsProjectOpen);
+    }
+
     public RelayCommand AddingEventCmd { get; }
 
     public RelayCommand AddingEventCategoryCmd { get; }

@@ -12,8 +12,11 @@ public class EventFilteringVM
     private readonly EventsVM vm;
     private RelayCommand showFiltersCmd;
 
-    /// <summary>
-    /// Get-only auto-property, independent of the showFiltersCmd field.
-    /// </summary>
+    public EventFilteringVM(EventsVM vm)
+    {
+        this.vm = vm;
+        ShowFiltersCmd = showFiltersCmd = new RelayCommand(() => vm.ShowDialog(() => new EventsFiltersDialog(), "Filter events"));
+    }
+
     public RelayCommand ShowFiltersCmd { get; }
 }

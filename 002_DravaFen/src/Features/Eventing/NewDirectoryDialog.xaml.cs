@@ -9,5 +9,9 @@ namespace DravaFen.Features.Eventing
     /// </summary>
     public partial class NewDirectoryDialog : UserControl
     {
+        public NewDirectoryDialog()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -7,6 +7,9 @@ namespace DravaFen.Features.Eventing
     /// </summary>
     public partial class NewEventDialog : UserControl
     {
-
+        public NewEventDialog()
+        {
+            InitializeComponent();
+        }
     }
 }

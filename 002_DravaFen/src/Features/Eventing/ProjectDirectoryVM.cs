@@ -15,6 +15,20 @@ public class ProjectDirectoryVM
     private readonly IDialogService dialog;
     private RelayCommand showNewDirectoryCmd;
 
+    public ProjectDirectoryVM(ProjectPlanVM vm, IDialogService dialog)
+    {
+        this.vm = vm;
+        this.dialog = dialog;
+        ShowNewDirectoryCmd = showNewDirectoryCmd = new RelayCommand(() =>
+        {
+            DirectoryName = null;
+            if (dialog.ShowDialog(() => new NewDirectoryDialog(), this, "New directory") && !string.IsNullOrWhiteSpace(DirectoryName))
+            {
+                vm.CreateDirectory(DirectoryName.Trim());
+            }
+        });
+    }
+
     public RelayCommand ShowNewDirectoryCmd { get; }
 
     /// <summary>

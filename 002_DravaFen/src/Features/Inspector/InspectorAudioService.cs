@@ -16,6 +16,13 @@ namespace DravaFen.Features.Inspector
         private MPLATFORMLib.MWriterClass audioWriter;
         private GalaSoft.MvvmLight.CommandWpf.RelayCommand<bool> toggleSaveCmd;
 
+        public InspectorAudioService(SoldeNia.WPF.Shared.TimeSource.ITimeSourceService timeSource, MPLATFORMLib.MFileClass audioInput)
+        {
+            this.timeSource = timeSource;
+            AudioInput = audioInput;
+            ToggleSaveCmd = toggleSaveCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand<bool>(SetSaveAsSeparateFile);
+        }
+
         public bool SaveAsSeparateFile { get; set; }
         public string Path { get; private set; }
         /// <summary>
@@ -31,6 +38,27 @@ namespace DravaFen.Features.Inspector
         private void SetSaveAsSeparateFile(bool value)
         {
             SaveAsSeparateFile = value;
+        }
+
+        /// <summary>
+        /// Writes the audio input to its own file in the directory, named after the time source's
+        /// time, when the setting asks for a separate file.
+        /// </summary>
+        public void Start(string directory)
+        {
+            if (!SaveAsSeparateFile)
+            {
+                return;
+            }
+            Path = System.IO.Path.Combine(directory, $"Audio_{timeSource.Now():yyyyMMdd_HHmmss}.wav");
+            audioWriter = new MPLATFORMLib.MWriterClass { URI = Path };
+            audioWriter.ObjectStart(AudioInput);
+        }
+
+        public void Stop()
+        {
+            audioWriter?.ObjectClose();
+            audioWriter = null;
         }
     }
 }

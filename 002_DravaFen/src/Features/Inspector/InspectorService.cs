@@ -8,7 +8,9 @@ using DravaFen.Services;
 using DravaFen.ViewModels;
 using SymeBex.FenreRia.ViewModels;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
+using SoldeNia.WPF.Features.Eventing.Models;
 
 namespace DravaFen.Features.Inspector
 {
@@ -54,6 +56,70 @@ namespace DravaFen.Features.Inspector
 		/// running.
 		/// </summary>
 		private bool showInspectionInProgressOverlay;
+		private GalaSoft.MvvmLight.CommandWpf.RelayCommand endInspectionCmd;
+
+		/// <summary>
+		/// The inspection's directory is the grid's base directory, where the project opens.
+		/// </summary>
+		public InspectorService(InspectorAudioService audioService, RecentInspectionService recentInspectionService, SoldeNia.WPF.Features.Eventing.Services.EventsService eventsService, DravaFen.Services.GridPathSourceService gridPathSourceService)
+		{
+			this.audioService = audioService;
+			this.recentInspectionService = recentInspectionService;
+			this.eventsService = eventsService;
+			this.gridPathSourceService = gridPathSourceService;
+			HideOverlayCmd = hideOverlayCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(HideOverlay);
+			EndInspectionCmd = endInspectionCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(EndInspection, () => IsInspectionStarted);
+		}
+
+		/// <summary>
+		/// Starts an inspection in the directory: the grid records and grabs there, and the
+		/// project there opens; the directory heads the recent inspections, and the settings
+		/// saved there before apply again.
+		/// </summary>
+		public void StartInspection(string inspectionDirectory)
+		{
+			if (isInspectionStarted)
+			{
+				EndInspection();
+			}
+			Directory.CreateDirectory(inspectionDirectory);
+			InspectionDirectory = inspectionDirectory;
+			string config = Path.Combine(inspectionDirectory, InspectionConfigFile);
+			if (File.Exists(config))
+			{
+				audioService.SaveAsSeparateFile = JsonSerializer.Deserialize<JsonElement>(File.ReadAllText(config)).GetProperty(nameof(InspectorAudioService.SaveAsSeparateFile)).GetBoolean();
+			}
+			gridPathSourceService.BaseDirectory = inspectionDirectory;
+			recentInspectionService.Add(inspectionDirectory);
+			audioService.Start(inspectionDirectory);
+			SaveSettings();
+			isInspectionStarted = true;
+			RaisePropertyChanged(nameof(IsInspectionStarted));
+			ShowInspectionInProgressOverlay = true;
+		}
+
+		public void EndInspection()
+		{
+			audioService.Stop();
+			SaveSettings();
+			isInspectionStarted = false;
+			RaisePropertyChanged(nameof(IsInspectionStarted));
+			ShowInspectionInProgressOverlay = false;
+		}
+
+		/// <summary>
+		/// Logs the event in the open project; the field names given with it, else the event's
+		/// data, are its data.
+		/// </summary>
+		public Task<EventRecord> AddEventAsync(string eventName, string fieldNames = null)
+		{
+			return eventsService.LogEventAsync(eventName, fieldNames ?? GetDataForEventCSV(eventName));
+		}
+
+		private void SaveSettings()
+		{
+			File.WriteAllText(Path.Combine(InspectionDirectory, InspectionConfigFile), JsonSerializer.Serialize(new Dictionary<string, bool> { [nameof(InspectorAudioService.SaveAsSeparateFile)] = audioService.SaveAsSeparateFile }));
+		}
 
 		/// <summary>
 		/// Null until an inspection has chosen its folder.
@@ -76,6 +142,7 @@ namespace DravaFen.Features.Inspector
 		/// </summary>
 		public bool ShowInspectionInProgressOverlay { get => showInspectionInProgressOverlay; private set => Set(ref showInspectionInProgressOverlay, value); }
 		public GalaSoft.MvvmLight.CommandWpf.RelayCommand HideOverlayCmd { get; }
+		public GalaSoft.MvvmLight.CommandWpf.RelayCommand EndInspectionCmd { get; }
 		public bool IsInspectionStarted => isInspectionStarted;
 	}
 }

@@ -19,5 +19,24 @@ namespace DravaFen.Features.Inspector
         /// matched by position.
         /// </summary>
         private readonly (PreviewVM vm, InspectorSRTOutput inspectorOutput)[] previews;
+
+        public InspectorStreamingService((PreviewVM vm, InspectorSRTOutput inspectorOutput)[] previews, ChannelNameVM[] channelNames)
+        {
+            this.previews = previews;
+            this.channelNames = channelNames;
+        }
+
+        /// <summary>
+        /// Streams each preview through its own output.
+        /// </summary>
+        public Task StartAsync()
+        {
+            return Task.WhenAll(previews.Select(p => p.inspectorOutput.StartAsync(p.vm.IMPlugins)));
+        }
+
+        public Task StopAsync()
+        {
+            return Task.WhenAll(previews.Select(p => p.inspectorOutput.StopAsync()));
+        }
     }
 }

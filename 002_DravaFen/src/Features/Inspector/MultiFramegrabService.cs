@@ -20,6 +20,24 @@ namespace DravaFen.Features.Inspector
         private readonly IEnumerable<(IInspectionFramegrabService framegrabService, PreviewVM vm)> framegrabServices;
         private RelayCommand takeFramegrabCmd;
 
+        public MultiFramegrabService(IEnumerable<(IInspectionFramegrabService framegrabService, PreviewVM vm)> framegrabServices)
+        {
+            this.framegrabServices = framegrabServices;
+            foreach (var (framegrabService, _) in framegrabServices)
+            {
+                framegrabService.FramegrabTaken += (s, path) => FramegrabTaken?.Invoke(this, path);
+            }
+            TakeFrameGrabCmd = takeFramegrabCmd = new RelayCommand(() => _ = TakeFramegrabsAsync());
+        }
+
+        /// <summary>
+        /// Each service grabs from its preview; each still taken comes back through FramegrabTaken.
+        /// </summary>
+        public Task TakeFramegrabsAsync()
+        {
+            return Task.WhenAll(framegrabServices.Select(p => p.framegrabService.TakeFramegrabAsync(p.vm)));
+        }
+
         /// <summary>
         /// Raised with a string for each frame grab taken.
         /// </summary>

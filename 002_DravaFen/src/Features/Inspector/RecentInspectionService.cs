@@ -2,6 +2,7 @@ using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Unsorted;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 namespace DravaFen.Features.Inspector
 {
@@ -17,6 +18,23 @@ namespace DravaFen.Features.Inspector
         /// <summary>
         /// Getter only, so callers change the list in place rather than replacing it.
         /// </summary>
-        public List<string> RecentInspections { get; }
+        [JsonObjectCreationHandling(JsonObjectCreationHandling.Populate)]
+        public List<string> RecentInspections { get; } = new();
+
+        /// <summary>
+        /// Puts the inspection directory first, once.
+        /// </summary>
+        public void Add(string inspectionDirectory)
+        {
+            RecentInspections.Remove(inspectionDirectory);
+            RecentInspections.Insert(0, inspectionDirectory);
+        }
+
+        Task ISetting.ApplySettingsAsync(object clone)
+        {
+            RecentInspections.Clear();
+            RecentInspections.AddRange(((RecentInspectionService)clone).RecentInspections);
+            return Task.CompletedTask;
+        }
     }
 }

@@ -18,4 +18,22 @@ public class VideoLogger
     private readonly ILogger logger;
     private readonly ITimeSourceService timeSource;
     private readonly GridPathSourceService gridPathSourceService;
+
+    public VideoLogger(Func<SoldeNiaRecorder, int> getChannelNumber, ILogger logger, ITimeSourceService timeSource, GridPathSourceService gridPathSourceService)
+    {
+        this.getChannelNumber = getChannelNumber;
+        this.logger = logger;
+        this.timeSource = timeSource;
+        this.gridPathSourceService = gridPathSourceService;
+    }
+
+    /// <summary>
+    /// Handles a recorder's file started: logs the video with its channel, its path under the grid's
+    /// base directory and the time source's time.
+    /// </summary>
+    public void Log(object sender, string path)
+    {
+        logger.LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info,
+            $"Video {(gridPathSourceService.BaseDirectory == null ? path : System.IO.Path.GetRelativePath(gridPathSourceService.BaseDirectory, path))} started on channel {getChannelNumber((SoldeNiaRecorder)sender)} at {timeSource.Now():O}");
+    }
 }

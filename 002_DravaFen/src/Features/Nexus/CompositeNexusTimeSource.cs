@@ -19,6 +19,11 @@ namespace DravaFen.Features.Nexus
         /// </summary>
         private System.Collections.Concurrent.ConcurrentBag<SoldeNia.WPF.Shared.TimeSource.ITimeSourceService> timeSourceServices;
 
+        public System.DateTimeOffset Now()
+        {
+            throw new System.NotImplementedException("gap: issue 11");
+        }
+
         public override string ToString()
         {
             return "Nexus Survery Time Source";

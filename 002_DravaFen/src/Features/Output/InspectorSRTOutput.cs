@@ -23,5 +23,15 @@ namespace DravaFen.Features.Output
         private string GetAddress() { return Address; }
         public bool IsStarted { get => isStarted; }
         public string Address { get => address; }
+
+        public Task StartAsync(object input)
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
+
+        public Task StopAsync()
+        {
+            throw new NotImplementedException("gap: issue 16");
+        }
     }
 }

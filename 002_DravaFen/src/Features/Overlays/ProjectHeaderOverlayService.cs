@@ -16,6 +16,23 @@ namespace DravaFen.Features.Overlays
         /// </summary>
         private CommunityToolkit.Mvvm.Input.RelayCommand toggleProjectHeaderOverlayCommand;
 
+        /// <summary>
+        /// The command shows the header on every preview unless one shows it already; then it
+        /// hides it on all.
+        /// </summary>
+        public ProjectHeaderOverlayService(SymeBex.Overlay.ViewModels.SoldeNiaOverlayVM[] overlayVMs)
+        {
+            this.overlayVMs = overlayVMs;
+            ToggleProjectHeaderOverlayCommand = toggleProjectHeaderOverlayCommand = new CommunityToolkit.Mvvm.Input.RelayCommand(() =>
+            {
+                bool show = !overlayVMs.Any(vm => vm.IsProjectHeaderShown);
+                foreach (var overlayVM in overlayVMs)
+                {
+                    overlayVM.IsProjectHeaderShown = show;
+                }
+            });
+        }
+
         public System.Windows.Input.ICommand ToggleProjectHeaderOverlayCommand { get; }
     }
 }

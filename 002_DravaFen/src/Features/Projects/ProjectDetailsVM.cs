@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Windows.Interop;
 using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Infrastructure.Logging;
+using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Projects;
 using SoldeNia.WPF.Shared.Toasts;
 
@@ -31,16 +32,37 @@ namespace DravaFen.Features.Projects
 
         private RelayCommand openDialogCmd;
 
+        public ProjectDetailsVM(IProjectContext projectContext, IToasterService toaster)
+        {
+            this.projectContext = projectContext;
+            this.toaster = toaster;
+            IsConnected = projectContext.Stores != null;
+            projectContext.ProjectChanged += ProjectContext_ProjectChanged;
+            OpenDialogCmd = openDialogCmd = new RelayCommand(() => SimpleIoc.Default.GetInstance<IDialogService>().ShowDialog(() => new ProjectDetailsControl(), this, "Project"));
+        }
+
         public RelayCommand OpenDialogCmd { get; }
+
+        public string ProjectName => projectContext.ProjectName;
+
+        public string ProjectDirectory => projectContext.ProjectDirectory;
 
         public void Dispose()
         {
-            throw new NotImplementedException("gap: issue 17");
+            projectContext.ProjectChanged -= ProjectContext_ProjectChanged;
         }
 
         public ValueTask DisposeAsync()
         {
-            throw new NotImplementedException("gap: issue 17");
+            Dispose();
+            return ValueTask.CompletedTask;
+        }
+
+        private void ProjectContext_ProjectChanged(object sender, EventArgs e)
+        {
+            IsConnected = projectContext.Stores != null;
+            OnPropertyChanged(nameof(ProjectName));
+            OnPropertyChanged(nameof(ProjectDirectory));
         }
     }
 }

@@ -4,7 +4,9 @@ using SoldeNia.WPF.Features.Eventing.Interfaces;
 using SoldeNia.WPF.Features.Eventing.ViewModels;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Projects;
+using SoldeNia.WPF.Shared.Projects.Persistence;
 using DravaFen.Services;
+using System.IO;
 
 namespace DravaFen.Features.Projects
 {
@@ -25,5 +27,41 @@ namespace DravaFen.Features.Projects
         /// context held above.
         /// </summary>
         private readonly SoldeNia.WPF.Shared.Projects.Persistence.IProjectMediaRepairService projectMediaRepairService;
+
+        /// <summary>
+        /// The database of a project lies in its directory under this name.
+        /// </summary>
+        public const string DatabaseFileName = "project.db";
+
+        public ProjectInitializationService(SoldeNia.WPF.Shared.Projects.IProjectContext projectContext, SoldeNia.WPF.Shared.Dispatch.IDispatcher dispatcher, SoldeNia.WPF.Features.DataDefinition.IDataDefinitionProvider dataDefinitionProvider, SoldeNia.WPF.Features.Eventing.Services.EventsService eventsService, DravaFen.Services.GridPathSourceService gridPathSourceService, SoldeNia.WPF.Features.Eventing.ViewModels.ProjectPlanVM divePlanVM, SoldeNia.WPF.Shared.Projects.Persistence.IProjectMediaRepairService projectMediaRepairService)
+        {
+            this.projectContext = projectContext;
+            this.dispatcher = dispatcher;
+            this.dataDefinitionProvider = dataDefinitionProvider;
+            this.eventsService = eventsService;
+            this.gridPathSourceService = gridPathSourceService;
+            this.divePlanVM = divePlanVM;
+            this.projectMediaRepairService = projectMediaRepairService;
+            gridPathSourceService.BaseDirectoryChanged += (s, directory) => _ = InitializeAsync(directory.FullName);
+        }
+
+        /// <summary>
+        /// Opens the project of the directory, the grid's base directory: creates or upgrades its
+        /// database, mends its media index, and hands its stores to the events, the plan and the
+        /// project context.
+        /// </summary>
+        public async Task InitializeAsync(string projectDirectory)
+        {
+            Directory.CreateDirectory(projectDirectory);
+            IProjectStores stores = await new ProjectStoresFactory().CreateAsync(Path.Combine(projectDirectory, DatabaseFileName));
+            await stores.EnsureCreatedAsync();
+            await projectMediaRepairService.RepairAsync(stores);
+            await eventsService.LoadAsync(stores);
+            dispatcher.Invoke(() =>
+            {
+                divePlanVM.Load(projectDirectory);
+                projectContext.Open(projectDirectory, stores);
+            });
+        }
     }
 }

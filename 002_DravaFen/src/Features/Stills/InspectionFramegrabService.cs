@@ -26,5 +26,10 @@ namespace DravaFen.Features.Stills
         public string DirectoryTemplate { get; set; }
 
         public event EventHandler<string> FramegrabTaken;
+
+        public Task TakeFramegrabAsync(SymeBex.FenreRia.Interfaces.IFramegrabbable preview)
+        {
+            throw new NotImplementedException("gap: issue 14");
+        }
     }
 }

@@ -1,5 +1,8 @@
+using System.Windows.Input;
+
 namespace SoldeNia.WPF.Infrastructure.Overlays;
 
 public interface IProjectHeaderOverlayService
 {
+    ICommand ToggleProjectHeaderOverlayCommand { get; }
 }

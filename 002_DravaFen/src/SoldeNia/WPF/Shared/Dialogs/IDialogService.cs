@@ -11,4 +11,10 @@ public interface IDialogService
     /// Shows the message with its caption and buttons, and returns the button the user chose.
     /// </summary>
     MessageBoxResult ShowDialog(string message, string caption, MessageBoxButton button);
+
+    /// <summary>
+    /// Shows the view that createView makes, bound to dataContext, with OK and Cancel; true on OK.
+    /// The view is made only when the dialog is shown.
+    /// </summary>
+    bool ShowDialog(Func<object> createView, object dataContext, string caption);
 }

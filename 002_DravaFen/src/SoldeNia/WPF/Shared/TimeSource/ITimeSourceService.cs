@@ -2,4 +2,5 @@ namespace SoldeNia.WPF.Shared.TimeSource;
 
 public interface ITimeSourceService
 {
+    DateTimeOffset Now();
 }
