@@ -48,7 +48,7 @@ public sealed class ProjectTests : IDisposable
         File.SetLastWriteTimeUtc(video, T0.UtcDateTime.AddMinutes(12));
         IProjectStores before = await new ProjectStoresFactory().CreateAsync(Path.Combine(directory, ProjectInitializationService.DatabaseFileName));
         await before.EnsureCreatedAsync();
-        await before.Media.AddVideoAsync(new VideoInfo { Path = video, ChannelNumber = 1, Created = T0, SessionId = Guid.NewGuid() });
+        await before.Media.AddVideoAsync(new VideoInfo { Path = Path.Combine("Dive 1", "cam1.mp4"), ChannelNumber = 1, Created = T0, SessionId = Guid.NewGuid() });
         await before.Media.AddVideoAsync(new VideoInfo { Path = Path.Combine(directory, "gone.mp4"), ChannelNumber = 2, Created = T0 });
 
         await initialization.InitializeAsync(directory);
@@ -134,7 +134,7 @@ public sealed class ProjectTests : IDisposable
         Assert.Equal(inspection, projectContext.ProjectDirectory);
         Assert.True(File.Exists(Path.Combine(inspection, ProjectInitializationService.DatabaseFileName)));
         var image = Assert.Single(await projectContext.Stores.Media.GetImagesAsync());
-        Assert.Equal((Path.Combine(inspection, "still.jpg"), 2, T0), (image.Path, image.ChannelNumber, image.Created));
+        Assert.Equal(("still.jpg", 2, T0), (image.Path, image.ChannelNumber, image.Created));
         Assert.True(File.Exists(Path.Combine(inspection, "Audio_20260304_093000.wav")));
         Assert.Equal(new[] { inspection, Path.Combine(directory, "earlier") }, recent.RecentInspections);
         Assert.False(inspector.IsInspectionStarted);

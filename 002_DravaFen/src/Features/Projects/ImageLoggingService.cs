@@ -32,8 +32,9 @@ namespace DravaFen.Features.Projects
         }
 
         /// <summary>
-        /// Adds the picture to the media index of the open project, stamped with the time source's
-        /// time; with no project open there is no index to add it to.
+        /// Adds the picture to the media index of the open project, by its path under the project's
+        /// directory, stamped with the time source's time; with no project open there is no index to
+        /// add it to.
         /// </summary>
         public Task LogImageAsync(PictureSavedEventArgs picture)
         {
@@ -42,7 +43,7 @@ namespace DravaFen.Features.Projects
             {
                 return Task.CompletedTask;
             }
-            return stores.Media.AddImageAsync(new ImageInfo { Path = picture.SavedFile.FullName, ChannelNumber = picture.ChannelNumber, Created = timeSourceService.Now() });
+            return stores.Media.AddImageAsync(new ImageInfo { Path = System.IO.Path.GetRelativePath(projectContext.ProjectDirectory, picture.SavedFile.FullName), ChannelNumber = picture.ChannelNumber, Created = timeSourceService.Now() });
         }
     }
 }

@@ -55,7 +55,7 @@ namespace DravaFen.Features.Projects
             Directory.CreateDirectory(projectDirectory);
             IProjectStores stores = await new ProjectStoresFactory().CreateAsync(Path.Combine(projectDirectory, DatabaseFileName));
             await stores.EnsureCreatedAsync();
-            await projectMediaRepairService.RepairAsync(stores);
+            await projectMediaRepairService.RepairAsync(stores, projectDirectory);
             await eventsService.LoadAsync(stores);
             dispatcher.Invoke(() =>
             {

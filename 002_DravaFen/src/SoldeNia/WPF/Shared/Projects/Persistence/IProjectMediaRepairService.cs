@@ -5,5 +5,8 @@ namespace SoldeNia.WPF.Shared.Projects.Persistence;
 /// </summary>
 public interface IProjectMediaRepairService
 {
-    Task RepairAsync(IProjectStores stores);
+    /// <summary>
+    /// Paths in the index may be relative to the project's directory.
+    /// </summary>
+    Task RepairAsync(IProjectStores stores, string projectDirectory);
 }

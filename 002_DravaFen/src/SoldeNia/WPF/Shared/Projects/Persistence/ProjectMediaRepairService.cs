@@ -8,13 +8,14 @@ namespace SoldeNia.WPF.Shared.Projects.Persistence;
 /// </summary>
 public class ProjectMediaRepairService : IProjectMediaRepairService
 {
-    public async Task RepairAsync(IProjectStores stores)
+    public async Task RepairAsync(IProjectStores stores, string projectDirectory)
     {
         foreach (var video in await stores.Media.GetVideosAsync())
         {
-            if (video.Duration == TimeSpan.Zero && File.Exists(video.Path))
+            string path = Path.Combine(projectDirectory, video.Path);
+            if (video.Duration == TimeSpan.Zero && File.Exists(path))
             {
-                var duration = new DateTimeOffset(File.GetLastWriteTimeUtc(video.Path)) - video.Created;
+                var duration = new DateTimeOffset(File.GetLastWriteTimeUtc(path)) - video.Created;
                 if (duration > TimeSpan.Zero)
                 {
                     video.Duration = duration;
