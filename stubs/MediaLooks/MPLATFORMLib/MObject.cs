@@ -11,6 +11,8 @@ public abstract class MObject : IMObject
     private readonly List<MObject> sinks = new();
     private MObject source;
     private string name = string.Empty;
+    private readonly M_VID_PROPS[] formats = new M_VID_PROPS[2];
+    private readonly Dictionary<string, (string Name, string Param)> devices = new();
     private readonly List<object> plugins = new();
 
     public event MEventHandler OnEvent;
@@ -75,12 +77,31 @@ public abstract class MObject : IMObject
         }
     }
 
-    /// <summary>Nothing is decoded, so no side has a known format: the format comes back empty.</summary>
+    /// <summary>Nothing is decoded: a side's format is the one set on it, empty until then.</summary>
     public void FormatVideoGet(eMFormatType type, out M_VID_PROPS props, out int formatIndex, out string formatName)
     {
-        props = default;
+        props = formats[(int)type];
         formatIndex = 0;
         formatName = string.Empty;
+    }
+
+    public void FormatVideoSet(eMFormatType type, ref M_VID_PROPS props) => formats[(int)type] = props;
+
+    public void DeviceSet(string type, string name, string param)
+    {
+        lock (devices)
+        {
+            devices[type] = (name, param);
+        }
+    }
+
+    public void DeviceGet(string type, out string name, out string param)
+    {
+        lock (devices)
+        {
+            devices.TryGetValue(type, out var device);
+            (name, param) = device;
+        }
     }
 
     /// <summary>Sends a named message to an object started on this one; "stop-req" stops it.</summary>

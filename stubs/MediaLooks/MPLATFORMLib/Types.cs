@@ -52,4 +52,6 @@ public struct M_VID_PROPS
     public int nWidth;
     public int nHeight;
     public int nRowBytes;
+    public double dblRate;
+    public eMVideoFormat eVideoFormat;
 }

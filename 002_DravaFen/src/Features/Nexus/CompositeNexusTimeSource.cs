@@ -19,9 +19,9 @@ namespace DravaFen.Features.Nexus
         /// </summary>
         private System.Collections.Concurrent.ConcurrentBag<SoldeNia.WPF.Shared.TimeSource.ITimeSourceService> timeSourceServices;
 
-        public System.DateTimeOffset Now()
+        public DateTimeOffset Now()
         {
-            throw new System.NotImplementedException("gap: issue 11");
+            throw new NotImplementedException("gap: issue 11");
         }
 
         public override string ToString()
