@@ -6,6 +6,7 @@ using MPLATFORMLib;
 using SoldeNia.WPF.Features.Eventing.Models;
 using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Features.Eventing.ViewModels;
+using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Projects;
@@ -138,6 +139,12 @@ public sealed class ProjectTests : IDisposable
         Assert.True(File.Exists(Path.Combine(inspection, "Audio_20260304_093000.wav")));
         Assert.Equal(new[] { inspection, Path.Combine(directory, "earlier") }, recent.RecentInspections);
         Assert.False(inspector.IsInspectionStarted);
+        // The list is saved with the settings and restored in place.
+        var settings = new JSONFileCRUD(directory);
+        settings.Update(recent);
+        ISetting restored = new RecentInspectionService();
+        await restored.ApplySettingsAsync(settings.Read(typeof(RecentInspectionService), 0));
+        Assert.Equal(recent.RecentInspections, ((RecentInspectionService)restored).RecentInspections);
     }
 
     sealed class Clock : ITimeSourceService
