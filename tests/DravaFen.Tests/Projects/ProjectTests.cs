@@ -1,5 +1,6 @@
 using DravaFen.Features.Inspector;
 using DravaFen.Features.Projects;
+using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
 using MPLATFORMLib;
@@ -122,6 +123,7 @@ public sealed class ProjectTests : IDisposable
         var audio = new InspectorAudioService(clock, new MFileClass()) { SaveAsSeparateFile = true };
         var inspector = new InspectorService(audio, recent, eventsService, gridPaths);
         var images = new ImageLoggingService(null, projectContext, clock);
+        var videos = new InspectionVideoLoggingService(gridPaths, projectContext);
         var opened = new TaskCompletionSource();
         projectContext.ProjectChanged += (s, e) => opened.TrySetResult();
         string inspection = Path.Combine(directory, "Inspection 7");
@@ -130,12 +132,14 @@ public sealed class ProjectTests : IDisposable
         inspector.StartInspection(inspection);
         await opened.Task.WaitAsync(TimeSpan.FromSeconds(30));
         await images.LogImageAsync(new PictureSavedEventArgs { SavedFile = new FileInfo(Path.Combine(inspection, "still.jpg")), ChannelNumber = 2 });
+        await videos.LogVideoAsync(new VideoInfo { Path = Path.Combine(inspection, "cam1.mp4"), ChannelNumber = 1, Created = T0 });
         inspector.EndInspection();
 
         Assert.Equal(inspection, projectContext.ProjectDirectory);
         Assert.True(File.Exists(Path.Combine(inspection, ProjectInitializationService.DatabaseFileName)));
         var image = Assert.Single(await projectContext.Stores.Media.GetImagesAsync());
         Assert.Equal(("still.jpg", 2, T0), (image.Path, image.ChannelNumber, image.Created));
+        Assert.Equal("cam1.mp4", Assert.Single(await projectContext.Stores.Media.GetVideosAsync()).Path);
         Assert.True(File.Exists(Path.Combine(inspection, "Audio_20260304_093000.wav")));
         Assert.Equal(new[] { inspection, Path.Combine(directory, "earlier") }, recent.RecentInspections);
         Assert.False(inspector.IsInspectionStarted);

@@ -14,14 +14,18 @@ namespace DravaFen.Features.Stills
         private readonly PicturePathVM picturePath;
         private readonly PictureTakingVM pictureTakingVM;
 
+        public InspectionFramegrabService(PicturePathVM picturePath, PictureTakingVM pictureTakingVM)
+        {
+            this.picturePath = picturePath;
+            this.pictureTakingVM = pictureTakingVM;
+            pictureTakingVM.FramegrabTaken += (s, path) => FramegrabTaken?.Invoke(this, path);
+        }
+
         public string FilenameTemplate { get; set; }
 
         public DirectoryInfo Directory { get; set; }
 
-        /// <summary>
-        /// Always reports "jpg", whatever file type the picture settings hold.
-        /// </summary>
-        public string GetFileExtension() => "jpg";
+        public string GetFileExtension() => picturePath.FileExtension;
 
         public string DirectoryTemplate { get; set; }
 
@@ -29,7 +33,7 @@ namespace DravaFen.Features.Stills
 
         public Task TakeFramegrabAsync(SymeBex.FenreRia.Interfaces.IFramegrabbable preview)
         {
-            throw new NotImplementedException("gap: issue 14");
+            return pictureTakingVM.TakeFramegrabAsync(preview);
         }
     }
 }
