@@ -4,7 +4,6 @@ using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
 using MPLATFORMLib;
-using SoldeNia.WPF.Features.Eventing.Models;
 using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Features.Eventing.ViewModels;
 using SoldeNia.WPF.Infrastructure.Settings;
