@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 namespace SymeBex.FenreRia.Interfaces
 {
@@ -9,5 +10,9 @@ namespace SymeBex.FenreRia.Interfaces
     {
         event EventHandler Connected;
         event EventHandler Disconnected;
+
+        Task StartAsync(string address);
+
+        Task StopAsync();
     }
 }

@@ -5,6 +5,7 @@ using SoldeNia.WPF.Shared.Dispatch;
 using DravaFen.Features.Reconnection;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Timers;
 using Timer = System.Timers.Timer;
 using System.Windows.Threading;
@@ -42,6 +43,60 @@ namespace DravaFen.Features
         public bool IsStopExecuting { get => isStopExecuting; }
         public bool ShowAdditionalHelp { get => showAdditionalHelp; }
         public RelayCommand StopCmd { get; }
+
+        /// <summary>
+        /// How long the inputs reconnect before the extra help shows.
+        /// </summary>
+        private const double AdditionalHelpDelay = 30000;
+
+        public MultiInputReconnectionService(IEnumerable<InputReconnectionService> inputReconnectionServices, IDispatcher dispatcher)
+        {
+            this.inputReconnectionServices = inputReconnectionServices;
+            this.dispatcher = dispatcher;
+            ReconnectingInputs = new ObservableCollection<InputReconnectionService>();
+            StopCmd = new RelayCommand(Stop, CanStop);
+            ToggleAdditionalHelpCmd = new RelayCommand<bool>(ToggleAdditionalHelp);
+            additionalHelpTimer = new Timer(AdditionalHelpDelay) { AutoReset = false };
+            additionalHelpTimer.Elapsed += (s, e) => dispatcher.Invoke(() => Set(ref showAdditionalHelp, isReconnecting, nameof(ShowAdditionalHelp)));
+            foreach (var service in inputReconnectionServices)
+            {
+                service.IsReconnectingChanged += (s, reconnecting) => Update(service, reconnecting);
+                service.Input.Connected += (s, e) => Update(service, false);
+            }
+        }
+
+        /// <summary>
+        /// Ends every reconnection, as the program closes.
+        /// </summary>
+        public void Close()
+        {
+            additionalHelpTimer.Dispose();
+            foreach (var service in inputReconnectionServices) service.StopCmd.Execute(null);
+        }
+
+        private void Update(InputReconnectionService service, bool reconnecting) => dispatcher.Invoke(() =>
+        {
+            if (!reconnecting) ReconnectingInputs.Remove(service);
+            else if (!ReconnectingInputs.Contains(service)) ReconnectingInputs.Add(service);
+            if (!Set(ref isReconnecting, ReconnectingInputs.Count > 0, nameof(IsReconnecting))) return;
+            if (isReconnecting) additionalHelpTimer.Start();
+            else
+            {
+                additionalHelpTimer.Stop();
+                Set(ref showAdditionalHelp, false, nameof(ShowAdditionalHelp));
+            }
+        });
+
+        private void Stop()
+        {
+            Set(ref isStopExecuting, true, nameof(IsStopExecuting));
+            foreach (var service in ReconnectingInputs.ToList())
+            {
+                service.StopCmd.Execute(null);
+                Update(service, false);
+            }
+            Set(ref isStopExecuting, false, nameof(IsStopExecuting));
+        }
 
         private bool CanStop() => !IsStopExecuting;
         /// <summary>

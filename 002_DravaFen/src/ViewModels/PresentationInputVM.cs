@@ -2,7 +2,9 @@ namespace DravaFen.ViewModels {
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Linq;
     using System.Reflection;
+    using System.Threading.Tasks;
     using System.Windows.Input;
     using System.Windows.Media;
     using GalaSoft.MvvmLight;
@@ -114,7 +116,7 @@ namespace DravaFen.ViewModels {
         /// Indicates if the access code should be ignored for SCIs. 
         /// </summary>
         [JsonIgnore]
-        public bool IgnoreAccessCode => this.ignoreAccessCode;
+        public bool IgnoreAccessCode { get => this.ignoreAccessCode; set => this.Set(ref this.ignoreAccessCode, value); }
 
         /// <summary>
         /// Presentations available to this input.
@@ -126,7 +128,7 @@ namespace DravaFen.ViewModels {
         /// Starts the SCI input one time.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand StartOneTimeCmd { get; }
+        public RelayCommand StartOneTimeCmd => this.startOneTimeCmd ??= new RelayCommand(this.StartOneTime);
 
         /// <summary>
         /// Restarts the <see cref="IInput"/> for this channel.
@@ -153,12 +155,12 @@ namespace DravaFen.ViewModels {
         /// <summary>
         /// The <see cref="Channel"/> this input represents.
         /// </summary>
-        public Channel Channel => this.channel;
+        public Channel Channel { get => this.channel; set => this.Set(ref this.channel, value); }
 
         /// <summary>
         /// The address that this input came from.
         /// </summary>
-        public string Address => this.address;
+        public string Address { get => this.address; set => this.Set(ref this.address, value); }
 
         /// <summary>
         /// Represents an icon to visually identify this input type.
@@ -186,13 +188,13 @@ namespace DravaFen.ViewModels {
         /// Stops the input.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand StopCmd { get; }
+        public RelayCommand StopCmd => this.stopCmd ??= new RelayCommand(this.Stop);
 
         /// <summary>
         /// Attempts to restart the input.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand RestartCmd { get; }
+        public RelayCommand RestartCmd => this.restartCmd ??= new RelayCommand(() => this.Input = this.input);
 
         /// <summary>
         /// Restarts the <see cref="IInput"/> for this channel.
@@ -203,7 +205,16 @@ namespace DravaFen.ViewModels {
         /// <summary>
         /// The selected <see cref="PresentationSources"/> associated with this input.
         /// </summary>
-        public PresentationSources SelectedPresentation => this.selectedPresentation;
+        public PresentationSources SelectedPresentation
+        {
+            get => this.selectedPresentation;
+            set
+            {
+                this.Set(ref this.selectedPresentation, value);
+                this.Channel = value?.Channels.FirstOrDefault();
+                this.AccessCode = this.accessCode;
+            }
+        }
 
         /// <summary>
         /// Indicates that this input has a valid access code.
@@ -241,29 +252,124 @@ namespace DravaFen.ViewModels {
         /// Gets the access code.
         /// </summary>
         [JsonIgnore]
-        public string AccessCode => this.accessCode;
+        public string AccessCode
+        {
+            get => this.accessCode;
+            set
+            {
+                this.Set(ref this.accessCode, value);
+                this.Set(ref this.isValidAccessCode, this.presentationService.IsValidAccessCode(this.selectedPresentation?.Presentation, value), nameof(this.IsValidAccessCode));
+            }
+        }
 
         /// <summary>
         /// Refreshes presentations.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand RefreshCmd { get; }
+        public RelayCommand RefreshCmd => this.refreshCmd ??= new RelayCommand(() => _ = this.presentationService.LoadAndRegisterSourcesInBackground(this.PresentationSources));
 
         /// <summary>
         /// Starts the SCI input.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand StartCmd { get; }
+        public RelayCommand StartCmd => this.startCmd ??= new RelayCommand(this.Start);
 
         public PresentationInputVM(PresentationSourcesService presentationService)
         {
             this.presentationService = presentationService;
+            this.streamInputs = presentationService.Channels;
+            this.PresentationSources = new ObservableCollection<PresentationSources>();
         }
 
-        public IStreamInput Input { get => this.input; set => this.input = value; }
+        /// <summary>
+        /// The stream input playing this channel. Setting it stops the one before and starts this
+        /// one on <see cref="Address"/>, in the background.
+        /// </summary>
+        [JsonIgnore]
+        public IStreamInput Input
+        {
+            get => this.input;
+            set
+            {
+                var previous = this.input;
+                if (previous is not null)
+                {
+                    previous.Connected -= this.OnInputConnected;
+                    previous.Disconnected -= this.OnInputDisconnected;
+                }
+                this.input = value;
+                if (value is null) return;
+                value.Connected += this.OnInputConnected;
+                value.Disconnected += this.OnInputDisconnected;
+                var playing = this.address;
+                _ = Task.Run(async () =>
+                {
+                    if (previous is not null) await previous.StopAsync();
+                    await value.StartAsync(playing);
+                });
+            }
+        }
 
+        /// <summary>
+        /// Whether the input was told to play and not to stop since.
+        /// </summary>
+        [JsonIgnore]
         public bool IsSended { get; set; }
 
         public event EventHandler UserStopped;
+
+        /// <summary>
+        /// Plays the channel chosen, refused without a valid access code unless it is to be ignored.
+        /// </summary>
+        private void Start()
+        {
+            if (this.channel is null || !(this.ignoreAccessCode || this.isValidAccessCode))
+            {
+                this.Set(ref this.summary, "A valid access code is needed.", nameof(this.Summary));
+                return;
+            }
+            this.Play(this.presentationService.Register(this.channel));
+        }
+
+        /// <summary>
+        /// Plays the stream at <see cref="Address"/>, a link that needs no access code.
+        /// </summary>
+        private void StartOneTime()
+        {
+            if (string.IsNullOrWhiteSpace(this.address)) return;
+            this.Play(this.presentationService.Register(new Channel { Name = this.address, Address = this.address }));
+        }
+
+        private void Play(Channel toPlay)
+        {
+            this.Channel = toPlay;
+            this.Address = toPlay.Address;
+            this.Set(ref this.summary, $"{this.selectedPresentation?.Presentation?.Name} {toPlay.Name}".Trim(), nameof(this.Summary));
+            this.IsSended = true;
+            this.Input = toPlay;
+        }
+
+        private void Stop()
+        {
+            this.UserStopped?.Invoke(this, EventArgs.Empty);
+            this.IsSended = false;
+            var playing = this.input;
+            this.Input = null;
+            _ = playing?.StopAsync();
+            this.SetIsStarted(false);
+        }
+
+        private void OnInputConnected(object sender, EventArgs e)
+        {
+            this.SetIsStarted(true);
+            this.Connected?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void OnInputDisconnected(object sender, EventArgs e) => this.Disconnected?.Invoke(this, EventArgs.Empty);
+
+        private void SetIsStarted(bool value)
+        {
+            if (this.Set(ref this.isStarted, value, nameof(this.IsStarted))) this.IsStartedChanged?.Invoke(this, value);
+        }
     }
 }

@@ -33,9 +33,14 @@ public enum eMVideoFormat
     eVidFormatNTSC
 }
 
-/// <summary>Pixel formats; the program names the type only.</summary>
+/// <summary>Pixel formats a source can be decoded to; the default leaves the source's own.</summary>
 public enum eMFCC
 {
+    eMFCC_Default,
+    eMFCC_UYVY,
+    eMFCC_YUY2,
+    eMFCC_NV12,
+    eMFCC_RGB32
 }
 
 public enum eMState

@@ -15,9 +15,14 @@ public partial class EdgeInput : UserControl
     /// </summary>
     public static readonly DependencyProperty SourcesProperty = DependencyProperty.Register(nameof(Sources), typeof(ObservableCollection<EdgeSource>), typeof(EdgeInput));
 
-    /// <summary>
-    /// Plain auto-property that does not call GetValue or SetValue, so bindings to SourcesProperty
-    /// do not reach this value.
-    /// </summary>
-    public ObservableCollection<EdgeSource> Sources { get; set; }
+    public ObservableCollection<EdgeSource> Sources
+    {
+        get => (ObservableCollection<EdgeSource>)GetValue(SourcesProperty);
+        set => SetValue(SourcesProperty, value);
+    }
+
+    public EdgeInput()
+    {
+        InitializeComponent();
+    }
 }

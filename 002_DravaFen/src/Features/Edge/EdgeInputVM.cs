@@ -51,11 +51,11 @@ public partial class EdgeInputVM : ObservableObject, IPreviewInputVM, ISetting, 
     /// </summary>
     private void OnInputPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        PropertChanged(e);
+        RaisePropertyChanged(e.PropertyName);
     }
 
     [JsonIgnore]
-    public RelayCommand StartCmd { get; }
+    public RelayCommand StartCmd => startCmd ??= new RelayCommand(() => _ = StartAsync());
 
     /// <summary>
     /// InputType returns this string, so it is the label shown for this input kind.
@@ -70,14 +70,18 @@ public partial class EdgeInputVM : ObservableObject, IPreviewInputVM, ISetting, 
     /// </summary>
     public string Summary => summary;
 
+    /// <summary>
+    /// Finds the selected source again in the server's list, which holds its channels.
+    /// </summary>
     [JsonIgnore]
-    public RelayCommand RefreshCmd { get; }
+    public RelayCommand RefreshCmd => refreshCmd ??= new RelayCommand(() =>
+        SelectedSource = sourceRepo.FirstOrDefault(s => s.Identity == selectedSource?.Identity) ?? selectedSource);
 
     /// <summary>
     /// Saved index of the selected channel; SelectedChannel itself is JsonIgnore and is not
     /// persisted.
     /// </summary>
-    public int SelectedChannelIndex => selectedChannelIndex;
+    public int SelectedChannelIndex { get => selectedChannelIndex; set => Set(ref selectedChannelIndex, value); }
 
     [JsonIgnore]
     public PathGeometry Icon { get; }
@@ -85,12 +89,12 @@ public partial class EdgeInputVM : ObservableObject, IPreviewInputVM, ISetting, 
     /// <summary>
     /// Persisted selected source; its Channels are JsonIgnore, so only the Identity part is saved.
     /// </summary>
-    public EdgeSource SelectedSource => selectedSource;
+    public EdgeSource SelectedSource { get => selectedSource; set => Set(ref selectedSource, value); }
 
     public bool? IsStarted => isStarted;
 
     [JsonIgnore]
-    public RelayCommand CopyUrlCmd { get; }
+    public RelayCommand CopyUrlCmd => copyUrlCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(address ?? string.Empty));
 
     /// <summary>
     /// Primary key used when the setting is stored.
@@ -104,10 +108,48 @@ public partial class EdgeInputVM : ObservableObject, IPreviewInputVM, ISetting, 
     public event EventHandler<bool?> IsStartedChanged;
 
     [JsonIgnore]
-    public RelayCommand StopCmd { get; }
+    public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() => _ = StopAsync());
 
-    private void PropertChanged(PropertyChangedEventArgs e)
+    /// <summary>
+    /// The sources are the Edge server's list; an input whose transmission type is the channel's
+    /// receives it.
+    /// </summary>
+    public EdgeInputVM(IStreamInput[] inputs, ObservableCollection<EdgeSource> sourceRepo, IDialogService dialog)
     {
-        throw new NotImplementedException("gap: issue 12");
+        this.inputs = inputs;
+        this.sourceRepo = sourceRepo;
+        this.dialog = dialog;
     }
+
+    public async Task StartAsync()
+    {
+        var channel = selectedSource?.Channels?.ElementAtOrDefault(selectedChannelIndex);
+        if (channel is null)
+        {
+            ShowMessage("Select a source and one of its channels.");
+            return;
+        }
+        await StopAsync();
+        selectedInput = inputs.OfType<MPLink>().FirstOrDefault(i => i.TransmissionType.ToString() == channel.Type) ?? inputs.First();
+        Set(ref selectedChannel, channel, nameof(SelectedChannel));
+        Set(ref address, channel.Address, nameof(Address));
+        Set(ref summary, $"{selectedSource.Identity?.ComputerName} {channel.Name}", nameof(Summary));
+        await selectedInput.StartAsync(address);
+        SetIsStarted(true);
+    }
+
+    public async Task StopAsync()
+    {
+        if (selectedInput is null) return;
+        await selectedInput.StopAsync();
+        selectedInput = null;
+        SetIsStarted(false);
+    }
+
+    private void SetIsStarted(bool value)
+    {
+        if (Set(ref isStarted, value, nameof(IsStarted))) IsStartedChanged?.Invoke(this, value);
+    }
+
+    private void ShowMessage(string message) => dialog?.ShowDialog(message, ToString(), System.Windows.MessageBoxButton.OK);
 }

@@ -15,6 +15,16 @@ namespace DravaFen.Features.Edge
         private RelayCommand startCmd;
         private RelayCommand stopCmd;
 
+        /// <summary>
+        /// The preview shows the live input, which receives the NDI source chosen.
+        /// </summary>
+        public NDIInputVM(MLiveClass input, SoldeNiaPreview preview)
+        {
+            this.input = input;
+            this.preview = preview;
+            Sources = new ObservableCollection<string>();
+        }
+
         public RelayCommand StopCmd
         {
             get
@@ -50,16 +60,21 @@ namespace DravaFen.Features.Edge
             }
         }
 
-        public string SelectedSource => selectedSource;
+        public string SelectedSource { get => selectedSource; set => Set(ref selectedSource, value); }
 
-        private Task StartAsync()
+        private async Task StartAsync()
         {
-            throw new NotImplementedException("gap: issue 12");
+            if (string.IsNullOrEmpty(selectedSource)) return;
+            await preview.StopAsync();
+            input.DeviceSet("video", "NDI Receiver", selectedSource);
+            input.ObjectStart(null);
+            await preview.StartAsync(input);
         }
 
-        private Task StopAsync()
+        private async Task StopAsync()
         {
-            throw new NotImplementedException("gap: issue 12");
+            await preview.StopAsync();
+            input.ObjectClose();
         }
     }
 }

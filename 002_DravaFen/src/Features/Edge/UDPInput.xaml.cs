@@ -10,5 +10,9 @@ namespace DravaFen.Features.Edge
     /// </summary>
     public partial class UDPInput : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
     {
+        public UDPInput()
+        {
+            InitializeComponent();
+        }
     }
 }

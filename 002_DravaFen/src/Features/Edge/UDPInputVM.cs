@@ -15,18 +15,31 @@ namespace DravaFen.Features.Edge
         private RelayCommand startCmd;
         private RelayCommand stopCmd;
 
-        public string Parameters => parameters;
+        /// <summary>
+        /// The preview shows the file, which plays what arrives at the address and port.
+        /// </summary>
+        public UDPInputVM(MFileClass file, SoldeNiaPreview preview)
+        {
+            this.file = file;
+            this.preview = preview;
+        }
 
-        public string Address => address;
+        /// <summary>
+        /// The port, with any options after it.
+        /// </summary>
+        public string Parameters { get => parameters; set => Set(ref parameters, value); }
+
+        public string Address { get => address; set => Set(ref address, value); }
 
         public RelayCommand StopCmd
         {
             get
             {
-                // Stop only restarts the preview; file.URI keeps the last UDP address.
+                // The file's URI is cleared before the preview restarts, so nothing plays.
                 return stopCmd ??= new RelayCommand(() =>
                 {
                     preview.Stop();
+                    file.URI = string.Empty;
                     preview.Start();
                 });
             }

@@ -23,6 +23,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using GalaSoft.MvvmLight.CommandWpf;
 using SymeBex.FenreRia.Interfaces;
 using System.Timers;
+using SoldeNia.WPF.Infrastructure.Logging.Data;
 using Timer = System.Timers.Timer;
 
 namespace DravaFen.Features.EthernetInput;
@@ -90,7 +91,7 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     public string InputType => ToString();
 
     [JsonIgnore]
-    public RelayCommand DisconnectCmd { get; }
+    public RelayCommand DisconnectCmd => disconnectCmd ??= new RelayCommand(() => _ = StopAsync());
 
     public event EventHandler<bool?> IsStartedChanged;
 
@@ -102,7 +103,7 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     public IEnumerable<string> Decoders { get; }
 
     [JsonIgnore]
-    public RelayCommand ConnectCmd { get; }
+    public RelayCommand ConnectCmd => connectCmd ??= new RelayCommand(() => _ = ConnectAsync(userEnteredAddress));
 
     [JsonIgnore]
     public Dictionary<string, Size> ResSizes { get; }
@@ -148,22 +149,18 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     [PrimaryKey]
     public int Id { get; set; }
 
-    /// <summary>
-    /// Clears hasVideo without raising HasVideoChanged or a property change, so bindings keep the
-    /// old value until something else notifies.
-    /// </summary>
     private void OnVideoLost(object sender, EventArgs e)
     {
-        hasVideo = false;
+        SetHasVideo(false);
     }
 
     [JsonIgnore]
-    public RelayCommand StopCmd { get; }
+    public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() => _ = StopAsync());
 
     public string CameraName => cameraName;
 
     [JsonIgnore]
-    public string UserEnteredAddress => userEnteredAddress;
+    public string UserEnteredAddress { get => userEnteredAddress; set => Set(ref userEnteredAddress, value); }
 
     [JsonIgnore]
     public float Buffer => buffer;
@@ -177,11 +174,11 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     public ObservableCollection<string> RecentAddresses { get; set; }
 
     [JsonIgnore]
-    public eMFCC PixelFormat => pixelFormat;
+    public eMFCC PixelFormat { get => pixelFormat; set => Set(ref pixelFormat, value); }
 
     public int Timeout => timeout;
 
-    public string Parameters => parameters;
+    public string Parameters { get => parameters; set => Set(ref parameters, value); }
 
     /// <summary>
     /// JsonIgnore, so MaxRetries is not restored from saved settings and starts at its default.
@@ -189,11 +186,57 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     [JsonIgnore]
     public int MaxRetries { get; set; }
 
-    /// <summary>
-    /// Sets hasVideo without raising HasVideoChanged; mirrors OnVideoLost.
-    /// </summary>
     private void OnVideoDetected(object sender, EventArgs e)
     {
-        hasVideo = true;
+        SetHasVideo(true);
+    }
+
+    public MPLinkInputVM(MPLink mpLink, IDialogService dialog, ILogger logger)
+    {
+        this.mpLink = mpLink;
+        this.dialog = dialog;
+        this.logger = logger;
+        PixelFormats = Enum.GetValues<eMFCC>().ToDictionary(f => f, f => f.ToString().Replace("eMFCC_", string.Empty));
+        RecentAddresses = new ObservableCollection<string>();
+        mpLink.Connected += OnVideoDetected;
+        mpLink.Disconnected += OnVideoLost;
+        mpLink.IsStartedChanged += (s, started) =>
+        {
+            Set(ref isStarted, started, nameof(IsStarted));
+            if (started != true) SetHasVideo(false);
+            IsStartedChanged?.Invoke(this, started);
+        };
+    }
+
+    /// <summary>
+    /// Plays the address with the parameters and pixel format chosen, and keeps it as the address to
+    /// connect to at the next start.
+    /// </summary>
+    public async Task ConnectAsync(string address)
+    {
+        if (string.IsNullOrWhiteSpace(address)) return;
+        Set(ref rtspRTSPAddress, address, nameof(RTSPAddress));
+        Set(ref ipAddress, Uri.TryCreate(address, UriKind.Absolute, out var uri) ? uri.Host : address, nameof(IPAddress));
+        if (!RecentAddresses.Contains(address)) RecentAddresses.Insert(0, address);
+        var properties = pixelFormat == default ? parameters : $"{parameters} pixel_format={PixelFormats[pixelFormat]}";
+        try
+        {
+            if (mpLink.IsStarted == true) await mpLink.StopAsync();
+            await mpLink.StartAsync(address, properties);
+        }
+        catch (Exception e)
+        {
+            logger?.LogMessage(SoldeNiaLogCategory.AppEvent, SoldeNiaLogSeverity.Warning, e.ToString(), $"{this} could not connect to {address}");
+            ShowError($"Could not connect to {address}: {e.Message}");
+        }
+    }
+
+    public Task StopAsync() => mpLink.StopAsync();
+
+    private void ShowError(string message) => dialog?.ShowDialog(message, ToString(), System.Windows.MessageBoxButton.OK);
+
+    private void SetHasVideo(bool value)
+    {
+        if (Set(ref hasVideo, value, nameof(HasVideo))) HasVideoChanged?.Invoke(this, value);
     }
 }

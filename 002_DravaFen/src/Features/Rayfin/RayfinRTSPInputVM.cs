@@ -42,6 +42,12 @@ namespace DravaFen.Features.Rayfin
         private RelayCommand setQualityCmd;
         private RelayCommand ultraCmd;
 
+        public RayfinRTSPInputVM(MPLink mpLink, SoldeNia.WPF.Shared.Dialogs.IDialogService dialog, SoldeNia.WPF.Infrastructure.Logging.ILogger logger)
+            : base(mpLink, dialog, logger)
+        {
+            this.mpLink = mpLink;
+        }
+
         /// <summary>
         /// Serialised with the settings, unlike the command and stream readouts marked JsonIgnore,
         /// which are runtime state.

@@ -17,14 +17,25 @@ namespace DravaFen.Features.Reconnection
 
         public int Dropouts => dropouts;
 
+        public DropoutCounter(FenreRiaWebRTCInput input)
+        {
+            this.input = input;
+            input.Disconnected += (s, e) =>
+            {
+                dropouts++;
+                RaisePropertyChanged(nameof(Dropouts));
+            };
+        }
+
         /// <summary>
         /// Sets the count back to zero only, leaving the input untouched.
         /// </summary>
         private void ResetDropoutCount()
         {
             dropouts = 0;
+            RaisePropertyChanged(nameof(Dropouts));
         }
 
-        public RelayCommand ResetDropoutCmd { get; }
+        public RelayCommand ResetDropoutCmd => dropoutCmd ??= new RelayCommand(ResetDropoutCount);
     }
 }

@@ -101,9 +101,8 @@ public class InputReconnectionService : ObservableObject
   /// </summary>
   private void TimerTick(object sender, ElapsedEventArgs e)
   {
-    // Always reselects the channel with the lowest Index; First throws if the channel list is
-    // empty.
-    this.Input.Input = this.presentationSourcesService.Channels.OrderBy(c => c.Index).First();
+    // Plays the channel that dropped again.
+    this.Input.Input = this.presentationSourcesService.Channels.First(c => c.Index == this.Input.Channel.Index);
     if (this.Input.IsSended)
     {
       // Raises the event only on a change from false to true, so subscribers never see the same

@@ -1,5 +1,9 @@
 namespace SymeBex.FenreRia.Models;
 
-public class FenreRiaWebRTCInput
+/// <summary>
+/// A stream another DravaFen offers (a presentation), received through the network link; each
+/// Disconnected is a dropout.
+/// </summary>
+public class FenreRiaWebRTCInput : MPLink
 {
 }

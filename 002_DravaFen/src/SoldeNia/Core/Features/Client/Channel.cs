@@ -1,12 +1,16 @@
-using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
 
 namespace SoldeNia.Core.Features.Client;
 
-public class Channel : IStreamInput
+/// <summary>
+/// One stream of a presentation, at its address; the presentation sources service numbers the
+/// channels it registers (Index).
+/// </summary>
+public class Channel : FenreRiaWebRTCInput
 {
     public int Index { get; set; }
 
-    public event EventHandler Connected;
+    public string Name { get; set; }
 
-    public event EventHandler Disconnected;
+    public string Address { get; set; }
 }
