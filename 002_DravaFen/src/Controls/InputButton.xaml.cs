@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using DravaFen.Features.Stills;
 
 namespace DravaFen.Controls
 {
@@ -14,6 +15,12 @@ namespace DravaFen.Controls
         /// </summary>
         private void InputButton_FrameGrabTaken(object sender, string file)
         {
+            Dispatcher.Invoke(() => ToolTip = file);
+        }
+
+        public InputButton()
+        {
+            InitializeComponent();
         }
 
         /// <summary>
@@ -22,6 +29,8 @@ namespace DravaFen.Controls
         /// </summary>
         private void InputButton_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is PictureTakingVM old) old.FramegrabTaken -= InputButton_FrameGrabTaken;
+            if (e.NewValue is PictureTakingVM taker) taker.FramegrabTaken += InputButton_FrameGrabTaken;
         }
     }
 }

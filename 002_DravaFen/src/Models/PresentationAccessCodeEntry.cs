@@ -12,7 +12,7 @@ namespace DravaFen.Models
         /// Starts null, meaning no code has been entered yet.
         /// </summary>
         private string accessCode = null;
-        public string AccessCode => accessCode;
+        public string AccessCode { get => accessCode; set => Set(ref accessCode, value); }
         public Presentation Presentation { get; init; }
     }
 }

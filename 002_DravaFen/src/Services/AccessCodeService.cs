@@ -11,6 +11,7 @@ using DravaFen.ViewModels;
 using SymeBex.FenreRia.Services;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace DravaFen.Services
 {
@@ -34,6 +35,41 @@ namespace DravaFen.Services
         public RelayCommand StartInputsCmd { get; }
 
         /// <summary>
+        /// Takes the presentation inputs and the dispatcher from the container.
+        /// </summary>
+        public AccessCodeService()
+            : this(SimpleIoc.Default.GetService<IEnumerable<PresentationInputVM>>() ?? Array.Empty<PresentationInputVM>(), SimpleIoc.Default.GetService<IDispatcher>())
+        {
+        }
+
+        /// <summary>
+        /// Asks at once for the codes the inputs need.
+        /// </summary>
+        public AccessCodeService(IEnumerable<PresentationInputVM> inputs, IDispatcher dispatcher)
+        {
+            this.inputs = inputs;
+            this.dispatcher = dispatcher;
+            Presentations = new ObservableCollection<PresentationAccessCodeEntry>();
+            StartInputsCmd = new RelayCommand(ExecuteStartInputs);
+            RequestAccessCodes();
+        }
+
+        /// <summary>
+        /// Lists, once each, the presentations of the inputs that have no valid code, and opens the
+        /// dialog when there are any.
+        /// </summary>
+        public void RequestAccessCodes()
+        {
+            Presentations.Clear();
+            foreach (var presentation in inputs.Where(i => !i.IgnoreAccessCode && !i.IsValidAccessCode)
+                         .Select(i => i.SelectedPresentation?.Presentation).Where(p => p is not null).DistinctBy(p => p.Id))
+            {
+                Presentations.Add(new PresentationAccessCodeEntry { Presentation = presentation });
+            }
+            Set(ref isDialogOpen, Presentations.Count > 0, nameof(IsDialogOpen));
+        }
+
+        /// <summary>
         /// Command handler that only forwards to StartInputs, so the command and any direct caller
         /// share one path.
         /// </summary>
@@ -42,9 +78,25 @@ namespace DravaFen.Services
             StartInputs();
         }
 
+        /// <summary>
+        /// Gives each input the code entered for its presentation and starts it; an input whose
+        /// code is wrong refuses to start.
+        /// </summary>
         private void StartInputs()
         {
-            throw new NotImplementedException("gap: issue 12");
+            foreach (var entry in Presentations)
+            {
+                foreach (var input in inputs.Where(i => i.SelectedPresentation?.Presentation?.Id == entry.Presentation.Id))
+                {
+                    void Start()
+                    {
+                        input.AccessCode = entry.AccessCode;
+                        input.StartCmd.Execute(null);
+                    }
+                    if (dispatcher is null) Start(); else dispatcher.Invoke(Start);
+                }
+            }
+            Set(ref isDialogOpen, false, nameof(IsDialogOpen));
         }
     }
 }

@@ -23,5 +23,23 @@ namespace DravaFen.Services
         public event EventHandler<DirectoryInfo> BaseDirectoryChanged;
         public event EventHandler<string> DirectoryTemplateChanged;
         public event EventHandler<string> FilenameTemplateChanged;
+
+        /// <summary>
+        /// Passes on the data log's directory and the picture templates as they change.
+        /// </summary>
+        public SCIPathSourceService(DataLoggingVM dataLoggingVM, PicturePathVM pictureSaver, SoldeNiaRecorder recordingVM)
+        {
+            this.dataLoggingVM = dataLoggingVM;
+            this.pictureSaver = pictureSaver;
+            this.recordingVM = recordingVM;
+            dataLoggingVM.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(DataLoggingVM.Directory)) BaseDirectoryChanged?.Invoke(this, dataLoggingVM.Directory);
+            };
+            pictureSaver.DirectoryTemplateChanged += (s, e) => DirectoryTemplateChanged?.Invoke(this, e);
+            pictureSaver.FilenameTemplateChanged += (s, e) => FilenameTemplateChanged?.Invoke(this, e);
+        }
+
+        public void SelectBaseDirectory(DirectoryInfo directory) => BaseDirectoryChanged?.Invoke(this, directory);
     }
 }

@@ -44,6 +44,22 @@ namespace DravaFen.ViewModels {
 
         private RelayCommand selectDirectoryCmd;
 
+        public SCIPathSourceVM(SCIPathSourceService service, DefinedDataRepo definedDataRepo, IDispatcher dispatcher)
+        {
+            this.service = service;
+            this.definedDataRepo = definedDataRepo;
+            this.dispatcher = dispatcher;
+            this.TagSuggestions = new ObservableCollection<TagSuggestion>();
+            this.SelectDirectoryCmd = new RelayCommand(() =>
+            {
+                if (Features.Stills.PathService.FolderBrowserDialog() is { } folder)
+                    this.service.SelectBaseDirectory(new DirectoryInfo(folder));
+            });
+            service.BaseDirectoryChanged += this.OnBaseDirectoryChanged;
+            service.DirectoryTemplateChanged += this.OnDirectoryTemplateChanged;
+            service.FilenameTemplateChanged += this.OnFilenameTemplateChanged;
+        }
+
         /// <summary>
         /// The template used to build a directory path to media.
         /// </summary>

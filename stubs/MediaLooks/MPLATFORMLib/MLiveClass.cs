@@ -27,4 +27,15 @@ public class MLiveClass : MObject
 
     /// <summary>The NDI sources seen on the network: none, as nothing is searched.</summary>
     public object GetNDISources() => Array.Empty<string>();
+
+    /// <summary>How many devices of the type ("audio", "video") there are: none.</summary>
+    public void DeviceGetCount(string type, out int count) => count = 0;
+
+    public void DeviceGetByIndex(string type, int index, out string name)
+    {
+        throw new ArgumentOutOfRangeException(nameof(index), $"There is no {type} device.");
+    }
+
+    /// <summary>Nothing is captured, so the audio format comes back empty.</summary>
+    public void FormatAudioGet(eMFormatType type, out M_AUD_PROPS props) => props = default;
 }

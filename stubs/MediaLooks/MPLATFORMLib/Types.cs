@@ -56,3 +56,8 @@ public struct M_VID_PROPS
     public int nHeight;
     public int nRowBytes;
 }
+
+public struct M_AUD_PROPS
+{
+    public int nChannels;
+}

@@ -15,5 +15,9 @@ namespace DravaFen.Features.AudioInput
     /// </summary>
     public partial class AudioInput : UserControl
     {
+        public AudioInput()
+        {
+            InitializeComponent();
+        }
     }
 }

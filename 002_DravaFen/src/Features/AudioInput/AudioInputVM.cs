@@ -7,6 +7,7 @@ using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.Features.Recording;
 using DravaFen.Services;
+using SymeBex.FenreRia.Extensions;
 using SymeBex.FenreRia.Models;
 using System.Collections.ObjectModel;
 using System.Reflection;
@@ -48,20 +49,64 @@ namespace DravaFen.Features.AudioInput
         /// </summary>
         [PrimaryKey]
         public int Id { get; set; }
-        public string Input => input;
+        /// <summary>
+        /// The device the audio is taken from, at the gain set.
+        /// </summary>
+        public string Input
+        {
+            get => input;
+            set
+            {
+                Set(ref input, value);
+                audioInput.SetAudioDevice(value, audioGain);
+            }
+        }
+
+        /// <summary>
+        /// Lists the devices the source offers.
+        /// </summary>
+        public AudioInputVM(FenreRiaSource audioInput)
+        {
+            this.audioInput = audioInput;
+            Inputs = new ObservableCollection<string>(audioInput.GetAudioDevices());
+        }
+
+        [JsonIgnore]
+        public FenreRiaSource SelectedAudioInput => audioInput;
         /// <summary>
         /// Commands and the inputs list are marked JsonIgnore, so they stay out of saved settings.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand MuteCmd { get; }
+        public RelayCommand MuteCmd => muteCmd ??= new RelayCommand(() =>
+        {
+            if (!isMuted) previousGain = audioGain;
+            Set(ref isMuted, !isMuted, nameof(IsMuted));
+            AudioGain = isMuted ? 0 : previousGain;
+        });
         [JsonIgnore]
-        public RelayCommand StopCmd { get; }
+        public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() =>
+        {
+            audioInput.ObjectClose();
+            Set(ref isStarted, false, nameof(IsStarted));
+        });
         [JsonIgnore]
         public ObservableCollection<string> Inputs { get; }
-        public int AudioGain => audioGain;
+        public int AudioGain
+        {
+            get => audioGain;
+            set
+            {
+                Set(ref audioGain, value);
+                audioInput.SetAudioGain(value);
+            }
+        }
         public bool? IsStarted => isStarted;
         [JsonIgnore]
-        public RelayCommand StartCmd {  get; }
+        public RelayCommand StartCmd => startCmd ??= new RelayCommand(() =>
+        {
+            audioInput.ObjectStart(null);
+            Set(ref isStarted, true, nameof(IsStarted));
+        });
         public bool IsMuted => isMuted;
         public double AudioLevel => audioLevel;
     }

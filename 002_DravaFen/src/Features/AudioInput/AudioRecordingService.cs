@@ -7,6 +7,7 @@ using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.Features.Recording;
 using DravaFen.Services;
+using System.IO;
 using System.Reflection;
 
 namespace DravaFen.Features.AudioInput
@@ -33,6 +34,45 @@ namespace DravaFen.Features.AudioInput
 
         [PrimaryKey]
         public int Id { get; set; }
-        public bool IsEnabled => isEnabled;
+        public bool IsEnabled { get => isEnabled; set => Set(ref isEnabled, value); }
+
+        /// <summary>
+        /// Follows the recorder: each file it starts gets its audio file beside it, until it stops.
+        /// </summary>
+        public AudioRecordingService(MLiveClass audioInput, DravaFen.Features.Recording.SoldeNiaRecorder recordingVM, ITimeSourceService timeSource)
+        {
+            this.audioInput = audioInput;
+            this.recordingVM = recordingVM;
+            this.timeSource = timeSource;
+            recordingVM.FileStarted += (s, videoFile) => Start(videoFile);
+            recordingVM.RecordingStopped += (s, e) => Stop();
+        }
+
+        /// <summary>
+        /// The audio file of the recording's current split, named after its video file.
+        /// </summary>
+        public string AudioFile { get; private set; }
+
+        private void Start(string videoFile)
+        {
+            StopWriter();
+            if (!isEnabled) return;
+            splitNumber++;
+            AudioFile = $"{Path.ChangeExtension(videoFile, null)}_audio{splitNumber}.wav";
+            audioWriter = new MWriterClass { URI = AudioFile };
+            audioWriter.ObjectStart(audioInput);
+        }
+
+        private void Stop()
+        {
+            StopWriter();
+            splitNumber = 0;
+        }
+
+        private void StopWriter()
+        {
+            audioWriter?.ObjectClose();
+            audioWriter = null;
+        }
     }
 }

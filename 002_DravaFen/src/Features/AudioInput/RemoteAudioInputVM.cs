@@ -13,11 +13,27 @@ namespace DravaFen.Features.AudioInput
     public class RemoteAudioInputVM
     {
         private RelayCommand openCmd;
-        public RelayCommand OpenCmd { get; }
+        public RelayCommand OpenCmd => openCmd ??= new RelayCommand(() =>
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Audio|*.wav;*.mp3;*.aac;*.m4a;*.flac|All files|*.*" };
+            if (dialog.ShowDialog() == true) Open(dialog.FileName);
+        });
+
+        /// <summary>
+        /// Plays the file as the audio source, in place of the one before.
+        /// </summary>
+        public void Open(string file)
+        {
+            AudioInput?.ObjectClose();
+            AudioInput = new MFileClass();
+            AudioInput.FileNameSet(file, string.Empty);
+            AudioInput.FilePlayStart();
+            IsStarted = true;
+        }
         /// <summary>
         /// File source for the audio; it stays null until a file is opened.
         /// </summary>
-        public MFileClass AudioInput { get; }
-        public bool IsStarted { get; }
+        public MFileClass AudioInput { get; private set; }
+        public bool IsStarted { get; private set; }
     }
 }

@@ -8,5 +8,9 @@ namespace DravaFen.Features.OneTimePresentations
     /// </summary>
     public partial class StreamUrlDialog : UserControl
     {
+        public StreamUrlDialog()
+        {
+            InitializeComponent();
+        }
     }
 }
