@@ -21,6 +21,39 @@ public class MPreviewClass : MObject, IMPlugins
 /// <summary>A renderer to an output card or the network (NDI); this machine has no output cards.</summary>
 public class MRendererClass : MObject
 {
+    private static readonly List<MRendererClass> running = new();
+
+    /// <summary>The sources the running NDI renderers of this process offer on the network.</summary>
+    internal static string[] NDISources()
+    {
+        lock (running)
+        {
+            return running.Select(r =>
+            {
+                r.DeviceGet("renderer", out var name, out var source);
+                return (name, source);
+            }).Where(d => d.name?.Contains("NDI") == true).Select(d => d.source).ToArray();
+        }
+    }
+
+    public override void ObjectStart(object pSource)
+    {
+        base.ObjectStart(pSource);
+        lock (running)
+        {
+            if (!running.Contains(this)) running.Add(this);
+        }
+    }
+
+    public override void ObjectClose()
+    {
+        lock (running)
+        {
+            running.Remove(this);
+        }
+        base.ObjectClose();
+    }
+
     public void DeviceGetCount(string type, out int count) => count = 0;
 
     public void DeviceGetByIndex(string type, int index, out string name)

@@ -1,0 +1,67 @@
+using DravaFen.Features.Edge;
+using DravaFen.Features.EthernetInput;
+using DravaFen.Tests.Outputs;
+using MPLATFORMLib;
+using SymeBex.FenreRia.Models;
+using Xunit;
+
+namespace DravaFen.Tests.Inputs;
+
+public class NetworkInputTests
+{
+    [Fact]
+    public async Task TheIPCameraPlaysItsAddressInThePixelFormatChosen_TellsWhenTheSignalGoes_AndStops()
+    {
+        var link = new MPLink();
+        var input = new MPLinkInputVM(link, null, null) { PixelFormat = eMFCC.eMFCC_NV12 };
+        var video = new List<bool>();
+        input.HasVideoChanged += (s, hasVideo) => video.Add(hasVideo);
+
+        await input.ConnectAsync("rtsp://127.0.0.1:8554/cam");
+        link.FileNameGet(out var address, out var properties);
+        Assert.Equal("rtsp://127.0.0.1:8554/cam", address);
+        Assert.Contains("pixel_format=NV12", properties);
+        Assert.True(input.IsStarted);
+
+        // The stand-in's source closing is the camera's stream ending.
+        link.ObjectClose();
+        await input.StopAsync();
+
+        Assert.False(input.IsStarted);
+        Assert.Equal(new[] { true, false }, video);
+    }
+
+    [Fact]
+    public void AStoppedUDPInputNoLongerPlaysItsAddress()
+    {
+        var file = new MFileClass();
+        var input = new UDPInputVM(file, new SoldeNiaPreview()) { Address = "127.0.0.1", Parameters = "5000" };
+
+        input.StartCmd.Execute(null);
+        Assert.Equal("udp://127.0.0.1:5000?overrun_nonfatal=1&fifo_size=50000000", file.URI);
+
+        input.StopCmd.Execute(null);
+        Assert.Empty(file.URI);
+    }
+
+    [Fact]
+    public async Task TheNDIInputFindsTheSourceAnNDIOutputOffers_AndPreviewsIt()
+    {
+        new NDIOutputVM(new SoldeNiaPreview(), 7).StartCmd.Execute(null);
+        var live = new MLiveClass();
+        var preview = new SoldeNiaPreview();
+        var input = new NDIInputVM(live, preview);
+
+        await EdgeOutputTests.Until(() =>
+        {
+            input.RefreshCmd.Execute(null);
+            return input.Sources.Contains("DravaFen Channel 7");
+        });
+        input.SelectedSource = "DravaFen Channel 7";
+        input.StartCmd.Execute(null);
+
+        await EdgeOutputTests.Until(() => preview.IsStarted == true);
+        live.DeviceGet("video", out _, out var source);
+        Assert.Equal("DravaFen Channel 7", source);
+    }
+}
