@@ -1,12 +1,14 @@
 // Stand-in for the Edge server, which can't be had here: a SignalR hub at /edge. Each computer joins
 // under its name and publishes its output channels; the hub keeps what each one publishes while it is
 // connected, lists the sources and their channels, tells every client when they change, and passes data
-// lines on to the other clients. It relays no video.
+// lines on to the other clients. Over HTTP it lists the sources as presentations and keeps the clients
+// that register. It relays no video.
 
 using System.Collections.Concurrent;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -25,6 +27,14 @@ public sealed class EdgeServer : IDisposable
         builder.Services.AddSingleton<EdgeSources>();
         app = builder.Build();
         app.MapHub<EdgeHub>("/edge");
+        // The presentations the program lists: each source with the channels it published. A client
+        // that registers is kept and answered back.
+        app.MapGet("/presentations", (EdgeSources sources) => sources.Joined.Values.Select((s, i) =>
+            new { presentation = new { id = i, name = s.ComputerName }, channels = s.Channels.OrderBy(c => c.Key).Select(c => c.Value) }));
+        app.MapPut("/clients/{name}", async (string name, HttpRequest request, EdgeSources sources) =>
+            sources.Clients[name] = await new StreamReader(request.Body).ReadToEndAsync());
+        app.MapGet("/clients/{name}", (string name, EdgeSources sources) =>
+            sources.Clients.TryGetValue(name, out var client) ? Results.Text(client, "application/json") : Results.NotFound());
         app.StartAsync().GetAwaiter().GetResult();
         Address = new Uri(app.Urls.First()).Authority;
     }
@@ -38,6 +48,8 @@ public sealed class EdgeServer : IDisposable
 public class EdgeSources
 {
     public ConcurrentDictionary<string, (string ComputerName, ConcurrentDictionary<int, JsonElement> Channels)> Joined { get; } = new();
+
+    public ConcurrentDictionary<string, string> Clients { get; } = new();
 }
 
 public class EdgeHub(EdgeSources sources) : Hub

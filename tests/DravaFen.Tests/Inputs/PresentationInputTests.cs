@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Security.Cryptography;
 using System.Text;
 using DravaFen.Features.Clients;
@@ -8,6 +9,7 @@ using DravaFen.ViewModels;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.Core.Models;
 using SoldeNia.Standard.Models;
+using Stubs.Management;
 using Xunit;
 
 namespace DravaFen.Tests.Inputs;
@@ -24,6 +26,23 @@ public class PresentationInputTests
         Presentation = new Presentation { Id = name.Length, Name = name, AccessCodeHash = accessCode is null ? null : Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(accessCode))) },
         Channels = { new Channel { Name = "Main", Address = address } }
     };
+
+    [Fact]
+    public async Task ThePresentationsTheServersOfferAreListed_AndThisClientIsRegisteredWithThem()
+    {
+        using var control = new ManagementServer();
+        using var replay = new ManagementServer();
+        control.Put("presentations", """[{"presentation":{"id":14,"name":"Dive 14"},"channels":[{"name":"Main","address":"srt://127.0.0.1:9004"}]}]""");
+        var servers = new List<ServerId> { new("Edge", null), new("Control", control.Address), new("Replay", replay.Address) };
+        var sources = new ObservableCollection<PresentationSources>();
+
+        await new PresentationSourcesService(servers, new StreamClientInfo { ClientName = "topside" }).LoadAndRegisterSourcesInBackground(sources);
+
+        var source = Assert.Single(sources);
+        Assert.Equal(("Control", "Dive 14", "srt://127.0.0.1:9004"), (source.Server.Name, source.Presentation.Name, source.Channels.Single().Address));
+        using var http = new HttpClient();
+        Assert.Contains("topside", await http.GetStringAsync(replay.Address + "clients/topside"));
+    }
 
     [Fact]
     public async Task TheInputsOfAPresentationStartWithItsAccessCode_AndRefuseAWrongOne()
