@@ -83,18 +83,20 @@ public class PresentationInputTests
         var input = reconnection.Input;
         input.IgnoreAccessCode = true;
         input.SelectedPresentation = Offered("Dive 13", "4711", "srt://127.0.0.1:9003");
-        input.StartCmd.Execute(null);
-        await EdgeOutputTests.Until(() => input.IsStarted == true);
-        var channel = (Channel)input.Input;
-        var dropouts = new DropoutCounter(channel);
         var connections = 0;
         input.Connected += (s, e) => connections++;
+        input.StartCmd.Execute(null);
+        await EdgeOutputTests.Until(() => connections == 1);
+        var channel = (Channel)input.Input;
+        var dropouts = new DropoutCounter(channel);
 
         // The stand-in's source closing is the stream dropping.
         channel.ObjectClose();
 
         Assert.Equal(1, dropouts.Dropouts);
-        await EdgeOutputTests.Until(() => connections == 1);
+        // The reconnection timer ticks after five seconds, on the thread pool the other tests share.
+        for (var i = 0; i < 120 && connections == 1; i++) await Task.Delay(250);
+        Assert.Equal(2, connections);
         Assert.Equal("srt://127.0.0.1:9003", channel.GetAddress());
         Assert.Equal(1, channel.Index);
     }
