@@ -17,26 +17,9 @@ namespace DravaFen.Services
         private string directoryTemplate = string.Empty;
         private string filenameTemplate = string.Empty;
 
-        /// <summary>
-        /// Keeps the picture path service's template as the base directory, directory template and
-        /// filename template together.
-        /// </summary>
-        public GridPathSourceService(PathService picturePathService)
-        {
-            this.picturePathService = picturePathService;
-        }
-
-        public string FilenameTemplate { get => filenameTemplate; set { filenameTemplate = value; UpdatePicturePath(); FilenameTemplateChanged?.Invoke(this, value); } }
-        public string DirectoryTemplate { get => directoryTemplate; set { directoryTemplate = value; UpdatePicturePath(); DirectoryTemplateChanged?.Invoke(this, value); } }
-        public string BaseDirectory { get => baseDirectory; set { baseDirectory = value; UpdatePicturePath(); BaseDirectoryChanged?.Invoke(this, new DirectoryInfo(value)); } }
-
-        private void UpdatePicturePath()
-        {
-            if (picturePathService != null)
-            {
-                picturePathService.PathTemplate = Path.Combine(baseDirectory ?? string.Empty, directoryTemplate ?? string.Empty, filenameTemplate ?? string.Empty);
-            }
-        }
+        public string FilenameTemplate { get => filenameTemplate; set { filenameTemplate = value; FilenameTemplateChanged?.Invoke(this, value); } }
+        public string DirectoryTemplate { get => directoryTemplate; set { directoryTemplate = value; DirectoryTemplateChanged?.Invoke(this, value); } }
+        public string BaseDirectory { get => baseDirectory; set { baseDirectory = value; BaseDirectoryChanged?.Invoke(this, new DirectoryInfo(value)); } }
 
         /// <summary>
         /// Raised with a DirectoryInfo, so handlers get the directory object rather than a raw path

@@ -61,7 +61,7 @@ public sealed class LayoutsTests : IDisposable
     [Fact]
     public async Task ASyncedRecording_StartsAndStopsEveryChannel_AndGridRecordingVMHearsOfIt()
     {
-        var paths = new GridPathSourceService(null) { BaseDirectory = folder, DirectoryTemplate = "${yyyy}", FilenameTemplate = "${HH}${mm}${ss}@${channelname}" };
+        var paths = new GridPathSourceService() { BaseDirectory = folder, DirectoryTemplate = "${yyyy}", FilenameTemplate = "${HH}${mm}${ss}@${channelname}" };
         var grabber = Framegrabber(paths);
         var sync = new SyncRecordingService(new MultiChannelRecorder([Recorder("Port"), Recorder("Starboard")], new Tracker(true)), paths, new PathService(Parser("Grid"), 0), grabber, null);
         var vm = new GridRecordingVM(sync, null, new Inline());
@@ -81,7 +81,7 @@ public sealed class LayoutsTests : IDisposable
     public void ASyncedRecording_RecordsNothing_WithoutAFolderOrOutsideGridMode()
     {
         var recorders = new[] { Recorder("Port") };
-        var paths = new GridPathSourceService(null);
+        var paths = new GridPathSourceService();
         var sync = new SyncRecordingService(new MultiChannelRecorder(recorders, new Tracker(true)), paths, new PathService(Parser("Grid"), 0), null, null);
         string error = null;
         sync.RecordingError += (s, message) => error = message;
@@ -97,7 +97,7 @@ public sealed class LayoutsTests : IDisposable
     [Fact]
     public async Task AMultiChannelFramegrab_WritesOneFilePerChannel()
     {
-        var paths = new GridPathSourceService(null) { BaseDirectory = folder, FilenameTemplate = "${HH}${mm}${ss}_${channelname}" };
+        var paths = new GridPathSourceService() { BaseDirectory = folder, FilenameTemplate = "${HH}${mm}${ss}_${channelname}" };
         var grabber = Framegrabber(paths);
         var saved = new List<PictureSavedEventArgs>();
         grabber.PictureSaved += (s, e) => { lock (saved) saved.Add(e); };

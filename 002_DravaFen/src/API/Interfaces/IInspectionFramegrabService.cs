@@ -13,4 +13,9 @@ public interface IInspectionFramegrabService
     string GetFileExtension();
 
     event EventHandler<string> FramegrabTaken;
+
+    /// <summary>
+    /// Grabs a still of the preview under the service's path templates.
+    /// </summary>
+    Task TakeFramegrabAsync(SymeBex.FenreRia.Interfaces.IFramegrabbable preview);
 }
