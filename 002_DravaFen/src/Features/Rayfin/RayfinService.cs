@@ -34,6 +34,8 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         private const int MaxPings = 3;
 
+        private const int PollInterval = 1000;
+
         private readonly Timer pollTimer;
 
         private readonly SubCUDPListener udpListener;
@@ -60,6 +62,23 @@ namespace DravaFen.Features.Rayfin
         private RelayCommand scriptBuilderCmd;
 
         private RelayCommand speedTestCmd;
+
+        public RayfinService(RayfinIPService rayfinIPService, SubCUDPListener udpListener, DataIOCollectionVM dataIOCollectionVM, IDialogService dialogService)
+        {
+            this.rayfinIPService = rayfinIPService;
+            this.udpListener = udpListener;
+            this.dataIOCollectionVM = dataIOCollectionVM;
+            this.dialogService = dialogService;
+            restHelper = new RestHelper(rayfinIPService);
+            SystemInfoVM = new SystemInfoVM();
+
+            pollTimer = new Timer(PollInterval) { AutoReset = false };
+            pollTimer.Elapsed += OnPollTimerElapsed;
+            pollTimer.Start();
+        }
+
+        [JsonIgnore]
+        public RestHelper RestHelper => restHelper;
 
         [JsonIgnore]
         public RayfinControlVM RayfinControl { get; }
@@ -133,9 +152,40 @@ namespace DravaFen.Features.Rayfin
             PollTimerElapsed();
         }
 
-        private void PollTimerElapsed()
+        /// <summary>
+        /// A ping, then the camera's whole state until one has arrived, and after that only its changes.
+        /// </summary>
+        private async void PollTimerElapsed()
         {
-            throw new NotImplementedException("gap: issue 13");
+            try
+            {
+                if (!await restHelper.PingAsync())
+                {
+                    if (++failedPings >= MaxPings)
+                    {
+                        hasFullState = false;
+                        restHelper.IsConnected = false;
+                    }
+
+                    return;
+                }
+
+                failedPings = 0;
+                restHelper.IsConnected = true;
+                RayfinState state = await restHelper.GetStateAsync(!hasFullState);
+                if (state == null)
+                {
+                    return;
+                }
+
+                hasFullState = true;
+                restHelper.Update(state);
+                SystemInfoVM.Update(state);
+            }
+            finally
+            {
+                pollTimer.Start();
+            }
         }
     }
 }

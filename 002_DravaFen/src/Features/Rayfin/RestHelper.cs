@@ -1,9 +1,13 @@
 using SoldeNia.WPF.Infrastructure.Logging;
+using SoldeNia.WPF.Infrastructure.Logging.Data;
+using GalaSoft.MvvmLight;
 using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
 
 namespace DravaFen.Features.Rayfin
 {
-    public class RestHelper
+    public class RestHelper : ObservableObject
     {
         /// <summary>
         /// 10000 ms, that is ten seconds.
@@ -12,7 +16,22 @@ namespace DravaFen.Features.Rayfin
 
         private readonly RayfinIPService rayfinIPService;
 
-        public bool IsConnected { get; }
+        private readonly HttpClient client = new() { Timeout = TimeSpan.FromMilliseconds(DefaultTimeout) };
+
+        private bool isConnected;
+
+        private string receivedExpansionPorts;
+
+        public RestHelper(RayfinIPService rayfinIPService)
+        {
+            this.rayfinIPService = rayfinIPService;
+        }
+
+        public bool IsConnected
+        {
+            get => isConnected;
+            set => Set(ref isConnected, value);
+        }
 
         public bool IsRayfinDisabled { get; set; }
 
@@ -20,66 +39,116 @@ namespace DravaFen.Features.Rayfin
 
         public System.Collections.ObjectModel.ObservableCollection<string> IMUDebugInfo { get; } = new();
 
-        public string ReceivedExpansionPorts { get; set; }
+        public string ReceivedExpansionPorts
+        {
+            get => receivedExpansionPorts;
+            set => Set(ref receivedExpansionPorts, value);
+        }
 
+        /// <summary>
+        /// Raises the change again on this helper, so its listeners act as if the camera had sent it.
+        /// </summary>
         public void RestHelper_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            throw new NotImplementedException("gap: issue 13");
+            RaisePropertyChanged(e.PropertyName);
         }
 
-        public void SetImuTiltOffset(int id, float offset)
+        public async Task<bool> PingAsync() => await SendAsync(HttpMethod.Get, "ping").ConfigureAwait(false) != null;
+
+        /// <summary>
+        /// The camera's whole state, or only what changed since the last read; null when the camera doesn't answer.
+        /// </summary>
+        public async Task<RayfinState> GetStateAsync(bool full)
         {
-            throw new NotImplementedException("gap: issue 13");
+            string json = await SendAsync(HttpMethod.Get, full ? "state" : "state/changes").ConfigureAwait(false);
+            return json == null ? null : new RayfinState(JsonSerializer.Deserialize<Dictionary<string, string>>(json));
         }
 
-        public void SetIMURollOffset(float offset)
+        /// <summary>
+        /// Takes what the helper's own members show from a state the camera sent.
+        /// </summary>
+        public void Update(RayfinState state)
         {
-            throw new NotImplementedException("gap: issue 13");
+            if (state.TryGet(nameof(ConnectedUnits), out string units))
+            {
+                ConnectedUnits.Clear();
+                foreach (var unit in JsonSerializer.Deserialize<Dictionary<string, ConnectedUnit>>(units))
+                {
+                    ConnectedUnits[unit.Key] = unit.Value;
+                }
+            }
+
+            if (state.TryGet(nameof(IMUDebugInfo), out string info))
+            {
+                IMUDebugInfo.Add(info);
+            }
+
+            if (state.TryGet("ExpansionPorts", out string ports))
+            {
+                ReceivedExpansionPorts = ports;
+            }
         }
 
-        public Task SetIMUConfigurationAsync(int x, int y, int z)
+        public void SetImuTiltOffset(int id, float offset) => Send(HttpMethod.Put, $"imu/{id}/tilt-offset", offset);
+
+        public void SetIMURollOffset(float offset) => Send(HttpMethod.Put, "imu/roll-offset", offset);
+
+        public Task SetIMUConfigurationAsync(int x, int y, int z) => SendAsync(HttpMethod.Put, "imu/configuration", new[] { x, y, z });
+
+        public void SendResetImu(int id) => Send(HttpMethod.Post, $"imu/{id}/reset");
+
+        public Task FlipImageAsync(int degrees) => SendAsync(HttpMethod.Put, "image/flip", degrees);
+
+        public void SetLedStrobeState(bool state) => Send(HttpMethod.Put, "led/strobe/state", state);
+
+        public void SetLedLampState(bool state) => Send(HttpMethod.Put, "led/lamp/state", state);
+
+        public void SetLedStrobeBrightness(int brightness) => Send(HttpMethod.Put, "led/strobe/brightness", brightness);
+
+        public void SetLedLampBrightness(int brightness) => Send(HttpMethod.Put, "led/lamp/brightness", brightness);
+
+        public void SendMantaray(bool isVertical) => Send(HttpMethod.Put, "laser/mantaray/vertical", isVertical);
+
+        public void SetLaser(bool on) => Send(HttpMethod.Put, "laser/state", on);
+
+        public Task SetRtspQualityAsync(string quality) => SendAsync(HttpMethod.Put, "rtsp/quality", quality);
+
+        public Task SetRtspEncoderAsync(string encoder, int bitrate) => SendAsync(HttpMethod.Put, "rtsp/encoder", new { Encoder = encoder, Bitrate = bitrate });
+
+        public Task RestartRtspAsync() => SendAsync(HttpMethod.Post, "rtsp/restart");
+
+        /// <summary>
+        /// Sends and waits for the camera's answer, as the calls that return nothing do.
+        /// </summary>
+        private void Send(HttpMethod method, string route, object value = null)
         {
-            throw new NotImplementedException("gap: issue 13");
+            SendAsync(method, route, value).GetAwaiter().GetResult();
         }
 
-        public void SendResetImu(int id)
+        /// <summary>
+        /// One call to the camera: the value goes as a JSON body; the answer's text comes back, or null when the
+        /// camera refuses or can't be reached.
+        /// </summary>
+        private async Task<string> SendAsync(HttpMethod method, string route, object value = null)
         {
-            throw new NotImplementedException("gap: issue 13");
-        }
+            try
+            {
+                using var request = new HttpRequestMessage(method, $"http://{rayfinIPService.IPAddress}/{route}");
+                request.Content = value == null ? null : JsonContent.Create(value);
+                using var response = await client.SendAsync(request).ConfigureAwait(false);
+                if (response.IsSuccessStatusCode)
+                {
+                    return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                }
 
-        public Task FlipImageAsync(int degrees)
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
+                SoldeNiaLogger.Instance.LogEvent(SoldeNiaLogCategory.AppEvent, SoldeNiaLogSeverity.Warning, $"Rayfin {route}: {(int)response.StatusCode}");
+            }
+            catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException or UriFormatException)
+            {
+                SoldeNiaLogger.Instance.LogEvent(SoldeNiaLogCategory.AppEvent, SoldeNiaLogSeverity.Warning, $"Rayfin {route}: {ex.Message}");
+            }
 
-        public void SetLedStrobeState(bool state)
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
-
-        public void SetLedLampState(bool state)
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
-
-        public void SetLedStrobeBrightness(int brightness)
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
-
-        public void SetLedLampBrightness(int brightness)
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
-
-        public void SendMantaray(bool isVertical)
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
-
-        public void SetLaser(bool on)
-        {
-            throw new NotImplementedException("gap: issue 13");
+            return null;
         }
 
         public class ConnectedUnit

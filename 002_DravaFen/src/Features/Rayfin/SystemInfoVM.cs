@@ -71,5 +71,34 @@ namespace DravaFen.Features.Rayfin
         public double AmbientTemp => ambientTemp;
 
         public string NtpServer => ntpServerAddress;
+
+        /// <summary>
+        /// Shows the values of a polled state; values the state doesn't hold stay as they were.
+        /// </summary>
+        public void Update(RayfinState state)
+        {
+            Read(state, nameof(AmbientTemp), ref ambientTemp);
+            Read(state, nameof(CPUTemp), ref cpuTemp);
+            Read(state, nameof(FirmwareVersion), ref firmwareVersion);
+            Read(state, nameof(Generation), ref generation);
+            Read(state, nameof(Humidity), ref humidity);
+            Read(state, nameof(NetworkLinkSpeed), ref networkLinkSpeed);
+            Read(state, nameof(NtpServer), ref ntpServerAddress);
+            Read(state, nameof(RomVersion), ref romVersion);
+            Read(state, nameof(SerialNumber), ref serialNumber);
+            Read(state, nameof(DiskSpaceRemainingGB), ref storageSpace);
+            Read(state, nameof(TeensyState), ref teensyState);
+            Read(state, nameof(TimeZone), ref timeZone);
+            Read(state, nameof(Version), ref version);
+            Read(state, nameof(TotalDiskSpaceGB), ref totalStorageSpace);
+        }
+
+        private void Read<T>(RayfinState state, string name, ref T field)
+        {
+            if (state.TryGet(name, out T value))
+            {
+                Set(name, ref field, value);
+            }
+        }
     }
 }
