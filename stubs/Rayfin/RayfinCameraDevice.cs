@@ -1,6 +1,6 @@
 // Stand-in for a Rayfin subsea camera, a device that can't be had here. It answers the HTTP routes that the
 // program's RestHelper calls from the state it keeps (what it was sent, and the readings its starter gives it),
-// answers ONVIF WS-Discovery probes with its name, and sends its readings as UDP data lines. Its RTSP video is the
+// answers ONVIF WS-Discovery probes with its name, announces its RTSP video over zero-conf (mDNS), and sends its readings as UDP data lines. Its RTSP video is the
 // MediaLooks stand-in's, as for any input. A route is one line in Routes(); a kept setting is Keep("Name").
 
 using System.Net;
@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using Makaretu.Dns;
 
 namespace Stubs.Rayfin;
 
@@ -18,6 +19,8 @@ public sealed class RayfinCameraDevice : IDisposable
     private readonly UdpClient discovery = new();
     private readonly UdpClient data = new(new IPEndPoint(IPAddress.Loopback, 0));
     private readonly Timer dataTimer;
+    private readonly MulticastService mdns = new();
+    private readonly ServiceDiscovery zeroConf;
     private readonly Dictionary<string, Func<string, string, string>> routes;
     private readonly Dictionary<string, string> state = new();
     private readonly HashSet<string> changed = new();
@@ -46,6 +49,9 @@ public sealed class RayfinCameraDevice : IDisposable
         discovery.Client.Bind(new IPEndPoint(IPAddress.Any, DiscoveryGroup.Port));
         discovery.JoinMulticastGroup(DiscoveryGroup.Address);
         _ = AnswerProbesAsync();
+        zeroConf = new ServiceDiscovery(mdns);
+        mdns.Start();
+        zeroConf.Advertise(new ServiceProfile(new DomainName(Name.Replace(".", "\\.")), "_rtsp._tcp", 5540, [IPAddress.Loopback]));
 
         dataTimer = new Timer(_ => SendData(), null, 0, 200);
     }
@@ -72,6 +78,8 @@ public sealed class RayfinCameraDevice : IDisposable
     public void Dispose()
     {
         dataTimer.Dispose();
+        zeroConf.Dispose();
+        mdns.Dispose();
         listener.Close();
         discovery.Dispose();
         data.Dispose();

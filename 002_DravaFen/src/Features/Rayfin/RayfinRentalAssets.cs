@@ -18,5 +18,15 @@ namespace DravaFen.Features.Rayfin
         readonly FileInfo rentalsFile;
         readonly StreamFunctionsService streamFunctionsService;
         #endregion
+
+        /// <param name="rentalsFile">A JSON list of the rental cameras' serial numbers; none are rentals without it.</param>
+        public RayfinRentalAssets(FileInfo rentalsFile, StreamFunctionsService streamFunctionsService)
+        {
+            this.rentalsFile = rentalsFile;
+            this.streamFunctionsService = streamFunctionsService;
+            rayfinsList = rentalsFile.Exists ? JsonSerializer.Deserialize<List<string>>(File.ReadAllText(rentalsFile.FullName)) : new List<string>();
+        }
+
+        public bool IsRentalAsset(string serialNumber) => rayfinsList.Contains(serialNumber);
     }
 }

@@ -7,6 +7,13 @@ namespace DravaFen.Features.Rayfin
 {
     public partial class RayfinZeroConfDetectionService
     {
+        /// <summary>
+        /// Cameras announce their RTSP video; a search listens this long for the answers.
+        /// </summary>
+        private const string ServiceType = "_rtsp._tcp";
+
+        private static readonly TimeSpan ListenTime = TimeSpan.FromSeconds(2);
+
         private readonly IZeroConfDetector detector;
 
         private readonly IDispatcher dispatcher;
@@ -22,6 +29,38 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         public ObservableCollection<CameraInfo> Cameras { get; }
 
+        private CancellationTokenSource searching;
+
+        public RayfinZeroConfDetectionService(IZeroConfDetector detector, IDispatcher dispatcher)
+        {
+            this.detector = detector;
+            this.dispatcher = dispatcher;
+            rejects = new List<CameraInfo>();
+            Cameras = new ObservableCollection<CameraInfo>();
+        }
+
+        /// <summary>
+        /// Searches again and again until stopped.
+        /// </summary>
+        public void Start()
+        {
+            Stop();
+            CancellationToken token = (searching = new CancellationTokenSource()).Token;
+            Task.Run(() =>
+            {
+                RefreshCameras();
+                while (!token.IsCancellationRequested)
+                {
+                    RefreshCamerasAgain();
+                }
+            });
+        }
+
+        public void Stop()
+        {
+            searching?.Cancel();
+        }
+
         private void RefreshCameras()
         {
             FindEthernetCameras();
@@ -32,9 +71,32 @@ namespace DravaFen.Features.Rayfin
             FindEthernetCameras();
         }
 
+        /// <summary>
+        /// One search: the Rayfin cameras that answered are shown, the other services set aside; a search that
+        /// ends after Stop shows nothing.
+        /// </summary>
         private void FindEthernetCameras()
         {
-            throw new NotImplementedException("gap: issue 13");
+            IReadOnlyList<CameraInfo> found = detector.BrowseAsync(ServiceType, ListenTime).GetAwaiter().GetResult();
+            if (searching.IsCancellationRequested)
+            {
+                return;
+            }
+
+            var cameras = found.Where(c => c.Name.Contains("rayfin", StringComparison.OrdinalIgnoreCase)).ToList();
+            rejects = found.Except(cameras).ToList();
+            dispatcher.Invoke(() =>
+            {
+                foreach (CameraInfo gone in Cameras.Where(c => !cameras.Any(f => f.IPAddress == c.IPAddress)).ToList())
+                {
+                    Cameras.Remove(gone);
+                }
+
+                foreach (CameraInfo camera in cameras.Where(f => !Cameras.Any(c => c.IPAddress == f.IPAddress)))
+                {
+                    Cameras.Add(camera);
+                }
+            });
         }
     }
 }
