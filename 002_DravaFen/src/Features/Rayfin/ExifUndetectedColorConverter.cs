@@ -18,8 +18,11 @@ public partial class ExifUndetectedColorConverter : IValueConverter
     throw new NotImplementedException();
   }
 
+  /// <summary>
+  /// True, the EXIF data detected, gives the success colour; anything else the danger colour.
+  /// </summary>
   public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
   {
-      throw new NotImplementedException("gap: issue 13");
+      return value is true ? System.Windows.Media.Brushes.Green : System.Windows.Media.Brushes.Red;
   }
 }

@@ -19,8 +19,11 @@ public partial class GridColumnConverter : IValueConverter
     throw new NotImplementedException();
   }
 
+  /// <summary>
+  /// The item's place in the order (its index or numeric id) modulo the number of columns, the parameter.
+  /// </summary>
   public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
   {
-      throw new NotImplementedException("gap: issue 13");
+      return System.Convert.ToInt32(value, culture) % System.Convert.ToInt32(parameter, culture);
   }
 }

@@ -18,8 +18,11 @@ public partial class GridRowConverter : IValueConverter
     throw new System.NotImplementedException();
   }
 
+  /// <summary>
+  /// The item's place in the order (its index or numeric id) over the number of columns, the parameter.
+  /// </summary>
   public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
   {
-      throw new NotImplementedException("gap: issue 13");
+      return System.Convert.ToInt32(value, culture) / System.Convert.ToInt32(parameter, culture);
   }
 }

@@ -18,6 +18,6 @@ internal partial class IsInputRayfinConverter : System.Windows.Data.IValueConver
 
   public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
   {
-      throw new NotImplementedException("gap: issue 13");
+      return value is RayfinRTSPInputVM;
   }
 }

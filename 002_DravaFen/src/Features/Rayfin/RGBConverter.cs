@@ -11,9 +11,18 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         public RGBConverter() { }
 
+        /// <summary>
+        /// A white balance gain (0 to 3) as the colour of its channel, named by the parameter "R", "G" or "B".
+        /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            throw new NotImplementedException("gap: issue 13");
+            byte level = (byte)(Math.Clamp(System.Convert.ToDouble(value, culture), 0, 3) / 3 * 255);
+            return new System.Windows.Media.SolidColorBrush($"{parameter}" switch
+            {
+                "R" => System.Windows.Media.Color.FromRgb(level, 0, 0),
+                "G" => System.Windows.Media.Color.FromRgb(0, level, 0),
+                _ => System.Windows.Media.Color.FromRgb(0, 0, level)
+            });
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

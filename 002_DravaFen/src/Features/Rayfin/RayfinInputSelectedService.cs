@@ -1,5 +1,6 @@
 using DravaFen.Services;
 using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
 using System;
 using System.ComponentModel;
@@ -14,23 +15,82 @@ namespace DravaFen.Features.Rayfin
         readonly RayfinDetectionService rayfinDetection;
      
         #endregion
+        bool isRayfinSelected;
+        bool isRayfinStarted;
+
+        public RayfinInputSelectedService(PriorityVideoService priorityVideoService, RayfinDetectionService rayfinDetection)
+        {
+            this.priorityVideoService = priorityVideoService;
+            this.rayfinDetection = rayfinDetection;
+            priorityVideoService.PropertyChanged += PriorityVideoService_PropertyChanged;
+        }
+
         /// <summary>
-        /// Handlers here only write a blank console line.
+        /// Detection searches while the priority video shows the Rayfin input and no camera is started on it.
         /// </summary>
         private void InputService_IsStartedChanged(object? sender, bool? e)
         {
-            Console.WriteLine();
-
+            isRayfinStarted = e == true;
+            UpdateDetection();
         }
         private void Ims_SelectedInputTypeChanged(object? sender, IPreviewInputVM e)
         {
-            Console.WriteLine();
-
+            isRayfinSelected = e is RayfinRTSPInputVM;
+            UpdateDetection();
         }
+        /// <summary>
+        /// Follows the input monitor and the Rayfin input of the video that has priority now.
+        /// </summary>
         private void PriorityVideoService_PropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
-            Console.WriteLine();
+            if (e.PropertyName != nameof(PriorityVideoService.PriorityVideo))
+            {
+                return;
+            }
 
+            foreach (PriorityVideo video in priorityVideoService.Videos)
+            {
+                Follow(video, false);
+            }
+
+            Follow(priorityVideoService.PriorityVideo, true);
+        }
+
+        /// <summary>
+        /// A video may lack its input monitor or Rayfin service, as PriorityVideo says.
+        /// </summary>
+        private void Follow(PriorityVideo? video, bool follow)
+        {
+            if (video?.InputMonitorService is InputMonitorService monitor)
+            {
+                monitor.SelectedInputTypeChanged -= Ims_SelectedInputTypeChanged;
+                if (follow)
+                {
+                    monitor.SelectedInputTypeChanged += Ims_SelectedInputTypeChanged;
+                }
+            }
+
+            if (video?.RayfinService?.RayfinInput is RayfinRTSPInputVM input)
+            {
+                input.IsStartedChanged -= InputService_IsStartedChanged;
+                if (follow)
+                {
+                    input.IsStartedChanged += InputService_IsStartedChanged;
+                    isRayfinStarted = input.IsStarted == true;
+                }
+            }
+        }
+
+        private void UpdateDetection()
+        {
+            if (isRayfinSelected && !isRayfinStarted)
+            {
+                rayfinDetection.Resume();
+            }
+            else
+            {
+                rayfinDetection.Pause();
+            }
         }
         #endregion
     }

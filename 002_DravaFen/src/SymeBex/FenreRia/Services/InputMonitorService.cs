@@ -2,4 +2,5 @@ namespace SymeBex.FenreRia.Services;
 
 public class InputMonitorService
 {
+    public event EventHandler<SymeBex.FenreRia.Interfaces.IPreviewInputVM> SelectedInputTypeChanged;
 }
