@@ -8,9 +8,11 @@ namespace DravaFen.Features.VideoOutput
     /// </summary>
     internal class VideoFormatConverter : IValueConverter
     {
+        private const string Prefix = "eVidFormat";
+
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            throw new NotImplementedException("gap: issue 16");
+            return value.ToString().Replace(Prefix, string.Empty);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
