@@ -64,7 +64,7 @@ public sealed class RayfinCameraDevice : IDisposable
     /// <summary>How many WS-Discovery probes it has answered.</summary>
     public int ProbesAnswered { get; private set; }
 
-    /// <summary>Where it sends a "Name:value" line for each of DataReadings every 200 ms; null sends nothing.</summary>
+    /// <summary>Where it sends a line of its DataReadings, "Name=value" apart by commas, every 200 ms; null sends nothing.</summary>
     public IPEndPoint DataDestination { get; set; }
 
     public string[] DataReadings { get; set; } = [];
@@ -205,14 +205,9 @@ public sealed class RayfinCameraDevice : IDisposable
     private void SendData()
     {
         var destination = DataDestination;
-        if (destination == null)
+        if (destination != null && DataReadings.Length > 0)
         {
-            return;
-        }
-
-        foreach (var reading in DataReadings)
-        {
-            data.Send(Encoding.UTF8.GetBytes($"{reading}:{this[reading]}"), destination);
+            data.Send(Encoding.UTF8.GetBytes(string.Join(",", DataReadings.Select(r => $"{r}={this[r]}"))), destination);
         }
     }
 }

@@ -22,6 +22,13 @@ var validation = new Stubs.Licensing.RefusingServer();
 Started("Validation server (ValidationServer)", validation, validation.Address);
 var identity = new Stubs.IdentityProvider.IdentityProvider();
 Started("Identity provider and Graph (AzureAD.Authority, MSGraph.MSGraphBaseUrl; trust its certificate)", identity, identity.Address);
+var camera = new Stubs.Rayfin.RayfinCameraDevice("SoldeNia Rayfin #1 v2.1", 80) { DataReadings = ["Roll"] };
+camera["Roll"] = "0";
+if (args.Length > 0)
+{
+    camera.DataDestination = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, int.Parse(args[0]));
+}
+Started("Rayfin camera (found by detection; its data lines go to the UDP port given as argument)", camera, camera.Address);
 
 Console.WriteLine("Press Enter to stop.");
 Console.ReadLine();
