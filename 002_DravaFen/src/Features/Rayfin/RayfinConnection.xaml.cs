@@ -22,7 +22,7 @@ public partial class RayfinConnection : UserControl, INotifyPropertyChanged
     /// </summary>
     public static readonly DependencyProperty RayfinsProperty =
         DependencyProperty.Register("Rayfins", typeof(ObservableCollection<RayfinCameraControlVM>),
-            typeof(RayfinConnection), new PropertyMetadata(null));
+            typeof(RayfinConnection), new PropertyMetadata(null, OnRayfinsChanged));
 
     /// <summary>
     /// HasRayfins raises its change notification through this control's own PropertyChanged, not
@@ -30,7 +30,16 @@ public partial class RayfinConnection : UserControl, INotifyPropertyChanged
     /// </summary>
     private bool hasRayfins;
 
-    public ObservableCollection<RayfinCameraControlVM> Rayfins { get; set; }
+    public RayfinConnection()
+    {
+        InitializeComponent();
+    }
+
+    public ObservableCollection<RayfinCameraControlVM> Rayfins
+    {
+        get => (ObservableCollection<RayfinCameraControlVM>)GetValue(RayfinsProperty);
+        set => SetValue(RayfinsProperty, value);
+    }
 
     /// <summary>
     /// Implemented on the control itself so bindings to HasRayfins get updates.
@@ -38,5 +47,34 @@ public partial class RayfinConnection : UserControl, INotifyPropertyChanged
     public event PropertyChangedEventHandler PropertyChanged;
     public bool HasRayfins => hasRayfins;
 
-    public RayfinConnectionVM RayfinConnectionVM { get; set; }
+    public RayfinConnectionVM RayfinConnectionVM
+    {
+        get => (RayfinConnectionVM)GetValue(RayfinConnectionVMProperty);
+        set => SetValue(RayfinConnectionVMProperty, value);
+    }
+
+    /// <summary>
+    /// HasRayfins follows the collection given and the cameras added to or removed from it.
+    /// </summary>
+    private static void OnRayfinsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+        var control = (RayfinConnection)d;
+        if (e.OldValue is ObservableCollection<RayfinCameraControlVM> old)
+        {
+            old.CollectionChanged -= control.Rayfins_CollectionChanged;
+        }
+
+        if (e.NewValue is ObservableCollection<RayfinCameraControlVM> rayfins)
+        {
+            rayfins.CollectionChanged += control.Rayfins_CollectionChanged;
+        }
+
+        control.Rayfins_CollectionChanged(control, null);
+    }
+
+    private void Rayfins_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+    {
+        hasRayfins = Rayfins?.Count > 0;
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(HasRayfins)));
+    }
 }

@@ -11,12 +11,11 @@ namespace DravaFen.Features.Rayfin
     {
         /// <summary>
         /// The TextBlock Bitrate and the Slider bitrate are separate controls whose names differ
-        /// only in case.
+        /// only in case; they and the Button SetQualityCmd are named in StreamQuality.xaml.
         /// </summary>
-        internal TextBlock Bitrate;
-
-        internal Slider bitrate;
-
-        internal Button SetQualityCmd;
+        public StreamQuality()
+        {
+            InitializeComponent();
+        }
     }
 }
