@@ -1,5 +1,7 @@
 using System.Diagnostics;
+using System.Net;
 using DravaFen.Features.Rayfin;
+using SoldeNia.WPF.Infrastructure.Communication;
 using Stubs.Rayfin;
 using Xunit;
 
@@ -16,7 +18,7 @@ public sealed class RayfinServiceTests : IDisposable
     {
         camera["CPUTemp"] = "41.5";
         camera["SerialNumber"] = "7";
-        var service = new RayfinService(new RayfinIPService { IPAddress = camera.Address }, null, null, null);
+        var service = Connect();
 
         await Wait.Until(() => service.SystemInfoVM.CPUTemp == 41.5 && service.RestHelper.IsConnected);
         camera["CPUTemp"] = "44";
@@ -28,4 +30,26 @@ public sealed class RayfinServiceTests : IDisposable
         await Wait.Until(() => !service.RestHelper.IsConnected);
         Assert.True(lost.Elapsed > TimeSpan.FromSeconds(1.5));
     }
+
+    [Fact]
+    public async Task ADataValueTheCameraSendsIsShownUntilItIsASecondOld()
+    {
+        camera["Roll"] = "12.5";
+        camera.DataReadings = ["Roll"];
+        var udp = new SubCUDPListener(0);
+        var data = new RayfinService(new RayfinIPService { IPAddress = camera.Address }, udp, new DataIOCollectionVM(), null).RayfinDefinedDataVM;
+
+        camera.DataDestination = new IPEndPoint(IPAddress.Loopback, udp.ListeningPort);
+        await Wait.Until(() => data.HasRoll);
+        Assert.Equal("12.5", data.Roll);
+        Assert.Contains(data.Data, d => d.Key == "Roll");
+
+        camera.DataDestination = null;
+        var silent = Stopwatch.StartNew();
+        await Wait.Until(() => !data.HasRoll);
+        Assert.True(silent.Elapsed > TimeSpan.FromSeconds(0.7));
+        Assert.Empty(data.Data);
+    }
+
+    private RayfinService Connect() => new(new RayfinIPService { IPAddress = camera.Address }, new SubCUDPListener(0), new DataIOCollectionVM(), null);
 }

@@ -35,9 +35,27 @@ namespace DravaFen.Features.Rayfin
 
         }
 
+        /// <summary>
+        /// Passes on the data lines that the camera sends to the listener.
+        /// </summary>
+        public RayfinDataListener(string ipAddress, SubCUDPListener updListener)
+        {
+            this.ipAddress = ipAddress;
+            this.updListener = updListener;
+            updListener.DataReceived += UpdListener_DataReceived;
+        }
+
         public void Dispose()
         {
-            throw new NotImplementedException("gap: issue 13");
+            if (updListener != null)
+            {
+                updListener.DataReceived -= UpdListener_DataReceived;
+            }
+        }
+
+        private void UpdListener_DataReceived(object sender, string line)
+        {
+            DataReceived?.Invoke(this, line);
         }
     }
 }

@@ -31,6 +31,15 @@ namespace DravaFen.Features.Rayfin
         #endregion
         public ObservableDictionary<string, string> Data { get; }
 
+        public RayfinDefinedDataVM(RayfinDataListener dataListener)
+        {
+            Data = new ObservableDictionary<string, string>();
+            dataListener.DataReceived += DataListener_DataReceived;
+            cleanupTimer = new Timer(tts.TotalMilliseconds);
+            cleanupTimer.Elapsed += CleanupTimer_Elapsed;
+            cleanupTimer.Start();
+        }
+
         #region Events
 
 
@@ -59,5 +68,47 @@ namespace DravaFen.Features.Rayfin
             }
         }
         #endregion
+
+        /// <summary>
+        /// A line of "Name=value" pairs apart by commas; each value shows until ttl passes with no new one.
+        /// </summary>
+        private void DataListener_DataReceived(object sender, string line)
+        {
+            foreach (string[] pair in line.Split(',').Select(p => p.Split('=', 2)).Where(p => p.Length == 2))
+            {
+                lock (dataTimestamps)
+                {
+                    dataTimestamps[pair[0].Trim()] = DateTime.Now;
+                }
+
+                Data[pair[0].Trim()] = pair[1].Trim();
+            }
+
+            OnDataChanged();
+        }
+
+        private void CleanupTimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            List<string> expired;
+            lock (dataTimestamps)
+            {
+                expired = dataTimestamps.Where(t => DateTime.Now - t.Value > ttl).Select(t => t.Key).ToList();
+                expired.ForEach(key => dataTimestamps.Remove(key));
+            }
+
+            if (expired.Count > 0)
+            {
+                expired.ForEach(key => Data.Remove(key));
+                OnDataChanged();
+            }
+        }
+
+        private void OnDataChanged()
+        {
+            hasRoll = Data.TryGetValue(nameof(Roll), out roll);
+            RaisePropertyChanged(nameof(HasRoll));
+            RaisePropertyChanged(nameof(Roll));
+            DataChanged?.Invoke(this, Data.ToDictionary(d => d.Key, d => d.Value));
+        }
     }
 }

@@ -71,6 +71,9 @@ namespace DravaFen.Features.Rayfin
             this.dialogService = dialogService;
             restHelper = new RestHelper(rayfinIPService);
             SystemInfoVM = new SystemInfoVM();
+            var dataListener = new RayfinDataListener(rayfinIPService.IPAddress, udpListener);
+            dataIOCollectionVM.Add(dataListener);
+            RayfinDefinedDataVM = new RayfinDefinedDataVM(dataListener);
 
             pollTimer = new Timer(PollInterval) { AutoReset = false };
             pollTimer.Elapsed += OnPollTimerElapsed;

@@ -1,47 +1,26 @@
 using System.Collections;
 using System.Collections.Specialized;
-using System.ComponentModel;
 
 namespace SymeBex.Extras;
 
 /// <summary>
 /// A dictionary that tells its bindings when an entry is set or removed.
 /// </summary>
-public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged, INotifyPropertyChanged
+public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged
 {
     private readonly Dictionary<TKey, TValue> items = new();
 
     public event NotifyCollectionChangedEventHandler CollectionChanged;
 
-    public event PropertyChangedEventHandler PropertyChanged;
-
-    public int Count
-    {
-        get
-        {
-            lock (items)
-            {
-                return items.Count;
-            }
-        }
-    }
-
     public TValue this[TKey key]
     {
-        get
-        {
-            lock (items)
-            {
-                return items[key];
-            }
-        }
         set
         {
             lock (items)
             {
                 items[key] = value;
             }
-            Changed();
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
     }
 
@@ -62,14 +41,11 @@ public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey,
         }
         if (removed)
         {
-            Changed();
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
         return removed;
     }
 
-    /// <summary>
-    /// Walks a copy, so entries may be set or removed meanwhile.
-    /// </summary>
     public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
     {
         lock (items)
@@ -79,11 +55,4 @@ public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey,
     }
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-    private void Changed()
-    {
-        CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Count)));
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
-    }
 }
