@@ -14,5 +14,20 @@ namespace DravaFen.Features.Data
         private EventHandler<Dictionary<string, string>> dataDefined;
 
         public event EventHandler<Dictionary<string, string>> DataDefined;
+
+        /// <summary>
+        /// Each set of values the Rayfin of this input shows is a data definition.
+        /// </summary>
+        public RayfinDataDefinitionParsingService(RayfinRTSPInputVM rayfin, RayfinDefinedDataVM definedData)
+        {
+            this.rayfin = rayfin;
+            definedData.DataChanged += (sender, data) =>
+            {
+                if (data.Count > 0)
+                {
+                    DataDefined?.Invoke(this, new Dictionary<string, string>(data));
+                }
+            };
+        }
     }
 }
