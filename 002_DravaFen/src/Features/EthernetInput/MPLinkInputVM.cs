@@ -196,4 +196,21 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     {
         hasVideo = true;
     }
+
+    public MPLinkInputVM(MPLink mpLink, IDialogService dialog, ILogger logger)
+    {
+        this.mpLink = mpLink;
+        this.dialog = dialog;
+        this.logger = logger;
+    }
+
+    /// <summary>
+    /// Plays the address.
+    /// </summary>
+    public async Task ConnectAsync(string address)
+    {
+        Set(ref rtspRTSPAddress, address, nameof(RTSPAddress));
+        Set(ref ipAddress, Uri.TryCreate(address, UriKind.Absolute, out var uri) ? uri.Host : address, nameof(IPAddress));
+        await mpLink.StartAsync(address, parameters);
+    }
 }

@@ -1,6 +1,8 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.WPF.Infrastructure.Communication;
+using SoldeNia.WPF.Infrastructure.Logging;
+using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Unsorted;
@@ -42,11 +44,37 @@ namespace DravaFen.Features.Rayfin
         private RelayCommand setQualityCmd;
         private RelayCommand ultraCmd;
 
+        public RayfinRTSPInputVM(MPLink mpLink, IDialogService dialog, ILogger logger, RestHelper restHelper)
+            : base(mpLink, dialog, logger)
+        {
+            this.mpLink = mpLink;
+            this.restHelper = restHelper;
+            bufferMin = defaultBufferMin = 5;
+            bufferMax = defaultBufferMax = 10;
+            Encoders = new[] { "Encoder 0", "Encoder 1" };
+            selectedEncoder = Encoders.First();
+            ConnectCmd = new RelayCommand(() => _ = ConnectCameraAsync(RTSPAddress));
+            LowCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("Low"));
+            MediumCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("Medium"));
+            HighCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("High"));
+            UltraCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("Ultra"));
+            SetQualityCmd = new RelayCommand(() => _ = restHelper.SetRtspEncoderAsync(selectedEncoder, rTSPBitrate));
+            RestartRtspCmd = new RelayCommand(async () =>
+            {
+                await restHelper.RestartRtspAsync();
+                await ConnectCameraAsync(RTSPAddress);
+            });
+        }
+
         /// <summary>
         /// Serialised with the settings, unlike the command and stream readouts marked JsonIgnore,
         /// which are runtime state.
         /// </summary>
-        public string SelectedEncoder => selectedEncoder;
+        public string SelectedEncoder
+        {
+            get => selectedEncoder;
+            set => Set(ref selectedEncoder, value);
+        }
 
         [JsonIgnore]
         public RelayCommand ConnectCmd { get; }
@@ -60,7 +88,11 @@ namespace DravaFen.Features.Rayfin
         /// <summary>
         /// BufferMax and BufferMin carry no JsonIgnore, so they persist with the settings.
         /// </summary>
-        public double BufferMax => bufferMax;
+        public double BufferMax
+        {
+            get => bufferMax;
+            set => Set(ref bufferMax, value);
+        }
 
         [JsonIgnore]
         public RelayCommand SetQualityCmd { get; }
@@ -69,7 +101,11 @@ namespace DravaFen.Features.Rayfin
         public string RtspResolution => rtspResolution;
 
         [JsonIgnore]
-        public int RTSPBitrate => rTSPBitrate;
+        public int RTSPBitrate
+        {
+            get => rTSPBitrate;
+            set => Set(ref rTSPBitrate, value);
+        }
 
         /// <summary>
         /// Gives the input the fixed display name "Rayfin" wherever it is listed as text.
@@ -82,7 +118,11 @@ namespace DravaFen.Features.Rayfin
         [JsonIgnore]
         public RelayCommand HighCmd { get; }
 
-        public double BufferMin => bufferMin;
+        public double BufferMin
+        {
+            get => bufferMin;
+            set => Set(ref bufferMin, value);
+        }
 
         [JsonIgnore]
         public IEnumerable<string> Encoders { get; }
@@ -92,5 +132,36 @@ namespace DravaFen.Features.Rayfin
 
         [JsonIgnore]
         public RelayCommand UltraCmd { get; }
+
+        /// <summary>
+        /// Plays the camera's RTSP address with the buffer bounds set.
+        /// </summary>
+        public async Task ConnectCameraAsync(string address)
+        {
+            await ConnectAsync(address);
+            mpLink.PropsSet("network.buffer_min", bufferMin.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            mpLink.PropsSet("network.buffer_max", bufferMax.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// Shows the stream the camera reports in a polled state.
+        /// </summary>
+        public void Update(RayfinState state)
+        {
+            if (state.TryGet("RtspEncoder", out string encoder))
+            {
+                Set(nameof(RTSPEncoder), ref rTSPEncoder, encoder);
+            }
+
+            if (state.TryGet("RtspBitrate", out int bitrate))
+            {
+                RTSPBitrate = bitrate;
+            }
+
+            if (state.TryGet("RtspResolution", out string resolution))
+            {
+                Set(nameof(RtspResolution), ref rtspResolution, resolution);
+            }
+        }
     }
 }

@@ -74,6 +74,14 @@ namespace DravaFen.Features.Rayfin
             var dataListener = new RayfinDataListener(rayfinIPService.IPAddress, udpListener);
             dataIOCollectionVM.Add(dataListener);
             RayfinDefinedDataVM = new RayfinDefinedDataVM(dataListener);
+            RayfinInput = new RayfinRTSPInputVM(new MPLink(), dialogService, SoldeNiaLogger.Instance, restHelper);
+            RayfinInput.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(RayfinInput.IPAddress))
+                {
+                    rayfinIPService.IPAddress = RayfinInput.IPAddress;
+                }
+            };
 
             pollTimer = new Timer(PollInterval) { AutoReset = false };
             pollTimer.Elapsed += OnPollTimerElapsed;
@@ -184,6 +192,7 @@ namespace DravaFen.Features.Rayfin
                 hasFullState = true;
                 restHelper.Update(state);
                 SystemInfoVM.Update(state);
+                RayfinInput.Update(state);
             }
             finally
             {

@@ -27,4 +27,32 @@ public class RayfinConnectionVM
     /// the camera to act on.
     /// </summary>
     public RelayCommand<ViewModels.RayfinCameraControlVM> ConnectCmd { get; }
+
+    public RayfinConnectionVM(IDialogService dialog, RayfinRTSPInputVM inputVm, RayfinRentalAssets rayfinRentalAssets)
+    {
+        this.dialog = dialog;
+        this.inputVm = inputVm;
+        this.rayfinRentalAssets = rayfinRentalAssets;
+        ConnectCmd = new RelayCommand<ViewModels.RayfinCameraControlVM>(camera => _ = ConnectAsync(camera));
+    }
+
+    /// <summary>
+    /// Makes the camera's RTSP video the input.
+    /// </summary>
+    private async Task ConnectAsync(ViewModels.RayfinCameraControlVM camera)
+    {
+        Uri address = await camera.GetRTSPAddress();
+        if (address == null)
+        {
+            ShowNoAddress(camera);
+            return;
+        }
+
+        await inputVm.ConnectCameraAsync(address.ToString());
+    }
+
+    private void ShowNoAddress(ViewModels.RayfinCameraControlVM camera)
+    {
+        dialog.ShowDialog($"{camera.Camera.CameraName} gave no RTSP address.", "Rayfin", System.Windows.MessageBoxButton.OK);
+    }
 }
