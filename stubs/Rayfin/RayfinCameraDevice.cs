@@ -115,6 +115,18 @@ public sealed class RayfinCameraDevice : IDisposable
             this["RtspBitrate"] = encoder.RootElement.GetProperty("Bitrate").GetRawText();
             return string.Empty;
         },
+        ["POST rdi/start"] = (_, body) =>
+        {
+            this["RDIInterval"] = body;
+            this["IsRDIing"] = "true";
+            return string.Empty;
+        },
+        ["POST rdi/stop"] = (_, _) =>
+        {
+            this["IsRDIing"] = "false";
+            return string.Empty;
+        },
+        ["GET rdi"] = (_, _) => this["IsRDIing"] ?? "false",
         ["POST rtsp/restart"] = (_, _) =>
         {
             this["RtspRestarts"] = (int.Parse(this["RtspRestarts"] ?? "0") + 1).ToString();

@@ -118,6 +118,21 @@ namespace DravaFen.Features.Rayfin
         public Task RestartRtspAsync() => SendAsync(HttpMethod.Post, "rtsp/restart");
 
         /// <summary>
+        /// Has the camera take a still every interval seconds until StopRDIAsync.
+        /// </summary>
+        public Task StartRDIAsync(double interval) => SendAsync(HttpMethod.Post, "rdi/start", interval);
+
+        public Task StopRDIAsync() => SendAsync(HttpMethod.Post, "rdi/stop");
+
+        /// <summary>
+        /// Whether the camera is taking timed stills; throws when the camera doesn't answer.
+        /// </summary>
+        public async Task<bool> GetIsRDIingAsync()
+        {
+            return bool.Parse(await SendAsync(HttpMethod.Get, "rdi").ConfigureAwait(false) ?? throw new HttpRequestException("The camera didn't answer."));
+        }
+
+        /// <summary>
         /// Sends and waits for the camera's answer, as the calls that return nothing do.
         /// </summary>
         private void Send(HttpMethod method, string route, object value = null)
@@ -149,27 +164,6 @@ namespace DravaFen.Features.Rayfin
             }
 
             return null;
-        }
-
-        /// <summary>
-        /// Has the camera take a still every interval seconds until StopRDIAsync.
-        /// </summary>
-        public Task StartRDIAsync(double interval)
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
-
-        public Task StopRDIAsync()
-        {
-            throw new NotImplementedException("gap: issue 13");
-        }
-
-        /// <summary>
-        /// Whether the camera is taking timed stills.
-        /// </summary>
-        public Task<bool> GetIsRDIingAsync()
-        {
-            throw new NotImplementedException("gap: issue 13");
         }
 
         public class ConnectedUnit
