@@ -21,5 +21,6 @@ public class RayfinConnectionVMTests
         await Wait.Until(() => service.RayfinInput.RTSPAddress != null);
         Assert.Equal("rtsp://127.0.0.1:5540/ch0", service.RayfinInput.RTSPAddress);
         Assert.Equal("127.0.0.1", address.IPAddress);
+        address.IPAddress = null;
     }
 }

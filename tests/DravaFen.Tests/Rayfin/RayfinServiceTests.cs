@@ -10,8 +10,16 @@ namespace DravaFen.Tests.Rayfin;
 public sealed class RayfinServiceTests : IDisposable
 {
     private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #7 v2.1");
+    private readonly RayfinIPService address = new();
 
-    public void Dispose() => camera.Dispose();
+    public RayfinServiceTests() => address.IPAddress = camera.Address;
+
+    /// <summary>With no address, the poll that goes on calls nothing.</summary>
+    public void Dispose()
+    {
+        address.IPAddress = null;
+        camera.Dispose();
+    }
 
     [Fact]
     public async Task ThePollShowsTheStateThenItsChangesAndThreeMissedPingsLoseTheCamera()
@@ -37,7 +45,7 @@ public sealed class RayfinServiceTests : IDisposable
         camera["Roll"] = "12.5";
         camera.DataReadings = ["Roll"];
         var udp = new SubCUDPListener(0);
-        var data = new RayfinService(new RayfinIPService { IPAddress = camera.Address }, udp, new DataIOCollectionVM(), null).RayfinDefinedDataVM;
+        var data = new RayfinService(address, udp, new DataIOCollectionVM(), null).RayfinDefinedDataVM;
 
         camera.DataDestination = new IPEndPoint(IPAddress.Loopback, udp.ListeningPort);
         await Wait.Until(() => data.HasRoll);
@@ -51,5 +59,5 @@ public sealed class RayfinServiceTests : IDisposable
         Assert.Empty(data.Data);
     }
 
-    private RayfinService Connect() => new(new RayfinIPService { IPAddress = camera.Address }, new SubCUDPListener(0), new DataIOCollectionVM(), null);
+    private RayfinService Connect() => new(address, new SubCUDPListener(0), new DataIOCollectionVM(), null);
 }
