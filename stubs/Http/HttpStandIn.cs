@@ -47,7 +47,9 @@ public abstract class HttpStandIn : IDisposable
             (int status, string answer) = Answer(context.Request, context.Request.Url.AbsolutePath.Trim('/'), body);
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json";
-            await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer));
+            byte[] bytes = Encoding.UTF8.GetBytes(answer);
+            context.Response.ContentLength64 = bytes.Length;
+            await context.Response.OutputStream.WriteAsync(bytes);
             context.Response.Close();
         }
     }
