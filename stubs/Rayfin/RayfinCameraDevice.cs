@@ -175,6 +175,7 @@ public sealed class RayfinCameraDevice : IDisposable
             context.Response.StatusCode = answer == null ? 404 : 200;
             context.Response.ContentType = "application/json";
             var bytes = Encoding.UTF8.GetBytes(answer ?? string.Empty);
+            context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes);
             context.Response.Close();
         }
