@@ -18,7 +18,7 @@ public class RayfinConnectionVMTests
 
         new RayfinConnectionVM(null, service.RayfinInput, null).ConnectCmd.Execute(camera);
 
-        await Wait.Until(() => service.RayfinInput.RTSPAddress != null);
+        await Wait.Until(() => service.RayfinInput.IsStarted == true);
         Assert.Equal("rtsp://127.0.0.1:5540/ch0", service.RayfinInput.RTSPAddress);
         Assert.Equal("127.0.0.1", address.IPAddress);
         address.IPAddress = null;
