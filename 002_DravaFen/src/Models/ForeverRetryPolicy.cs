@@ -9,9 +9,19 @@ namespace DravaFen.Models
     /// </summary>
     public class ForeverRetryPolicy : IRetryPolicy
     {
+        /// <summary>
+        /// At once, then after 2 and 10 seconds, then every 30 seconds for as long as it takes: it
+        /// never gives up.
+        /// </summary>
         public TimeSpan? NextRetryDelay(RetryContext retryContext)
         {
-            throw new NotImplementedException("gap: issue 11");
+            return retryContext.PreviousRetryCount switch
+            {
+                0 => TimeSpan.Zero,
+                1 => TimeSpan.FromSeconds(2),
+                2 => TimeSpan.FromSeconds(10),
+                _ => TimeSpan.FromSeconds(30)
+            };
         }
     }
 }

@@ -8,6 +8,7 @@ using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Unsorted;
 using System;
+using System.Collections;
 using System.Linq;
 using System.Text.Json.Serialization;
 
@@ -21,7 +22,67 @@ namespace DravaFen.Features.Data
         private ISenderReceiver<CommunicationData> selected;
         private RelayCommand<SelectionChangedEventArgs> selectionChangedCmd;
 
+        public DataTimeSourceVM(DataTimeSource timeSource, DataIOCollectionVM inputCollection)
+        {
+            this.timeSource = timeSource;
+            InputCollection = inputCollection;
+            timeSource.DataReceived += OnDataReceived;
+        }
+
+        /// <summary>
+        /// How the times of the data are read: as GMT, or as GPS time.
+        /// </summary>
+        public enum TargetZone
+        {
+            FromGMT,
+            FromGPS
+        }
+
+        /// <summary>
+        /// The AAPI endpoint of the management server, as the program found it at start.
+        /// </summary>
+        public static Uri AAPIUri { get; set; }
+
+        public TargetZone Zone
+        {
+            get => timeSource.Zone;
+            set
+            {
+                timeSource.Zone = value;
+                RaisePropertyChanged(nameof(Zone));
+            }
+        }
+
+        /// <summary>
+        /// The saved time settings, as a show configuration keeps them.
+        /// </summary>
+        [JsonIgnore]
+        public DataTimeSourceVM SettingsModel => this;
+
+        [JsonIgnore]
+        public bool CacheTimeSettings { get; set; }
+
         private void OnDataReceived(object s, DateTime e) => LatestData = e;
+
+        private void Select(ISenderReceiver<CommunicationData> input)
+        {
+            selected = input;
+            timeSource.Input = input;
+            SelectedCommunicatorName = input?.ToString() ?? SelectedCommunicatorName;
+            RaisePropertyChanged(nameof(Selected));
+        }
+
+        /// <summary>
+        /// The saved choice is found again among the inputs by its name.
+        /// </summary>
+        public Task ApplySettingsAsync(object clone)
+        {
+            var saved = (DataTimeSourceVM)clone;
+            Zone = saved.Zone;
+            SelectedCommunicatorName = saved.SelectedCommunicatorName;
+            Select(InputCollection.FirstOrDefault(x => x.ToString() == saved.SelectedCommunicatorName));
+            return Task.CompletedTask;
+        }
 
         /// <summary>
         /// Saved in place of Selected, which is not serialized, so the choice is restored by name.
@@ -55,39 +116,40 @@ namespace DravaFen.Features.Data
             {
                 // An added item always wins. A removal, or having no selection yet, falls back to
                 // InputCollection. Anything else keeps the current selection.
-                return selectionChangedCmd ??= new RelayCommand<SelectionChangedEventArgs>(sender =>
+                return selectionChangedCmd ??= new RelayCommand<SelectionChangedEventArgs>(sender => SelectionChanged(sender?.AddedItems, sender?.RemovedItems));
+            }
+        }
+
+        internal void SelectionChanged(IList addedItems, IList removedItems)
+        {
+            if (addedItems?.Count > 0)
+            {
+                // Only the first added item is used, and the cast throws if that item is
+                // not an ISenderReceiver<CommunicationData>.
+                Select(addedItems.Cast<ISenderReceiver<CommunicationData>>().First());
+            }
+            else if (removedItems?.Count > 0 || selected is null)
+            {
+                // Reached only when something was removed or nothing is selected yet;
+                // FirstOrDefault gives null for an empty collection.
+                if (addedItems is null || addedItems.Count == 0 && removedItems.Count == 0)
                 {
-                    if (sender?.AddedItems.Count > 0)
-                    {
-                        // Only the first added item is used, and the cast throws if that item is
-                        // not an ISenderReceiver<CommunicationData>.
-                        selected = sender.AddedItems.Cast<ISenderReceiver<CommunicationData>>().First();
-                    }
-                    else if (sender?.RemovedItems.Count > 0 || selected is null)
-                    {
-                        // Reached only when something was removed or nothing is selected yet;
-                        // FirstOrDefault gives null for an empty collection.
-                        if (sender is null || sender.AddedItems.Count == 0 && sender.RemovedItems.Count == 0)
-                        {
-                            selected = InputCollection.FirstOrDefault();
-                        }
-                        else
-                        {
-                            // Items are matched by ToString against the removed RadioButton's
-                            // Content. If the item is not a RadioButton, the comparison is against
-                            // null; a non-string Content throws on the cast. No match leaves the
-                            // selection null.
-                            selected = InputCollection.FirstOrDefault(x =>
-                                x.ToString() == (string)(sender.RemovedItems[0] as RadioButton)?.Content);
-                        }
-                    }
-                });
+                    Select(InputCollection.FirstOrDefault());
+                }
+                else
+                {
+                    // Items are matched by ToString against the removed item, so a
+                    // deselection keeps that input selected. No match leaves the
+                    // selection null.
+                    Select(InputCollection.FirstOrDefault(x =>
+                        x.ToString() == removedItems[0]?.ToString()));
+                }
             }
         }
 
         public void PrepareToSave()
         {
-            throw new NotImplementedException("gap: issue 11");
+            SelectedCommunicatorName = selected?.ToString() ?? SelectedCommunicatorName;
         }
     }
 }

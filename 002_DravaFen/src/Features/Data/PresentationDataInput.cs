@@ -3,6 +3,7 @@ using SoldeNia.WPF.Infrastructure.Communication;
 using DravaFen.ViewModels;
 using System;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows;
 
 namespace DravaFen.Features.Data
@@ -23,5 +24,33 @@ namespace DravaFen.Features.Data
         private EventHandler<string> dataReceived;
 
         public event EventHandler<string> DataReceived;
+
+        /// <summary>
+        /// Takes the data that the hub relays for the input's stream, and joins the data inputs.
+        /// </summary>
+        public PresentationDataInput(HubConnection clientHub, DataIOCollectionVM dataIOCollection, PresentationInputVM input)
+        {
+            this.clientHub = clientHub;
+            this.dataIOCollection = dataIOCollection;
+            this.input = input;
+            streamKey = input.Address;
+            input.Connected += (s, e) => streamKey = input.Address;
+            clientHub.On<string, string>("ReceiveData", (key, data) =>
+            {
+                if (key == streamKey)
+                {
+                    DataReceived?.Invoke(this, data);
+                }
+            });
+            dataIOCollection.Add(this);
+        }
+
+        /// <summary>
+        /// Sends the data over the hub with the input's stream.
+        /// </summary>
+        public Task SendAsync(CommunicationData data)
+        {
+            return clientHub.SendAsync("SendData", streamKey, data.Data);
+        }
     }
 }

@@ -4,7 +4,9 @@ using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.Services;
 using DravaFen.ViewModels;
+using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace DravaFen.Features.Data
 {
@@ -21,5 +23,39 @@ namespace DravaFen.Features.Data
         /// dispatcher.
         /// </summary>
         public ObservableCollection<RelaySender> Senders { get; } = new();
+
+        /// <summary>
+        /// Takes the data that the hub relays for the input's stream and relays it on to the data
+        /// outputs, keeping each sender and its latest data.
+        /// </summary>
+        public SignalRDataReceivingService(HubConnection clientHub, DataRelayService dataOutputService, IDispatcher dispatcher, PresentationInputVM input)
+        {
+            this.clientHub = clientHub;
+            this.dataOutputService = dataOutputService;
+            this.dispatcher = dispatcher;
+            this.input = input;
+            streamKey = input.Address;
+            input.Connected += (s, e) => streamKey = input.Address;
+            clientHub.On<string, string>("ReceiveData", (key, data) =>
+            {
+                if (key != streamKey)
+                {
+                    return;
+                }
+                dataOutputService.Relay(data);
+                dispatcher.Invoke(() =>
+                {
+                    RelaySender sender = Senders.FirstOrDefault(s => s.Name == key);
+                    if (sender is null)
+                    {
+                        Senders.Add(sender = new RelaySender(key));
+                    }
+                    sender.LatestData = data;
+                });
+                DataReceived?.Invoke(this, data);
+            });
+        }
+
+        public event EventHandler<string> DataReceived;
     }
 }

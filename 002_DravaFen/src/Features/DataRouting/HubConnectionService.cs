@@ -11,4 +11,13 @@ public class HubConnectionService
     private readonly HubConnection hub;
     private readonly PresentationInputVM input;
     private readonly SoldeNiaMultiStreamingVM output;
+
+    public HubConnectionService(HubConnection hub, PresentationInputVM input, SoldeNiaMultiStreamingVM output)
+    {
+        this.hub = hub;
+        this.input = input;
+        this.output = output;
+    }
+
+    public HubConnection HubConnection => hub;
 }

@@ -1,5 +1,8 @@
 using SoldeNia.WPF.Infrastructure.Communication;
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using DravaFen.Features.Data;
 using System.Reflection;
 
 namespace DravaFen.Features.DataSync
@@ -11,6 +14,34 @@ namespace DravaFen.Features.DataSync
         private EventHandler<string> dataReceived;
 
         public event EventHandler<string> DataReceived;
+
+        /// <summary>
+        /// Raises the data of every presentation input's receiving service as its own.
+        /// </summary>
+        public CompositeDataReceiver(IEnumerable<SignalRDataReceivingService> receivers)
+        {
+            foreach (SignalRDataReceivingService receiver in receivers)
+            {
+                receiver.DataReceived += (s, data) =>
+                {
+                    lastReceived = data;
+                    DataReceived?.Invoke(this, data);
+                };
+            }
+        }
+
+        /// <summary>
+        /// The latest data any of the inputs received.
+        /// </summary>
+        public string LastReceived => lastReceived;
+
+        /// <summary>
+        /// Sending does nothing here: the task completes at once and the data is ignored.
+        /// </summary>
+        public Task SendAsync(CommunicationData data)
+        {
+            return Task.CompletedTask;
+        }
 
         /// <summary>
         /// This text is used when input collections are matched by ToString, so treat it as an

@@ -17,7 +17,26 @@ namespace DravaFen.Features.Nexus
         /// A concurrent bag, because sources may be added while readers enumerate from other
         /// threads.
         /// </summary>
-        private System.Collections.Concurrent.ConcurrentBag<SoldeNia.WPF.Shared.TimeSource.ITimeSourceService> timeSourceServices;
+        private System.Collections.Concurrent.ConcurrentBag<SoldeNia.WPF.Shared.TimeSource.ITimeSourceService> timeSourceServices = new();
+
+        /// <summary>
+        /// The time of a valid source, never earlier than the time given before; the local clock
+        /// while no source is valid.
+        /// </summary>
+        public System.DateTimeOffset Now()
+        {
+            System.DateTimeOffset now = timeSourceServices.FirstOrDefault(s => s.IsValid)?.Now() ?? System.DateTimeOffset.Now;
+            if (now < previousNexusNow)
+            {
+                return previousNexusNow;
+            }
+            return previousNexusNow = now;
+        }
+
+        public void AddPrimarySource(SoldeNia.WPF.Shared.TimeSource.ITimeSourceService source)
+        {
+            timeSourceServices.Add(source);
+        }
 
         public override string ToString()
         {

@@ -2,4 +2,5 @@ namespace SoldeNia.WPF.Infrastructure.Communication;
 
 public interface IReceiver<T>
 {
+    event EventHandler<T> Received;
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text.Json;
+using SoldeNia.WPF.Infrastructure.Communication;
 
 namespace SoldeNia.WPF.Infrastructure.Settings;
 
@@ -80,6 +81,46 @@ public class JSONFileCRUD : ICRUD
     /// </summary>
     public void UpdateJsonFile<T>(T item) => Update(item);
 
+    /// <summary>
+    /// The saved data inputs: each one's type, name and the communicator made again from its file.
+    /// </summary>
+    public IEnumerable<(Type, string, ICommunicator)> JsonFilesCommunicationInputsAsCommunicator => ReadCommunicators(InputsFolder);
+
+    public IEnumerable<(Type, string, ICommunicator)> JsonFilesCommunicationOutputsAsCommunicator => ReadCommunicators(OutputsFolder);
+
+    /// <summary>
+    /// Saves the communicator as a data input or output under its name.
+    /// </summary>
+    public void UpdateCommunicator(bool isInput, string name, ICommunicator communicator)
+    {
+        var file = new SavedCommunicator(communicator.GetType().FullName, JsonSerializer.SerializeToElement(communicator, communicator.GetType(), Options));
+        lock (sync)
+        {
+            Directory.CreateDirectory(CommunicatorFolder(isInput));
+            File.WriteAllText(Path.Combine(CommunicatorFolder(isInput), name + ".json"), JsonSerializer.Serialize(file, Options));
+        }
+    }
+
+    public void DeleteCommunicator(bool isInput, string name)
+    {
+        lock (sync)
+        {
+            File.Delete(Path.Combine(CommunicatorFolder(isInput), name + ".json"));
+        }
+    }
+
+    /// <summary>
+    /// Keeps the latest value of each data field in the JSON data log file.
+    /// </summary>
+    public void UpdateJSONFileLog(IDictionary<string, string> keyValuePairs)
+    {
+        lock (sync)
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "JSONFileLog.json"), JsonSerializer.Serialize(keyValuePairs, Options));
+        }
+    }
+
     public void Delete(Type type, int id)
     {
         lock (sync)
@@ -87,6 +128,31 @@ public class JSONFileCRUD : ICRUD
             File.Delete(FileOf(type, id));
         }
     }
+
+    private const string InputsFolder = "CommunicationInputs";
+    private const string OutputsFolder = "CommunicationOutputs";
+
+    private string CommunicatorFolder(bool isInput) => Path.Combine(folder, isInput ? InputsFolder : OutputsFolder);
+
+    private List<(Type, string, ICommunicator)> ReadCommunicators(string kind)
+    {
+        var communicators = new List<(Type, string, ICommunicator)>();
+        lock (sync)
+        {
+            if (Directory.Exists(Path.Combine(folder, kind)))
+            {
+                foreach (string path in Directory.GetFiles(Path.Combine(folder, kind), "*.json").Order())
+                {
+                    var file = JsonSerializer.Deserialize<SavedCommunicator>(File.ReadAllText(path), Options);
+                    Type type = Type.GetType(file.Type);
+                    communicators.Add((type, Path.GetFileNameWithoutExtension(path), (ICommunicator)file.Communicator.Deserialize(type, Options)));
+                }
+            }
+        }
+        return communicators;
+    }
+
+    private record SavedCommunicator(string Type, JsonElement Communicator);
 
     private string FolderOf(Type type) => Path.Combine(folder, type.FullName);
 

@@ -2,8 +2,11 @@ namespace SoldeNia.WPF.Infrastructure.Settings;
 
 public static class SettingsHelpers
 {
+    /// <summary>
+    /// The settings object of the type that the program registered.
+    /// </summary>
     public static T Settings<T>()
     {
-        throw new NotImplementedException("gap: issue 11");
+        return SoldeNia.Core.Desktop.IOC.SimpleIoc.Default.GetService<T>();
     }
 }

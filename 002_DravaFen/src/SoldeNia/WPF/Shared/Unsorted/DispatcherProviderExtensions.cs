@@ -4,8 +4,26 @@ namespace SoldeNia.WPF.Shared.Unsorted;
 
 public static class DispatcherProviderExtensions
 {
+    /// <summary>
+    /// The dispatcher the program registered for its views and their inputs; null before it has.
+    /// </summary>
     public static IDispatcher UsePreviewInputDispatcher()
     {
-        throw new NotImplementedException("gap: issue 11");
+        return SoldeNia.Core.Desktop.IOC.SimpleIoc.Default.GetService<IDispatcher>();
+    }
+
+    /// <summary>
+    /// Runs the action on the dispatcher, or at once where there is none.
+    /// </summary>
+    public static void InvokeOrRun(this IDispatcher dispatcher, Action action)
+    {
+        if (dispatcher is null)
+        {
+            action();
+        }
+        else
+        {
+            dispatcher.Invoke(action);
+        }
     }
 }
