@@ -11,6 +11,7 @@ public class MFrame
     private readonly M_VID_PROPS format;
     private bool released;
     private GCHandle pixels;
+    private readonly DateTime grabbed = DateTime.Now;
 
     internal MFrame(M_VID_PROPS format) => this.format = format;
 
@@ -54,6 +55,16 @@ public class MFrame
             pixels = GCHandle.Alloc(new byte[cbSize], GCHandleType.Pinned);
         }
         pbVideo = pixels.AddrOfPinnedObject();
+    }
+
+    /// <summary>The frame's time: its timecode is the time of day it was grabbed at, at 25 frames a second.</summary>
+    public void FrameTimeGet(out M_TIME time)
+    {
+        time = new M_TIME
+        {
+            rtStartTime = grabbed.Ticks,
+            tcFrame = new M_TIMECODE { nHours = grabbed.Hour, nMinutes = grabbed.Minute, nSeconds = grabbed.Second, nFrames = grabbed.Millisecond / 40 }
+        };
     }
 
     public void FrameRelease()

@@ -51,3 +51,18 @@ public struct M_VID_PROPS
     public int nHeight;
     public int nRowBytes;
 }
+
+public struct M_TIMECODE
+{
+    public int nHours;
+    public int nMinutes;
+    public int nSeconds;
+    public int nFrames;
+}
+
+public struct M_TIME
+{
+    public long rtStartTime;
+    public long rtEndTime;
+    public M_TIMECODE tcFrame;
+}

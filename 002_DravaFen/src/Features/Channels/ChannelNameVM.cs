@@ -5,6 +5,8 @@ using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Unsorted;
 using GalaSoft.MvvmLight;
 using System.Reflection;
+using System.Text.Json.Serialization;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace DravaFen.Features.Channels
 {
@@ -24,5 +26,30 @@ namespace DravaFen.Features.Channels
         /// Read-only to bindings; the backing field is changed only inside this class.
         /// </summary>
         public string ChannelName => channelName;
+
+        [JsonConstructor]
+        public ChannelNameVM(int id, string channelName)
+        {
+            Id = id;
+            this.channelName = channelName;
+        }
+
+        [JsonIgnore]
+        public RelayCommand<string> RenameCmd => renameCmd ??= new RelayCommand<string>(name =>
+        {
+            channelName = name;
+            RaisePropertyChanged(nameof(ChannelName));
+        });
+
+        /// <summary>
+        /// The saved name is taken back, which bindings cannot set.
+        /// </summary>
+        public Task ApplySettingsAsync(object clone)
+        {
+            RenameCmd.Execute(((ChannelNameVM)clone).ChannelName);
+            return Task.CompletedTask;
+        }
+
+        private RelayCommand<string> renameCmd;
     }
 }

@@ -28,9 +28,24 @@ namespace DravaFen.Features.ClientIO
         private readonly IStreamConfiguration[] streamingVMs;
         private readonly IWindowGrabber windowGrabber;
 
+        public ClientIOService(OnvifCameraFinder cameraFinder, IDispatcher dispatcher, InputConfigurationService inputConfigurationService, RayfinDetectionService rayfinDetectionService, IEnumerable<ServerId> servers, IEnumerable<ISoldeNiaStream> streamers, IStreamConfiguration[] streamingVMs, IWindowGrabber windowGrabber)
+        {
+            this.cameraFinder = cameraFinder;
+            this.dispatcher = dispatcher;
+            this.inputConfigurationService = inputConfigurationService;
+            this.rayfinDetectionService = rayfinDetectionService;
+            this.servers = servers;
+            this.streamers = streamers;
+            this.streamingVMs = streamingVMs;
+            this.windowGrabber = windowGrabber;
+        }
+
+        /// <summary>
+        /// Runs the action on the dispatcher given, or on the service's own.
+        /// </summary>
         public void ExecuteAs(IDispatcher dispatcher, Action action)
         {
-            throw new NotImplementedException("gap: issue 11");
+            (dispatcher ?? this.dispatcher).Invoke(action);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GalaSoft.MvvmLight.Threading;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.Standard.Models;
@@ -38,5 +39,29 @@ namespace DravaFen.Features.Clients
         /// after construction.
         /// </summary>
         private IEnumerable<Presentation> presentations;
+
+        public ChannelService(int numberOfChannels, OnvifCameraFinder cameraFinder, CaptureSourceVM[] captureSources, ChannelNameVM[] channelNameVMs, PresentationInputVM[] cloudSources, IDispatcher dispatcher, MPLink[] ethernetSources, LiveSourceVM[] livesources, NetworkStatsService[] networkStatsServices, PresentationSourcesService presentationService, ProgressService progressService, RayfinService[] rayfinServices, IRTSPGrabber rtspGrabber, SoldeNiaMultiStreamingVM[] streamingVMs, IEnumerable<Presentation> presentations)
+        {
+            this.numberOfChannels = numberOfChannels;
+            this.cameraFinder = cameraFinder;
+            this.captureSources = captureSources;
+            this.channelNameVMs = channelNameVMs;
+            this.cloudSources = cloudSources;
+            this.dispatcher = dispatcher;
+            this.ethernetSources = ethernetSources;
+            this.livesources = livesources;
+            this.networkStatsServices = networkStatsServices;
+            this.presentationService = presentationService;
+            this.progressService = progressService;
+            this.rayfinServices = rayfinServices;
+            this.rtspGrabber = rtspGrabber;
+            this.streamingVMs = streamingVMs;
+            this.presentations = presentations;
+        }
+
+        /// <summary>
+        /// The name of each channel, by its index.
+        /// </summary>
+        public IEnumerable<string> ChannelNames => channelNameVMs.Take(numberOfChannels).Select(c => c.ChannelName);
     }
 }

@@ -9,7 +9,10 @@ using DravaFen.Features.ClientIO;
 using DravaFen.Features.DataSync;
 using DravaFen.Features.Stills;
 using System.Reflection;
+using System.Text.Json;
 using System.Text.Json.Serialization;
+using DravaFen.Features.Nexus;
+using SoldeNia.WPF.Features.DataLogging;
 
 namespace DravaFen.Features.Data
 {
@@ -23,6 +26,51 @@ namespace DravaFen.Features.Data
         private RelayCommand openCmd;
         private PathService pathService;
         private RelayCommand selectDirectoryCmd;
+        private readonly ICRUD settingsCrud;
+        private NexusTCPServer tcpServer;
+
+        public DataLoggingVM(DataLogger dataLogger, ICRUD settingsCrud)
+        {
+            this.settingsCrud = settingsCrud;
+            dataLogger.LogFileCreated += OnLogFileCreated;
+            DirectoryTemplate = Path.Combine(JSONFileCRUD.DataFolder, "Logs", "datalog.yml").Replace(@"\", @"/");
+        }
+
+        [JsonConstructor]
+        private DataLoggingVM()
+        {
+        }
+
+        /// <summary>
+        /// The folder the data logs are written to; null until one is chosen.
+        /// </summary>
+        [JsonIgnore]
+        public string DefaultPath => Directory?.FullName;
+
+        /// <summary>
+        /// The live data that the data TCP server answers its clients with.
+        /// </summary>
+        [JsonIgnore]
+        public TaggedData TaggedData { get; } = new();
+
+        /// <summary>
+        /// The port of the data TCP server; 0 takes a free one.
+        /// </summary>
+        public int TCPServerPort { get; set; } = 5001;
+
+        [JsonIgnore]
+        public int ListeningPort => tcpServer.Port;
+
+        /// <summary>
+        /// Starts the data TCP server: it answers each line a client sends with the tagged data, as
+        /// JSON on one line.
+        /// </summary>
+        public void LaunchTCPServer()
+        {
+            tcpServer = new NexusTCPServer("", TCPServerPort) { Answer = _ => JsonSerializer.Serialize(TaggedData) };
+        }
+
+        public void SaveSettings() => settingsCrud.Update(this);
 
         /// <summary>
         /// Members marked JsonIgnore are runtime state and are left out when the setting is
@@ -162,7 +210,7 @@ namespace DravaFen.Features.Data
 
         private void RevealInFileExplorer(FileInfo file)
         {
-            throw new NotImplementedException("gap: issue 11");
+            System.Diagnostics.Process.Start("explorer.exe", $"/select,\"{file.FullName}\"");
         }
     }
 }

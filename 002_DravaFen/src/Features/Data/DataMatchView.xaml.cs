@@ -18,6 +18,11 @@ namespace DravaFen.Features.Data
             InitializeComponent();
         }
 
+        private void Inputs_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as SymeBex.Overlay.ViewModels.Overlays.DataMatchVM)?.SelectionChangedCmd.Execute(e);
+        }
+
         /// <summary>
         /// Bindings bypass these wrappers and call GetValue/SetValue directly, so keep them free of
         /// extra logic.

@@ -29,6 +29,12 @@ namespace DravaFen.Features.Data
             timeSource.DataReceived += OnDataReceived;
         }
 
+        [JsonConstructor]
+        private DataTimeSourceVM()
+            : this(new DataTimeSource(), null)
+        {
+        }
+
         /// <summary>
         /// How the times of the data are read: as GMT, or as GPS time.
         /// </summary>

@@ -14,5 +14,10 @@ namespace DravaFen.Features.Data
         {
             InitializeComponent();
         }
+
+        private void Inputs_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as DataTimeSourceVM)?.SelectionChangedCmd.Execute(e);
+        }
     }
 }

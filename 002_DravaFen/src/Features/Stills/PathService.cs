@@ -16,9 +16,13 @@ namespace DravaFen.Features.Stills
 
         public int Id { get; }
 
+        /// <summary>
+        /// Asks the user for a folder; null when the user cancels.
+        /// </summary>
         public static string FolderBrowserDialog()
         {
-            throw new NotImplementedException("gap: issue 11");
+            using var dialog = new System.Windows.Forms.FolderBrowserDialog();
+            return dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK ? dialog.SelectedPath : null;
         }
     }
 }

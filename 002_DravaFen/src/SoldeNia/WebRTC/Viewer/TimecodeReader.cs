@@ -14,15 +14,32 @@ public class TimecodeReader : GalaSoft.MvvmLight.ObservableObject, ITimeSourceSe
 
     public DateTimeOffset Timecode => timecode;
 
+    public TimecodeReader(MLiveClass mLiveClass)
+    {
+        this.mLiveClass = mLiveClass;
+    }
+
     public void Start()
     {
         isStarted = true;
     }
 
     /// <summary>
-    /// Returns the stored timecode, not the system clock. Start and Stop only toggle isStarted.
+    /// The live source's timecode, today, not the system clock: read from its current frame while
+    /// started, else the timecode read last.
     /// </summary>
-    public DateTimeOffset Now() => Timecode;
+    public DateTimeOffset Now() => isStarted ? ReadTimecode() : Timecode;
+
+    private DateTimeOffset ReadTimecode()
+    {
+        mLiveClass.ObjectFrameGet(out MFrame frame, "");
+        frame.FrameTimeGet(out M_TIME time);
+        frame.FrameRelease();
+        M_TIMECODE tc = time.tcFrame;
+        timecode = new DateTimeOffset(DateTime.Today.Add(new TimeSpan(0, tc.nHours, tc.nMinutes, tc.nSeconds, tc.nFrames * 40)));
+        RaisePropertyChanged(nameof(Timecode));
+        return timecode;
+    }
     public void Stop()
     {
         isStarted = false;

@@ -17,12 +17,14 @@ public class DataIOCollectionVM : ObservableCollection<ISenderReceiver<Communica
     {
         this.dataSelection = dataSelection;
         OutputDataSelection = outputDataSelection;
-        foreach ((Type _, string _, ICommunicator input) in crud.JsonFilesCommunicationInputsAsCommunicator)
+        foreach ((Type _, string name, ICommunicator input) in crud.JsonFilesCommunicationInputsAsCommunicator)
         {
+            SavedNames[input] = name;
             Add(input);
         }
-        foreach ((Type _, string _, ICommunicator output) in crud.JsonFilesCommunicationOutputsAsCommunicator)
+        foreach ((Type _, string name, ICommunicator output) in crud.JsonFilesCommunicationOutputsAsCommunicator)
         {
+            SavedNames[output] = name;
             Outputs.Add(output);
         }
     }
@@ -33,11 +35,18 @@ public class DataIOCollectionVM : ObservableCollection<ISenderReceiver<Communica
 
     public DataSelectionVM OutputDataSelection { get; }
 
+    /// <summary>
+    /// The name each saved input and output is kept under.
+    /// </summary>
+    public Dictionary<ICommunicator, string> SavedNames { get; } = new();
+
     public DataOverlays DataOverlays { get; } = new();
 
     public DetectionManager DetectionManager { get; } = new();
 
     public ObsGraphicOverlayApiHandler ObsGraphicOverlayApiHandler { get; } = new();
+
+    public PictureURIPathSource PictureURIPathSource { get; } = new();
 
     protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
     {

@@ -6,6 +6,7 @@ using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.Unsorted;
 using System;
+using System.Collections;
 using System.ComponentModel.Design;
 using System.Reflection;
 using System.Text.Json.Serialization;
@@ -31,9 +32,27 @@ public class DataMatchVM : ObservableObject, ISetting, IId
     RelayCommand<SelectionChangedEventArgs> selectionChangedCmd;
     public event EventHandler<string> MatchUpdated;
 
+    public DataMatchVM(DataIOCollectionVM inputCollection)
+    {
+        InputCollection = inputCollection;
+        matcher = new Matcher();
+        matcher.MatchUpdated += Matcher_MatchUpdated;
+        SelectionChangedCmd = new RelayCommand<SelectionChangedEventArgs>(e => SelectionChanged(e?.AddedItems));
+    }
+
+    /// <summary>
+    /// The copy that the settings store reads back.
+    /// </summary>
+    [JsonConstructor]
+    private DataMatchVM()
+        : this(null)
+    {
+    }
+
     public string Format
     {
         get => format;
+        set => Set(ref format, value);
     }
 
     /// <summary>
@@ -57,6 +76,7 @@ public class DataMatchVM : ObservableObject, ISetting, IId
     public MatchTypes MatchType
     {
         get => matchType;
+        set => Set(ref matchType, value);
     }
 
     /// <summary>
@@ -69,6 +89,7 @@ public class DataMatchVM : ObservableObject, ISetting, IId
     public string LatestData
     {
         get => latestData;
+        private set => Set(ref latestData, value);
     }
 
     public ISenderReceiver<CommunicationData> Selected
@@ -79,11 +100,13 @@ public class DataMatchVM : ObservableObject, ISetting, IId
     public string ExpressionToMatch
     {
         get => expressionToMatch;
+        set => Set(ref expressionToMatch, value);
     }
 
     public string HeaderToMatch
     {
         get => headerToMatch;
+        set => Set(ref headerToMatch, value);
     }
 
     [JsonIgnore]
@@ -102,5 +125,29 @@ public class DataMatchVM : ObservableObject, ISetting, IId
     void Matcher_MatchUpdated(object sender, string e)
     {
         this.LatestMatch = e;
+        MatchUpdated?.Invoke(this, e);
+    }
+
+    /// <summary>
+    /// The first input added becomes the one whose lines are matched.
+    /// </summary>
+    internal void SelectionChanged(IList addedItems)
+    {
+        if (addedItems?.Count > 0)
+        {
+            if (selected is not null)
+            {
+                selected.DataReceived -= Selected_DataReceived;
+            }
+            selected = (ISenderReceiver<CommunicationData>)addedItems[0];
+            selected.DataReceived += Selected_DataReceived;
+            RaisePropertyChanged(nameof(Selected));
+        }
+    }
+
+    void Selected_DataReceived(object sender, string line)
+    {
+        LatestData = line;
+        matcher.Match(line, headerToMatch, expressionToMatch, matchType, format);
     }
 }

@@ -1,0 +1,70 @@
+using System.IO;
+using System.Text;
+
+namespace SoldeNia.WPF.Features.DataLogging;
+
+/// <summary>
+/// Writes the data log's entries as a YAML file under the write path, named by the prefix and the
+/// time logging began, until it is cancelled.
+/// </summary>
+public class DataLogger
+{
+    private readonly DataLoggingService dataLoggingService;
+    private readonly CancellationTokenSource cancellation = new();
+    private readonly object sync = new();
+    private FileInfo file;
+
+    public DataLogger(DataLoggingService dataLoggingService)
+    {
+        this.dataLoggingService = dataLoggingService;
+    }
+
+    public event EventHandler<FileInfo> LogFileCreated;
+
+    public string WritePath { get; set; }
+
+    public string PrefixName { get; set; }
+
+    public bool IsLogging => !string.IsNullOrEmpty(WritePath) && !cancellation.IsCancellationRequested;
+
+    /// <summary>
+    /// Writes the file again from every entry of the log.
+    /// </summary>
+    public void UpdateLogList()
+    {
+        if (!IsLogging)
+        {
+            return;
+        }
+        var yaml = new StringBuilder();
+        lock (sync)
+        {
+            foreach (DataLog log in dataLoggingService.LoggerList.ToArray())
+            {
+                string dash = "- ";
+                foreach (var property in typeof(DataLog).GetProperties())
+                {
+                    if (property.GetValue(log) is { } value && value.ToString() is { Length: > 0 } text)
+                    {
+                        yaml.Append(dash).Append(property.Name).Append(": '").Append(text.Replace("'", "''")).Append("'\n");
+                        dash = "  ";
+                    }
+                }
+            }
+            bool created = file is null;
+            if (created)
+            {
+                Directory.CreateDirectory(WritePath);
+                string name = string.IsNullOrEmpty(PrefixName) ? "" : PrefixName + "_";
+                file = new FileInfo(Path.Combine(WritePath, $"{name}{DateTime.Now:yyyyMMdd_HHmmss}.yml"));
+            }
+            File.WriteAllText(file.FullName, yaml.ToString());
+            if (created)
+            {
+                LogFileCreated?.Invoke(this, file);
+            }
+        }
+    }
+
+    public void CancelToken() => cancellation.Cancel();
+}
