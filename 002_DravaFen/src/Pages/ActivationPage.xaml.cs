@@ -12,5 +12,9 @@ namespace DravaFen.Pages
     /// </summary>
     public partial class ActivationPage : UserControl
     {
+        public ActivationPage()
+        {
+            InitializeComponent();
+        }
     }
 }

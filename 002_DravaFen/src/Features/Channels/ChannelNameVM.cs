@@ -28,7 +28,7 @@ namespace DravaFen.Features.Channels
         public string ChannelName => channelName;
 
         [JsonConstructor]
-        public ChannelNameVM(int id, string channelName)
+        public ChannelNameVM(int id = 0, string channelName = null)
         {
             Id = id;
             this.channelName = channelName;

@@ -14,6 +14,14 @@ public class TimecodeReader : GalaSoft.MvvmLight.ObservableObject, ITimeSourceSe
 
     public DateTimeOffset Timecode => timecode;
 
+    /// <summary>
+    /// Reads the timecode of a live source of its own.
+    /// </summary>
+    public TimecodeReader()
+        : this(new MLiveClass())
+    {
+    }
+
     public TimecodeReader(MLiveClass mLiveClass)
     {
         this.mLiveClass = mLiveClass;

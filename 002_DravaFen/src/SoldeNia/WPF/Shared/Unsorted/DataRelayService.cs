@@ -4,33 +4,43 @@ using SoldeNia.WPF.Infrastructure.Communication;
 namespace SoldeNia.WPF.Shared.Unsorted;
 
 /// <summary>
-/// Relays each data line of the inputs, and each line it is handed, to every data output, in order,
-/// on a thread of its own.
+/// Hands each data line it is given, and each line of the data inputs, on to the data outputs and
+/// to the outputs that listen to it, in order, on a thread of its own.
 /// </summary>
 public class DataRelayService
 {
     private readonly BlockingCollection<string> lines = new();
-    private readonly DataIOCollectionVM dataIOCollection;
+    private readonly IEnumerable<ISenderReceiver<CommunicationData>> outputs;
+
+    public DataRelayService()
+        : this(Array.Empty<ISenderReceiver<CommunicationData>>())
+    {
+    }
 
     public DataRelayService(DataIOCollectionVM dataIOCollection)
+        : this(dataIOCollection.Outputs)
     {
-        this.dataIOCollection = dataIOCollection;
         dataIOCollection.DataReceived += (s, line) => Relay(line);
+    }
+
+    private DataRelayService(IEnumerable<ISenderReceiver<CommunicationData>> outputs)
+    {
+        this.outputs = outputs;
         new Thread(Run) { IsBackground = true, Name = nameof(DataRelayService) }.Start();
     }
 
-    public event EventHandler<string> DataRelayed;
+    public event EventHandler<string> DataReceived;
 
     /// <summary>
     /// The latest line relayed.
     /// </summary>
     public string LatestData { get; private set; }
 
-    public void Relay(string line)
+    public void Relay(string data)
     {
         if (!lines.IsAddingCompleted)
         {
-            lines.Add(line);
+            lines.Add(data);
         }
     }
 
@@ -41,11 +51,11 @@ public class DataRelayService
         foreach (string line in lines.GetConsumingEnumerable())
         {
             LatestData = line;
-            foreach (ISenderReceiver<CommunicationData> output in dataIOCollection.Outputs.ToArray())
+            foreach (ISenderReceiver<CommunicationData> output in outputs.ToArray())
             {
                 output.SendAsync(new CommunicationData(line)).Wait();
             }
-            DataRelayed?.Invoke(this, line);
+            DataReceived?.Invoke(this, line);
         }
     }
 }
