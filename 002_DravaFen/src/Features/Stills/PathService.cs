@@ -16,6 +16,17 @@ namespace DravaFen.Features.Stills
 
         public int Id { get; }
 
+        public PathService(IPathParsingService pathParsingService, int id)
+        {
+            this.pathParsingService = pathParsingService;
+            Id = id;
+        }
+
+        /// <summary>
+        /// The path template with its fields filled in for now.
+        /// </summary>
+        public string GetPath() => pathParsingService.Parse(PathTemplate);
+
         /// <summary>
         /// Asks the user for a folder; null when the user cancels.
         /// </summary>

@@ -11,6 +11,13 @@ public class DefinedDataRepo : IDefinedDataRepo
 {
     private readonly JSONFileCRUD crud;
 
+    /// <summary>
+    /// Defined data kept only while the program runs.
+    /// </summary>
+    public DefinedDataRepo()
+    {
+    }
+
     public DefinedDataRepo(JSONFileCRUD crud)
     {
         this.crud = crud;
@@ -34,7 +41,7 @@ public class DefinedDataRepo : IDefinedDataRepo
         {
             Data[definition.Key] = definition.Value;
         }
-        crud.Update(new DefinedDataFile { Data = new Dictionary<string, string>(Data) });
+        crud?.Update(new DefinedDataFile { Data = new Dictionary<string, string>(Data) });
     }
 
     private class DefinedDataFile

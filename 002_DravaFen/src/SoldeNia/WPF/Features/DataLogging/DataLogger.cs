@@ -25,7 +25,13 @@ public class DataLogger
 
     public string PrefixName { get; set; }
 
-    public bool IsLogging => !string.IsNullOrEmpty(WritePath) && !cancellation.IsCancellationRequested;
+    public bool IsLogging => !string.IsNullOrEmpty(Folder) && !cancellation.IsCancellationRequested;
+
+    /// <summary>
+    /// The data logging service's folder (where the recordings go) when it has one, else the write
+    /// path.
+    /// </summary>
+    private string Folder => dataLoggingService.Directory?.FullName ?? WritePath;
 
     /// <summary>
     /// Writes the file again from every entry of the log.
@@ -51,12 +57,13 @@ public class DataLogger
                     }
                 }
             }
-            bool created = file is null;
+            string folder = Path.GetFullPath(Folder);
+            bool created = file?.DirectoryName != folder;
             if (created)
             {
-                Directory.CreateDirectory(WritePath);
+                Directory.CreateDirectory(folder);
                 string name = string.IsNullOrEmpty(PrefixName) ? "" : PrefixName + "_";
-                file = new FileInfo(Path.Combine(WritePath, $"{name}{DateTime.Now:yyyyMMdd_HHmmss}.yml"));
+                file = new FileInfo(Path.Combine(folder, $"{name}{DateTime.Now:yyyyMMdd_HHmmss}.yml"));
             }
             File.WriteAllText(file.FullName, yaml.ToString());
             if (created)

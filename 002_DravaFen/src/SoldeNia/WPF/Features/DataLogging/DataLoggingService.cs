@@ -42,6 +42,11 @@ public class DataLoggingService
     public UpdateOverlayLogVM UpdateOverlayLogVM { get; } = new();
 
     /// <summary>
+    /// The folder the data log is written to.
+    /// </summary>
+    public System.IO.DirectoryInfo Directory { get; set; }
+
+    /// <summary>
     /// The value of the current data selection at the latest tick.
     /// </summary>
     public string CurrentPointValue { get; private set; }
