@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.Http;
 using DravaFen.Features.DataRouting;
 using DravaFen.Models;
+using SoldeNia.Core.Features.MAPI;
 
 namespace DravaFen.Features.Hub
 {
@@ -24,6 +25,18 @@ namespace DravaFen.Features.Hub
         public event EventHandler<bool>? IsConnectedChanged;
 
         public bool IsConnected { get => isConnected; }
+
+        /// <summary>
+        /// Where the management server says its control API is reached.
+        /// </summary>
+        public static string FindControlURIString() => FindReception(DataRoutingsManagerVM.ControlAPI);
+
+        public static string FindReplayURIString() => FindReception("Replay");
+
+        private static string FindReception(string reception)
+        {
+            return SoldeNia.Core.Desktop.IOC.SimpleIoc.Default.GetService<MAPIService>().GetReceptionUri(reception).ToString();
+        }
 
         /// <summary>
         /// The program's connection to the client hub, once it is created.

@@ -38,13 +38,13 @@ public class DataLogger
     /// </summary>
     public void UpdateLogList()
     {
-        if (!IsLogging)
-        {
-            return;
-        }
         var yaml = new StringBuilder();
         lock (sync)
         {
+            if (!IsLogging)
+            {
+                return;
+            }
             foreach (DataLog log in dataLoggingService.LoggerList.ToArray())
             {
                 string dash = "- ";
@@ -73,5 +73,14 @@ public class DataLogger
         }
     }
 
-    public void CancelToken() => cancellation.Cancel();
+    /// <summary>
+    /// Stops logging, once the write in progress is done.
+    /// </summary>
+    public void CancelToken()
+    {
+        lock (sync)
+        {
+            cancellation.Cancel();
+        }
+    }
 }

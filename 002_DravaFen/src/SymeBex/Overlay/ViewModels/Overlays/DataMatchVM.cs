@@ -37,7 +37,6 @@ public class DataMatchVM : ObservableObject, ISetting, IId
         InputCollection = inputCollection;
         matcher = new Matcher();
         matcher.MatchUpdated += Matcher_MatchUpdated;
-        SelectionChangedCmd = new RelayCommand<SelectionChangedEventArgs>(e => SelectionChanged(e?.AddedItems));
     }
 
     /// <summary>
@@ -110,7 +109,7 @@ public class DataMatchVM : ObservableObject, ISetting, IId
     }
 
     [JsonIgnore]
-    public RelayCommand<SelectionChangedEventArgs> SelectionChangedCmd { get; }
+    public RelayCommand<SelectionChangedEventArgs> SelectionChangedCmd => selectionChangedCmd ??= new RelayCommand<SelectionChangedEventArgs>(e => SelectionChanged(e?.AddedItems));
 
     /// <summary>
     /// Acts as this setting's key in storage.
