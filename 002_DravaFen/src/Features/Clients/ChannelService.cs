@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using GalaSoft.MvvmLight.Threading;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.Standard.Models;
@@ -58,10 +57,5 @@ namespace DravaFen.Features.Clients
             this.streamingVMs = streamingVMs;
             this.presentations = presentations;
         }
-
-        /// <summary>
-        /// The name of each channel, by its index.
-        /// </summary>
-        public IEnumerable<string> ChannelNames => channelNameVMs.Take(numberOfChannels).Select(c => c.ChannelName);
     }
 }

@@ -31,11 +31,6 @@ namespace DravaFen.Features.DataSync
         }
 
         /// <summary>
-        /// The latest data any of the inputs received.
-        /// </summary>
-        public string LastReceived => lastReceived;
-
-        /// <summary>
         /// Sending does nothing here: the task completes at once and the data is ignored.
         /// </summary>
         public Task SendAsync(CommunicationData data)

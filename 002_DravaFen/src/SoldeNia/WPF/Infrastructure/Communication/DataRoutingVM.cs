@@ -21,18 +21,19 @@ public class DataRoutingVM : ObservableObject
         get => dataIOCollection.Contains(dataRoutingService.Receiver);
         set
         {
-            if (value != IsRouting)
+            if (value == IsRouting)
             {
-                if (value)
-                {
-                    dataIOCollection.Add(dataRoutingService.Receiver);
-                }
-                else
-                {
-                    dataIOCollection.Remove(dataRoutingService.Receiver);
-                }
-                RaisePropertyChanged(nameof(IsRouting));
+                return;
             }
+            if (value)
+            {
+                dataIOCollection.Add(dataRoutingService.Receiver);
+            }
+            else
+            {
+                dataIOCollection.Remove(dataRoutingService.Receiver);
+            }
+            RaisePropertyChanged(nameof(IsRouting));
         }
     }
 }
