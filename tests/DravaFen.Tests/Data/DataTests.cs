@@ -61,7 +61,7 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
-    public async Task TheDataTcpServerAnswersAClientWithTheTaggedData()
+    public async Task TheDataTcpServerAnswersAClientWithTheTaggedData_AndTheLogFolderCanBeChosen()
     {
         var vm = new DataLoggingVM(new DataLogger(new DataLoggingService(selection, new DelayTimeSource())), new JSONFileCRUD(folder)) { TCPServerPort = 0 };
         vm.TaggedData.TelemLat = "57.1";
@@ -72,6 +72,7 @@ public sealed class DataTests : IDisposable
         var stream = client.GetStream();
         await new StreamWriter(stream) { AutoFlush = true }.WriteLineAsync("data?");
         Assert.Contains(@"""TelemLat"":""57.1""", await new StreamReader(stream).ReadLineAsync());
+        Assert.True(vm.SelectDirectoryCmd.CanExecute(null));
     }
 
     [Fact]

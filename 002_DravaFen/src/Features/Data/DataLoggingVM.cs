@@ -106,8 +106,7 @@ namespace DravaFen.Features.Data
             get
             {
                 // The picker runs through the client IO service on the preview input dispatcher.
-                // The command is enabled only while Filename names an existing file, and a
-                // relative name resolves against the working directory.
+                // The command is enabled only while there is a file name to keep in the new folder.
                 return selectDirectoryCmd ??= new RelayCommand(() =>
                     {
                         var service = SettingsHelpers.Settings<GeneralSettings>().ClientIOService;
@@ -124,7 +123,7 @@ namespace DravaFen.Features.Data
                             }
                         });
                     },
-                    () => File.Exists(Filename));
+                    () => !string.IsNullOrEmpty(Filename));
             }
         }
 

@@ -4,8 +4,8 @@ using SoldeNia.WPF.Infrastructure.Communication;
 namespace SoldeNia.WPF.Shared.Unsorted;
 
 /// <summary>
-/// Hands each data line it is given, and each line of the data inputs, on to the data outputs and
-/// to the outputs that listen to it, in order, on a thread of its own.
+/// Hands each data line it is given, and each line of the data inputs, on to the outputs that listen
+/// to it, and sends it to the data outputs, in order, on a thread of its own.
 /// </summary>
 public class DataRelayService
 {
@@ -36,8 +36,13 @@ public class DataRelayService
     /// </summary>
     public string LatestData { get; private set; }
 
+    /// <summary>
+    /// Hands the line at once to the outputs that listen to it, and queues it for the data outputs.
+    /// </summary>
     public void Relay(string data)
     {
+        LatestData = data;
+        DataReceived?.Invoke(this, data);
         if (!lines.IsAddingCompleted)
         {
             lines.Add(data);
@@ -50,12 +55,10 @@ public class DataRelayService
     {
         foreach (string line in lines.GetConsumingEnumerable())
         {
-            LatestData = line;
             foreach (ISenderReceiver<CommunicationData> output in outputs.ToArray())
             {
                 output.SendAsync(new CommunicationData(line)).Wait();
             }
-            DataReceived?.Invoke(this, line);
         }
     }
 }
