@@ -1,10 +1,13 @@
 using System.Net.Sockets;
 using System.Text;
 using DravaFen.Features.Data;
+using DravaFen.Features.Clients;
 using DravaFen.Features.Hub;
 using DravaFen.Tests.Outputs;
 using DravaFen.ViewModels;
+using SoldeNia.Core.Models;
 using SoldeNia.Nexus;
+using SoldeNia.Standard.Models;
 using SoldeNia.WPF.Features.DataLogging;
 using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Infrastructure.Settings;
@@ -21,6 +24,7 @@ namespace DravaFen.Tests.Data;
 /// </summary>
 public sealed class DataTests : IDisposable
 {
+    private const string Stream = "srt://127.0.0.1:9000?streamid=dive12";
     private readonly string folder = Directory.CreateTempSubdirectory().FullName;
     private readonly DataSelectionVM selection = new();
     private readonly DataIOCollectionVM inputs;
@@ -83,13 +87,18 @@ public sealed class DataTests : IDisposable
         var receiving = new ClientHubConnectionService();
         await sending.CreateMainHubConnection(hub.Address, null);
         await receiving.CreateMainHubConnection(hub.Address, null);
-        var output = new PresentationDataInput(sending.MainHubConnection.HubConnection, new DataIOCollectionVM(new JSONFileCRUD(folder), new(), new()), new PresentationInputVM(null));
-        _ = new PresentationDataInput(receiving.MainHubConnection.HubConnection, inputs, new PresentationInputVM(null));
+        var presentations = new PresentationSourcesService(new List<ServerId>(), new StreamClientInfo());
+        var output = new PresentationDataInput(sending.MainHubConnection.HubConnection, new DataIOCollectionVM(new JSONFileCRUD(folder), new(), new()), new PresentationInputVM(presentations) { Address = Stream });
+        _ = new PresentationDataInput(receiving.MainHubConnection.HubConnection, inputs, new PresentationInputVM(presentations) { Address = Stream });
+        string otherStream = null;
+        new PresentationDataInput(receiving.MainHubConnection.HubConnection, new DataIOCollectionVM(new JSONFileCRUD(folder), new(), new()), new PresentationInputVM(presentations) { Address = "srt://127.0.0.1:9000?streamid=other" })
+            .DataReceived += (s, line) => otherStream = line;
 
         await output.SendAsync(new CommunicationData("Depth=12.5"));
 
         Assert.True(receiving.IsConnected);
         await EdgeOutputTests.Until(() => selection.DataSelections.FirstOrDefault()?.Field.Value == "12.5");
+        Assert.Null(otherStream);
     }
 
     [Fact]

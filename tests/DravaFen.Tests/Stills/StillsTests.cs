@@ -7,7 +7,6 @@ using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SoldeNia.WPF.Features.DataDefinition;
 using SoldeNia.WPF.Shared.Projects;
-using SoldeNia.WPF.Shared.Projects.Persistence;
 using SoldeNia.WPF.Shared.TimeSource;
 using SymeBex.FenreRia.Interfaces;
 using Xunit;
@@ -61,7 +60,9 @@ public sealed class StillsTests : IDisposable
     {
         var repo = new DefinedDataRepo();
         repo.Data["Depth"] = "112.5";
-        var parsing = new PathParsingService(4, "video", () => "Starboard", new Clock(() => Noon), repo, new Project());
+        var project = new ProjectContext();
+        project.Open("Pipeline A", null);
+        var parsing = new PathParsingService(4, "video", () => "Starboard", new Clock(() => Noon), repo, project);
 
         Assert.Equal("2024-05-06_14.03.07.250_Starboard_4_video_Pipeline A_112.5_6",
             parsing.Parse("${yyyy}-${MM}-${dd}_${HH}.${mm}.${ss}.${fff}_${channelname}_${id}_${type}_${project}_${Depth}_${d}"));
@@ -135,12 +136,5 @@ public sealed class StillsTests : IDisposable
         }
 
         public Task<byte[]> TakePictureAsync() => TakeFramegrabAsync();
-    }
-
-    private sealed class Project : IProjectContext
-    {
-        public string ProjectName => "Pipeline A";
-
-        public IProjectStores Stores => null;
     }
 }

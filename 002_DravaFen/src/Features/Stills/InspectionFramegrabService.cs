@@ -30,5 +30,10 @@ namespace DravaFen.Features.Stills
         public string DirectoryTemplate { get; set; }
 
         public event EventHandler<string> FramegrabTaken;
+
+        public Task TakeFramegrabAsync(SymeBex.FenreRia.Interfaces.IFramegrabbable preview)
+        {
+            return pictureTakingVM.TakeFramegrabAsync(preview);
+        }
     }
 }

@@ -73,10 +73,10 @@ public class DataIOCollectionVM : ObservableCollection<ISenderReceiver<Communica
 /// </summary>
 public class DataOverlays : GalaSoft.MvvmLight.ObservableObject
 {
-    private object coordinates;
+    private SymeBex.Overlay.ViewModels.Coordinates coordinates;
     private string liveOverlayText;
 
-    public object Coordinates
+    public SymeBex.Overlay.ViewModels.Coordinates Coordinates
     {
         get => coordinates;
         set => Set(ref coordinates, value);
