@@ -27,9 +27,13 @@ namespace DravaFen.Features.Stills
         /// </summary>
         public string GetPath() => pathParsingService.Parse(PathTemplate);
 
+        /// <summary>
+        /// Asks the user for a folder; null when the user cancels.
+        /// </summary>
         public static string FolderBrowserDialog()
         {
-            throw new NotImplementedException("gap: issue 11");
+            using var dialog = new System.Windows.Forms.FolderBrowserDialog();
+            return dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK ? dialog.SelectedPath : null;
         }
     }
 }
