@@ -13,7 +13,7 @@ public class RayfinConnectionVMTests
     public async Task ConnectingADetectedCameraPlaysItsRTSPAddressAndPointsTheCameraLinkAtIt()
     {
         var address = new RayfinIPService();
-        var service = new RayfinService(address, new SubCUDPListener(0), new DataIOCollectionVM(), null);
+        var service = new RayfinService(address, new SubCUDPListener(0), RayfinServiceTests.DataInputs(), null);
         var camera = new RayfinCameraControlVM(new RayfinCamera("SoldeNia Rayfin #5 v2.1", "127.0.0.1", false), new OnvifCoreRTSPGrabber());
 
         new RayfinConnectionVM(null, service.RayfinInput, null).ConnectCmd.Execute(camera);

@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Net;
 using DravaFen.Features.Rayfin;
 using SoldeNia.WPF.Infrastructure.Communication;
+using SoldeNia.WPF.Infrastructure.Settings;
 using Stubs.Rayfin;
 using Xunit;
 
@@ -45,7 +46,7 @@ public sealed class RayfinServiceTests : IDisposable
         camera["Roll"] = "12.5";
         camera.DataReadings = ["Roll"];
         var udp = new SubCUDPListener(0);
-        var data = new RayfinService(address, udp, new DataIOCollectionVM(), null).RayfinDefinedDataVM;
+        var data = new RayfinService(address, udp, DataInputs(), null).RayfinDefinedDataVM;
 
         camera.DataDestination = new IPEndPoint(IPAddress.Loopback, udp.ListeningPort);
         await Wait.Until(() => data.HasRoll);
@@ -59,5 +60,8 @@ public sealed class RayfinServiceTests : IDisposable
         Assert.Empty(data.Data);
     }
 
-    private RayfinService Connect() => new(address, new SubCUDPListener(0), new DataIOCollectionVM(), null);
+    /// <summary>The program's data inputs, none saved.</summary>
+    internal static DataIOCollectionVM DataInputs() => new(new JSONFileCRUD(Directory.CreateTempSubdirectory().FullName), new DataSelectionVM(), new DataSelectionVM());
+
+    private RayfinService Connect() => new(address, new SubCUDPListener(0), DataInputs(), null);
 }

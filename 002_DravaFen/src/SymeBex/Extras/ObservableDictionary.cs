@@ -1,26 +1,47 @@
 using System.Collections;
 using System.Collections.Specialized;
+using System.ComponentModel;
 
 namespace SymeBex.Extras;
 
 /// <summary>
 /// A dictionary that tells its bindings when an entry is set or removed.
 /// </summary>
-public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged
+public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged, INotifyPropertyChanged
 {
     private readonly Dictionary<TKey, TValue> items = new();
 
     public event NotifyCollectionChangedEventHandler CollectionChanged;
 
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    public int Count
+    {
+        get
+        {
+            lock (items)
+            {
+                return items.Count;
+            }
+        }
+    }
+
     public TValue this[TKey key]
     {
+        get
+        {
+            lock (items)
+            {
+                return items[key];
+            }
+        }
         set
         {
             lock (items)
             {
                 items[key] = value;
             }
-            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            Changed();
         }
     }
 
@@ -41,11 +62,14 @@ public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey,
         }
         if (removed)
         {
-            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            Changed();
         }
         return removed;
     }
 
+    /// <summary>
+    /// Walks a copy, so entries may be set or removed meanwhile.
+    /// </summary>
     public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
     {
         lock (items)
@@ -55,4 +79,11 @@ public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey,
     }
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+    private void Changed()
+    {
+        CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Count)));
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
+    }
 }
