@@ -1,5 +1,6 @@
 using System.Text.Json;
 using EmbedIO;
+using EmbedIO.Routing;
 using EmbedIO.WebApi;
 using SymeBex.FenreRia.Models;
 
@@ -11,5 +12,22 @@ namespace DravaFen.Features.AudioInput
     public class RemoteAudioController : WebApiController
     {
         private readonly MPLink mFileClass;
+
+        public RemoteAudioController(MPLink mFileClass)
+        {
+            this.mFileClass = mFileClass;
+        }
+
+        [Route(HttpVerbs.Get, "/audio/device/{audioDevice}/{gain}")]
+        public void SetAudioDevice(string audioDevice, int gain)
+        {
+            mFileClass.SetAudioDevice(audioDevice, gain);
+        }
+
+        [Route(HttpVerbs.Get, "/audio/gain/{gain}")]
+        public void SetAudioGain(int gain)
+        {
+            mFileClass.SetAudioGain(gain);
+        }
     }
 }

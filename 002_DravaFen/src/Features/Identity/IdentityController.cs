@@ -13,8 +13,16 @@ namespace DravaFen.Features.Identity
     /// <summary>
     /// Holds the time it was started at.
     /// </summary>
-    public class IdentityController
+    public class IdentityController : WebApiController
     {
         private readonly DateTime startTime;
+
+        public IdentityController(DateTime startTime)
+        {
+            this.startTime = startTime;
+        }
+
+        [Route(HttpVerbs.Get, "/identity")]
+        public DateTime GetStartTime() => startTime;
     }
 }

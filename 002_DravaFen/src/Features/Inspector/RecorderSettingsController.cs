@@ -13,5 +13,10 @@ namespace DravaFen.Features.Inspector
         /// Recorders whose settings this controller exposes.
         /// </summary>
         private readonly SoldeNiaRecorder[] recordingVMs;
+
+        public RecorderSettingsController(SoldeNiaRecorder[] recordingVMs)
+        {
+            this.recordingVMs = recordingVMs;
+        }
     }
 }

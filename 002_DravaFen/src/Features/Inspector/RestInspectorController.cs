@@ -10,6 +10,11 @@ namespace DravaFen.Features.Inspector
     {
         private readonly InspectorService inspectorService;
 
+        public RestInspectorController(InspectorService inspectorService)
+        {
+            this.inspectorService = inspectorService;
+        }
+
         /// <summary>
         /// The "addevent" and "createevent" paths both map to the same handler.
         /// </summary>

@@ -18,5 +18,13 @@ namespace DravaFen.Features.LocalAPI
         private readonly DravaFen.Features.ClientIO.ClientIOService clientService;
         private readonly SoldeNia.WPF.Infrastructure.Settings.AutoIncrementCRUD<SoldeNia.Core.Features.Client.Profile> profileCRUD;
         private readonly DravaFen.Features.Profiles.ProfileService profileService;
+
+        public RestProfileController(DravaFen.Features.Clients.ChannelService channelService, DravaFen.Features.ClientIO.ClientIOService clientService, SoldeNia.WPF.Infrastructure.Settings.AutoIncrementCRUD<SoldeNia.Core.Features.Client.Profile> profileCRUD, DravaFen.Features.Profiles.ProfileService profileService)
+        {
+            this.channelService = channelService;
+            this.clientService = clientService;
+            this.profileCRUD = profileCRUD;
+            this.profileService = profileService;
+        }
     }
 }

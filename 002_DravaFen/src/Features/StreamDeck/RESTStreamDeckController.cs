@@ -15,5 +15,10 @@ namespace DravaFen.Features.StreamDeck
         /// A single picture taker serves every request this controller handles.
         /// </summary>
         private readonly PictureTakingVM asyncPictureTaker;
+
+        public RESTStreamDeckController(PictureTakingVM asyncPictureTaker)
+        {
+            this.asyncPictureTaker = asyncPictureTaker;
+        }
     }
 }

@@ -12,5 +12,10 @@ namespace DravaFen.Services.Rayfin
     public class StillController: WebApiController
     {
         private readonly PictureTakingVM[] takePicture;
+
+        public StillController(PictureTakingVM[] takePicture)
+        {
+            this.takePicture = takePicture;
+        }
     }
 }
