@@ -1,10 +1,16 @@
 using System.Net;
+using System.Net.Http.Json;
 using System.Net.Sockets;
 using DravaFen.API;
+using DravaFen.Features.Inspector;
+using DravaFen.Features.Recording;
+using DravaFen.Features.Stills;
+using DravaFen.Services;
 using MPLATFORMLib;
 using SoldeNia.Core.Desktop.IOC;
 using SymeBex.FenreRia.Models;
 using Xunit;
+using static DravaFen.Tests.Stills.StillsTests;
 
 namespace DravaFen.Tests.LocalAPI;
 
@@ -16,6 +22,7 @@ public class APIServerTests : IDisposable
 {
     private readonly APIServer server;
     private readonly HttpClient client = new();
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "DravaFen.Tests", Guid.NewGuid().ToString("N"));
 
     public APIServerTests()
     {
@@ -31,6 +38,7 @@ public class APIServerTests : IDisposable
     {
         server.CancellationTokenSource.Cancel();
         client.Dispose();
+        try { Directory.Delete(folder, true); } catch (IOException) { }
     }
 
     private static T Register<T>(T service) where T : class
@@ -55,6 +63,33 @@ public class APIServerTests : IDisposable
         live.PropsGet("object::audio_gain", out gain);
         Assert.Equal("9", gain);
         Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync("audio/gain/loud")).StatusCode);
+    }
+
+    [Fact]
+    public async Task AStreamDeckStill_IsTakenAndSaved()
+    {
+        var clock = new Clock(() => DateTimeOffset.Now);
+        var pathService = new PathService(new PathParsingService(1, "still", () => "Cam", clock, null, null), 1);
+        _ = new PicturePathVM(pathService) { BaseDirectory = new DirectoryInfo(folder) };
+        var saver = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), clock);
+        Register(new PictureTakingVM(new Picture(), saver, pathService, null, null, null));
+
+        (await client.GetAsync("streamdeck/still")).EnsureSuccessStatusCode();
+        Assert.Single(Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories));
+    }
+
+    [Fact]
+    public async Task RecorderSettings_AreReadAndWrittenByIndex()
+    {
+        var parsing = new PathParsingService(1, "video", () => "Cam", new Clock(() => DateTimeOffset.Now), null, null);
+        var recorder = new SoldeNiaRecorder(1, [], parsing, parsing);
+        Register(new[] { recorder });
+
+        var settings = await client.GetFromJsonAsync<RecorderSettingsController.RecorderSettings>("recorders/0");
+        Assert.Equal((recorder.Bitrate, recorder.Resolution), (settings.Bitrate, settings.Resolution));
+        (await client.PutAsJsonAsync("recorders/0", settings with { Bitrate = 8000000, FilenameTemplate = "${HH}" })).EnsureSuccessStatusCode();
+        Assert.Equal((8000000, "${HH}", settings.Resolution), (recorder.Bitrate, recorder.FilenameTemplate, recorder.Resolution));
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("recorders/1")).StatusCode);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System.Windows;
 using DravaFen;
 using EmbedIO.WebApi;
 using EmbedIO;
+using EmbedIO.Routing;
 using DravaFen.Features.Stills;
 
 namespace DravaFen.Features.StreamDeck
@@ -20,5 +21,8 @@ namespace DravaFen.Features.StreamDeck
         {
             this.asyncPictureTaker = asyncPictureTaker;
         }
+
+        [Route(HttpVerbs.Get, "/streamdeck/still")]
+        public Task TakeStill() => asyncPictureTaker.TakePictureAsync(false);
     }
 }

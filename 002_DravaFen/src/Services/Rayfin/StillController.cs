@@ -2,6 +2,7 @@ using System.Windows;
 using DravaFen;
 using EmbedIO.WebApi;
 using EmbedIO;
+using EmbedIO.Routing;
 using DravaFen.Features.Stills;
 
 namespace DravaFen.Services.Rayfin
@@ -17,5 +18,19 @@ namespace DravaFen.Services.Rayfin
         {
             this.takePicture = takePicture;
         }
+
+        /// <summary>
+        /// A still from the source at the index, saved topside.
+        /// </summary>
+        [Route(HttpVerbs.Get, "/stills/{index}")]
+        public Task TakeStill(int index) => GetTaker(index).TakePictureAsync(false);
+
+        /// <summary>
+        /// A still from the source at the index, kept on the camera.
+        /// </summary>
+        [Route(HttpVerbs.Get, "/stills/{index}/internal")]
+        public Task TakeInternalStill(int index) => GetTaker(index).TakePictureAsync(true);
+
+        private PictureTakingVM GetTaker(int index) => takePicture.ElementAtOrDefault(index) ?? throw HttpException.NotFound($"No picture source {index}");
     }
 }
