@@ -3,11 +3,14 @@ using System.Net.Http.Json;
 using System.Net.Sockets;
 using DravaFen.API;
 using DravaFen.Features.Inspector;
+using DravaFen.Features.Profiles;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
 using MPLATFORMLib;
 using SoldeNia.Core.Desktop.IOC;
+using SoldeNia.Core.Features.Client;
+using SoldeNia.WPF.Infrastructure.Settings;
 using SymeBex.FenreRia.Models;
 using Xunit;
 using static DravaFen.Tests.Stills.StillsTests;
@@ -18,6 +21,7 @@ namespace DravaFen.Tests.LocalAPI;
 /// The API server as the locator makes it: services registered in the shared container, the port
 /// from DravaFenInfo.API_PORT (a free one here), reached on 127.0.0.1.
 /// </summary>
+[Collection(nameof(ProfileService))]
 public class APIServerTests : IDisposable
 {
     private readonly APIServer server;
@@ -63,6 +67,19 @@ public class APIServerTests : IDisposable
         live.PropsGet("object::audio_gain", out gain);
         Assert.Equal("9", gain);
         Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync("audio/gain/loud")).StatusCode);
+    }
+
+    [Fact]
+    public async Task Profiles_AreSavedListedAndRun()
+    {
+        var crud = Register(new AutoIncrementCRUD<Profile>(new JSONFileCRUD(folder)));
+        var profiles = Register(new ProfileService(crud));
+
+        int id = await (await client.PostAsJsonAsync("profiles", new Profile { Name = "Night" })).Content.ReadFromJsonAsync<int>();
+        Assert.Equal("Night", Assert.Single(await client.GetFromJsonAsync<List<Profile>>("profiles")).Name);
+        (await client.GetAsync($"profiles/{id}/run")).EnsureSuccessStatusCode();
+        Assert.Equal((id, "Night"), (profiles.LastExecutedProfile.Item1, profiles.SelectedProfile.Name));
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"profiles/{id + 1}/run")).StatusCode);
     }
 
     [Fact]

@@ -13,6 +13,8 @@ namespace DravaFen.Tests.Settings;
 /// The global settings and the profiles as the locator creates, loads and seeds them, over the
 /// settings store in a folder of their own.
 /// </summary>
+/// <summary>ProfileService.DefaultProfile is shared: tests that make a ProfileService run one at a time.</summary>
+[Collection(nameof(ProfileService))]
 public class GlobalSettingsTests : IDisposable
 {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "DravaFen.Tests", Guid.NewGuid().ToString("N"));

@@ -1,4 +1,5 @@
 using EmbedIO;
+using EmbedIO.Routing;
 using EmbedIO.WebApi;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.WPF.Infrastructure.Settings;
@@ -25,6 +26,38 @@ namespace DravaFen.Features.LocalAPI
             this.clientService = clientService;
             this.profileCRUD = profileCRUD;
             this.profileService = profileService;
+        }
+
+        [Route(HttpVerbs.Get, "/profiles")]
+        public IEnumerable<Profile> GetProfiles() => profileCRUD.ReadAll().ToList();
+
+        [Route(HttpVerbs.Get, "/profiles/{id}")]
+        public Profile GetProfile(int id) => profileCRUD.Read(id) ?? throw HttpException.NotFound($"No profile {id}");
+
+        /// <summary>
+        /// Saves the profile sent, a new one (without an id) under the next id, and answers its id.
+        /// </summary>
+        [Route(HttpVerbs.Post, "/profiles")]
+        public async Task<int> SaveProfile()
+        {
+            Profile profile = await HttpContext.GetRequestDataAsync<Profile>() ?? throw HttpException.BadRequest("No profile");
+            if (profile.Id == 0)
+            {
+                return profileCRUD.Create(profile);
+            }
+
+            profileCRUD.Update(profile);
+            return profile.Id;
+        }
+
+        [Route(HttpVerbs.Get, "/profiles/{id}/run")]
+        public void RunProfile(int id)
+        {
+            GetProfile(id);
+            if (!profileService.ExecuteProfile(id))
+            {
+                throw new HttpException(System.Net.HttpStatusCode.Conflict, "A profile is already running");
+            }
         }
     }
 }

@@ -93,5 +93,30 @@ namespace DravaFen.Features.Profiles
         {
             return !IsExecutingProfile;
         }
+
+        /// <summary>
+        /// Runs the stored profile with the id: it becomes the selected profile. Refused (false) while
+        /// another profile is executing.
+        /// </summary>
+        public bool ExecuteProfile(int id)
+        {
+            if (!CanExecuteProfile())
+            {
+                return false;
+            }
+
+            IsExecutingProfile = true;
+            try
+            {
+                SelectedProfile = profileCRUD.Read(id);
+                LastExecutedProfile = Tuple.Create(id, DateTime.Now);
+            }
+            finally
+            {
+                IsExecutingProfile = false;
+            }
+
+            return true;
+        }
     }
 }
