@@ -123,21 +123,29 @@ namespace EmbedIO
                 }
                 else
                 {
-                    response.ContentType = "application/json";
-                    await response.OutputStream.WriteAsync(JsonSerializer.SerializeToUtf8Bytes(result, result.GetType(), HttpContextExtensions.Json));
+                    await WriteAsync(response, "application/json", JsonSerializer.SerializeToUtf8Bytes(result, result.GetType(), HttpContextExtensions.Json));
                 }
             }
             catch (Exception e)
             {
                 Exception error = e is TargetInvocationException { InnerException: not null } ? e.InnerException : e;
                 response.StatusCode = (int)(error is HttpException http ? http.StatusCode : HttpStatusCode.InternalServerError);
-                response.ContentType = "text/plain";
-                await response.OutputStream.WriteAsync(System.Text.Encoding.UTF8.GetBytes(error.Message));
+                await WriteAsync(response, "text/plain", System.Text.Encoding.UTF8.GetBytes(error.Message));
             }
             finally
             {
                 response.Close();
             }
+        }
+
+        /// <summary>
+        /// The answer carries its length, so a kept-alive connection reads no stray chunk.
+        /// </summary>
+        private static async Task WriteAsync(HttpListenerResponse response, string contentType, byte[] body)
+        {
+            response.ContentType = contentType;
+            response.ContentLength64 = body.Length;
+            await response.OutputStream.WriteAsync(body);
         }
     }
 }

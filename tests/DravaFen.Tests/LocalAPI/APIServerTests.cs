@@ -10,7 +10,10 @@ using DravaFen.Services;
 using MPLATFORMLib;
 using SoldeNia.Core.Desktop.IOC;
 using SoldeNia.Core.Features.Client;
+using SoldeNia.WPF.Features.Eventing.Services;
+using SoldeNia.WPF.Features.Eventing.ViewModels;
 using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Projects.Persistence;
 using SymeBex.FenreRia.Models;
 using Xunit;
 using static DravaFen.Tests.Stills.StillsTests;
@@ -67,6 +70,21 @@ public class APIServerTests : IDisposable
         live.PropsGet("object::audio_gain", out gain);
         Assert.Equal("9", gain);
         Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync("audio/gain/loud")).StatusCode);
+    }
+
+    [Fact]
+    public async Task AddingAnEventByRoute_LogsItInTheInspectorsProject()
+    {
+        var events = new EventsService(new Clock(() => DateTimeOffset.Now), new ProjectPlanVM(), null);
+        IProjectStores stores = await new ProjectStoresFactory().CreateAsync(Path.Combine(Directory.CreateDirectory(folder).FullName, "project.db"));
+        await stores.EnsureCreatedAsync();
+        await events.LoadAsync(stores);
+        Register(new InspectorService(null, null, events, null));
+
+        (await client.GetAsync("addevent/Anode")).EnsureSuccessStatusCode();
+        (await client.GetAsync("createevent/Free%20span/Length%204%20m")).EnsureSuccessStatusCode();
+        var saved = await stores.Events.GetAllAsync();
+        Assert.Equal(new[] { ("Anode", ""), ("Free span", "Length 4 m") }, saved.Select(e => (e.EventName, e.Data)));
     }
 
     [Fact]

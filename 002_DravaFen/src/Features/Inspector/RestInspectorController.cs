@@ -22,7 +22,7 @@ namespace DravaFen.Features.Inspector
         [Route(HttpVerbs.Get, "/createevent/{eventName}")]
         public void AddEvent(string eventName)
         {
-
+            inspectorService.AddEventAsync(eventName).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace DravaFen.Features.Inspector
         [Route(HttpVerbs.Get, "/createevent/{eventName}/{fieldNames}")]
         public void AddEvent(string eventName, string fieldNames)
         {
-
+            inspectorService.AddEventAsync(eventName, fieldNames).GetAwaiter().GetResult();
         }
     }
 }
