@@ -1,12 +1,15 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Net.Sockets;
+using System.Text.Json;
 using DravaFen.API;
+using DravaFen.Features.Edge;
 using DravaFen.Features.Inspector;
 using DravaFen.Features.Profiles;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
+using DravaFen.Tests.Outputs;
 using MPLATFORMLib;
 using SoldeNia.Core.Desktop.IOC;
 using SoldeNia.Core.Features.Client;
@@ -14,7 +17,9 @@ using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Features.Eventing.ViewModels;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Projects.Persistence;
+using SoldeNia.WPF.Shared.Unsorted;
 using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
 using Xunit;
 using static DravaFen.Tests.Stills.StillsTests;
 
@@ -125,6 +130,29 @@ public class APIServerTests : IDisposable
         (await client.PutAsJsonAsync("recorders/0", settings with { Bitrate = 8000000, FilenameTemplate = "${HH}" })).EnsureSuccessStatusCode();
         Assert.Equal((8000000, "${HH}", settings.Resolution), (recorder.Bitrate, recorder.FilenameTemplate, recorder.Resolution));
         Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("recorders/1")).StatusCode);
+    }
+
+    [Fact]
+    public async Task TheEdgeRoutes_ListTheSourcesWithTheirChannels_AndTheOutputs()
+    {
+        using var edge = new Stubs.Servers.Edge.EdgeServer();
+        var model = new EdgeServerModel();
+        model.SetAddress(edge.Address);
+        EdgeSourcesService sources = null;
+        var output = new EdgeOutputService(model, [new SRTStreamer()], new VideoScalingService(), new EdgeDataOutputService(() => sources.GetHubConnection(), new DataRelayService()));
+        sources = Register(new EdgeSourcesService(new InlineDispatcher(), (output, () => "Deck")));
+        Register<IEnumerable<EdgeOutputService>>([output]);
+        await sources.ConnectAsync(model.Url, false);
+        await EdgeOutputTests.Until(() => sources.EdgeSources.Count == 1);
+
+        var listed = await client.GetFromJsonAsync<JsonElement>("edge/sources");
+        Assert.Equal("Deck", listed[0].GetProperty("channels")[0].GetProperty("name").GetString());
+        var outputs = await client.GetFromJsonAsync<JsonElement>("edge/outputs");
+        Assert.Equal(JsonValueKind.Null, outputs[0].GetProperty("isStreaming").ValueKind);
+        var neverStarted = await client.GetAsync("edge/outputs/0/start");
+        Assert.Equal((HttpStatusCode.InternalServerError, "Input must be selected"), (neverStarted.StatusCode, await neverStarted.Content.ReadAsStringAsync()));
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("edge/outputs/1/stop")).StatusCode);
+        await sources.DisconnectAsync();
     }
 
     [Fact]
