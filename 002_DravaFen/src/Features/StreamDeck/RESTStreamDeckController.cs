@@ -2,6 +2,7 @@ using System.Windows;
 using DravaFen;
 using EmbedIO.WebApi;
 using EmbedIO;
+using EmbedIO.Routing;
 using DravaFen.Features.Stills;
 
 namespace DravaFen.Features.StreamDeck
@@ -15,5 +16,13 @@ namespace DravaFen.Features.StreamDeck
         /// A single picture taker serves every request this controller handles.
         /// </summary>
         private readonly PictureTakingVM asyncPictureTaker;
+
+        public RESTStreamDeckController(PictureTakingVM asyncPictureTaker)
+        {
+            this.asyncPictureTaker = asyncPictureTaker;
+        }
+
+        [Route(HttpVerbs.Get, "/streamdeck/still")]
+        public Task TakeStill() => asyncPictureTaker.TakePictureAsync(false);
     }
 }

@@ -2,6 +2,7 @@ using System.Windows;
 using DravaFen;
 using EmbedIO.WebApi;
 using EmbedIO;
+using EmbedIO.Routing;
 using DravaFen.Features.Stills;
 
 namespace DravaFen.Services.Rayfin
@@ -12,5 +13,24 @@ namespace DravaFen.Services.Rayfin
     public class StillController: WebApiController
     {
         private readonly PictureTakingVM[] takePicture;
+
+        public StillController(PictureTakingVM[] takePicture)
+        {
+            this.takePicture = takePicture;
+        }
+
+        /// <summary>
+        /// A still from the source at the index, saved topside.
+        /// </summary>
+        [Route(HttpVerbs.Get, "/stills/{index}")]
+        public Task TakeStill(int index) => GetTaker(index).TakePictureAsync(false);
+
+        /// <summary>
+        /// A still from the source at the index, kept on the camera.
+        /// </summary>
+        [Route(HttpVerbs.Get, "/stills/{index}/internal")]
+        public Task TakeInternalStill(int index) => GetTaker(index).TakePictureAsync(true);
+
+        private PictureTakingVM GetTaker(int index) => takePicture.ElementAtOrDefault(index) ?? throw HttpException.NotFound($"No picture source {index}");
     }
 }
