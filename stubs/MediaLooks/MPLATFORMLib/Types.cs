@@ -65,3 +65,18 @@ public struct M_AUD_PROPS
 {
     public int nChannels;
 }
+
+public struct M_TIMECODE
+{
+    public int nHours;
+    public int nMinutes;
+    public int nSeconds;
+    public int nFrames;
+}
+
+public struct M_TIME
+{
+    public long rtStartTime;
+    public long rtEndTime;
+    public M_TIMECODE tcFrame;
+}

@@ -38,5 +38,24 @@ namespace DravaFen.Features.Clients
         /// after construction.
         /// </summary>
         private IEnumerable<Presentation> presentations;
+
+        public ChannelService(int numberOfChannels, OnvifCameraFinder cameraFinder, CaptureSourceVM[] captureSources, ChannelNameVM[] channelNameVMs, PresentationInputVM[] cloudSources, IDispatcher dispatcher, MPLink[] ethernetSources, LiveSourceVM[] livesources, NetworkStatsService[] networkStatsServices, PresentationSourcesService presentationService, ProgressService progressService, RayfinService[] rayfinServices, IRTSPGrabber rtspGrabber, SoldeNiaMultiStreamingVM[] streamingVMs, IEnumerable<Presentation> presentations)
+        {
+            this.numberOfChannels = numberOfChannels;
+            this.cameraFinder = cameraFinder;
+            this.captureSources = captureSources;
+            this.channelNameVMs = channelNameVMs;
+            this.cloudSources = cloudSources;
+            this.dispatcher = dispatcher;
+            this.ethernetSources = ethernetSources;
+            this.livesources = livesources;
+            this.networkStatsServices = networkStatsServices;
+            this.presentationService = presentationService;
+            this.progressService = progressService;
+            this.rayfinServices = rayfinServices;
+            this.rtspGrabber = rtspGrabber;
+            this.streamingVMs = streamingVMs;
+            this.presentations = presentations;
+        }
     }
 }

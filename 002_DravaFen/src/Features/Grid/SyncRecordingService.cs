@@ -2,6 +2,7 @@ using Microsoft.Win32;
 using SoldeNia.WPF.Features.Eventing.Interfaces;
 using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Features.Recording;
+using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Toasts;
 using DravaFen.Features.Stills;
@@ -38,6 +39,7 @@ public partial class SyncRecordingService : IInspectionDirectoryService
     private bool reevaluateTags = false;
     private int splitTimeMinutes;
     private Timer splitTimer;
+    private readonly IEnumerable<PictureURIPathSource> pathSources;
 
     public event EventHandler<RecordingStates> RecordingStateChanged;
 
@@ -66,6 +68,19 @@ public partial class SyncRecordingService : IInspectionDirectoryService
         recorder.RecordingStateChanged += Recorder_RecordingStateChanged;
         recorder.RecordingDurationChanged += Recorder_RecordingDurationChanged;
     }
+
+    /// <summary>
+    /// Only finds where the live feed's pictures go, from the picture path sources.
+    /// </summary>
+    public SyncRecordingService(IEnumerable<PictureURIPathSource> pathSources)
+    {
+        this.pathSources = pathSources;
+    }
+
+    /// <summary>
+    /// The picture path sources' directories, each within the one before.
+    /// </summary>
+    public string CombinedPath => Path.Combine(pathSources.Select(source => source.Directory ?? string.Empty).ToArray());
 
     private void Recorder_RecordingStateChanged(object sender, RecordingStates e)
     {

@@ -10,6 +10,11 @@ namespace DravaFen.Features.Inspector
     {
         private readonly InspectorService inspectorService;
 
+        public RestInspectorController(InspectorService inspectorService)
+        {
+            this.inspectorService = inspectorService;
+        }
+
         /// <summary>
         /// The "addevent" and "createevent" paths both map to the same handler.
         /// </summary>
@@ -17,7 +22,7 @@ namespace DravaFen.Features.Inspector
         [Route(HttpVerbs.Get, "/createevent/{eventName}")]
         public void AddEvent(string eventName)
         {
-
+            inspectorService.AddEventAsync(eventName).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -27,7 +32,7 @@ namespace DravaFen.Features.Inspector
         [Route(HttpVerbs.Get, "/createevent/{eventName}/{fieldNames}")]
         public void AddEvent(string eventName, string fieldNames)
         {
-
+            inspectorService.AddEventAsync(eventName, fieldNames).GetAwaiter().GetResult();
         }
     }
 }

@@ -34,6 +34,8 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         private const int MaxPings = 3;
 
+        private const int PollInterval = 1000;
+
         private readonly Timer pollTimer;
 
         private readonly SubCUDPListener udpListener;
@@ -60,6 +62,34 @@ namespace DravaFen.Features.Rayfin
         private RelayCommand scriptBuilderCmd;
 
         private RelayCommand speedTestCmd;
+
+        public RayfinService(RayfinIPService rayfinIPService, SubCUDPListener udpListener, DataIOCollectionVM dataIOCollectionVM, IDialogService dialogService)
+        {
+            this.rayfinIPService = rayfinIPService;
+            this.udpListener = udpListener;
+            this.dataIOCollectionVM = dataIOCollectionVM;
+            this.dialogService = dialogService;
+            restHelper = new RestHelper(rayfinIPService);
+            SystemInfoVM = new SystemInfoVM();
+            var dataListener = new RayfinDataListener(rayfinIPService.IPAddress, udpListener);
+            dataIOCollectionVM.Add(dataListener);
+            RayfinDefinedDataVM = new RayfinDefinedDataVM(dataListener);
+            RayfinInput = new RayfinRTSPInputVM(new MPLink(), dialogService, SoldeNiaLogger.Instance, restHelper);
+            RayfinInput.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(RayfinInput.IPAddress))
+                {
+                    rayfinIPService.IPAddress = RayfinInput.IPAddress;
+                }
+            };
+
+            pollTimer = new Timer(PollInterval) { AutoReset = false };
+            pollTimer.Elapsed += OnPollTimerElapsed;
+            pollTimer.Start();
+        }
+
+        [JsonIgnore]
+        public RestHelper RestHelper => restHelper;
 
         [JsonIgnore]
         public RayfinControlVM RayfinControl { get; }
@@ -133,9 +163,41 @@ namespace DravaFen.Features.Rayfin
             PollTimerElapsed();
         }
 
-        private void PollTimerElapsed()
+        /// <summary>
+        /// A ping, then the camera's whole state until one has arrived, and after that only its changes.
+        /// </summary>
+        private async void PollTimerElapsed()
         {
-            throw new NotImplementedException("gap: issue 13");
+            try
+            {
+                if (!await restHelper.PingAsync())
+                {
+                    if (++failedPings >= MaxPings)
+                    {
+                        hasFullState = false;
+                        restHelper.IsConnected = false;
+                    }
+
+                    return;
+                }
+
+                failedPings = 0;
+                restHelper.IsConnected = true;
+                RayfinState state = await restHelper.GetStateAsync(!hasFullState);
+                if (state == null)
+                {
+                    return;
+                }
+
+                hasFullState = true;
+                restHelper.Update(state);
+                SystemInfoVM.Update(state);
+                RayfinInput.Update(state);
+            }
+            finally
+            {
+                pollTimer.Start();
+            }
         }
     }
 }
