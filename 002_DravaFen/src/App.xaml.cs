@@ -66,14 +66,14 @@ public partial class App : Application
     /// <summary>
     /// Runs the shutdown once: the first request starts it, and every later request, from any
     /// window, gets the same task. Closing handlers queue work (output disposal, file writes) on
-    /// the dispatcher; an idle-priority operation runs only after all of it, so the task ends when
-    /// that work is done.
+    /// the dispatcher; an idle-priority operation runs only after all of it, and ends the program
+    /// (App.xaml's ShutdownMode leaves that to this routine).
     /// </summary>
     internal Task ShutdownAsync()
     {
         lock (shutdownSync)
         {
-            return shutdownTask ??= Dispatcher.InvokeAsync(() => { }, DispatcherPriority.ApplicationIdle).Task;
+            return shutdownTask ??= Dispatcher.InvokeAsync(Shutdown, DispatcherPriority.ApplicationIdle).Task;
         }
     }
 }

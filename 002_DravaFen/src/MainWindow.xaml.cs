@@ -25,9 +25,14 @@ public partial class MainWindow : Window
     DeploymentEnvironments currentEnvironment;
     bool shutdownComplete = false;
 
+    /// <summary>
+    /// The window is the application's main window once it exists, so the locator it creates, once,
+    /// can title and show it; the screens bind to the locator.
+    /// </summary>
     public MainWindow()
     {
         InitializeComponent();
+        DataContext = new ViewModelLocator();
     }
 
     /// <summary>
@@ -47,24 +52,12 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// The first close request is cancelled while App's shutdown routine runs, and so is any
-    /// request made meanwhile; once the shutdown is complete the window closes for real.
+    /// The window closes once, so the Closing handlers (the locator's shutdown among them) run once;
+    /// App's shutdown routine then ends the program after the work they queued.
     /// </summary>
-    async void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+    void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
-        if (shutdownComplete)
-        {
-            return;
-        }
-        e.Cancel = true;
-        if (closeRequested)
-        {
-            return;
-        }
-        closeRequested = true;
-        await ((App)System.Windows.Application.Current).ShutdownAsync();
-        shutdownComplete = true;
-        Close();
+        _ = ((App)System.Windows.Application.Current).ShutdownAsync();
     }
 
     /// <summary>

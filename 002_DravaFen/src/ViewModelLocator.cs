@@ -15,9 +15,7 @@ using SoldeNia.WPF.Features.DataLogging;
 using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Features.Eventing.ViewModels;
 using SoldeNia.WPF.Infrastructure.Communication;
-using SoldeNia.WPF.Infrastructure.Conversions;
 using SoldeNia.WPF.Infrastructure.Licensing;
-using SoldeNia.WPF.Infrastructure.Licensing.Model;
 using SoldeNia.WPF.Infrastructure.Logging;
 using SoldeNia.WPF.Infrastructure.Overlays;
 using SoldeNia.WPF.Infrastructure.Settings;
@@ -27,10 +25,8 @@ using SoldeNia.WPF.Shared.AudioInput;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Toasts;
-using SoldeNia.WPF.Shared.Toasts.Models;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.API;
-using DravaFen.API.Controllers;
 using DravaFen.Features;
 using DravaFen.Features.AudioInput;
 using DravaFen.Features.Channels;
@@ -48,7 +44,6 @@ using DravaFen.Features.Location;
 using DravaFen.MediaCaptureWizard;
 using DravaFen.Features.MSAL;
 using DravaFen.Features.Nexus;
-using DravaFen.Features.Onvif;
 using DravaFen.Features.Output;
 using DravaFen.Features.Profiles;
 using DravaFen.Features.Rayfin;
@@ -60,21 +55,16 @@ using DravaFen.Features.Stills;
 using DravaFen.Services;
 using DravaFen.ViewModels;
 using DravaFen.Views;
-using SymeBex.DVR.Features.DVRCapture;
 using SymeBex.DVR.Features.Encoding;
 using SymeBex.DVR.ViewModels;
 using SymeBex.Messaging.Interfaces;
 using SymeBex.Messaging.Models;
-using SymeBex.Messaging.ViewModels;
 using SymeBex.Overlay.ViewModels;
 using SymeBex.Services;
 using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
-using SymeBex.SubCUI.Services;
-using SymeBex.SubCUI.ViewModels;
-using SymeBex.ViewModels;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -146,7 +136,7 @@ namespace DravaFen
         private MultiRayfinStillVM multiRayfinStillVM;
         private MultiWhiteBalanceVM multiWhiteBalanceVM;
         private ConcurrentBag<NexusTCPServer> nexusTCPServers;
-        private OnvifCameraService onvifCameraService;
+        private OnvifCameraFinder onvifCameraService;
         private DataSelectionVM outputDataSelectionVM;
         private TransitionerService overlaysTransitioner;
         private ConcurrentBag<SCIPathSourceService> pathSourceServices;
@@ -184,7 +174,7 @@ namespace DravaFen
         public RayfinUpdateVM RayfinUpdateVM { get; private set; }
         public EventCreationVM EventCreationVM => eventCreationVM;
         public DataRoutingService DataRoutingService => dataRoutingService;
-        public OnvifCameraService OnvifCameraService => onvifCameraService;
+        public OnvifCameraFinder OnvifCameraService => onvifCameraService;
         public DataIOCollectionVM DataIOCollectionVM => dataIOCollectionVM;
         public EventFilteringVM EventFilteringVM => eventFilteringVM;
         public ShowProjectHeaderOverlayVM ProjectHeaderOverlayVM => projectHeaderOverlayVM;
@@ -209,7 +199,7 @@ namespace DravaFen
             return InspectorService;
         }
 
-        public ProxyVM ProxyVM { get; }
+        public ProxyVM ProxyVM => proxyVM;
         public FolderPickingService FolderPickingService => folderPickingService;
         private bool GetIsConnectedToHub()
         {
@@ -476,6 +466,7 @@ namespace DravaFen
             ioc.Register(() => presentationSources_MANAGE);
             SignInService signInService = new SignInService();
             ioc.Register(() => signInService);
+            this.CreateParts(presentationSourcesService_MANAGE, signInService);
 
             this.APIServer = new APIServer();
             LicenseService.ApplicationCallsServer();
@@ -511,10 +502,10 @@ namespace DravaFen
                 void logDisplayErrors(object? s, string validUpdateMessage)
                 {
                     ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {validUpdateMessage}");
-                    Dispatcher.CurrentDispatcher.Invoke(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
                         streamClientInfo_MANAGE.Status = validUpdateMessage;
                         if (validUpdateMessage.StartsWith("Error:"))
                         {
@@ -536,10 +527,10 @@ namespace DravaFen
                 _ = Task.Run(() => LicenseService.DispatchValidation((s, e) =>
                 {
                     ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {signInService.ValidationErrorMessage}");
-                    Dispatcher.CurrentDispatcher.Invoke(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
                         streamClientInfo_MANAGE.Status = signInService.ValidationErrorMessage;
                         streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
                     });
@@ -548,7 +539,7 @@ namespace DravaFen
                 // Gives the unvalidated client an address, outbound list and Idle status right
                 // away, before either background callback fires.
                 streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
                 streamClientInfo_MANAGE.Status = signInService.ValidationErrorMessage;
                 streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
             }
@@ -563,7 +554,7 @@ namespace DravaFen
                 var nexusSource = new NexusTimeSource();
                 compositeNexusTimeSource.AddPrimarySource(nexusSource);
 
-                this.timeSource.NexusTimeSource.NexusServerListener("");
+                nexusSource.NexusServerListener("");
                 LicenseService.StartNexusSuccessOrFailureTimers(this.timeSource.NexusTimeSource);
                 if (ManagementService.HasDrive((int)MAPIMessages.Commands.NEXUS_WRITELOG))
                 {
@@ -650,7 +641,7 @@ namespace DravaFen
             Application.Current.MainWindow.Show();
 
 
-            dataIOCollectionVM = new DataIOCollectionVM(jsonCrud, this.DataSelectionVM, this.OutputDataSelectionVM);
+            dataIOCollectionVM ??= new DataIOCollectionVM(jsonCrud, this.DataSelectionVM, this.OutputDataSelectionVM);
             Tuple<Type, string, ICommunicator>[] communicationInputs = jsonCrud.JsonFilesCommunicationInputsAsCommunicator?.Select(c => new Tuple<Type, string, ICommunicator>(c.Item1, c.Item2, c.Item3)).ToArray();
             Tuple<Type, string, ICommunicator>[] communicationOutputs = jsonCrud?.JsonFilesCommunicationOutputsAsCommunicator?.Select(c => new Tuple<Type, string, ICommunicator>(c.Item1, c.Item2, c.Item3)).ToArray();
 
@@ -694,6 +685,7 @@ namespace DravaFen
 
             bool showSettingsError = false;
             dataRoutingService = new DataRoutingService(hub);
+            this.CreateChannelParts(jsonCrud, definedDataRepo, hub);
 
             bool applySettingsError = false;
             // Applying global settings runs off the UI thread. A failure is logged with its stack
@@ -851,14 +843,6 @@ namespace DravaFen
                         SymeBex.FenreRia.Utilities.LiveFeedManager.Instance.AAPIBaseURI = controlURI;
                     }
 
-                    SymeBex.FenreRia.Utilities.LiveFeedManager.Instance.OnDataChanged += (date, time, telemlat, telemlon, livedata) => {
-                        dataLoggingVM.TaggedData.Date = date;
-                        dataLoggingVM.TaggedData.Time = time;
-                        dataLoggingVM.TaggedData.TelemLat = telemlat;
-                        dataLoggingVM.TaggedData.TelemLon = telemlon;
-                        dataLoggingVM.TaggedData.LiveData = livedata;
-                    };
-
                     SymeBex.FenreRia.Utilities.LiveFeedManager.Instance.IsIndependent = false;
                 }
                 else if (!string.IsNullOrEmpty(controlURI))
@@ -898,7 +882,7 @@ namespace DravaFen
                     Application.Current.MainWindow.Closing += (s, e) =>
                     {
                         dataLogger.CancelToken();
-                        SymeBex.FenreRia.Utilities.LiveFeedManager.Instance.DataServer.StopServer();
+                        SymeBex.FenreRia.Utilities.LiveFeedManager.Instance.DataServer?.StopServer();
                         rayfinDetectionService.Cancel();
                         validationService.Cancel();
                         this.signInVM.SignIn.LogoutCommand.Execute(null);

@@ -51,6 +51,18 @@ public class ProxyVM : GalaSoft.MvvmLight.ObservableObject, ISetting, IId
     [PrimaryKey]
     public int Id { get; set; }
 
+    /// <summary>
+    /// The views the program places its overlays and layouts by.
+    /// </summary>
+    [JsonIgnore]
+    public CropOverlayVM CropOverlayVM { get; } = new();
+
+    [JsonIgnore]
+    public SidebarVM Sidebar { get; } = new();
+
+    [JsonIgnore]
+    public ViewSettings Settings { get; } = new(new AppSettings(new PreviewStartupSettings()));
+
     public string ProxyPassword
     {
         get

@@ -57,6 +57,8 @@ namespace DravaFen.Features.Clients
         private static readonly HttpClient Http = new();
         private static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
         private readonly List<ServerId> servers;
+
+        public IEnumerable<ServerId> Servers => servers;
         private readonly StreamClientInfo clientInfo;
 
         /// <param name="servers">The servers that offer presentations (Edge, Control and Replay).</param>

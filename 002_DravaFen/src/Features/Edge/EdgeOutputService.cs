@@ -12,7 +12,7 @@ using SymeBex.FenreRia.Models;
 
 namespace DravaFen.Features.Edge;
 
-public class EdgeOutputService : IStreamOutput
+public class EdgeOutputService : IStreamOutput, IDisposable
 {
     private readonly EdgeDataOutputService dataOutput;
     private readonly IEnumerable<IPreviewInput> inputs;
@@ -203,4 +203,12 @@ public class EdgeOutputService : IStreamOutput
     public int WebRTCPort { get; }
 
     public string Key { get; }
+
+    /// <summary>
+    /// Stops the stream, as the program does at close.
+    /// </summary>
+    public void Dispose()
+    {
+        if (IsStarted) _ = StopAsync();
+    }
 }

@@ -142,6 +142,12 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     [JsonIgnore]
     public EdgeOutputService EdgeOutput => edgeOutput;
 
+    /// <summary>
+    /// Where the output sends: the Edge server and the streamers, stopped when disposed.
+    /// </summary>
+    [JsonIgnore]
+    public EdgeOutputService Destinations => edgeOutput;
+
     [JsonIgnore]
     public IEnumerable<double> FrameRates { get; }
 

@@ -41,6 +41,8 @@ public class EdgeSourcesService
             var index = i;
             outputs[i].Item1.IsStreamingChanged += (s, streaming) =>
             {
+                exported[index].Stream.OutputURI = outputs[index].Item1.IP;
+                exported[index].Stream.IncomingPort = outputs[index].Item1.SRTPort;
                 if (streaming == true) WeakReferenceMessenger.Default.Send(new OutputAdded());
                 else WeakReferenceMessenger.Default.Send(new OutputRemoved());
                 _ = PublishAsync(index);
@@ -51,6 +53,11 @@ public class EdgeSourcesService
     /// <summary>
     /// Each Edge output under its channel name.
     /// </summary>
+    /// <summary>
+    /// The first channel's output, the one the program's communications go out on.
+    /// </summary>
+    public StreamOutput MainCommsOutputSource => exported.FirstOrDefault();
+
     public IEnumerable<(string, StreamOutput)> ExportedOutputs => outputs.Select((o, i) => (o.Item2(), exported[i]));
 
     /// <summary>

@@ -233,6 +233,12 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
 
     public Task StopAsync() => mpLink.StopAsync();
 
+    /// <summary>
+    /// The input this plays on, which the channel's preview shows.
+    /// </summary>
+    [JsonIgnore]
+    public MPLink Link => mpLink;
+
     private void ShowError(string message) => dialog?.ShowDialog(message, ToString(), System.Windows.MessageBoxButton.OK);
 
     private void SetHasVideo(bool value)

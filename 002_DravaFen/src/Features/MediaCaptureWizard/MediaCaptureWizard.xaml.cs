@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using SoldeNia.Core.Desktop.Services;
 using DravaFen.Features.Recording;
 using DravaFen.Services;
@@ -10,8 +11,21 @@ namespace DravaFen.Features.MediaCaptureWizard
     /// <summary>
     /// Interaction logic for MediaCaptureWizard.xaml
     /// </summary>
-    public class MediaCaptureWizard : System.Windows.Controls.UserControl
+    public partial class MediaCaptureWizard : System.Windows.Controls.UserControl
     {
+        public MediaCaptureWizard()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Hides the wizard and tells the program it closed.
+        /// </summary>
+        void Close_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ((DravaFen.MediaCaptureWizard.MediaCaptureService)DataContext).ShowMediaCaptureWizard = false;
+            WeakReferenceMessenger.Default.Send(new SymeBex.Messaging.Models.DVRWizardClosed());
+        }
         /// <summary>
         /// Dependency properties so the wizard's services can be bound from XAML rather than passed
         /// in code.

@@ -60,6 +60,9 @@ public class StreamOutput : IStreamConfiguration
     public event System.EventHandler<IStreamOutput> SelectedOutputChanged;
 
     public IEnumerable<IStreamOutput> Outputs { get; }
+
+    [System.Text.Json.Serialization.JsonIgnore]
+    public OutputStream Stream { get; } = new();
     public IEnumerable<object> Inputs { get; }
 
     public bool IsStarted

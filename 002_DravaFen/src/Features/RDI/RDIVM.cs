@@ -253,6 +253,14 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
     this.IsStarted = false;
   }
 
+  /// <summary>
+  /// Stops the timed stills, as the program does at close before it cancels their token.
+  /// </summary>
+  public void StopScheduler() => StopRDI();
+
+  [System.Text.Json.Serialization.JsonIgnore]
+  public CancellationTokenSource CancellationTokenSource => this.tokenSource ??= new CancellationTokenSource();
+
   private async void StartInternalRDI()
   {
     try

@@ -1,5 +1,8 @@
 namespace SoldeNia.WPF.Shared.Toasts;
 
-public class ToasterService
+public class ToasterService : IToasterService
 {
+    public ToasterService(System.Windows.Threading.Dispatcher dispatcher)
+    {
+    }
 }

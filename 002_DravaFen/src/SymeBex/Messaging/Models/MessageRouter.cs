@@ -1,0 +1,8 @@
+using SymeBex.Messaging.Interfaces;
+
+namespace SymeBex.Messaging.Models;
+
+public class MessageRouter : IMessageRouter
+{
+    public static MessageRouter Instance { get; } = new MessageRouter();
+}

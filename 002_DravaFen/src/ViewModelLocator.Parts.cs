@@ -1,0 +1,327 @@
+using System.IO;
+using MPLATFORMLib;
+using SoldeNia.Core.Desktop.Services;
+using SoldeNia.Core.Features.Hub;
+using SoldeNia.Core.Features.MAPI;
+using SoldeNia.Standard.Models;
+using SoldeNia.WPF.Features.DataDefinition;
+using SoldeNia.WPF.Features.DataLogging;
+using SoldeNia.WPF.Features.Eventing.Services;
+using SoldeNia.WPF.Features.Eventing.ViewModels;
+using SoldeNia.WPF.Infrastructure.Communication;
+using SoldeNia.WPF.Infrastructure.Logging;
+using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Abstractions;
+using SoldeNia.WPF.Shared.Dialogs;
+using SoldeNia.WPF.Shared.Dispatch;
+using SoldeNia.WPF.Shared.Projects;
+using SoldeNia.WPF.Shared.Projects.Persistence;
+using SoldeNia.WPF.Shared.TimeSource;
+using SoldeNia.WPF.Shared.Toasts;
+using SoldeNia.WPF.Shared.Unsorted;
+using DravaFen.API;
+using DravaFen.Features.AudioInput;
+using DravaFen.Features.Blackbox;
+using DravaFen.Features.Channels;
+using DravaFen.Features.ClientIO;
+using DravaFen.Features.Clients;
+using DravaFen.Features.Data;
+using DravaFen.Features.Edge;
+using DravaFen.Features.EthernetInput;
+using DravaFen.Features.Grid;
+using DravaFen.Features.Hub;
+using DravaFen.Features.Inspector;
+using DravaFen.Features.MSAL;
+using DravaFen.Features.Output;
+using DravaFen.Features.Projects;
+using DravaFen.Features.Rayfin;
+using DravaFen.Features.RDI;
+using DravaFen.Features.Reconnection;
+using DravaFen.Features.Recording;
+using DravaFen.Features.RTSPOutput;
+using DravaFen.Features.Stills;
+using DravaFen.Features.VideoOutput;
+using DravaFen.MediaCaptureWizard;
+using DravaFen.Services;
+using DravaFen.ViewModels;
+using SymeBex.DVR.Services;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
+using SymeBex.FenreRia.ViewModels;
+using SymeBex.Overlay.ViewModels;
+using SymeBex.Zeroconf;
+using Microsoft.AspNetCore.SignalR.Client;
+using System.Windows;
+using DravaFen.API.Interfaces;
+using DravaFen.Features;
+using DravaFen.Features.Cloud;
+using DravaFen.Features.Eventing;
+using DravaFen.Features.Nexus;
+using DravaFen.Features.SettingsWindow;
+using SoldeNia.Nexus;
+using SoldeNia.Standard.Inspections.Services;
+using SoldeNia.WPF.Infrastructure.Licensing;
+using SoldeNia.WPF.Infrastructure.Streaming.ViewModels;
+using SoldeNia.WPF.Infrastructure.Versioning;
+using SymeBex.DVR.ViewModels;
+
+namespace DravaFen
+{
+    /// <summary>
+    /// The parts of the program that the locator creates before its constructor's body uses them:
+    /// first the services and each channel's inputs and outputs, then, once the data repository and
+    /// the hub exist, each channel's recorder, stills, time-dependent parts, the grid and the
+    /// inspector, registered in the container for whoever resolves them (views and the API server).
+    /// </summary>
+    public partial class ViewModelLocator
+    {
+        private readonly IDispatcher dispatcher = new DVRODispatcher();
+        private readonly ILogger logger = SoldeNiaLogger.Instance;
+        private IDialogService dialog;
+        private SettingsService settings;
+        private PresentationSourcesService presentations;
+        private PriorityVideo[] videos;
+        private MultiChannelFramegrabberVM multiChannelFramegrabberVM;
+
+        public APIServer APIServer { get; private set; }
+
+        /// <summary>
+        /// The capture wizard of the video that has priority.
+        /// </summary>
+        public MediaCaptureService MediaCaptureService => (priorityVideoService?.PriorityVideo ?? videos[0]).MediaCaptureService;
+
+        private IEnumerable<(string, StreamOutput)> ExportedOutputs => edgeSourcesService.ExportedOutputs;
+
+        private readonly List<(PicturePathVM, RDIVM)> stillsVMs = new();
+
+        private IEnumerable<PreviewVM> getPreviewCollection() => videos.Select(v => v.PreviewVM);
+
+        private IEnumerable<SoldeNiaMultiStreamingVM> getPreviewStreaming() => videos.Select(v => v.SoldeNiaStreamingVM);
+
+        /// <summary>
+        /// Reports the registration that the management server holds for this client, with what the
+        /// client has running: previews and streams started, the API's port, the outputs and the user.
+        /// </summary>
+        private void registration_OnStatusReceived(object? s, ClientRegistrationVM vm, IEnumerable<PreviewVM> previews, IEnumerable<SoldeNiaMultiStreamingVM> streaming, APIServer api, MAPIService management, StreamOutput[] outputs, SignInService signIn)
+        {
+            logger.LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info,
+                $"Registered as {vm.Client?.ClientName} ({vm.Client?.State}: {vm.Client?.Status}); previews started: {previews.Count(p => p?.IsStarted == true)}, streaming: {streaming.Count(p => p?.IsStreaming == true)}, "
+                + $"API port {(api is null ? 0 : DravaFenInfo.API_PORT)}, outputs started: {outputs.Count(o => o?.IsStarted == true)}, user: {signIn?.User?.DisplayName}");
+        }
+
+        /// <summary>
+        /// The program's time: the Nexus time while the Nexus server sends it, else the GPS time of
+        /// the data, else the clock delayed by the set delay.
+        /// </summary>
+        private void FallBackToDelayTimeSource()
+        {
+            timeSource = compositeTimeSource = new CompositeTimeSource(new DataTimeSource(), new NexusTimeSource(), new DelayTimeSource());
+            compositeNexusTimeSource = new CompositeNexusTimeSource();
+            timeSourceVM = new TimeSourceVM();
+            dataTimeSourceVM = Keep(new DataTimeSourceVM(compositeTimeSource.GpsTimeSource, dataIOCollectionVM));
+        }
+
+        private T Keep<T>(T setting, int id = 0) where T : ISetting
+        {
+            PrimaryKeyAttribute.SetKey(setting, id);
+            settings.Add(setting);
+            return setting;
+        }
+
+        /// <summary>
+        /// The services, and each channel's inputs and outputs; the exported outputs and the shared
+        /// inputs are ready for the constructor's start.
+        /// </summary>
+        private void CreateParts(PresentationSourcesService presentationSources, SignInService signInService)
+        {
+            presentations = presentationSources;
+            dialog = ioc.GetService<IDialogService>();
+            settings = ioc.GetService<SettingsService>();
+            settingsService = ioc.GetService<TimedSettingsService>();
+            AppInfo = new ApplicationInfo();
+            EnvironmentService = new EnvironmentService();
+            StreamFunctionsService = new StreamFunctionsService();
+            UpdateService = new UpdateService();
+            folderPickingService = new FolderPickingService();
+            streamTransitionerService = new StreamTransitionerService();
+            settingsWindowService = new SettingsWindowService();
+            progressService = new ProgressService();
+            overlaysTransitioner = new TransitionerService();
+            projectHeaderOverlayVM = new ShowProjectHeaderOverlayVM();
+            globalSettings = Keep(new GlobalSettingsVM(settingsService));
+            proxyVM = Keep(new ProxyVM(dialog));
+            licenseService = new LicenseService(DravaFenInfo.LicenseServer);
+            skuVM = new SKUVM(licenseService);
+            activationService = new ActivationService(DravaFenInfo.ActivationServer, dialog, 1, new StreamCheck());
+            validationService = new ValidationService(DravaFenInfo.ValidationServer, new StreamCheck());
+            streamLoginService = new StreamLogInService(activationService, validationService);
+            signInVM = new SignInVM(dispatcher, ManagementService, signInService, streamLoginService);
+            ioc.Register(() => signInVM);
+            clientHubConnectionService = new ClientHubConnectionService();
+            dataSelectionVM = new DataSelectionVM();
+            outputDataSelectionVM = new DataSelectionVM();
+            dataIOCollectionVM = new DataIOCollectionVM(new JSONFileCRUD(), dataSelectionVM, outputDataSelectionVM);
+            ioc.Register(() => dataIOCollectionVM);
+            inputRelay = new DataRelayService(dataIOCollectionVM);
+            udpListener = new SubCUDPListener(new JSONFileCRUD().Read(typeof(UDPDataFile), 0) is UDPDataFile saved ? saved.UDPInputPort : 0);
+            audioInputVM = Keep(new AudioInputVM(new FenreRiaSource()));
+            RayfinRentalAssets = new RayfinRentalAssets(new FileInfo(Path.Combine(JSONFileCRUD.DataFolder, "RayfinRentals.json")), StreamFunctionsService);
+            RomService = new RayfinRomService();
+            rayfinDetectionService = new RayfinDetectionService(onvifCameraService = new OnvifCameraFinder(), dispatcher, RayfinRentalAssets, RomService, new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
+            edgeServerModel = new EdgeServerModel();
+            videoScalingService = new VideoScalingService();
+            videos = Enumerable.Range(1, SKUService.NumberOfInputs).Select(CreateChannel).ToArray();
+            edgeSourcesService = new EdgeSourcesService(dispatcher, videos.Select(v => (v.EdgeOutputVM.EdgeOutput, (Func<string>)(() => v.ChannelNameVM.ChannelName))).ToArray());
+            multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList());
+            edgeServerVM = Keep(new EdgeServerVM(edgeSourcesService, edgeServerModel, dispatcher, new ToasterService(Application.Current.Dispatcher)));
+            InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations)).ToArray();
+            multiInputReconnectionService = new MultiInputReconnectionService(reconnections, dispatcher);
+            foreach (PriorityVideo video in videos)
+            {
+                video.EdgeInputVM = Keep(new EdgeInputVM(video.PreviewVM.Inputs.OfType<MPLink>().Take(1).ToArray(), edgeSourcesService.EdgeSources, dialog), video.ID);
+                Keep(reconnections[video.ID - 1].Input, video.ID).IgnoreAccessCode = globalSettings.IgnoreAccessCode;
+            }
+            ioc.Register<IEnumerable<PresentationInputVM>>(() => reconnections.Select(r => r.Input).ToArray());
+            ioc.Register(() => videos[0].EthernetInputVM);
+            ioc.Register(() => edgeSourcesService);
+            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Select(v => v.EdgeOutputVM.EdgeOutput).ToArray());
+        }
+
+        /// <summary>
+        /// A channel's preview over its network input and its Rayfin camera, with the inputs and
+        /// outputs that play into it and out of it.
+        /// </summary>
+        private PriorityVideo CreateChannel(int id)
+        {
+            var preview = new SoldeNiaPreview();
+            var link = new MPLink();
+            var rayfin = new RayfinService(new RayfinIPService(), udpListener, dataIOCollectionVM, dialog);
+            Keep(rayfin.RayfinInput, id);
+            IPreviewInput[] inputs = [link, rayfin.RayfinInput.Link];
+            ISoldeNiaStream[] streamers = [new SRTStreamer()];
+            var ethernet = Keep(new MPLinkInputVM(link, dialog, logger), id);
+            return new PriorityVideo
+            {
+                ID = id,
+                ChannelNameVM = Keep(new ChannelNameVM(id, $"Channel {id}"), id),
+                PreviewVM = new PreviewVM(preview, inputs, dispatcher, id),
+                EthernetInputVM = ethernet,
+                RTSPConnectionService = new RTSPConnectionService(ethernet, dialog),
+                UDPInputVM = new UDPInputVM(link, preview),
+                SRTInputVM = new UDPInputVM(link, preview),
+                NDIInputVM = new NDIInputVM(new MLiveClass(), preview),
+                UDPOutputVM = new UDPOutputVM(preview),
+                SRTOutputVM = new UDPOutputVM(preview),
+                NDIOutputVM = new NDIOutputVM(preview, id),
+                RTSPOutputVM = Keep(new RTSPOutputVM(inputs, videoScalingService), id),
+                SoldeNiaOutputVM = Keep(new VideoOutputVM(preview, dialog), id),
+                EdgeOutputVM = Keep(new EdgeOutputVM(new EdgeOutputService(edgeServerModel, streamers, videoScalingService, new EdgeDataOutputService(() => edgeSourcesService.GetHubConnection(), inputRelay)), streamers, dialog, dispatcher), id),
+                RayfinService = rayfin,
+                RayfinConnectionVM = new RayfinConnectionVM(dialog, rayfin.RayfinInput, RayfinRentalAssets),
+                NetworkStatsService = new NetworkStatsService(),
+                InputTransitionerService = new TransitionerService(),
+                InputMonitorService = new InputMonitorService(),
+                BlackboxService = new BlackboxService()
+            };
+        }
+
+        /// <summary>
+        /// What needs the time source, the data repository or the hub: the data log, each channel's
+        /// recorder, stills, timed stills, capture wizard, streaming and overlays, the grid, the
+        /// priority videos, the events and the inspector.
+        /// </summary>
+        private void CreateChannelParts(JSONFileCRUD jsonCrud, DefinedDataRepo definedDataRepo, HubService hub)
+        {
+            var projectContext = new ProjectContext();
+            dataLoggingService = new DataLoggingService(dataSelectionVM, timeSource);
+            dataLogger = new DataLogger(dataLoggingService);
+            dataLoggingVM = Keep(new DataLoggingVM(dataLogger, jsonCrud));
+            dataWizardService = new DataWizardService(jsonCrud, dataIOCollectionVM);
+            dataRoutingVM = new DataRoutingVM(dataRoutingService, dataIOCollectionVM);
+            var gridPaths = new GridPathSourceService();
+            var channelRecorders = new List<SoldeNiaRecorder>();
+            var videoLogger = new VideoLogger(r => channelRecorders.IndexOf(r) + 1, logger, timeSource, gridPaths);
+            var videoLogging = new InspectionVideoLoggingService(gridPaths, projectContext);
+            clipRecorders = new List<SoldeNiaRecorder>();
+            var takers = new List<PictureTakingVM>();
+            var grabbers = new List<(IAsyncPictureTaker, IPathParsingService)>();
+            var rdis = new List<RDIVM>();
+            var rdiServices = new List<RDIService>();
+            var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
+            multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(grabbers, gridSaving, gridPaths, rdis, dialog);
+            HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
+            var events = new EventsService(timeSource, divePlanVM = new ProjectPlanVM(), new DVRImageCaptureService(multiChannelFramegrabberVM));
+            var header = new ShowEventOverlayVM(events);
+            foreach (PriorityVideo video in videos)
+            {
+                int id = video.ID;
+                Func<string> name = () => video.ChannelNameVM.ChannelName;
+                var stillNames = new PathParsingService(id, "still", name, timeSource, definedDataRepo, projectContext);
+                var videoNames = new PathParsingService(id, "video", name, timeSource, definedDataRepo, projectContext);
+                var paths = new PathService(stillNames, id);
+                var picturePath = Keep(new PicturePathVM(paths), id);
+                var recorder = new SoldeNiaRecorder(id, video.PreviewVM.Inputs, videoNames, videoNames);
+                var recorderVM = Keep(new SoldeNiaRecorderVM(recorder, new RecordingStatsService(), dialog), id);
+                recorder.FileStarted += videoLogger.Log;
+                recorder.VideoCompleted += (s, info) => _ = videoLogging.LogVideoAsync(info);
+                var saving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
+                var frameGrab = Keep(new FrameGrabService(video.PreviewVM), id);
+                var source = Keep(new PictureSourceSelectionService([frameGrab], video.InputMonitorService), id);
+                var taking = new PictureTakingVM(source, saving, paths, null, video.PreviewVM, dialog);
+                var rdiService = new RDIService(source, saving, paths, video.RayfinService.RestHelper);
+                video.RDIVM = Keep(new RDIVM(rdiService, paths, video.RayfinService.RestHelper, dialog), id);
+                video.RecordingSelectionService = new RecordingSelectionService(recorder, null, () => recorder.Directory, dispatcher, dialog);
+                video.RecordingTimer = new CompositeRecordingTimer([recorder]);
+                video.MediaCaptureService = Keep(new MediaCaptureService(source, picturePath, taking, saving, video.RDIVM, null, recorderVM, dispatcher, dialog)
+                {
+                    BlackboxService = video.BlackboxService,
+                    MediaCaptureTransitionerService = video.InputTransitionerService,
+                    AudioRecordingService = Keep(new AudioRecordingService(audioInputVM.SelectedAudioInput, recorder, timeSource), id),
+                    PathSourceVM = Keep(new SCIPathSourceVM(new SCIPathSourceService(dataLoggingVM, picturePath, recorder), definedDataRepo, dispatcher), id)
+                }, id);
+                _ = new BlackboxDataLoggingService(logger, timeSource, video.BlackboxService);
+                video.SoldeNiaStreamingVM = Keep(new SoldeNiaMultiStreamingVM(video.PreviewVM.Inputs, video.EdgeOutputVM.Streamers, presentations.Servers, video.ChannelNameVM, videoScalingService, inputRelay, timeSource, dialog, logger, presentations), id);
+                video.SoldeNiaOverlayVM = new SoldeNiaOverlayVM(video.PreviewVM.Preview, projectHeaderOverlayVM, header, new InspectorOverlayVM(), new CoordinatesOverlayVM());
+                if (clientHub is not null)
+                {
+                    video.DataReceivingService = new SignalRDataReceivingService(clientHub, inputRelay, dispatcher, ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(id - 1));
+                }
+                channelRecorders.Add(recorder);
+                clipRecorders.Add(new SoldeNiaRecorder(id, video.PreviewVM.Inputs, videoNames, videoNames));
+                stillsVMs.Add((picturePath, video.RDIVM));
+                takers.Add(taking);
+                grabbers.Add((frameGrab, stillNames));
+                rdis.Add(video.RDIVM);
+                rdiServices.Add(rdiService);
+            }
+            pictureTakingVM = takers[0];
+            var gridNames = new PathService(new PathParsingService(0, "video", () => "Grid", timeSource, definedDataRepo, projectContext), 0);
+            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, null), gridPaths, gridNames, multiChannelFramegrabberVM, null);
+            var clipRecording = new SyncRecordingService(new MultiChannelRecorder(clipRecorders, null), gridPaths, gridNames, multiChannelFramegrabberVM, null);
+            gridVM = new GridVM(videos.Select(v => Keep(new SnapPreviewVM(v.PreviewVM), v.ID)), globalSettings.IsAutoAlign, jsonCrud, dispatcher);
+            gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
+                new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), Keep(new GridPathSourceVM(gridPaths)), gridSaving,
+                Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
+            priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
+            var recent = Keep(new RecentInspectionService());
+            var remoteAudio = new MPLink();
+            inspectorService = new InspectorService(audioService = new InspectorAudioService(timeSource, remoteAudio), recent, events, gridPaths);
+            dialogFilePickingService = new InspectionFilePickingService(inspectorService, recent);
+            eventsVM = new EventsVM(events, dialog);
+            eventCreationVM = new EventCreationVM(eventsVM);
+            eventFilteringVM = new EventFilteringVM(eventsVM);
+            projectDirectoryVM = new ProjectDirectoryVM(divePlanVM, dialog);
+            _ = new ProjectInitializationService(projectContext, dispatcher, null, events, gridPaths, divePlanVM, new ProjectMediaRepairService());
+            _ = new ImageLoggingService(globalSettings, projectContext, timeSource, [.. takers, multiChannelFramegrabberVM]);
+            var photoLogger = new PhotoLogger(logger, timeSource, gridPaths);
+            multiChannelFramegrabberVM.FramegrabTaken += photoLogger.Log;
+            ioc.Register(() => new GeneralSettings { ClientIOService = new ClientIOService(onvifCameraService, dispatcher, new InputConfigurationService(), rayfinDetectionService, presentations.Servers, videos.SelectMany(v => v.EdgeOutputVM.Streamers).ToArray(), videos.Select(v => (IStreamConfiguration)v.SoldeNiaStreamingVM).ToArray(), null) });
+            ioc.Register(() => inspectorService);
+            ioc.Register(() => channelRecorders.ToArray());
+            ioc.Register(() => pictureTakingVM);
+            ioc.Register(() => takers.ToArray());
+            ioc.Register(() => remoteAudio);
+        }
+    }
+}
