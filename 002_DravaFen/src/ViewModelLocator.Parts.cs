@@ -180,8 +180,9 @@ namespace DravaFen
             foreach (PriorityVideo video in videos)
             {
                 video.EdgeInputVM = Keep(new EdgeInputVM(video.PreviewVM.Inputs.OfType<MPLink>().Take(1).ToArray(), edgeSourcesService.EdgeSources, dialog), video.ID);
-                Keep(reconnections[video.ID - 1].Input, video.ID).IgnoreAccessCode = globalSettings.IgnoreAccessCode;
+                Keep(reconnections[video.ID - 1].Input, video.ID);
             }
+            globalSettings.PropertyChanged += (s, e) => Array.ForEach(reconnections, r => r.Input.IgnoreAccessCode = globalSettings.IgnoreAccessCode);
             ioc.Register<IEnumerable<PresentationInputVM>>(() => reconnections.Select(r => r.Input).ToArray());
             ioc.Register(() => videos[0].EthernetInputVM);
             ioc.Register(() => edgeSourcesService);

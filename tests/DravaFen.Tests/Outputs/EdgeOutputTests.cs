@@ -42,6 +42,7 @@ public class EdgeOutputTests : IDisposable
         var published = Assert.Single(IPUtilities.SoldeNiaOutputs);
         Assert.Equal("Deck", published.Name);
         Assert.Same(service, published.Output.SelectedOutput);
+        Assert.Equal(("127.0.0.1", service.SRTPort), (sources.MainCommsOutputSource.Stream.OutputURI, published.Output.Stream.IncomingPort));
 
         vm.StopCmd.Execute(null);
         await Until(() => Channels() is [{ IsStreaming: false }]);
