@@ -20,6 +20,8 @@ using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Toasts;
 using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.API;
+using SymeBex.Overlay.ViewModels.Overlays;
+using DravaFen.Features.Signalling;
 using DravaFen.Features.AudioInput;
 using DravaFen.Features.Blackbox;
 using DravaFen.Features.Channels;
@@ -85,6 +87,13 @@ namespace DravaFen
         private MultiChannelFramegrabberVM multiChannelFramegrabberVM;
 
         public APIServer APIServer { get; private set; }
+
+        /// <summary>
+        /// The network stats of the first channel's path to the server it names.
+        /// </summary>
+        public NetworkStatsSelectionService NetworkStatsSelectionService { get; private set; }
+
+        public DataMatchVM DataMatchVM { get; private set; }
 
         /// <summary>
         /// The capture wizard of the video that has priority.
@@ -173,6 +182,7 @@ namespace DravaFen
             videoScalingService = new VideoScalingService();
             videos = Enumerable.Range(1, SKUService.NumberOfInputs).Select(CreateChannel).ToArray();
             edgeSourcesService = new EdgeSourcesService(dispatcher, videos.Select(v => (v.EdgeOutputVM.EdgeOutput, (Func<string>)(() => v.ChannelNameVM.ChannelName))).ToArray());
+            NetworkStatsSelectionService = new NetworkStatsSelectionService(videos[0].NetworkStatsService);
             multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList());
             edgeServerVM = Keep(new EdgeServerVM(edgeSourcesService, edgeServerModel, dispatcher, new ToasterService(Application.Current.Dispatcher)));
             InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations)).ToArray();
@@ -180,7 +190,12 @@ namespace DravaFen
             foreach (PriorityVideo video in videos)
             {
                 video.EdgeInputVM = Keep(new EdgeInputVM(video.PreviewVM.Inputs.OfType<MPLink>().Take(1).ToArray(), edgeSourcesService.EdgeSources, dialog), video.ID);
-                Keep(reconnections[video.ID - 1].Input, video.ID);
+                PresentationInputVM input = Keep(reconnections[video.ID - 1].Input, video.ID);
+                FenreRiaWebRTCInput counted = null;
+                input.Connected += (s, e) =>
+                {
+                    if (input.Input is FenreRiaWebRTCInput channel && channel != counted) video.DropoutCounter = new DropoutCounter(counted = channel);
+                };
             }
             globalSettings.PropertyChanged += (s, e) => Array.ForEach(reconnections, r => r.Input.IgnoreAccessCode = globalSettings.IgnoreAccessCode);
             ioc.Register<IEnumerable<PresentationInputVM>>(() => reconnections.Select(r => r.Input).ToArray());
@@ -240,6 +255,7 @@ namespace DravaFen
             dataLoggingVM = Keep(new DataLoggingVM(dataLogger, jsonCrud));
             dataWizardService = new DataWizardService(jsonCrud, dataIOCollectionVM);
             dataRoutingVM = new DataRoutingVM(dataRoutingService, dataIOCollectionVM);
+            DataMatchVM = Keep(new DataMatchVM(dataIOCollectionVM));
             var gridPaths = new GridPathSourceService();
             var channelRecorders = new List<SoldeNiaRecorder>();
             var videoLogger = new VideoLogger(r => channelRecorders.IndexOf(r) + 1, logger, timeSource, gridPaths);
@@ -249,6 +265,7 @@ namespace DravaFen
             var grabbers = new List<(IAsyncPictureTaker, IPathParsingService)>();
             var rdis = new List<RDIVM>();
             var rdiServices = new List<RDIService>();
+            var directorySyncs = new List<RecordingDirectorySyncService>();
             var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
             multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(grabbers, gridSaving, gridPaths, rdis, dialog);
             HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
@@ -295,10 +312,11 @@ namespace DravaFen
                 grabbers.Add((frameGrab, stillNames));
                 rdis.Add(video.RDIVM);
                 rdiServices.Add(rdiService);
+                directorySyncs.Add(new RecordingDirectorySyncService(picturePath, paths, dataLoggingService, stillNames, videoNames) { IsListening = true });
             }
             pictureTakingVM = takers[0];
             var gridNames = new PathService(new PathParsingService(0, "video", () => "Grid", timeSource, definedDataRepo, projectContext), 0);
-            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, null), gridPaths, gridNames, multiChannelFramegrabberVM, null);
+            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, null), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
             var clipRecording = new SyncRecordingService(new MultiChannelRecorder(clipRecorders, null), gridPaths, gridNames, multiChannelFramegrabberVM, null);
             gridVM = new GridVM(videos.Select(v => Keep(new SnapPreviewVM(v.PreviewVM), v.ID)), globalSettings.IsAutoAlign, jsonCrud, dispatcher);
             gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
