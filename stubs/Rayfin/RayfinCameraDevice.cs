@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Makaretu.Dns;
 
@@ -107,6 +108,71 @@ public sealed class RayfinCameraDevice : IDisposable
             return string.Empty;
         },
         ["PUT image/flip"] = Keep("ImageFlip"),
+        ["POST multisense/zero"] = Count("MultiSenseZeroings"),
+        ["PUT camera/iso"] = Keep("ISO"),
+        ["PUT camera/shutter"] = Keep("ShutterSpeed"),
+        ["PUT camera/shutter/limit"] = Keep("ShutterLimit"),
+        ["PUT camera/shutter/lock"] = Keep("IsShutterLocked"),
+        ["PUT camera/exposure"] = Keep("ExposureValue"),
+        ["PUT camera/exposure/manual"] = Keep("IsManualExposure"),
+        ["PUT camera/exposure/stops"] = Keep("ExposureStops"),
+        ["PUT camera/focus"] = Keep("FocusValue"),
+        ["PUT camera/focus/manual"] = Keep("IsManualFocus"),
+        ["PUT camera/focus/limit"] = Keep("FocusLimit"),
+        ["PUT camera/zoom"] = Keep("ZoomValue"),
+        ["PUT camera/jpeg"] = Keep("IsJpeg"),
+        ["PUT camera/jpeg/quality"] = Keep("JPEGQuality"),
+        ["PUT camera/nickname"] = Keep("Nickname"),
+        ["POST camera/restart"] = Count("Restarts"),
+        ["POST camera/reinitialize"] = Count("Reinitializations"),
+        ["PUT pantilt/move"] = Keep("PanTiltMove"),
+        ["POST pantilt/stop"] = (id, _) => Keep("PanTiltMove")(id, "{\"Pan\":0,\"Tilt\":0}"),
+        ["PUT pantilt/endstops"] = Keep("PanTiltEndstops"),
+        ["GET pantilt"] = (_, _) => this["PanTiltPosition"] ?? "{\"Pan\":0,\"Tilt\":0}",
+        ["PUT aux/{id}/device"] = (id, body) => Keep($"Aux{id}Device")(id, body),
+        ["PUT aux/{id}/serial"] = (id, body) => KeepEach($"Aux{id}")(id, body),
+        ["PUT expansion/{id}/state"] = (id, body) =>
+        {
+            var ports = JsonNode.Parse(this["ExpansionPorts"] ?? "{\"Outputs\":[]}")!;
+            var output = ports["Outputs"]!.AsArray().FirstOrDefault(o => (string)o!["Id"] == id);
+            if (output == null)
+            {
+                return null;
+            }
+
+            output["IsOn"] = bool.Parse(body);
+            this["ExpansionPorts"] = ports.ToJsonString();
+            return string.Empty;
+        },
+        ["PUT whitebalance/auto"] = Keep("WhiteBalanceIsAuto"),
+        ["PUT whitebalance/gains"] = Keep("WhiteBalanceGains"),
+        ["PUT whitebalance/preset"] = (id, body) =>
+        {
+            var name = JsonSerializer.Deserialize<string>(body);
+            this["WhiteBalanceGains"] = this[$"WhiteBalancePreset {name}"] ?? this["WhiteBalanceGains"];
+            return Keep("WhiteBalancePreset")(id, body);
+        },
+        ["POST whitebalance/presets"] = (_, body) =>
+        {
+            using var preset = JsonDocument.Parse(body);
+            var name = preset.RootElement.GetProperty("Name").GetString();
+            this[$"WhiteBalancePreset {name}"] = preset.RootElement.GetProperty("Gains").GetRawText();
+            this["WhiteBalancePresets"] = JsonSerializer.Serialize(Presets().Append(name).Distinct());
+            return string.Empty;
+        },
+        ["DELETE whitebalance/presets"] = (_, body) =>
+        {
+            this["WhiteBalancePresets"] = JsonSerializer.Serialize(Presets().Where(p => p != JsonSerializer.Deserialize<string>(body)));
+            return string.Empty;
+        },
+        ["PUT network/dhcp"] = (id, _) => Keep("IsStaticIP")(id, "false"),
+        ["PUT network/static"] = (id, body) => KeepEach(string.Empty)(id, body) + Keep("IsStaticIP")(id, "true"),
+        ["POST network/recover"] = (id, body) => JsonSerializer.Deserialize<string>(body) == this["SerialNumber"] ? Keep("IsStaticIP")(id, "false") : string.Empty,
+        ["PUT time"] = KeepEach(string.Empty),
+        ["PUT time/zone"] = Keep("TimeZone"),
+        ["PUT time/ntp"] = (id, body) => KeepEach(string.Empty)(id, body) + Keep("ClockMode")(id, "\"NTP\""),
+        ["PUT time/ntp/threshold"] = Keep("NtpClockDriftThreshold"),
+        ["PUT video/output"] = Keep("OutputFormat"),
         ["PUT rtsp/quality"] = Keep("RtspQuality"),
         ["PUT rtsp/encoder"] = (_, body) =>
         {
@@ -127,11 +193,7 @@ public sealed class RayfinCameraDevice : IDisposable
             return string.Empty;
         },
         ["GET rdi"] = (_, _) => this["IsRDIing"] ?? "false",
-        ["POST rtsp/restart"] = (_, _) =>
-        {
-            this["RtspRestarts"] = (int.Parse(this["RtspRestarts"] ?? "0") + 1).ToString();
-            return string.Empty;
-        },
+        ["POST rtsp/restart"] = Count("RtspRestarts"),
     };
 
     /// <summary>A setting kept as sent: a JSON string as its text, any other JSON value as written.</summary>
@@ -141,6 +203,28 @@ public sealed class RayfinCameraDevice : IDisposable
         this[key] = value.RootElement.ValueKind == JsonValueKind.String ? value.RootElement.GetString() : value.RootElement.GetRawText();
         return string.Empty;
     };
+
+    /// <summary>Each member of a JSON object that isn't null, kept as Keep keeps a setting, under its name after the prefix.</summary>
+    private Func<string, string, string> KeepEach(string prefix) => (id, body) =>
+    {
+        using var values = JsonDocument.Parse(body);
+        foreach (var value in values.RootElement.EnumerateObject().Where(v => v.Value.ValueKind != JsonValueKind.Null))
+        {
+            Keep(prefix + value.Name)(id, value.Value.GetRawText());
+        }
+
+        return string.Empty;
+    };
+
+    /// <summary>A request the device counts, such as a restart.</summary>
+    private Func<string, string, string> Count(string key) => (_, _) =>
+    {
+        this[key] = (int.Parse(this[key] ?? "0") + 1).ToString();
+        return string.Empty;
+    };
+
+    /// <summary>The names of the white balance presets it keeps.</summary>
+    private string[] Presets() => JsonSerializer.Deserialize<string[]>(this["WhiteBalancePresets"] ?? "[]")!;
 
     /// <summary>The whole state, or what changed since the last read; either way, nothing stays changed.</summary>
     private string Read(bool all)

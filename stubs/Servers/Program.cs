@@ -27,6 +27,10 @@ var identity = new Stubs.IdentityProvider.IdentityProvider();
 Started("Identity provider and Graph (AzureAD.Authority, MSGraph.MSGraphBaseUrl; trust its certificate)", identity, identity.Address);
 var camera = new Stubs.Rayfin.RayfinCameraDevice("SoldeNia Rayfin #1 v2.1", 80) { DataReadings = ["Roll"] };
 camera["Roll"] = "0";
+camera["ConnectedUnits"] = "{\"IMU\":{\"ID\":1}}";
+camera["Aux0Device"] = camera["Aux1Device"] = "NoDevice";
+camera["ExpansionPorts"] = "{\"Type\":\"Power\",\"Outputs\":[{\"Id\":\"1\",\"IsOn\":false,\"IsFaulted\":false,\"IsTakingPictureDisabled\":false},{\"Id\":\"2\",\"IsOn\":false,\"IsFaulted\":false,\"IsTakingPictureDisabled\":true}]}";
+camera["SupportedVideoOutputModes"] = "[\"1080p25\",\"1080p30\",\"2160p25\"]";
 if (args.Length > 0)
 {
     camera.DataDestination = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, int.Parse(args[0]));

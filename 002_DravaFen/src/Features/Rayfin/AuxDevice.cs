@@ -20,11 +20,23 @@ public class AuxDevice : ObservableObject
   }
 
   /// <summary>
-  /// Exposes the value with no change notification of its own.
+  /// The device type's name, one of AuxDeviceTypes.
   /// </summary>
-  public string Name => this.name;
+  public string Name
+  {
+    get => this.name;
+    set => this.Set(ref this.name, value);
+  }
 
-  public string SerialStandard => this.serialStandard;
+  public string SerialStandard
+  {
+    get => this.serialStandard;
+    set => this.Set(ref this.serialStandard, value);
+  }
 
-  public string BaudRate => this.baudRate;
+  public string BaudRate
+  {
+    get => this.baudRate;
+    set => this.Set(ref this.baudRate, value);
+  }
 }

@@ -33,6 +33,8 @@ public class AuxDevicesVM : ObservableObject
     this.AvailableDevices = Enum.GetNames(typeof(AuxDeviceTypes));
     // No device is selected until the user picks one; consumers must handle null.
     this.selectedDevice = null;
+    this.SelectDeviceCmd = new RelayCommand(this.SelectDevice, () => this.selectedDevice is not null);
+    this.ApplySerialSettingsCmd = new RelayCommand(() => this.restHelper.SetAuxSerial(this.input, this.selectedDevice.SerialStandard, this.selectedDevice.BaudRate), () => this.selectedDevice is not null);
   }
 
   /// <summary>
@@ -60,4 +62,36 @@ public class AuxDevicesVM : ObservableObject
   /// Command to select and configure the devices.
   /// </summary>
   public RelayCommand SelectDeviceCmd { get; }
+
+  /// <summary>
+  /// Shows the device the camera reports on this port, once it reports one.
+  /// </summary>
+  public void Update(RayfinState state)
+  {
+    state.Read<string>($"Aux{this.input}Device", name => this.Device().Name = name);
+    state.Read<string>($"Aux{this.input}SerialStandard", standard => this.Device().SerialStandard = standard);
+    state.Read<string>($"Aux{this.input}BaudRate", rate => this.Device().BaudRate = rate);
+  }
+
+  private AuxDevice Device()
+  {
+    if (this.selectedDevice is null)
+    {
+      this.Set(nameof(this.SelectedDevice), ref this.selectedDevice, new AuxDevice());
+    }
+
+    return this.selectedDevice;
+  }
+
+  /// <summary>
+  /// Sets the chosen device type on the port; a pan and tilt unit is announced with its port.
+  /// </summary>
+  private void SelectDevice()
+  {
+    this.restHelper.SetAuxDevice(this.input, this.selectedDevice.Name);
+    if (this.selectedDevice.Name == nameof(AuxDeviceTypes.KongsbergPanTilt))
+    {
+      this.PanTiltConfigured?.Invoke(this, this.input);
+    }
+  }
 }

@@ -20,6 +20,14 @@ public class ExpansionOutputService : ObservableObject
   /// </summary>
   private bool isTakingPictureDisabled;
 
+  public ExpansionOutputService(RestHelper rest, string id)
+  {
+    this.rest = rest;
+    this.Id = id;
+    this.OnCmd = new RelayCommand(() => this.rest.SetExpansionOutput(this.Id, true));
+    this.OffCmd = new RelayCommand(() => this.rest.SetExpansionOutput(this.Id, false));
+  }
+
 
   /// <summary>
   /// Gets the command to turn the output on.
@@ -50,4 +58,14 @@ public class ExpansionOutputService : ObservableObject
   /// Gets the command to turn the output off.
   /// </summary>
   public RelayCommand OffCmd { get; }
+
+  /// <summary>
+  /// Shows the state the camera reports for this output.
+  /// </summary>
+  public void Update(System.Text.Json.JsonElement port)
+  {
+    this.Set(nameof(this.IsOn), ref this.isOn, port.GetProperty("IsOn").GetBoolean());
+    this.Set(nameof(this.IsFaulted), ref this.isFaulted, port.GetProperty("IsFaulted").GetBoolean());
+    this.Set(nameof(this.IsTakingPictureDisabled), ref this.isTakingPictureDisabled, port.GetProperty("IsTakingPictureDisabled").GetBoolean());
+  }
 }

@@ -18,6 +18,13 @@ public class HotKeyService
 
   private RelayCommand<KeyEventArgs> hotKeyUpCmd;
 
+  public HotKeyService(PanAndTiltVM panTilt, PictureTakingVM pictureTakingVM, RestHelper restHelper)
+  {
+    this.panTilt = panTilt;
+    this.pictureTakingVM = pictureTakingVM;
+    this.restHelper = restHelper;
+  }
+
   /// <summary>
   /// Gets the hotkey up command.
   /// </summary>
@@ -34,6 +41,9 @@ public class HotKeyService
                                                      if (e.IsRepeat)
                                                        return;
 
+                                                     // Letting go of an arrow stops the pan and tilt unit.
+                                                     if (e.Key is Key.Left or Key.Right or Key.Up or Key.Down)
+                                                       this.panTilt.StopAllCmd.Execute(null);
                                                    }));
 
   /// <summary>
@@ -52,5 +62,37 @@ public class HotKeyService
                                                                                                 if (e.IsRepeat)
                                                                                                   return;
 
+                                                                                                this.KeyDown(e.Key);
                                                                                                 }));
+
+  /// <summary>
+  /// The arrows drive the pan and tilt unit; the space bar takes a still.
+  /// </summary>
+  private void KeyDown(Key key)
+  {
+    switch (key)
+    {
+      case Key.Left:
+        this.Move(-1, 0);
+        break;
+      case Key.Right:
+        this.Move(1, 0);
+        break;
+      case Key.Up:
+        this.Move(0, 1);
+        break;
+      case Key.Down:
+        this.Move(0, -1);
+        break;
+      case Key.Space:
+        this.pictureTakingVM.TakePictureCmd.Execute(null);
+        break;
+    }
+  }
+
+  private void Move(double pan, double tilt)
+  {
+    this.panTilt.Force = new System.Windows.Point(pan, tilt);
+    this.panTilt.MoveCmd.Execute(null);
+  }
 }

@@ -19,6 +19,15 @@ public class IMUVM : ObservableObject
   private RelayCommand verticalCmd;
 
   /// <summary>
+  /// The camera starts mounted horizontally, with no tilt offset.
+  /// </summary>
+  public IMUVM(RestHelper restHelper)
+  {
+    this.restHelper = restHelper;
+    this.isHorizontalOrientation = true;
+  }
+
+  /// <summary>
   /// Gets whether it is horizontal.
   /// </summary>
   public bool IsHorizontalOrientation => this.isHorizontalOrientation;
@@ -46,6 +55,7 @@ public class IMUVM : ObservableObject
                                          // The returned task is not awaited, so the command
                                          // returns before the image flip finishes.
                                          this.restHelper.FlipImageAsync(90);
+                                         this.Set(nameof(this.IsHorizontalOrientation), ref this.isHorizontalOrientation, false);
                                        }
                                      }, canExecute: () => this.isHorizontalOrientation));
 
@@ -65,6 +75,7 @@ public class IMUVM : ObservableObject
                                            }
                                            this.restHelper.IMUDebugInfo.Clear();
                                            this.restHelper.SetIMURollOffset(0.0f);
+                                           this.Set(nameof(this.IsHorizontalOrientation), ref this.isHorizontalOrientation, true);
                                          }
                                        }, canExecute: () => this.isHorizontalOrientation is false));
 
@@ -81,7 +92,11 @@ public class IMUVM : ObservableObject
   /// <summary>
   /// Gets the IMU zero value for the operation
   /// </summary>
-  public string IMUZero => this.imuZero;
+  public string IMUZero
+  {
+    get => this.imuZero;
+    set => this.Set(ref this.imuZero, value);
+  }
 
   /// <summary>
   /// Gets the command to reset the imu.
@@ -92,4 +107,15 @@ public class IMUVM : ObservableObject
                                        // not block the UI.
                                        Task.Run(() => { this.restHelper.SendResetImu(1); });
                                      }));
+
+  /// <summary>
+  /// Shows the orientation the camera reports: horizontal while its units have no tilt offset.
+  /// </summary>
+  public void Update(RayfinState state)
+  {
+    foreach (var unit in this.restHelper.ConnectedUnits.Values)
+    {
+      state.Read<float>($"Imu{unit.ID}TiltOffset", offset => this.Set(nameof(this.IsHorizontalOrientation), ref this.isHorizontalOrientation, offset == 0));
+    }
+  }
 }

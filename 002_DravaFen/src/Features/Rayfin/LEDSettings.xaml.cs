@@ -10,5 +10,9 @@ namespace DravaFen.Features.Rayfin
     /// </summary>
     public partial class LEDSettings : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
     {
+        public LEDSettings()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -24,6 +24,11 @@ public class LEDSettingsVM : ObservableObject
   private RelayCommand<string> setStrobeBrightness;
   private RelayCommand<string> setLampBrightness;
 
+  public LEDSettingsVM(RestHelper restHelper)
+  {
+    this.restHelper = restHelper;
+  }
+
   /// <summary>
   /// Gets whether the strobe is enebled.
   /// </summary>
@@ -42,17 +47,16 @@ public class LEDSettingsVM : ObservableObject
   [System.Text.Json.Serialization.JsonIgnore]
   public RelayCommand<bool> SetStrobeCmd => this.setStrobeCmd ?? (this.setStrobeCmd = new RelayCommand<bool>((state) =>
                                             {
-                                              // After sending, the brightness command is announced
-                                              // so bindings reevaluate it.
+                                              // After sending, the state shown is the one sent.
                                               this.restHelper.SetLedStrobeState(state);
 
-                                              this.RaisePropertyChanged(nameof(this.SetStrobeBrightness));
+                                              this.Set(nameof(this.IsStrobeEnabled), ref this.isStrobeEnabled, state);
                                             }, (state) =>
                                             {
-                                              // Can only switch on when the camera is enabled, the
-                                              // brightness is above 5 and the strobe is not
-                                              // already enabled.
-                                              return this.restHelper.IsRayfinDisabled is false && this.StrobeBrightness > 5 && this.IsStrobeEnabled is false;
+                                              // Can switch off at any time, and on when the camera
+                                              // is enabled, the brightness is above 5 and the strobe
+                                              // is not already enabled.
+                                              return this.restHelper.IsRayfinDisabled is false && (state is false || this.StrobeBrightness > 5 && this.IsStrobeEnabled is false);
                                             }));
 
   /// <summary>
@@ -63,12 +67,12 @@ public class LEDSettingsVM : ObservableObject
                                           {
                                             this.restHelper.SetLedLampState(state);
 
-                                            this.RaisePropertyChanged(nameof(this.SetLampBrightness));
+                                            this.Set(nameof(this.LampIsOn), ref this.lampIsOn, state);
                                           }, (state) =>
                                           {
-                                            // Same rule for the lamp: camera enabled, brightness
-                                            // above 5, lamp not already on.
-                                            return this.restHelper.IsRayfinDisabled is false && this.LampBrightness > 5 && this.LampIsOn is false;
+                                            // Same rule for the lamp: off at any time; on with the
+                                            // camera enabled, brightness above 5, lamp not already on.
+                                            return this.restHelper.IsRayfinDisabled is false && (state is false || this.LampBrightness > 5 && this.LampIsOn is false);
                                           }));
 
   /// <summary>
@@ -110,11 +114,7 @@ public class LEDSettingsVM : ObservableObject
                                                        // whole number, before anything is sent.
                                                        this.restHelper.SetLedStrobeBrightness(int.Parse(brightness));
 
-                                                       this.RaisePropertyChanged(nameof(this.SetStrobeBrightness));
-
-                                                       // Writes the field directly, so no StrobeBrightness
-                                                       // change notification is raised for the new value.
-                                                       this.strobeBrightness = int.Parse(brightness);
+                                                       this.StrobeBrightness = int.Parse(brightness);
                                                      }));
 
   /// <summary>
@@ -147,11 +147,7 @@ public class LEDSettingsVM : ObservableObject
                                                      // whole number, before anything is sent.
                                                      this.restHelper.SetLedLampBrightness(int.Parse(brightness));
 
-                                                     this.RaisePropertyChanged(nameof(this.SetLampBrightness));
-
-                                                     // Writes the field directly, so LampBrightness
-                                                     // bindings are not notified of the new value.
-                                                     this.lampBrightness = int.Parse(brightness);
+                                                     this.LampBrightness = int.Parse(brightness);
                                                    }));
 
   /// <summary>
@@ -163,4 +159,15 @@ public class LEDSettingsVM : ObservableObject
                                                // multiples of 5 stop at exactly 100.
                                                this.LampBrightness += 5;
                                              }, () => this.LampBrightness < 100));
+
+  /// <summary>
+  /// Shows the lamp and strobe as the camera reports them in a polled state.
+  /// </summary>
+  public void Update(RayfinState state)
+  {
+    state.Read<bool>(nameof(this.LampIsOn), value => this.Set(nameof(this.LampIsOn), ref this.lampIsOn, value));
+    state.Read<bool>("StrobeIsOn", value => this.Set(nameof(this.IsStrobeEnabled), ref this.isStrobeEnabled, value));
+    state.Read<int>(nameof(this.LampBrightness), value => this.LampBrightness = value);
+    state.Read<int>(nameof(this.StrobeBrightness), value => this.StrobeBrightness = value);
+  }
 }

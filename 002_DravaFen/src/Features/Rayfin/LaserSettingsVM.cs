@@ -16,6 +16,12 @@ public class LaserSettingsVM : ObservableObject
   private RelayCommand<string> mantaRayInvertCmd;
   private RelayCommand<bool> toggleLaserCmd;
 
+  public LaserSettingsVM(RestHelper restHelper, IDispatcher dispatcher)
+  {
+    this.restHelper = restHelper;
+    this.dispatcher = dispatcher;
+  }
+
   /// <summary>
   /// Gets whether the mantaray is reversed.
   /// </summary>
@@ -56,10 +62,17 @@ public class LaserSettingsVM : ObservableObject
   [System.Text.Json.Serialization.JsonIgnore]
   public RelayCommand<bool> ToggleLaserCmd => this.toggleLaserCmd ?? (this.toggleLaserCmd = new RelayCommand<bool>((e) =>
                                               {
-                                                // The laser state is sent first, then bindings
-                                                // reread LaserIsOn; the field itself is not changed
-                                                // here.
+                                                // The laser state is sent first, then shown.
                                                 this.restHelper.SetLaser(e);
-                                                this.RaisePropertyChanged(nameof(this.LaserIsOn));
+                                                this.Set(nameof(this.LaserIsOn), ref this.laserIsOn, e);
                                               }));
+
+  /// <summary>
+  /// Shows the laser and the MantaRay mounting as the camera reports them in a polled state.
+  /// </summary>
+  public void Update(RayfinState state)
+  {
+    state.Read<bool>(nameof(this.LaserIsOn), value => this.Set(nameof(this.LaserIsOn), ref this.laserIsOn, value));
+    state.Read<bool>("MantarayIsVertical", value => this.Set(nameof(this.IsInverted), ref this.isInverted, value));
+  }
 }

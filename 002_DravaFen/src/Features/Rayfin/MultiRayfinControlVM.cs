@@ -70,6 +70,96 @@ public class MultiRayfinControlVM : ObservableObject, ISetting, IId, IGridModeTr
 	private EventHandler<bool>? changedHandler;
 
 	/// <summary>
+	/// Each command runs the same command on every connected camera; the values shown are the first one's.
+	/// </summary>
+	public MultiRayfinControlVM(IDispatcher dispatcher, GridPathSourceVM gridPathSourceVM, IEnumerable<InputMonitorService> inputs, IEnumerable<RayfinService> rayfinControlServices, IEnumerable<SoldeNiaRecorderVM> recordingVMs, IEnumerable<RayfinStorageService> storageServices) {
+		this.dispatcher = dispatcher;
+		this.gridPathSourceVM = gridPathSourceVM;
+		this.inputs = inputs;
+		this.rayfinControlServices = rayfinControlServices;
+		this.recordingVMs = recordingVMs;
+		this.storageServices = storageServices;
+		ExposureDownCmd = All(c => c.RayfinControl.ExposureDownCmd);
+		ExposureUpCmd = All(c => c.RayfinControl.ExposureUpCmd);
+		ExposureStopsDownCmd = All(c => c.RayfinControl.ExposureStopsDownCmd);
+		ExposureStopsUpCmd = All(c => c.RayfinControl.ExposureStopsUpCmd);
+		FocusFarCmd = All(c => c.RayfinControl.FocusFarCmd);
+		FocusFarFasterCmd = All(c => c.RayfinControl.FocusFarFasterCmd);
+		FocusNearCmd = All(c => c.RayfinControl.FocusNearCmd);
+		FocusNearFasterCmd = All(c => c.RayfinControl.FocusNearFasterCmd);
+		ISODownCmd = All(c => c.RayfinControl.ISODownCmd);
+		ISOUpCmd = All(c => c.RayfinControl.ISOUpCmd);
+		ShutterDownCmd = All(c => c.RayfinControl.ShutterDownCmd);
+		ShutterUpCmd = All(c => c.RayfinControl.ShutterUpCmd);
+		ShutterLimitDownCmd = All(c => c.RayfinControl.ShutterLimitDownCmd);
+		ShutterLimitUpCmd = All(c => c.RayfinControl.ShutterLimitUpCmd);
+		SetShutterLimitCmd = All(c => c.RayfinControl.SetShutterLimitCmd);
+		ResetShutterLimitCmd = All(c => c.RayfinControl.ResetShutterLimitCmd);
+		ZoomInCmd = All(c => c.RayfinControl.ZoomInCmd);
+		ZoomOutCmd = All(c => c.RayfinControl.ZoomOutCmd);
+		GranularZoomInCmd = All(c => c.RayfinControl.GranularZoomInCmd);
+		GranularZoomOutCmd = All(c => c.RayfinControl.GranularZoomOutCmd);
+		SetExposureCmd = All<bool>(c => c.RayfinControl.SetExposureCmd);
+		SetExposureValueCmd = All<int>(c => c.RayfinControl.SetExposureValueCmd);
+		SetFocusCmd = All<bool>(c => c.RayfinControl.SetFocusCmd);
+		SetLampCmd = All<bool>(c => c.LEDSettings.SetLampCmd);
+		SetStrobeCmd = All<bool>(c => c.LEDSettings.SetStrobeCmd);
+		ToggleLaserCmd = All<bool>(c => c.LaserSettings.ToggleLaserCmd);
+		SetMultiStorageCmd = new RelayCommand<bool>(isInternal => {
+			foreach (RayfinStorageService storage in this.storageServices) {
+				storage.SetStorageCmd.Execute(isInternal);
+			}
+			this.Set(nameof(this.IsMultiInternal), ref this.isMultiInternal, isInternal);
+		});
+		SetIsActiveCmd = new RelayCommand<bool>(SetIsActive);
+		foreach (RayfinService camera in rayfinControlServices) {
+			camera.RayfinControl.PropertyChanged += (sender, e) => Refresh();
+			camera.LEDSettings.PropertyChanged += (sender, e) => Refresh();
+			camera.LaserSettings.PropertyChanged += (sender, e) => Refresh();
+			camera.RestHelper.PropertyChanged += (sender, e) => Refresh();
+		}
+	}
+
+	/// <summary>
+	/// Shows the values of the first connected camera, as the cameras report them.
+	/// </summary>
+	private void Refresh() {
+		RayfinService first = Connected().FirstOrDefault();
+		if (first is null) {
+			return;
+		}
+
+		this.Set(nameof(this.ISO), ref this.iso, first.RayfinControl.ISO);
+		this.Set(nameof(this.ShutterSpeed), ref this.shutterSpeed, first.RayfinControl.ShutterSpeed);
+		this.Set(nameof(this.ExposureValue), ref this.exposureValue, first.RayfinControl.ExposureValue);
+		this.Set(nameof(this.ExposureStops), ref this.exposureStops, first.RayfinControl.ExposureStops);
+		this.Set(nameof(this.FocusValue), ref this.focusValue, first.RayfinControl.FocusValue);
+		this.Set(nameof(this.ZoomValue), ref this.zoomValue, (int)first.RayfinControl.ZoomValue);
+		this.Set(nameof(this.IsMultiJpeg), ref this.isMultiJpeg, first.RayfinControl.IsJpeg);
+		this.Set(nameof(this.IsMultiLampOn), ref this.isMultiLampOn, first.LEDSettings.LampIsOn);
+		this.Set(nameof(this.IsMultiStrobeEnabled), ref this.isMultiStrobeEnabled, first.LEDSettings.IsStrobeEnabled);
+		this.Set(nameof(this.IsMultiLaserOn), ref this.isMultiLaserOn, first.LaserSettings.LaserIsOn);
+	}
+
+	private IEnumerable<RayfinService> Connected() => this.rayfinControlServices.Where(c => c.RestHelper.IsConnected);
+
+	private RelayCommand All(Func<RayfinService, System.Windows.Input.ICommand> pick) {
+		return new RelayCommand(() => {
+			foreach (RayfinService camera in Connected()) {
+				pick(camera).Execute(null);
+			}
+		}, keepTargetAlive: true);
+	}
+
+	private RelayCommand<T> All<T>(Func<RayfinService, System.Windows.Input.ICommand> pick) {
+		return new RelayCommand<T>(value => {
+			foreach (RayfinService camera in Connected()) {
+				pick(camera).Execute(value);
+			}
+		}, keepTargetAlive: true);
+	}
+
+	/// <summary>
 	/// Commands hold behaviour rather than state, so they are left out of the JSON settings.
 	/// </summary>
 	[JsonIgnore]
@@ -235,6 +325,24 @@ public class MultiRayfinRecordingVM : ObservableObject {
     private GalaSoft.MvvmLight.Command.RelayCommand stoptRecordingCmd;
 	private readonly IDialogService dialog;
 	private readonly IEnumerable<RecordingSelectionService> recordings;
+
+	/// <summary>
+	/// Starts and stops the recording of every input at once.
+	/// </summary>
+	public MultiRayfinRecordingVM(IEnumerable<RecordingSelectionService> recordings, IDialogService dialog) {
+		this.recordings = recordings;
+		this.dialog = dialog;
+		StartRecordingCmd = new GalaSoft.MvvmLight.Command.RelayCommand(() => {
+			foreach (RecordingSelectionService recording in this.recordings) {
+				recording.StartCmd.Execute(null);
+			}
+		});
+		StopRecordingCmd = new GalaSoft.MvvmLight.Command.RelayCommand(() => {
+			foreach (RecordingSelectionService recording in this.recordings) {
+				recording.StopCmd.Execute(null);
+			}
+		});
+	}
 
     /// <summary>
     /// These use the MVVM Light Command namespace, not CommandWpf, so CanExecute is not re-queried

@@ -26,6 +26,22 @@ public class MultiSenseSettingsVM : ObservableObject
     private GalaSoft.MvvmLight.Command.RelayCommand zeroCmd;
 
     /// <summary>
+    /// The STR MultiSense is the laser on an aux port: its laser and mounting are the camera's.
+    /// </summary>
+    public MultiSenseSettingsVM(RestHelper restHelper, IDispatcher dispatcher)
+    {
+        this.restHelper = restHelper;
+        this.dispatcher = dispatcher;
+        MantaRayInvertCmd = new RelayCommand<string>(mode => this.restHelper.SendMantaray(isVertical: mode == "V"));
+        ToggleLaserCmd = new RelayCommand<bool>(on =>
+        {
+            this.restHelper.SetLaser(on);
+            Set(nameof(LaserIsOn), ref laserIsOn, on);
+        });
+        ZeroCmd = new RelayCommand(() => this.restHelper.ZeroMultiSense());
+    }
+
+    /// <summary>
     /// Runtime state and commands carry JsonIgnore, so System.Text.Json leaves them out of saved
     /// settings.
     /// </summary>
@@ -45,4 +61,13 @@ public class MultiSenseSettingsVM : ObservableObject
     [JsonIgnore] public RelayCommand<bool> ToggleLaserCmd { get; }
 
     [JsonIgnore] public RelayCommand ZeroCmd { get; }
+
+    /// <summary>
+    /// Shows the laser and its mounting as the camera reports them in a polled state.
+    /// </summary>
+    public void Update(RayfinState state)
+    {
+        state.Read<bool>(nameof(LaserIsOn), value => Set(nameof(LaserIsOn), ref laserIsOn, value));
+        state.Read<bool>("MantarayIsVertical", value => Set(nameof(IsInverted), ref isInverted, value));
+    }
 }

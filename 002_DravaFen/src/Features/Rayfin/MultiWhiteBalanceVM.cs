@@ -27,6 +27,23 @@ public class MultiWhiteBalanceVM
     private RelayCommand rUpCmd;
     private RelayCommand toggleWhiteBalanceCmd;
 
+    public MultiWhiteBalanceVM(IEnumerable<RayfinService> rayfins)
+    {
+        this.rayfins = rayfins;
+        BDownCmd = All(w => w.BDownCmd);
+        BUpCmd = All(w => w.BUpCmd);
+        GDownCmd = All(w => w.GDownCmd);
+        GUpCmd = All(w => w.GUpCmd);
+        RDownCmd = All(w => w.RDownCmd);
+        RUpCmd = All(w => w.RUpCmd);
+        ToggleWhiteBalanceCmd = All(w => w.ToggleWhiteBalanceCmd);
+    }
+
+    /// <summary>
+    /// Set once the saved settings have loaded at start.
+    /// </summary>
+    public bool CacheAdjustmentSettings { get; set; }
+
     /// <summary>
     /// There is one up and one down command per colour channel (R, G, B).
     /// </summary>
@@ -43,4 +60,18 @@ public class MultiWhiteBalanceVM
     public RelayCommand BUpCmd { get; }
 
     public RelayCommand ToggleWhiteBalanceCmd { get; }
+
+    /// <summary>
+    /// The command that runs the white balance command picked on each connected camera.
+    /// </summary>
+    private RelayCommand All(Func<WhiteBalanceVM, RelayCommand> pick)
+    {
+        return new RelayCommand(() =>
+        {
+            foreach (RayfinService rayfin in rayfins.Where(r => r.RestHelper.IsConnected))
+            {
+                pick(rayfin.WhiteBalance).Execute(null);
+            }
+        }, keepTargetAlive: true);
+    }
 }

@@ -25,7 +25,15 @@ public partial class PanAndTilt : UserControl
         InitializeComponent();
     }
 
-    public bool ShowKeyboard { get; set; }
+    public bool ShowKeyboard
+    {
+        get => (bool)GetValue(ShowKeyboardProperty);
+        set => SetValue(ShowKeyboardProperty, value);
+    }
 
-    public bool ShowButtonsOnly { get; set; }
+    public bool ShowButtonsOnly
+    {
+        get => (bool)GetValue(ShowButtonsOnlyProperty);
+        set => SetValue(ShowButtonsOnlyProperty, value);
+    }
 }

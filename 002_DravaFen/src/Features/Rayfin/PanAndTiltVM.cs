@@ -45,6 +45,20 @@ public class PanAndTiltVM : ObservableObject, ISetting, IId
     private RelayCommand stopAllCmd;
     private int tilt;
 
+    private const int PollInterval = 500;
+
+    public PanAndTiltVM(RestHelper restHelper)
+    {
+        this.restHelper = restHelper;
+        MoveCmd = new RelayCommand(() => this.restHelper.MovePanTilt(force.X, invertTilt ? -force.Y : force.Y));
+        StopAllCmd = new RelayCommand(() => this.restHelper.StopPanTilt());
+        EnableEndstopsCmd = new RelayCommand(() => SetEndstops(false));
+        DisableEndstopsCmd = new RelayCommand(() => SetEndstops(true));
+        pollTimer = new Timer(PollInterval) { AutoReset = false };
+        pollTimer.Elapsed += PollTimer_Elapsed;
+        pollTimer.Start();
+    }
+
     [JsonIgnore] public RelayCommand StopAllCmd { get; }
 
     [PrimaryKey] public int Id { get; set; }
@@ -64,9 +78,17 @@ public class PanAndTiltVM : ObservableObject, ISetting, IId
     /// </summary>
     [JsonIgnore] public int Tilt => tilt;
 
-    public bool DisableEndstops => disableEndstops;
+    public bool DisableEndstops
+    {
+        get => disableEndstops;
+        set => Set(ref disableEndstops, value);
+    }
 
-    public bool InvertTilt => invertTilt;
+    public bool InvertTilt
+    {
+        get => invertTilt;
+        set => Set(ref invertTilt, value);
+    }
 
     /// <summary>
     /// Starts empty; the choices shown to the user are whatever gets added to this list.
@@ -77,5 +99,39 @@ public class PanAndTiltVM : ObservableObject, ISetting, IId
 
     [JsonIgnore] public int Pan => pan;
 
-    [JsonIgnore] public Point Force => force;
+    /// <summary>
+    /// The pan (X) and tilt (Y) speeds that MoveCmd drives the unit at.
+    /// </summary>
+    [JsonIgnore] public Point Force
+    {
+        get => force;
+        set => Set(ref force, value);
+    }
+
+    /// <summary>
+    /// Shows the position the unit reports, while it reports one.
+    /// </summary>
+    private async void PollTimer_Elapsed(object sender, ElapsedEventArgs e)
+    {
+        try
+        {
+            string position = await restHelper.GetPanTiltPositionAsync();
+            if (position != null)
+            {
+                using var json = System.Text.Json.JsonDocument.Parse(position);
+                Set(nameof(Pan), ref pan, json.RootElement.GetProperty(nameof(Pan)).GetInt32());
+                Set(nameof(Tilt), ref tilt, json.RootElement.GetProperty(nameof(Tilt)).GetInt32());
+            }
+        }
+        finally
+        {
+            pollTimer.Start();
+        }
+    }
+
+    private void SetEndstops(bool disable)
+    {
+        restHelper.SetPanTiltEndstops(!disable);
+        DisableEndstops = disable;
+    }
 }

@@ -112,6 +112,93 @@ namespace DravaFen.Features.Rayfin
 
         #endregion
 
+        const long DefaultShutterLimit = 125_000;
+        const float FocusStep = 0.1f;
+        const float FastFocusStep = 1;
+        const float GranularZoomStep = 0.1f;
+
+        /// <summary>
+        /// Each command sends its setting to the camera and shows it; the poll then shows what the camera reports.
+        /// </summary>
+        public RayfinControlVM(RestHelper restHelper, IDialogService dialogService, IDispatcher dispatcher)
+        {
+            this.restHelper = restHelper;
+            this.dialogService = dialogService;
+            this.dispatcher = dispatcher;
+            reinitializeCameraCmd = new RelayCommand(() => this.restHelper.ReinitializeCamera());
+            restartCameraCmd = new RelayCommand(() => this.restHelper.RestartCamera());
+            zoomInCmd = new RelayCommand(() => Send(this.restHelper.SetZoom, Math.Min(zoomValue + 1, maxZoom), value => ZoomValue = value));
+            zoomOutCmd = new RelayCommand(() => Send(this.restHelper.SetZoom, Math.Max(zoomValue - 1, 1), value => ZoomValue = value));
+            granularZoomInCmd = new RelayCommand(() => Send(this.restHelper.SetZoom, Math.Min(zoomValue + GranularZoomStep, maxZoom), value => ZoomValue = value));
+            granularZoomOutCmd = new RelayCommand(() => Send(this.restHelper.SetZoom, Math.Max(zoomValue - GranularZoomStep, 1), value => ZoomValue = value));
+            shutterUpCmd = new RelayCommand(() => Send(this.restHelper.SetShutterSpeed, Math.Min(shutterSpeed * 2, shutterLimit), value => ShutterSpeed = value));
+            shutterDownCmd = new RelayCommand(() => Send(this.restHelper.SetShutterSpeed, Math.Max(shutterSpeed / 2, 1), value => ShutterSpeed = value));
+            shutterLimitUpCmd = new RelayCommand(() => Send(this.restHelper.SetShutterLimit, shutterLimit * 2, value => ShutterLimit = value));
+            shutterLimitDownCmd = new RelayCommand(() => Send(this.restHelper.SetShutterLimit, Math.Max(shutterLimit / 2, 1), value => ShutterLimit = value));
+            setShutterLimitCmd = new RelayCommand(() => Send(this.restHelper.SetShutterLimit, shutterSpeed, value => ShutterLimit = value));
+            resetShutterLimitCmd = new RelayCommand(() => Send(this.restHelper.SetShutterLimit, DefaultShutterLimit, value => ShutterLimit = value));
+            toggleShutterCmd = new RelayCommand(() => Send(this.restHelper.SetShutterLock, !isShutterLocked, value => IsShutterLocked = value));
+            isoUpCmd = new RelayCommand(() => Send(this.restHelper.SetIso, iso * 2, value => ISO = value));
+            isoDownCmd = new RelayCommand(() => Send(this.restHelper.SetIso, iso / 2, value => ISO = value), () => CanLowerISO);
+            exposureUpCmd = new RelayCommand(() => Send(this.restHelper.SetExposureValue, exposureValue + 1, value => ExposureValue = value));
+            exposureDownCmd = new RelayCommand(() => Send(this.restHelper.SetExposureValue, exposureValue - 1, value => ExposureValue = value));
+            setExposureValueCmd = new RelayCommand<int>(exposure => Send(this.restHelper.SetExposureValue, (float)exposure, value => ExposureValue = value));
+            setExposureCmd = new RelayCommand<bool>(isManual => Send(this.restHelper.SetManualExposure, isManual, value => IsManualExposure = value));
+            exposureStopsUpCmd = new RelayCommand(() => Send(this.restHelper.SetExposureStops, exposureStops + 1, value => ExposureStops = value), () => CanExposureStopsUp);
+            exposureStopsDownCmd = new RelayCommand(() => Send(this.restHelper.SetExposureStops, exposureStops - 1, value => ExposureStops = value), () => CanExposureStopsDown);
+            focusFarCmd = new RelayCommand(() => Send(this.restHelper.SetFocus, Math.Max(focusValue - FocusStep, 0), value => FocusValue = value));
+            focusFarFasterCmd = new RelayCommand(() => Send(this.restHelper.SetFocus, Math.Max(focusValue - FastFocusStep, 0), value => FocusValue = value));
+            focusNearCmd = new RelayCommand(() => Send(this.restHelper.SetFocus, Math.Min(focusValue + FocusStep, maxFocus), value => FocusValue = value));
+            focusNearFasterCmd = new RelayCommand(() => Send(this.restHelper.SetFocus, Math.Min(focusValue + FastFocusStep, maxFocus), value => FocusValue = value));
+            setFocusCmd = new RelayCommand<bool>(isManual => Send(this.restHelper.SetManualFocus, isManual, value => IsManualFocus = value));
+            afModeCmd = new RelayCommand<int>(index => Send(this.restHelper.SetFocusLimit, FocusRange[index], value => FocusLimit = value));
+            setJpegImageFormatCmd = new RelayCommand<bool>(isJpeg => Send(this.restHelper.SetImageFormat, isJpeg, value => IsJpeg = value));
+            setJpegQualityCmd = new RelayCommand<int>(quality => Send(this.restHelper.SetJpegQuality, quality, SetJpegQuality));
+            setNicknameCmd = new RelayCommand(() => this.restHelper.SetNickname(nickname));
+        }
+
+        /// <summary>
+        /// Sends a setting, then shows it until the camera reports another value.
+        /// </summary>
+        void Send<T>(Action<T> send, T value, Action<T> show)
+        {
+            send(value);
+            show(value);
+        }
+
+        /// <summary>
+        /// Shows what the camera reports in a polled state.
+        /// </summary>
+        public void Update(RayfinState state)
+        {
+            state.Read<int>(nameof(ISO), value => ISO = value);
+            state.Read<long>(nameof(ShutterSpeed), value => ShutterSpeed = value);
+            state.Read<long>(nameof(ShutterLimit), value => ShutterLimit = value);
+            state.Read<bool>(nameof(IsShutterLocked), value => IsShutterLocked = value);
+            state.Read<float>(nameof(ExposureValue), value => ExposureValue = value);
+            state.Read<bool>(nameof(IsManualExposure), value => IsManualExposure = value);
+            state.Read<int>(nameof(ExposureStops), value => ExposureStops = value);
+            state.Read<float>(nameof(FocusValue), value => FocusValue = value);
+            state.Read<float>(nameof(MaxFocus), value => MaxFocus = value);
+            state.Read<bool>(nameof(IsManualFocus), value => IsManualFocus = value);
+            state.Read<string>(nameof(FocusLimit), value => FocusLimit = value);
+            state.Read<int>(nameof(FarLimit), value => FarLimit = value);
+            state.Read<int>(nameof(NearLimit), value => NearLimit = value);
+            state.Read<bool>(nameof(IsAFRegionEnabled), value => IsAFRegionEnabled = value);
+            state.Read<bool>(nameof(IsFocusing), value => IsFocusing = value);
+            state.Read<bool>(nameof(IsFocusBusy), value => IsFocusBusy = value);
+            state.Read<float>(nameof(ZoomValue), value => ZoomValue = value);
+            state.Read<float>(nameof(MaxZoom), value => MaxZoom = value);
+            state.Read<bool>(nameof(IsJpeg), value => IsJpeg = value);
+            state.Read<int>(nameof(JPEGQuality), SetJpegQuality);
+            state.Read<string>(nameof(Nickname), value => Nickname = value);
+            state.Read<string>(nameof(LensType), value => LensType = value);
+            state.Read<bool>(nameof(IsBusy), value => IsBusy = value);
+            state.Read<bool>(nameof(IsScriptRunning), value => IsScriptRunning = value);
+            state.Read<bool>(nameof(IsLiveTransfer), value => IsLiveTransfer = value);
+            state.Read<bool>(nameof(IsMonoEnabled), value => IsMonoEnabled = value);
+        }
+
         #region Properties
         /// <summary>
         /// JsonIgnore keeps live camera state out of the stored setting; only Nickname, Id and

@@ -156,95 +156,242 @@ public partial class RayfinControls : UserControl
         InitializeComponent();
     }
 
-    public ICommand ToggleLaserCmd { get; set; }
+    public ICommand ToggleLaserCmd
+    {
+        get => (ICommand)GetValue(ToggleLaserCmdProperty);
+        set => SetValue(ToggleLaserCmdProperty, value);
+    }
 
-    public ICommand ExposureDownCmd { get; set; }
+    public ICommand ExposureDownCmd
+    {
+        get => (ICommand)GetValue(ExposureDownCmdProperty);
+        set => SetValue(ExposureDownCmdProperty, value);
+    }
 
-    public ICommand SetLampCmd { get; set; }
+    public ICommand SetLampCmd
+    {
+        get => (ICommand)GetValue(SetLampCmdProperty);
+        set => SetValue(SetLampCmdProperty, value);
+    }
 
-    public ICommand ShutterLimitUpCmd { get; set; }
+    public ICommand ShutterLimitUpCmd
+    {
+        get => (ICommand)GetValue(ShutterLimitUpCmdProperty);
+        set => SetValue(ShutterLimitUpCmdProperty, value);
+    }
 
-    public ICommand SetExposureCmd { get; set; }
+    public ICommand SetExposureCmd
+    {
+        get => (ICommand)GetValue(SetExposureCmdProperty);
+        set => SetValue(SetExposureCmdProperty, value);
+    }
 
-    public int ISO { get; set; }
+    public int ISO
+    {
+        get => (int)GetValue(ISOProperty);
+        set => SetValue(ISOProperty, value);
+    }
 
-    public ICommand ShutterLimitDownCmd { get; set; }
+    public ICommand ShutterLimitDownCmd
+    {
+        get => (ICommand)GetValue(ShutterLimitDownCmdProperty);
+        set => SetValue(ShutterLimitDownCmdProperty, value);
+    }
 
-    public ICommand ExposureUpCmd { get; set; }
+    public ICommand ExposureUpCmd
+    {
+        get => (ICommand)GetValue(ExposureUpCmdProperty);
+        set => SetValue(ExposureUpCmdProperty, value);
+    }
 
-    public ICommand StartRDICmd { get; set; }
+    public ICommand StartRDICmd
+    {
+        get => (ICommand)GetValue(StartRDICmdProperty);
+        set => SetValue(StartRDICmdProperty, value);
+    }
 
-    public float ExposureValue { get; set; }
+    public float ExposureValue
+    {
+        get => (float)GetValue(ExposureValueProperty);
+        set => SetValue(ExposureValueProperty, value);
+    }
 
-    public ICommand ZoomOutCmd { get; set; }
+    public ICommand ZoomOutCmd
+    {
+        get => (ICommand)GetValue(ZoomOutCmdProperty);
+        set => SetValue(ZoomOutCmdProperty, value);
+    }
 
-    public ICommand StopRDICmd { get; set; }
+    public ICommand StopRDICmd
+    {
+        get => (ICommand)GetValue(StopRDICmdProperty);
+        set => SetValue(StopRDICmdProperty, value);
+    }
 
-    public ICommand FocusNearFasterCmd { get; set; }
+    public ICommand FocusNearFasterCmd
+    {
+        get => (ICommand)GetValue(FocusNearFasterCmdProperty);
+        set => SetValue(FocusNearFasterCmdProperty, value);
+    }
 
-    public ICommand TakeStillCmd { get; set; }
+    public ICommand TakeStillCmd
+    {
+        get => (ICommand)GetValue(TakeStillCmdProperty);
+        set => SetValue(TakeStillCmdProperty, value);
+    }
 
-    public ICommand GranularZoomOutCmd { get; set; }
+    public ICommand GranularZoomOutCmd
+    {
+        get => (ICommand)GetValue(GranularZoomOutCmdProperty);
+        set => SetValue(GranularZoomOutCmdProperty, value);
+    }
 
-    public ICommand SetStrobeCmd { get; set; }
+    public ICommand SetStrobeCmd
+    {
+        get => (ICommand)GetValue(SetStrobeCmdProperty);
+        set => SetValue(SetStrobeCmdProperty, value);
+    }
 
-    public ICommand ResetShutterLimitCmd { get; set; }
+    public ICommand ResetShutterLimitCmd
+    {
+        get => (ICommand)GetValue(ResetShutterLimitCmdProperty);
+        set => SetValue(ResetShutterLimitCmdProperty, value);
+    }
 
-    public ICommand ShutterDownCmd { get; set; }
+    public ICommand ShutterDownCmd
+    {
+        get => (ICommand)GetValue(ShutterDownCmdProperty);
+        set => SetValue(ShutterDownCmdProperty, value);
+    }
 
-    public ICommand GranularZoomInCmd { get; set; }
+    public ICommand GranularZoomInCmd
+    {
+        get => (ICommand)GetValue(GranularZoomInCmdProperty);
+        set => SetValue(GranularZoomInCmdProperty, value);
+    }
 
-    public float FocusValue { get; set; }
+    public float FocusValue
+    {
+        get => (float)GetValue(FocusValueProperty);
+        set => SetValue(FocusValueProperty, value);
+    }
 
-    public ICommand ShutterUpCmd { get; set; }
+    public ICommand ShutterUpCmd
+    {
+        get => (ICommand)GetValue(ShutterUpCmdProperty);
+        set => SetValue(ShutterUpCmdProperty, value);
+    }
 
-    public ICommand ExposureStopsUpCmd { get; set; }
+    public ICommand ExposureStopsUpCmd
+    {
+        get => (ICommand)GetValue(ExposureStopsUpCmdProperty);
+        set => SetValue(ExposureStopsUpCmdProperty, value);
+    }
 
-    public ICommand ZoomInCmd { get; set; }
+    public ICommand ZoomInCmd
+    {
+        get => (ICommand)GetValue(ZoomInCmdProperty);
+        set => SetValue(ZoomInCmdProperty, value);
+    }
 
-    public ICommand SetShutterLimitCmd { get; set; }
+    public ICommand SetShutterLimitCmd
+    {
+        get => (ICommand)GetValue(SetShutterLimitCmdProperty);
+        set => SetValue(SetShutterLimitCmdProperty, value);
+    }
 
-    public long ShutterSpeed { get; set; }
+    public long ShutterSpeed
+    {
+        get => (long)GetValue(ShutterSpeedProperty);
+        set => SetValue(ShutterSpeedProperty, value);
+    }
 
-    public ICommand FocusNearCmd { get; set; }
+    public ICommand FocusNearCmd
+    {
+        get => (ICommand)GetValue(FocusNearCmdProperty);
+        set => SetValue(FocusNearCmdProperty, value);
+    }
 
-    public ICommand SetExposureValueCmd { get; set; }
+    public ICommand SetExposureValueCmd
+    {
+        get => (ICommand)GetValue(SetExposureValueCmdProperty);
+        set => SetValue(SetExposureValueCmdProperty, value);
+    }
 
-    public ICommand FocusFarFasterCmd { get; set; }
+    public ICommand FocusFarFasterCmd
+    {
+        get => (ICommand)GetValue(FocusFarFasterCmdProperty);
+        set => SetValue(FocusFarFasterCmdProperty, value);
+    }
 
-    public ICommand ExposureStopsDownCmd { get; set; }
+    public ICommand ExposureStopsDownCmd
+    {
+        get => (ICommand)GetValue(ExposureStopsDownCmdProperty);
+        set => SetValue(ExposureStopsDownCmdProperty, value);
+    }
 
-    public ICommand AFLimitCmd { get; set; }
+    public ICommand AFLimitCmd
+    {
+        get => (ICommand)GetValue(AFLimitCmdProperty);
+        set => SetValue(AFLimitCmdProperty, value);
+    }
 
-    public ICommand ISOUpCmd { get; set; }
+    public ICommand ISOUpCmd
+    {
+        get => (ICommand)GetValue(ISOUpCmdProperty);
+        set => SetValue(ISOUpCmdProperty, value);
+    }
 
-    public bool IsSynced { get; set; }
+    public bool IsSynced
+    {
+        get => (bool)GetValue(IsSyncedProperty);
+        set => SetValue(IsSyncedProperty, value);
+    }
 
-    public ICommand FocusFarCmd { get; set; }
+    public ICommand FocusFarCmd
+    {
+        get => (ICommand)GetValue(FocusFarCmdProperty);
+        set => SetValue(FocusFarCmdProperty, value);
+    }
 
-    public int ExposureStops { get; set; }
+    public int ExposureStops
+    {
+        get => (int)GetValue(ExposureStopsProperty);
+        set => SetValue(ExposureStopsProperty, value);
+    }
 
-    public ICommand SetFocusCmd { get; set; }
+    public ICommand SetFocusCmd
+    {
+        get => (ICommand)GetValue(SetFocusCmdProperty);
+        set => SetValue(SetFocusCmdProperty, value);
+    }
 
-    public ICommand ISODownCmd { get; set; }
+    public ICommand ISODownCmd
+    {
+        get => (ICommand)GetValue(ISODownCmdProperty);
+        set => SetValue(ISODownCmdProperty, value);
+    }
 
+   /// <summary>
+   /// Each value shows in its readout as it changes.
+   /// </summary>
    private static void OnExposureValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
    {
-       throw new NotImplementedException("gap: issue 18");
+       ((RayfinControls)d).ExposureValueText.Text = $"{e.NewValue:+0.0;-0.0;0} EV";
    }
 
    private static void OnShutterSpeedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
    {
-       throw new NotImplementedException("gap: issue 18");
+       ((RayfinControls)d).ShutterSpeedText.Text = $"Shutter {e.NewValue}";
    }
 
    private static void OnISOChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
    {
-       throw new NotImplementedException("gap: issue 18");
+       ((RayfinControls)d).ISOText.Text = $"ISO {e.NewValue}";
    }
 
    private static void OnFocusValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
    {
-       throw new NotImplementedException("gap: issue 18");
+       ((RayfinControls)d).FocusValueText.Text = $"Focus {e.NewValue:0.0}";
    }
 }

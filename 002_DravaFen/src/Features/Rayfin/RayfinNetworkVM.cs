@@ -34,6 +34,16 @@ namespace DravaFen.Features.Rayfin
 
         #endregion
 
+        public RayfinNetworkVM(RestHelper restHelper, IDialogService dialog)
+        {
+            this.restHelper = restHelper;
+            this.dialog = dialog;
+            enableDHCPCmd = new RelayCommand(() => this.restHelper.EnableDHCP());
+            enableStaticIPCmd = new RelayCommand(EnableStaticIP);
+            enableDHCPSerialCmd = new RelayCommand<string>(serial => Recover(() => this.restHelper.RecoverToDHCP(serial)));
+            enableDHCPCameraCmd = new RelayCommand<RayfinCameraControlVM>(camera => Recover(() => new RestHelper(new RayfinIPService { IPAddress = camera.Camera.IPAddress }).EnableDHCP()));
+        }
+
         #region Events
 
         public event EventHandler? IPChanged;
@@ -62,14 +72,30 @@ namespace DravaFen.Features.Rayfin
 
         #region Properties
 
-        public string Gateway => gateway;
+        public string Gateway
+        {
+            get => gateway;
+            set => Set(ref gateway, value);
+        }
 
        
 
         public string IPAddress => ipAddress;
-        public string SubnetMask => subnetMask;
-        public string StaticIPAddress => staticIpAddress;
-        public string DNS1 => dns1;
+        public string SubnetMask
+        {
+            get => subnetMask;
+            set => Set(ref subnetMask, value);
+        }
+        public string StaticIPAddress
+        {
+            get => staticIpAddress;
+            set => Set(ref staticIpAddress, value);
+        }
+        public string DNS1
+        {
+            get => dns1;
+            set => Set(ref dns1, value);
+        }
         public bool IsRecovering => isRecovering;
         /// <summary>
         /// Exposed name differs from the backing field enableDHCPCameraCmd; the camera to recover
@@ -80,7 +106,11 @@ namespace DravaFen.Features.Rayfin
             get { return enableDHCPCameraCmd; }
         }
 
-        public string DNS2 => dns2;
+        public string DNS2
+        {
+            get => dns2;
+            set => Set(ref dns2, value);
+        }
         /// <summary>
         /// True when the camera uses static addressing instead of DHCP.
         /// </summary>
@@ -95,9 +125,34 @@ namespace DravaFen.Features.Rayfin
 
         #endregion
 
+        /// <summary>
+        /// Gives the camera the static address entered; the camera then answers there.
+        /// </summary>
         private void EnableStaticIP()
         {
-            throw new NotImplementedException("gap: issue 18");
+            restHelper.SetStaticIP(staticIpAddress, subnetMask, gateway, dns1, dns2);
+            IPChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private async void Recover(Action recover)
+        {
+            Set(nameof(IsRecovering), ref isRecovering, true);
+            await System.Threading.Tasks.Task.Run(recover);
+            Set(nameof(IsRecovering), ref isRecovering, false);
+        }
+
+        /// <summary>
+        /// Shows the addressing the camera reports in a polled state.
+        /// </summary>
+        public void Update(RayfinState state)
+        {
+            state.Read<string>(nameof(IPAddress), value => Set(nameof(IPAddress), ref ipAddress, value));
+            state.Read<bool>(nameof(IsStaticIP), value => Set(nameof(IsStaticIP), ref isStatic, value));
+            state.Read<string>(nameof(StaticIPAddress), value => StaticIPAddress = value);
+            state.Read<string>(nameof(SubnetMask), value => SubnetMask = value);
+            state.Read<string>(nameof(Gateway), value => Gateway = value);
+            state.Read<string>(nameof(DNS1), value => DNS1 = value);
+            state.Read<string>(nameof(DNS2), value => DNS2 = value);
         }
     }
 }

@@ -8,6 +8,7 @@ using SoldeNia.WPF.Infrastructure.Versioning;
 using SoldeNia.WPF.Shared.Dialogs;
 using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Toasts;
+using SoldeNia.WPF.Shared.Unsorted;
 using DravaFen.API.Interfaces;
 using DravaFen.Features.EthernetInput;
 using DravaFen.Features.Projects;
@@ -63,6 +64,12 @@ namespace DravaFen.Features.Rayfin
 
         private RelayCommand speedTestCmd;
 
+        private readonly IDispatcher dispatcher = DispatcherProviderExtensions.UsePreviewInputDispatcher();
+
+        private readonly RayfinTimeService rayfinTimeService;
+
+        private PanAndTiltVM panAndTilt;
+
         public RayfinService(RayfinIPService rayfinIPService, SubCUDPListener udpListener, DataIOCollectionVM dataIOCollectionVM, IDialogService dialogService)
         {
             this.rayfinIPService = rayfinIPService;
@@ -71,6 +78,20 @@ namespace DravaFen.Features.Rayfin
             this.dialogService = dialogService;
             restHelper = new RestHelper(rayfinIPService);
             SystemInfoVM = new SystemInfoVM();
+            RayfinControl = new RayfinControlVM(restHelper, dialogService, dispatcher);
+            LEDSettings = new LEDSettingsVM(restHelper);
+            LaserSettings = new LaserSettingsVM(restHelper, dispatcher);
+            MultiSenseSettings = new MultiSenseSettingsVM(restHelper, dispatcher);
+            FunctionalSafety = new FunctionalSafety(LEDSettings, LaserSettings);
+            IMUVM = new IMUVM(restHelper);
+            AuxDevicesVM0 = new AuxDevicesVM(restHelper, 0, LaserSettings);
+            AuxDevicesVM1 = new AuxDevicesVM(restHelper, 1, LaserSettings);
+            ExpansionVM = new ExpansionVM(restHelper);
+            WhiteBalance = new WhiteBalanceVM(restHelper, dispatcher);
+            Network = new RayfinNetworkVM(restHelper, dialogService);
+            rayfinTimeService = new RayfinTimeService(restHelper);
+            RayfinTimeVM = new RayfinTimeVM(rayfinTimeService, dialogService);
+            RayfinVideoOutput = new RayfinVideoOutputSettingsVM(restHelper, dispatcher);
             var dataListener = new RayfinDataListener(rayfinIPService.IPAddress, udpListener);
             dataIOCollectionVM.Add(dataListener);
             RayfinDefinedDataVM = new RayfinDefinedDataVM(dataListener);
@@ -114,7 +135,10 @@ namespace DravaFen.Features.Rayfin
         /// PanAndTilt, FunctionalSafety, RayfinVideoOutput, RayfinInput and RayfinDefinedDataVM
         /// carry no JsonIgnore and so take part in serialisation.
         /// </summary>
-        public PanAndTiltVM PanAndTilt { get; }
+        /// <summary>
+        /// Made when first asked for, as it holds a WPF type (its Force, a Point).
+        /// </summary>
+        public PanAndTiltVM PanAndTilt => panAndTilt ??= new PanAndTiltVM(restHelper);
 
         [JsonIgnore]
         public LaserSettingsVM LaserSettings { get; }
@@ -190,9 +214,23 @@ namespace DravaFen.Features.Rayfin
                 }
 
                 hasFullState = true;
-                restHelper.Update(state);
-                SystemInfoVM.Update(state);
-                RayfinInput.Update(state);
+                dispatcher.InvokeOrRun(() =>
+                {
+                    restHelper.Update(state);
+                    SystemInfoVM.Update(state);
+                    RayfinInput.Update(state);
+                    RayfinControl.Update(state);
+                    LEDSettings.Update(state);
+                    LaserSettings.Update(state);
+                    MultiSenseSettings.Update(state);
+                    IMUVM.Update(state);
+                    AuxDevicesVM0.Update(state);
+                    AuxDevicesVM1.Update(state);
+                    WhiteBalance.Update(state);
+                    Network.Update(state);
+                    rayfinTimeService.Update(state);
+                    RayfinVideoOutput.Update(state);
+                });
             }
             finally
             {

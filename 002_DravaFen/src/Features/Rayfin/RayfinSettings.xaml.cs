@@ -9,5 +9,9 @@ namespace DravaFen.Features.Rayfin
     /// </summary>
     public partial class RayfinSettings : UserControl
     {
+        public RayfinSettings()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -41,4 +41,15 @@ namespace DravaFen.Features.Rayfin;
                 return false;
             }
         }
+
+        /// <summary>
+        /// Hands the value on when the state holds one that reads as a T.
+        /// </summary>
+        public void Read<T>(string key, Action<T> take)
+        {
+            if (TryGet(key, out T value))
+            {
+                take(value);
+            }
+        }
     }

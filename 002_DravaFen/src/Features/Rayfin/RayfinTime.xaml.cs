@@ -11,5 +11,9 @@ namespace DravaFen.Features.Rayfin
     /// </summary>
     public partial class RayfinTime : UserControl
     {
+        public RayfinTime()
+        {
+            InitializeComponent();
+        }
     }
 }

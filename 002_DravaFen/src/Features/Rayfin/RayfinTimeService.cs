@@ -41,6 +41,64 @@ namespace DravaFen.Features.Rayfin
 
         private TimeSpan cameraTimeOffset;
 
+        public RayfinTimeService(RestHelper restHelper)
+        {
+            this.restHelper = restHelper;
+            timer = new Timer(1000);
+            timer.Elapsed += (sender, e) => SetSystemDateTime(DateTime.Now + cameraTimeOffset);
+        }
+
+        /// <summary>
+        /// Takes the clock values the camera reports in a polled state; once it has reported its time,
+        /// that time runs on here each second.
+        /// </summary>
+        public void Update(RayfinState state)
+        {
+            state.Read<DateTime>(nameof(SystemDateTime), time =>
+            {
+                cameraTimeOffset = time - DateTime.Now;
+                SetSystemDateTime(time);
+                timer.Start();
+            });
+            state.Read<string>(nameof(TimeZone), zone => Change(ref timeZone, zone, TimeZoneChanged));
+            state.Read<string>(nameof(ClockMode), mode =>
+            {
+                if (Enum.TryParse(mode, out RayfinClockMode value))
+                {
+                    Change(ref clockMode, value, ClockModeChanged);
+                }
+            });
+            state.Read<string>(nameof(NtpServer), server => Change(ref ntpServerAddress, server, NtpServerChanged));
+            state.Read<double>(nameof(NtpClockDrift), drift => Change(ref ntpClockDrift, drift, NtpClockDriftChanged));
+            state.Read<double>(nameof(NtpClockDriftThreshold), threshold => Change(ref ntpClockDriftThreshold, threshold, NtpClockDriftThresholdChanged));
+        }
+
+        /// <summary>
+        /// Sets the camera's clock to the time given; the camera then follows the clock mode given.
+        /// </summary>
+        public void SetTime(DateTime time, RayfinClockMode clockMode) => restHelper.SetTime(time, clockMode.ToString());
+
+        public void SetTimeZone(string timeZone) => restHelper.SetTimeZone(timeZone);
+
+        public void EnableNTP(string server, double driftThreshold) => restHelper.EnableNTP(server, driftThreshold);
+
+        public void SetNtpClockDriftThreshold(double driftThreshold) => restHelper.SetNtpClockDriftThreshold(driftThreshold);
+
+        private void SetSystemDateTime(DateTime time)
+        {
+            systemDateTime = time;
+            SystemDateTimeChanged?.Invoke(this, time);
+        }
+
+        private void Change<T>(ref T field, T value, EventHandler<T> changed)
+        {
+            if (!EqualityComparer<T>.Default.Equals(field, value))
+            {
+                field = value;
+                changed?.Invoke(this, value);
+            }
+        }
+
         public DateTime SystemDateTime => systemDateTime;
 
         public event EventHandler<string> TimeZoneChanged;

@@ -59,6 +59,29 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         private KeyValuePair<string, string> timeZoneToSet;
 
+        public RayfinTimeVM(RayfinTimeService rayfinTimeService, IDialogService dialog)
+        {
+            this.rayfinTimeService = rayfinTimeService;
+            this.dialog = dialog;
+            ntpServerAddress = DefaultNTPServer;
+            TimeZones = new ObservableDictionary<string, string>();
+            foreach (TimeZoneInfo zone in TimeZoneInfo.GetSystemTimeZones())
+            {
+                TimeZones[zone.Id] = zone.DisplayName;
+            }
+
+            rayfinTimeService.TimeZoneChanged += OnTimeZoneChanged;
+            rayfinTimeService.ClockModeChanged += OnClockModeChanged;
+            rayfinTimeService.SystemDateTimeChanged += OnSystemDateTimeChanged;
+            rayfinTimeService.NtpClockDriftChanged += OnNtpClockDriftChanged;
+            rayfinTimeService.NtpClockDriftThresholdChanged += OnNtpClockDriftThresholdChanged;
+            rayfinTimeService.NtpServerChanged += OnNtpServerChanged;
+            SetTimeCmd = new RelayCommand(() => this.rayfinTimeService.SetTime(DateTime.Now, clockModeToSet));
+            SetTimeZoneCmd = new RelayCommand(() => this.rayfinTimeService.SetTimeZone(timeZoneToSet.Key));
+            EnableNTPCmd = new RelayCommand(() => this.rayfinTimeService.EnableNTP(ntpServerAddress, ntpClockDriftThreshold));
+            DriftThresholdChangedCmd = new RelayCommand(() => this.rayfinTimeService.SetNtpClockDriftThreshold(ntpClockDriftThreshold));
+        }
+
         [Converter(typeof(StringToRayfinClockMode))]
         public RayfinClockMode ClockMode { get => clockMode; set => Set(ref clockMode, value); }
 
@@ -88,7 +111,11 @@ namespace DravaFen.Features.Rayfin
 
         public RelayCommand SetTimeCmd { get; }
 
-        public KeyValuePair<string, string> TimeZoneToSet => timeZoneToSet;
+        public KeyValuePair<string, string> TimeZoneToSet
+        {
+            get => timeZoneToSet;
+            set => Set(ref timeZoneToSet, value);
+        }
 
         public double NtpClockDriftThreshold { get => ntpClockDriftThreshold; set => Set(ref ntpClockDriftThreshold, value); }
 

@@ -111,6 +111,95 @@ namespace DravaFen.Features.Rayfin
 
         public void SetLaser(bool on) => Send(HttpMethod.Put, "laser/state", on);
 
+        public void ZeroMultiSense() => Send(HttpMethod.Post, "multisense/zero");
+
+        public void SetIso(int iso) => Send(HttpMethod.Put, "camera/iso", iso);
+
+        public void SetShutterSpeed(long shutterSpeed) => Send(HttpMethod.Put, "camera/shutter", shutterSpeed);
+
+        public void SetShutterLimit(long shutterLimit) => Send(HttpMethod.Put, "camera/shutter/limit", shutterLimit);
+
+        public void SetShutterLock(bool isLocked) => Send(HttpMethod.Put, "camera/shutter/lock", isLocked);
+
+        public void SetExposureValue(float exposureValue) => Send(HttpMethod.Put, "camera/exposure", exposureValue);
+
+        public void SetManualExposure(bool isManual) => Send(HttpMethod.Put, "camera/exposure/manual", isManual);
+
+        public void SetExposureStops(int stops) => Send(HttpMethod.Put, "camera/exposure/stops", stops);
+
+        public void SetFocus(float focus) => Send(HttpMethod.Put, "camera/focus", focus);
+
+        public void SetManualFocus(bool isManual) => Send(HttpMethod.Put, "camera/focus/manual", isManual);
+
+        public void SetFocusLimit(string limit) => Send(HttpMethod.Put, "camera/focus/limit", limit);
+
+        public void SetZoom(float zoom) => Send(HttpMethod.Put, "camera/zoom", zoom);
+
+        public void SetImageFormat(bool isJpeg) => Send(HttpMethod.Put, "camera/jpeg", isJpeg);
+
+        public void SetJpegQuality(int quality) => Send(HttpMethod.Put, "camera/jpeg/quality", quality);
+
+        public void SetNickname(string nickname) => Send(HttpMethod.Put, "camera/nickname", nickname);
+
+        public void RestartCamera() => Send(HttpMethod.Post, "camera/restart");
+
+        public void ReinitializeCamera() => Send(HttpMethod.Post, "camera/reinitialize");
+
+        /// <summary>
+        /// Drives the pan and tilt unit at the given speeds until StopPanTilt.
+        /// </summary>
+        public void MovePanTilt(double pan, double tilt) => Send(HttpMethod.Put, "pantilt/move", new { Pan = pan, Tilt = tilt });
+
+        public void StopPanTilt() => Send(HttpMethod.Post, "pantilt/stop");
+
+        /// <summary>
+        /// The unit's position as JSON, { "Pan", "Tilt" }; null when the camera doesn't answer.
+        /// </summary>
+        public Task<string> GetPanTiltPositionAsync() => SendAsync(HttpMethod.Get, "pantilt");
+
+        public void SetPanTiltEndstops(bool enabled) => Send(HttpMethod.Put, "pantilt/endstops", enabled);
+
+        public void SetAuxDevice(int port, string device) => Send(HttpMethod.Put, $"aux/{port}/device", device);
+
+        public void SetAuxSerial(int port, string serialStandard, string baudRate) => Send(HttpMethod.Put, $"aux/{port}/serial", new { SerialStandard = serialStandard, BaudRate = baudRate });
+
+        public void SetExpansionOutput(string id, bool isOn) => Send(HttpMethod.Put, $"expansion/{id}/state", isOn);
+
+        public void SetWhiteBalanceAuto(bool isAuto) => Send(HttpMethod.Put, "whitebalance/auto", isAuto);
+
+        public void SetWhiteBalanceGains(float r, float g, float b) => Send(HttpMethod.Put, "whitebalance/gains", new[] { r, g, b });
+
+        public void SelectWhiteBalancePreset(string name) => Send(HttpMethod.Put, "whitebalance/preset", name);
+
+        /// <summary>
+        /// Keeps the gains given on the camera as a preset of that name.
+        /// </summary>
+        public void SaveWhiteBalancePreset(string name, float r, float g, float b) => Send(HttpMethod.Post, "whitebalance/presets", new { Name = name, Gains = new[] { r, g, b } });
+
+        public void DeleteWhiteBalancePreset(string name) => Send(HttpMethod.Delete, "whitebalance/presets", name);
+
+        public void EnableDHCP() => Send(HttpMethod.Put, "network/dhcp");
+
+        public void SetStaticIP(string ipAddress, string subnetMask, string gateway, string dns1, string dns2) => Send(HttpMethod.Put, "network/static", new { StaticIPAddress = ipAddress, SubnetMask = subnetMask, Gateway = gateway, DNS1 = dns1, DNS2 = dns2 });
+
+        /// <summary>
+        /// Asks the camera of that serial number to go back to DHCP.
+        /// </summary>
+        public void RecoverToDHCP(string serialNumber) => Send(HttpMethod.Post, "network/recover", serialNumber);
+
+        /// <summary>
+        /// Sets the camera's clock, which then follows the clock mode given.
+        /// </summary>
+        public void SetTime(DateTime time, string clockMode) => Send(HttpMethod.Put, "time", new { SystemDateTime = time, ClockMode = clockMode });
+
+        public void SetTimeZone(string timeZone) => Send(HttpMethod.Put, "time/zone", timeZone);
+
+        public void EnableNTP(string server, double driftThreshold) => Send(HttpMethod.Put, "time/ntp", new { NtpServer = server, NtpClockDriftThreshold = driftThreshold });
+
+        public void SetNtpClockDriftThreshold(double driftThreshold) => Send(HttpMethod.Put, "time/ntp/threshold", driftThreshold);
+
+        public void SetVideoOutput(string format) => Send(HttpMethod.Put, "video/output", format);
+
         public Task SetRtspQualityAsync(string quality) => SendAsync(HttpMethod.Put, "rtsp/quality", quality);
 
         public Task SetRtspEncoderAsync(string encoder, int bitrate) => SendAsync(HttpMethod.Put, "rtsp/encoder", new { Encoder = encoder, Bitrate = bitrate });
@@ -149,7 +238,7 @@ namespace DravaFen.Features.Rayfin
             try
             {
                 using var request = new HttpRequestMessage(method, $"http://{rayfinIPService.IPAddress}/{route}");
-                request.Content = value == null ? null : JsonContent.Create(value);
+                request.Content = value == null ? null : JsonContent.Create(value, options: JsonSerializerOptions.Default);
                 using var response = await client.SendAsync(request).ConfigureAwait(false);
                 if (response.IsSuccessStatusCode)
                 {

@@ -12,5 +12,9 @@ namespace DravaFen.Features.Rayfin
     /// </summary>
     public partial class StaticIPConfiguration : UserControl
     {
+        public StaticIPConfiguration()
+        {
+            InitializeComponent();
+        }
     }
 }

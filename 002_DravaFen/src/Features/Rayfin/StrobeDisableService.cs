@@ -18,5 +18,22 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         private LEDSettingsVM? ledSettings;
 
+        public StrobeDisableService(InputMonitorService inputMonitorService, LEDSettingsVM? ledSettings)
+        {
+            this.inputMonitorService = inputMonitorService;
+            this.ledSettings = ledSettings;
+            inputMonitorService.SelectedInputTypeChanged += InputMonitorService_SelectedInputTypeChanged;
+        }
+
+        /// <summary>
+        /// The strobe lights stills of the Rayfin input: selecting any other input switches it off.
+        /// </summary>
+        private void InputMonitorService_SelectedInputTypeChanged(object? sender, SymeBex.FenreRia.Interfaces.IPreviewInputVM e)
+        {
+            if (e is not RayfinRTSPInputVM && ledSettings?.IsStrobeEnabled == true)
+            {
+                ledSettings.SetStrobeCmd.Execute(false);
+            }
+        }
     }
 }

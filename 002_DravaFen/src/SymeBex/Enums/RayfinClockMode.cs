@@ -3,4 +3,5 @@ namespace SymeBex.Enums;
 public enum RayfinClockMode
 {
     GNSS,
+    NTP,
 }
