@@ -133,10 +133,8 @@ namespace DravaFen.Features.Rayfin
 
         /// <summary>
         /// PanAndTilt, FunctionalSafety, RayfinVideoOutput, RayfinInput and RayfinDefinedDataVM
-        /// carry no JsonIgnore and so take part in serialisation.
-        /// </summary>
-        /// <summary>
-        /// Made when first asked for, as it holds a WPF type (its Force, a Point).
+        /// carry no JsonIgnore and so take part in serialisation. PanAndTilt is made when first asked
+        /// for, as it holds a WPF type (its Force, a Point).
         /// </summary>
         public PanAndTiltVM PanAndTilt => panAndTilt ??= new PanAndTiltVM(restHelper);
 
