@@ -79,6 +79,20 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
+    /// The keys drive the priority video's camera: the arrows move its pan and tilt unit, space takes
+    /// a still; keys typed into a text box stay there.
+    /// </summary>
+    void Window_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+    {
+        if (e.OriginalSource is not System.Windows.Controls.Primitives.TextBoxBase) (DataContext as ViewModelLocator)?.MediaCaptureService?.HotKeyService?.HotKeyDownCmd.Execute(e);
+    }
+
+    void Window_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
+    {
+        if (e.OriginalSource is not System.Windows.Controls.Primitives.TextBoxBase) (DataContext as ViewModelLocator)?.MediaCaptureService?.HotKeyService?.HotKeyUpCmd.Execute(e);
+    }
+
+    /// <summary>
     /// CloseWindow posts a normal close, so Closing handlers still run and may cancel it.
     /// </summary>
     void OnCloseWindow(object target, ExecutedRoutedEventArgs e)

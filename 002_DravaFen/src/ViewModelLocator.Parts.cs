@@ -266,6 +266,7 @@ namespace DravaFen
             var rdis = new List<RDIVM>();
             var rdiServices = new List<RDIService>();
             var directorySyncs = new List<RecordingDirectorySyncService>();
+            var recorderVMs = new List<SoldeNiaRecorderVM>();
             var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
             multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(grabbers, gridSaving, gridPaths, rdis, dialog);
             HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
@@ -283,7 +284,7 @@ namespace DravaFen
                 var recorderVM = Keep(new SoldeNiaRecorderVM(recorder, new RecordingStatsService(), dialog), id);
                 recorder.FileStarted += videoLogger.Log;
                 recorder.VideoCompleted += (s, info) => _ = videoLogging.LogVideoAsync(info);
-                var saving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
+                var saving = new PictureSavingService(new ExifService(() => video.RayfinService.LEDSettings.IsStrobeEnabled, TimeSpan.FromSeconds(10)), timeSource);
                 var frameGrab = Keep(new FrameGrabService(video.PreviewVM), id);
                 var source = Keep(new PictureSourceSelectionService([frameGrab], video.InputMonitorService), id);
                 var taking = new PictureTakingVM(source, saving, paths, null, video.PreviewVM, dialog);
@@ -291,7 +292,7 @@ namespace DravaFen
                 video.RDIVM = Keep(new RDIVM(rdiService, paths, video.RayfinService.RestHelper, dialog), id);
                 video.RecordingSelectionService = new RecordingSelectionService(recorder, null, () => recorder.Directory, dispatcher, dialog);
                 video.RecordingTimer = new CompositeRecordingTimer([recorder]);
-                video.MediaCaptureService = Keep(new MediaCaptureService(source, picturePath, taking, saving, video.RDIVM, null, recorderVM, dispatcher, dialog)
+                video.MediaCaptureService = Keep(new MediaCaptureService(source, picturePath, taking, saving, video.RDIVM, new HotKeyService(video.RayfinService.PanAndTilt, taking, video.RayfinService.RestHelper), recorderVM, dispatcher, dialog)
                 {
                     BlackboxService = video.BlackboxService,
                     MediaCaptureTransitionerService = video.InputTransitionerService,
@@ -299,6 +300,7 @@ namespace DravaFen
                     PathSourceVM = Keep(new SCIPathSourceVM(new SCIPathSourceService(dataLoggingVM, picturePath, recorder), definedDataRepo, dispatcher), id)
                 }, id);
                 _ = new BlackboxDataLoggingService(logger, timeSource, video.BlackboxService);
+                _ = new StrobeDisableService(video.InputMonitorService, video.RayfinService.LEDSettings);
                 video.SoldeNiaStreamingVM = Keep(new SoldeNiaMultiStreamingVM(video.PreviewVM.Inputs, video.EdgeOutputVM.Streamers, presentations.Servers, video.ChannelNameVM, videoScalingService, inputRelay, timeSource, dialog, logger, presentations), id);
                 video.SoldeNiaOverlayVM = new SoldeNiaOverlayVM(video.PreviewVM.Preview, projectHeaderOverlayVM, header, new InspectorOverlayVM(), new CoordinatesOverlayVM());
                 if (clientHub is not null)
@@ -306,6 +308,7 @@ namespace DravaFen
                     video.DataReceivingService = new SignalRDataReceivingService(clientHub, inputRelay, dispatcher, ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(id - 1));
                 }
                 channelRecorders.Add(recorder);
+                recorderVMs.Add(recorderVM);
                 clipRecorders.Add(new SoldeNiaRecorder(id, video.PreviewVM.Inputs, videoNames, videoNames));
                 stillsVMs.Add((picturePath, video.RDIVM));
                 takers.Add(taking);
@@ -315,12 +318,16 @@ namespace DravaFen
                 directorySyncs.Add(new RecordingDirectorySyncService(picturePath, paths, dataLoggingService, stillNames, videoNames) { IsListening = true });
             }
             pictureTakingVM = takers[0];
+            var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
+            multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, Array.Empty<RayfinStorageService>()));
+            multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Select(v => v.RecordingSelectionService), dialog);
+            multiWhiteBalanceVM = new MultiWhiteBalanceVM(videos.Select(v => v.RayfinService));
             var gridNames = new PathService(new PathParsingService(0, "video", () => "Grid", timeSource, definedDataRepo, projectContext), 0);
-            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, null), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
-            var clipRecording = new SyncRecordingService(new MultiChannelRecorder(clipRecorders, null), gridPaths, gridNames, multiChannelFramegrabberVM, null);
+            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
+            var clipRecording = new SyncRecordingService(new MultiChannelRecorder(clipRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, null);
             gridVM = new GridVM(videos.Select(v => Keep(new SnapPreviewVM(v.PreviewVM), v.ID)), globalSettings.IsAutoAlign, jsonCrud, dispatcher);
             gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
-                new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), Keep(new GridPathSourceVM(gridPaths)), gridSaving,
+                new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
                 Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
             var recent = Keep(new RecentInspectionService());

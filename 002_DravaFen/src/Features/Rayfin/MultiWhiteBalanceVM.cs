@@ -9,8 +9,6 @@ namespace DravaFen.Features.Rayfin;
 /// </summary>
 public class MultiWhiteBalanceVM
 {
-    public bool CacheAdjustmentSettings { get; set; }
-
     /// <summary>
     /// With an empty sequence, the commands have no camera to act on.
     /// </summary>
