@@ -330,6 +330,7 @@ namespace DravaFen
                 new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
                 Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
+            priorityVideoService.PriorityVideoChanged += (s, video) => RaisePropertyChanged(nameof(MediaCaptureService));
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
             inspectorService = new InspectorService(audioService = new InspectorAudioService(timeSource, remoteAudio), recent, events, gridPaths);
