@@ -54,14 +54,14 @@ namespace DravaFen.Features.Rayfin
             Encoders = new[] { "Encoder 0", "Encoder 1" };
             selectedEncoder = Encoders.First();
             ConnectCmd = new RelayCommand(() => _ = ConnectCameraAsync(RTSPAddress));
-            LowCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("Low"));
-            MediumCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("Medium"));
-            HighCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("High"));
-            UltraCmd = new RelayCommand(() => _ = restHelper.SetRtspQualityAsync("Ultra"));
-            SetQualityCmd = new RelayCommand(() => _ = restHelper.SetRtspEncoderAsync(selectedEncoder, rTSPBitrate));
+            LowCmd = new RelayCommand(() => _ = this.restHelper.SetRtspQualityAsync("Low"));
+            MediumCmd = new RelayCommand(() => _ = this.restHelper.SetRtspQualityAsync("Medium"));
+            HighCmd = new RelayCommand(() => _ = this.restHelper.SetRtspQualityAsync("High"));
+            UltraCmd = new RelayCommand(() => _ = this.restHelper.SetRtspQualityAsync("Ultra"));
+            SetQualityCmd = new RelayCommand(() => _ = this.restHelper.SetRtspEncoderAsync(selectedEncoder, rTSPBitrate));
             RestartRtspCmd = new RelayCommand(async () =>
             {
-                await restHelper.RestartRtspAsync();
+                await this.restHelper.RestartRtspAsync();
                 await ConnectCameraAsync(RTSPAddress);
             });
         }
