@@ -17,18 +17,18 @@ public class EventCreationVM
         this.vm = vm;
         AddingEventCmd = addingEventCmd = new RelayCommand(async () =>
         {
-            if (vm.ShowDialog(() => new NewEventDialog(), "New event"))
+            if (this.vm.ShowDialog(() => new NewEventDialog(), "New event"))
             {
-                await vm.AddEventAsync();
+                await this.vm.AddEventAsync();
             }
-        }, () => vm.IsProjectOpen);
+        }, () => this.vm.IsProjectOpen);
         AddingEventCategoryCmd = addingEventCategoryCmd = new RelayCommand(async () =>
         {
-            if (vm.ShowDialog(() => new NewEventCategoryDialog(), "New event category"))
+            if (this.vm.ShowDialog(() => new NewEventCategoryDialog(), "New event category"))
             {
-                await vm.AddCategoryAsync();
+                await this.vm.AddCategoryAsync();
             }
-        }, () => vm.IsProjectOpen);
+        }, () => this.vm.IsProjectOpen);
     }
 
     public RelayCommand AddingEventCmd { get; }

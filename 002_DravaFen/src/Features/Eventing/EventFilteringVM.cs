@@ -15,7 +15,7 @@ public class EventFilteringVM
     public EventFilteringVM(EventsVM vm)
     {
         this.vm = vm;
-        ShowFiltersCmd = showFiltersCmd = new RelayCommand(() => vm.ShowDialog(() => new EventsFiltersDialog(), "Filter events"));
+        ShowFiltersCmd = showFiltersCmd = new RelayCommand(() => this.vm.ShowDialog(() => new EventsFiltersDialog(), "Filter events"));
     }
 
     public RelayCommand ShowFiltersCmd { get; }

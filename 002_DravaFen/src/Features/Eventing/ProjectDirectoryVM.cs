@@ -22,9 +22,9 @@ public class ProjectDirectoryVM
         ShowNewDirectoryCmd = showNewDirectoryCmd = new RelayCommand(() =>
         {
             DirectoryName = null;
-            if (dialog.ShowDialog(() => new NewDirectoryDialog(), this, "New directory") && !string.IsNullOrWhiteSpace(DirectoryName))
+            if (this.dialog.ShowDialog(() => new NewDirectoryDialog(), this, "New directory") && !string.IsNullOrWhiteSpace(DirectoryName))
             {
-                vm.CreateDirectory(DirectoryName.Trim());
+                this.vm.CreateDirectory(DirectoryName.Trim());
             }
         });
     }
