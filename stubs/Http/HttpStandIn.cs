@@ -30,6 +30,15 @@ public abstract class HttpStandIn : IDisposable
     /// </summary>
     protected abstract (int Status, string Body) Answer(HttpListenerRequest request, string path, string body);
 
+    /// <summary>
+    /// The answer as bytes: Answer's text, unless the stand-in sends bytes of its own.
+    /// </summary>
+    protected virtual (int Status, byte[] Body) AnswerBytes(HttpListenerRequest request, string path, string body)
+    {
+        (int status, string answer) = Answer(request, path, body);
+        return (status, Encoding.UTF8.GetBytes(answer));
+    }
+
     private async Task ServeAsync()
     {
         while (listener.IsListening)
@@ -44,10 +53,9 @@ public abstract class HttpStandIn : IDisposable
                 return;
             }
             string body = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
-            (int status, string answer) = Answer(context.Request, context.Request.Url.AbsolutePath.Trim('/'), body);
+            (int status, byte[] bytes) = AnswerBytes(context.Request, context.Request.Url.AbsolutePath.Trim('/'), body);
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json";
-            byte[] bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentLength64 = bytes.Length;
             await context.Response.OutputStream.WriteAsync(bytes);
             context.Response.Close();

@@ -132,7 +132,85 @@ public sealed class RayfinCameraDevice : IDisposable
             this["RtspRestarts"] = (int.Parse(this["RtspRestarts"] ?? "0") + 1).ToString();
             return string.Empty;
         },
+        ["POST still"] = (_, _) => Count("StillsTaken", JsonSerializer.Serialize(Still())),
+        ["POST still/internal"] = (_, body) =>
+        {
+            this["StillExif"] = body;
+            return Count("StillsKept", string.Empty);
+        },
+        ["POST recording/start"] = (_, _) =>
+        {
+            this["RecordingStarted"] = DateTime.UtcNow.ToString("O");
+            this["IsRecording"] = "true";
+            return string.Empty;
+        },
+        ["POST recording/stop"] = (_, _) =>
+        {
+            this["RecordingDuration"] = Recorded();
+            this["IsRecording"] = "false";
+            return string.Empty;
+        },
+        ["GET recording"] = (_, _) => JsonSerializer.Serialize(new Dictionary<string, string>
+        {
+            ["IsRecording"] = this["IsRecording"] ?? "false",
+            ["RecordingDuration"] = Recorded(),
+            ["Encoder"] = this["Encoder"],
+            ["Resolution"] = this["Resolution"],
+        }),
+        ["GET files/templates"] = (_, _) => JsonSerializer.Serialize(new[] { "RecordingDirectory", "RecordingFilename", "StillDirectory", "StillFilename" }.ToDictionary(k => k, k => this[k])),
+        ["PUT files/templates"] = KeepAll,
+        ["PUT exif/gps"] = KeepAll,
+        ["PUT update/rom"] = (_, body) =>
+        {
+            using var rom = JsonDocument.Parse(body);
+            this["UpdateRomVersion"] = rom.RootElement.GetProperty("version").GetString();
+            this["UpdateRomSize"] = rom.RootElement.GetProperty("rom").GetBytesFromBase64().Length.ToString();
+            return string.Empty;
+        },
+        ["POST restart"] = (_, _) =>
+        {
+            if (this["UpdateRomVersion"] is { } version)
+            {
+                this["RomVersion"] = version;
+            }
+
+            return Count("Restarts", string.Empty);
+        },
     };
+
+    /// <summary>Each value of a JSON object kept under its name, as Keep keeps one.</summary>
+    private string KeepAll(string id, string body)
+    {
+        using var values = JsonDocument.Parse(body);
+        foreach (var value in values.RootElement.EnumerateObject())
+        {
+            Keep(value.Name)(id, value.Value.GetRawText());
+        }
+
+        return string.Empty;
+    }
+
+    /// <summary>Counts one more under the key, and answers the answer given.</summary>
+    private string Count(string key, string answer)
+    {
+        this[key] = (int.Parse(this[key] ?? "0") + 1).ToString();
+        return answer;
+    }
+
+    /// <summary>The seconds recorded: so far while recording, else those of the last recording.</summary>
+    private string Recorded() => this["IsRecording"] == "true"
+        ? (DateTime.UtcNow - DateTime.Parse(this["RecordingStarted"], null, System.Globalization.DateTimeStyles.RoundtripKind)).TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture)
+        : this["RecordingDuration"] ?? "0";
+
+    /// <summary>A still as the camera sends it: a blank JPEG of its Resolution ("1920x1080"), 64 by 48 when it has none.</summary>
+    private byte[] Still()
+    {
+        var size = (this["Resolution"] ?? "64x48").Split('x').Select(int.Parse).ToArray();
+        using var image = new SixLabors.ImageSharp.Image<SixLabors.ImageSharp.PixelFormats.Rgb24>(size[0], size[1]);
+        using var jpeg = new MemoryStream();
+        SixLabors.ImageSharp.ImageExtensions.SaveAsJpeg(image, jpeg);
+        return jpeg.ToArray();
+    }
 
     /// <summary>A setting kept as sent: a JSON string as its text, any other JSON value as written.</summary>
     private Func<string, string, string> Keep(string key) => (_, body) =>

@@ -32,6 +32,12 @@ if (args.Length > 0)
     camera.DataDestination = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, int.Parse(args[0]));
 }
 Started("Rayfin camera (found by detection; its data lines go to the UDP port given as argument)", camera, camera.Address);
+var roms = new Stubs.RomStore.RomStore();
+foreach (var rom in Directory.GetFiles(".", "*.rom"))
+{
+    roms.Put($"SoldeNiaSoftwareUpdate/Rom/{Path.GetFileName(rom)}", File.ReadAllBytes(rom));
+}
+Started("Cloud ROM store (S3Bucket; serves the .rom files of the folder it runs in)", roms, roms.Address);
 
 Console.WriteLine("Press Enter to stop.");
 Console.ReadLine();

@@ -56,7 +56,7 @@ public sealed class RayfinDetectionServiceTests : IDisposable
     private RayfinDetectionService Detect()
     {
         var dispatcher = new Serial();
-        return new RayfinDetectionService(new OnvifCameraFinder(), dispatcher, new RayfinRentalAssets(new FileInfo(rentals), null), new RayfinRomService(), new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
+        return new RayfinDetectionService(new OnvifCameraFinder(), dispatcher, new RayfinRentalAssets(new FileInfo(rentals), null), new RayfinRomService(null, dispatcher), new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
     }
 
     private sealed class Serial : IDispatcher

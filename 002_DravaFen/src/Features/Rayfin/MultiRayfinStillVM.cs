@@ -68,6 +68,38 @@ public class MultiRayfinStillVM : ObservableObject
     private GalaSoft.MvvmLight.Command.RelayCommand takePictureCmd;
 
     /// <summary>
+    /// Stills and timed stills through each source's picture taking and RDI view models; the stills
+    /// they take are told on here with their channel.
+    /// </summary>
+    public MultiRayfinStillVM(IEnumerable<PictureTakingVM> pictureTakingVMs, IEnumerable<RDIVM> rdivms)
+    {
+        this.pictureTakingVMs = pictureTakingVMs;
+        this.rdivms = rdivms;
+        multiRDIRate = 1;
+        foreach (PictureTakingVM vm in pictureTakingVMs)
+        {
+            vm.PictureTaken += (s, still) => StillTakenOnChannel?.Invoke(this, still);
+            vm.PictureSaved += (s, e) => OnFileEvent?.Invoke(this, e.SavedFile.FullName);
+        }
+
+        foreach (RDIVM vm in rdivms)
+        {
+            vm.RDITaken += (s, still) => StillTakenOnChannel?.Invoke(this, still);
+        }
+
+        TakePictureCmd = new RelayCommand(async () => await TakePicturesAsync(false));
+        TakeInternalPictureCmd = new RelayCommand(async () => await TakePicturesAsync(true));
+        StartRDICmd = new RelayCommand(() => SetRDIing(true, vm => vm.StartRDICmd), () => !isMultiRDIing);
+        StopRDICmd = new RelayCommand(() => SetRDIing(false, vm => vm.StopRDICmd), () => isMultiRDIing);
+        StartInternalRDICmd = new RelayCommand(() => SetRDIing(true, vm => vm.StartInternalRDICmd), () => !isMultiRDIing);
+        StopInternalRDICmd = new RelayCommand(() => SetRDIing(false, vm => vm.StopInternalRDICmd), () => isMultiRDIing);
+        // As on each source, the rate is the seconds between stills: up takes them more often.
+        MultiRDIRateUpCmd = new RelayCommand(() => Set(ref multiRDIRate, multiRDIRate - 0.5, nameof(MultiRDIRate)), () => multiRDIRate > 0.5);
+        MultiRDIRateDownCmd = new RelayCommand(() => Set(ref multiRDIRate, multiRDIRate + 0.5, nameof(MultiRDIRate)), () => multiRDIRate < 10);
+        MultiSelectCmd = new RelayCommand(() => Set(ref isMultiRDI, !isMultiRDI, nameof(IsMultiRDI)));
+    }
+
+    /// <summary>
     /// The commands are get-only, so a bound view keeps the same instances for the life of this
     /// object.
     /// </summary>
@@ -105,4 +137,24 @@ public class MultiRayfinStillVM : ObservableObject
     public bool IsMultiRDI => isMultiRDI;
 
     public RelayCommand MultiRDIRateUpCmd { get; }
+
+    private async Task TakePicturesAsync(bool isInternal)
+    {
+        await Task.WhenAll(pictureTakingVMs.Select(vm => vm.TakePictureAsync(isInternal)));
+        StillTaken?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// Starts or stops each source's series at the rate set here.
+    /// </summary>
+    private void SetRDIing(bool isRDIing, Func<RDIVM, System.Windows.Input.ICommand> command)
+    {
+        foreach (RDIVM vm in rdivms)
+        {
+            vm.RDIRate = multiRDIRate;
+            command(vm).Execute(null);
+        }
+
+        Set(ref isMultiRDIing, isRDIing, nameof(IsMultiRDIing));
+    }
 }

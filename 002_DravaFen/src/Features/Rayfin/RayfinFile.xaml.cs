@@ -6,8 +6,7 @@ namespace DravaFen.Features.Rayfin
     public partial class RayfinFile : UserControl
     {
         /// <summary>
-        /// Registered default is false; the CLR property below stores its own field and does not
-        /// read or write this dependency property, so a binding and code can disagree.
+        /// Registered default is false: the recording templates can't be changed unless it is set.
         /// </summary>
         public static readonly DependencyProperty CanChangeRecordProperty =
                             DependencyProperty.Register("CanChangeRecord",
@@ -19,6 +18,10 @@ namespace DravaFen.Features.Rayfin
             InitializeComponent();
         }
 
-        public bool CanChangeRecord { get; set; }
+        public bool CanChangeRecord
+        {
+            get => (bool)GetValue(CanChangeRecordProperty);
+            set => SetValue(CanChangeRecordProperty, value);
+        }
     }
 }

@@ -35,6 +35,11 @@ namespace DravaFen.Features.Rayfin
 
         #endregion
 
+        public RayfinFileService(RestHelper restHelper)
+        {
+            this.restHelper = restHelper;
+        }
+
         #region Properties
         public string StillDirectory => stilldirectory;
         public string StillFilename => stillfilename;
@@ -42,5 +47,52 @@ namespace DravaFen.Features.Rayfin
         public string RecordingDirectory => recordingdirectory;
         public bool IsRefreshRequired => isRefreshRequired;
         #endregion
+
+        /// <summary>
+        /// Reads the camera's templates; when the camera doesn't answer, the templates shown need a refresh.
+        /// </summary>
+        public async Task<bool> RefreshAsync()
+        {
+            Dictionary<string, string> templates = await restHelper.GetFileTemplatesAsync();
+            if (templates != null)
+            {
+                Take(templates, nameof(RecordingDirectory), ref recordingdirectory, RecordingDirectoryTemplateChanged);
+                Take(templates, nameof(RecordingFilename), ref recordingfilename, RecordingFilenameTemplateChanged);
+                Take(templates, nameof(StillDirectory), ref stilldirectory, StillDirectoryTemplateChanged);
+                Take(templates, nameof(StillFilename), ref stillfilename, StillFilenameTemplateChanged);
+            }
+
+            if (isRefreshRequired != (templates == null))
+            {
+                isRefreshRequired = templates == null;
+                IsRefreshRequiredChanged?.Invoke(this, isRefreshRequired);
+            }
+
+            return templates != null;
+        }
+
+        /// <summary>
+        /// Sends the templates to the camera, then reads back those it keeps.
+        /// </summary>
+        public async Task<bool> ApplyAsync(string recordingDirectory, string recordingFilename, string stillDirectory, string stillFilename)
+        {
+            var templates = new Dictionary<string, string>
+            {
+                [nameof(RecordingDirectory)] = recordingDirectory,
+                [nameof(RecordingFilename)] = recordingFilename,
+                [nameof(StillDirectory)] = stillDirectory,
+                [nameof(StillFilename)] = stillFilename,
+            };
+            return await restHelper.SetFileTemplatesAsync(templates) && await RefreshAsync();
+        }
+
+        private void Take(Dictionary<string, string> templates, string name, ref string field, EventHandler<string> changed)
+        {
+            if (templates.TryGetValue(name, out string template) && template != null && template != field)
+            {
+                field = template;
+                changed?.Invoke(this, template);
+            }
+        }
     }
 }

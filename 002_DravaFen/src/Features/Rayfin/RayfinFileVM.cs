@@ -126,6 +126,46 @@ namespace DravaFen.Features.Rayfin
             StillDirectory = e;
         }
 
-        public partial string this[string columnName] => throw new NotImplementedException("gap: issue 19");
+        public RayfinFileVM(RayfinFileService rayfinFileService, IDialogService dialogService)
+        {
+            this.rayfinFileService = rayfinFileService;
+            this.dialogService = dialogService;
+            recordingdirectory = rayfinFileService.RecordingDirectory;
+            recordingfilename = rayfinFileService.RecordingFilename;
+            stilldirectory = rayfinFileService.StillDirectory;
+            stillfilename = rayfinFileService.StillFilename;
+            TagSuggestions = new ObservableCollection<TagSuggestion>();
+            rayfinFileService.RecordingDirectoryTemplateChanged += RecordingDirectoryChanged;
+            rayfinFileService.RecordingFilenameTemplateChanged += RecordingFilenameChanged;
+            rayfinFileService.StillDirectoryTemplateChanged += StillDirectoryChanged;
+            rayfinFileService.StillFilenameTemplateChanged += StillFilenameChanged;
+            rayfinFileService.IsRefreshRequiredChanged += IsRefreshRequiredChanged;
+            applyCmd = new RelayCommand(async () =>
+            {
+                if (!await this.rayfinFileService.ApplyAsync(RecordingDirectory, RecordingFilename, StillDirectory, StillFilename) && this.dialogService != null)
+                {
+                    ShowError("The camera didn't take the templates.");
+                }
+            }, () => this[nameof(RecordingFilename)] == null && this[nameof(StillFilename)] == null);
+            updateCmd = new RelayCommand(async () => await this.rayfinFileService.RefreshAsync());
+        }
+
+        /// <summary>
+        /// Apart from the command, so that only a message shown needs WPF.
+        /// </summary>
+        private void ShowError(string message)
+        {
+            dialogService.ShowDialog(message, "Rayfin file names", System.Windows.MessageBoxButton.OK);
+        }
+
+        /// <summary>
+        /// A file name template can't be empty; a directory template can, for the camera's top folder.
+        /// </summary>
+        public partial string this[string columnName] => columnName switch
+        {
+            nameof(RecordingFilename) when string.IsNullOrWhiteSpace(RecordingFilename) => "A file name template can't be empty.",
+            nameof(StillFilename) when string.IsNullOrWhiteSpace(StillFilename) => "A file name template can't be empty.",
+            _ => null,
+        };
     }
 }

@@ -94,14 +94,94 @@ namespace DravaFen.Features.Rayfin
         public IEnumerable<IPreviewInput> Inputs { get { return inputs; } }
         public string Resolution => resolution;
 
-        public void StartRecording()
+        /// <summary>
+        /// Records on the camera; its state and duration are asked of the camera every second while it records.
+        /// </summary>
+        public RayfinInternalRecorder(RestHelper restHelper, IEnumerable<IPreviewInput> inputs, IDispatcher dispatcher)
         {
-            throw new NotImplementedException("gap: issue 19");
+            this.restHelper = restHelper;
+            this.inputs = inputs;
+            this.dispatcher = dispatcher;
+            isRecordingTimer = new Timer(1000) { AutoReset = false };
+            isRecordingTimer.Elapsed += async (s, e) => await CheckRecordingAsync();
         }
 
-        public void StopRecording()
+        public async void StartRecording()
         {
-            throw new NotImplementedException("gap: issue 19");
+            if (isRecordingStarted)
+            {
+                return;
+            }
+
+            isRecordingStarted = true;
+            isRecordingCounter = 0;
+            responseCheckCounter = 0;
+            RecordingDuration = TimeSpan.Zero;
+            if (await restHelper.StartRecordingAsync())
+            {
+                isRecordingTimer.Start();
+            }
+            else
+            {
+                isRecordingStarted = false;
+            }
+        }
+
+        public async void StopRecording()
+        {
+            isRecordingStarted = false;
+            isRecordingTimer.Stop();
+            await restHelper.StopRecordingAsync();
+            SetRecordingState(RecordingStates.Stopped);
+        }
+
+        /// <summary>
+        /// The camera's recorder as it reports it. Recording is over when the camera hasn't started within three
+        /// asks, says it has stopped, or leaves three asks unanswered.
+        /// </summary>
+        private async Task CheckRecordingAsync()
+        {
+            RayfinState recorder = await restHelper.GetRecordingAsync();
+            if (!isRecordingStarted)
+            {
+                return;
+            }
+
+            bool isRecording = false;
+            if (recorder != null)
+            {
+                responseCheckCounter = 0;
+                recorder.TryGet("IsRecording", out isRecording);
+                recorder.TryGet("Encoder", out encoderValue);
+                recorder.TryGet("Resolution", out resolution);
+                if (recorder.TryGet("RecordingDuration", out double seconds))
+                {
+                    RecordingDuration = TimeSpan.FromSeconds(Math.Floor(seconds));
+                }
+            }
+
+            if (isRecording)
+            {
+                SetRecordingState(RecordingStates.Recording);
+            }
+            else if (recorder == null ? ++responseCheckCounter >= 3 : recordingState == RecordingStates.Recording || ++isRecordingCounter >= 3)
+            {
+                isRecordingStarted = false;
+                SetRecordingState(RecordingStates.Stopped);
+                return;
+            }
+
+            isRecordingTimer.Start();
+        }
+
+        private void SetRecordingState(RecordingStates state)
+        {
+            if (state != recordingState)
+            {
+                recordingState = state;
+                dispatcher.Invoke(() => RaisePropertyChanged(nameof(RecordingState)));
+                RecordingStateChanged?.Invoke(this, state);
+            }
         }
     }
 }

@@ -14,8 +14,22 @@ public class RayfinInternalStillService : IAsyncPictureTaker
     private readonly ExifService exifService;
     private readonly SystemInfoVM cameraDevice;
 
-    public Task<byte[]> TakePictureAsync()
+    public RayfinInternalStillService(RestHelper restHelper, ExifService exifService)
     {
-        throw new NotImplementedException("gap: issue 19");
+        this.restHelper = restHelper;
+        this.exifService = exifService;
+    }
+
+    /// <summary>
+    /// The camera takes the still and keeps it, writing into it the EXIF tags set now; no picture comes back.
+    /// </summary>
+    public async Task<byte[]> TakePictureAsync()
+    {
+        if (!await restHelper.TakeInternalStillAsync(exifService.GetTags()))
+        {
+            throw new InvalidOperationException("The camera didn't take the still.");
+        }
+
+        return null;
     }
 }

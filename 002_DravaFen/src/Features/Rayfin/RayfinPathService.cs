@@ -7,11 +7,17 @@ public class RayfinPathService
 {
     private readonly RayfinFileService rayfinfile;
 
+    public RayfinPathService(RayfinFileService rayfinfile)
+    {
+        this.rayfinfile = rayfinfile;
+    }
+
     /// <summary>
-    /// The path on the camera that a still taken there is saved under.
+    /// The path on the camera that a still taken there is saved under: its still directory and file
+    /// name templates, which the camera fills in.
     /// </summary>
     public string GetStillPath()
     {
-        throw new NotImplementedException("gap: issue 19");
+        return $"{rayfinfile.StillDirectory}/{rayfinfile.StillFilename}";
     }
 }

@@ -83,6 +83,7 @@ namespace DravaFen.Features.Rayfin
                 }
             };
 
+            RayfinfileVM = new RayfinFileVM(new RayfinFileService(restHelper), dialogService);
             pollTimer = new Timer(PollInterval) { AutoReset = false };
             pollTimer.Elapsed += OnPollTimerElapsed;
             pollTimer.Start();

@@ -13,8 +13,16 @@ public class RayfinStillService : IAsyncPictureTaker
     private readonly ExifService exifService;
     private readonly SystemInfoVM cameraDevice;
 
-    public Task<byte[]> TakePictureAsync()
+    public RayfinStillService(RestHelper restHelper)
     {
-        throw new NotImplementedException("gap: issue 19");
+        this.restHelper = restHelper;
+    }
+
+    /// <summary>
+    /// The camera takes the still and sends it, to be saved topside with the EXIF tags set then.
+    /// </summary>
+    public async Task<byte[]> TakePictureAsync()
+    {
+        return await restHelper.TakeStillAsync() ?? throw new InvalidOperationException("The camera didn't send the still.");
     }
 }

@@ -7,5 +7,9 @@ namespace DravaFen.Features.Rayfin
     /// </summary>
     public partial class RayfinStillSettings : UserControl
     {
+        public RayfinStillSettings()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -58,6 +58,21 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         private bool wasInternal;
 
+        /// <summary>
+        /// Watches the camera from the start; stills and recordings stay topside until the camera's storage is set.
+        /// </summary>
+        public RayfinStorageService(RestHelper restHelper, RayfinFileService rayfinFileService, DravaFen.Features.Stills.PictureSourceSelectionService pictureSourceSelectionService, RecordingSelectionService recordingSelectionService)
+        {
+            this.restHelper = restHelper;
+            this.rayfinFileService = rayfinFileService;
+            this.pictureSourceSelectionService = pictureSourceSelectionService;
+            this.recordingSelectionService = recordingSelectionService;
+            SetStorageCmd = new RelayCommand<bool>(SetStorage);
+            statusCheckTimer = new Timer(1000) { AutoReset = false };
+            statusCheckTimer.Elapsed += async (s, e) => await CheckStatusAsync();
+            statusCheckTimer.Start();
+        }
+
         public bool IsInternal => isInternal;
 
         /// <summary>
@@ -68,5 +83,44 @@ namespace DravaFen.Features.Rayfin
 
         [JsonIgnore]
         public RelayCommand<bool> SetStorageCmd { get; }
+
+        /// <summary>
+        /// Stills and recordings go to the camera's storage, or topside.
+        /// </summary>
+        private void SetStorage(bool isInternal)
+        {
+            Set(ref this.isInternal, isInternal, nameof(IsInternal));
+            pictureSourceSelectionService.SelectedPictureTakerName = isInternal ? nameof(RayfinInternalStillService) : nameof(RayfinStillService);
+            recordingSelectionService.UseRayfin = isInternal;
+        }
+
+        /// <summary>
+        /// Asks after the camera every second. A camera lost for three asks takes the storage topside until it
+        /// answers again; a camera at a new address has its file name templates read.
+        /// </summary>
+        private async Task CheckStatusAsync()
+        {
+            if (await restHelper.PingAsync())
+            {
+                failedPings = 0;
+                if (wasInternal)
+                {
+                    wasInternal = false;
+                    SetStorage(true);
+                }
+
+                if (restHelper.IPAddress != previousAddress && await rayfinFileService.RefreshAsync())
+                {
+                    previousAddress = restHelper.IPAddress;
+                }
+            }
+            else if (++failedPings == 3 && isInternal)
+            {
+                wasInternal = true;
+                SetStorage(false);
+            }
+
+            statusCheckTimer.Start();
+        }
     }
 }

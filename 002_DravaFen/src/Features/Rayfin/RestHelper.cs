@@ -132,6 +132,61 @@ namespace DravaFen.Features.Rayfin
             return bool.Parse(await SendAsync(HttpMethod.Get, "rdi").ConfigureAwait(false) ?? throw new HttpRequestException("The camera didn't answer."));
         }
 
+        public string IPAddress => rayfinIPService.IPAddress;
+
+        /// <summary>
+        /// A still that the camera takes and sends; null when the camera doesn't answer.
+        /// </summary>
+        public async Task<byte[]> TakeStillAsync()
+        {
+            string json = await SendAsync(HttpMethod.Post, "still").ConfigureAwait(false);
+            return json == null ? null : JsonSerializer.Deserialize<byte[]>(json);
+        }
+
+        /// <summary>
+        /// Has the camera take a still and keep it, with the EXIF tags given; false when the camera doesn't answer.
+        /// </summary>
+        public async Task<bool> TakeInternalStillAsync(Dictionary<ExifLibrary.ExifTag, object> exif) => await SendAsync(HttpMethod.Post, "still/internal", exif).ConfigureAwait(false) != null;
+
+        public async Task<bool> StartRecordingAsync() => await SendAsync(HttpMethod.Post, "recording/start").ConfigureAwait(false) != null;
+
+        public async Task<bool> StopRecordingAsync() => await SendAsync(HttpMethod.Post, "recording/stop").ConfigureAwait(false) != null;
+
+        /// <summary>
+        /// The camera's recorder: IsRecording, RecordingDuration (in seconds), Encoder and Resolution; null when the
+        /// camera doesn't answer.
+        /// </summary>
+        public async Task<RayfinState> GetRecordingAsync()
+        {
+            string json = await SendAsync(HttpMethod.Get, "recording").ConfigureAwait(false);
+            return json == null ? null : new RayfinState(JsonSerializer.Deserialize<Dictionary<string, string>>(json));
+        }
+
+        /// <summary>
+        /// The camera's directory and file name templates for recordings and stills, by name; null when the camera
+        /// doesn't answer.
+        /// </summary>
+        public async Task<Dictionary<string, string>> GetFileTemplatesAsync()
+        {
+            string json = await SendAsync(HttpMethod.Get, "files/templates").ConfigureAwait(false);
+            return json == null ? null : JsonSerializer.Deserialize<Dictionary<string, string>>(json);
+        }
+
+        public async Task<bool> SetFileTemplatesAsync(Dictionary<string, string> templates) => await SendAsync(HttpMethod.Put, "files/templates", templates).ConfigureAwait(false) != null;
+
+        /// <summary>
+        /// The GPS position the camera writes into the EXIF data of its stills.
+        /// </summary>
+        public async Task<bool> SetExifGpsAsync(string latitude, string longitude, string latitudeRef, string longitudeRef) =>
+            await SendAsync(HttpMethod.Put, "exif/gps", new Dictionary<string, string> { ["GPSLatitude"] = latitude, ["GPSLongitude"] = longitude, ["GPSLatitudeRef"] = latitudeRef, ["GPSLongitudeRef"] = longitudeRef }).ConfigureAwait(false) != null;
+
+        /// <summary>
+        /// Hands the camera a ROM of the version given, which it installs when it restarts.
+        /// </summary>
+        public async Task<bool> PushRomAsync(string version, byte[] rom) => await SendAsync(HttpMethod.Put, "update/rom", new { Version = version, Rom = rom }).ConfigureAwait(false) != null;
+
+        public async Task<bool> RestartAsync() => await SendAsync(HttpMethod.Post, "restart").ConfigureAwait(false) != null;
+
         /// <summary>
         /// Sends and waits for the camera's answer, as the calls that return nothing do.
         /// </summary>

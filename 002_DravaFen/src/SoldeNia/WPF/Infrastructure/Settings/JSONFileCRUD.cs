@@ -31,6 +31,11 @@ public class JSONFileCRUD : ICRUD
     /// </summary>
     public static string DataFolder { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DravaFen");
 
+    /// <summary>
+    /// The folder the files are kept in.
+    /// </summary>
+    public string Folder => folder;
+
     public object Read(Type type, int id)
     {
         lock (sync)
