@@ -43,11 +43,12 @@ public sealed class RayfinUpdateTests : IDisposable
         var update = new RayfinUpdateVM(detection, roms, null);
 
         update.SetupUpdateStrategyAndInitialPath(new JSONFileCRUD(folder));
-        await Wait.Until(() => roms.LatestVersion == "2.9.1.0");
-        Assert.False(roms.IsUpdateAvailable);
+        await Wait.Until(() => roms.LatestVersion == "2.9.1.0" && detection.Cameras.Any());
+        Assert.False(roms.IsUpdateAvailable || detection.Cameras[0].Camera.IsUpdateAvailable);
         store.Put(Latest, rom);
         await roms.FindLatestRomAsync(roms.RomDirectory);
         Assert.Equal((true, "2.9.1.0", "2.10.0.0"), (roms.IsUpdateAvailable, roms.CurrentVersion, roms.LatestVersion));
+        Assert.True(detection.Cameras[0].Camera.IsUpdateAvailable);
         var cameraVM = new RayfinCameraControlVM(new RayfinCamera(camera.Name, camera.Address, roms.IsUpdateAvailable), new OnvifCoreRTSPGrabber());
 
         store.Delete(Latest);

@@ -63,6 +63,13 @@ public class RayfinDetectionService : GalaSoft.MvvmLight.ObservableObject
         cameraFinder.CameraFound += CameraFinder_CameraFound;
         cameraFinder.SearchComplete += CameraFinder_SearchComplete;
         zcDetector.Cameras.CollectionChanged += ZcDetector_CamerasChanged;
+        romService.NewRomAvailable += (s, version) => dispatcher.Invoke(() =>
+        {
+            foreach (RayfinCameraControlVM camera in Cameras)
+            {
+                camera.SetIsUpdateAvailable(true);
+            }
+        });
         Resume();
     }
 
