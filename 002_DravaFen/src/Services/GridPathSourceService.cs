@@ -14,11 +14,11 @@ namespace DravaFen.Services
         private readonly PathService picturePathService;
 
         private string baseDirectory;
-        private string directoryTemplate;
-        private string filenameTemplate;
+        private string directoryTemplate = string.Empty;
+        private string filenameTemplate = string.Empty;
 
-        public string FilenameTemplate { get => filenameTemplate; }
-        public string DirectoryTemplate { get => directoryTemplate; }
+        public string FilenameTemplate { get => filenameTemplate; set { filenameTemplate = value; FilenameTemplateChanged?.Invoke(this, value); } }
+        public string DirectoryTemplate { get => directoryTemplate; set { directoryTemplate = value; DirectoryTemplateChanged?.Invoke(this, value); } }
         public string BaseDirectory { get => baseDirectory; set { baseDirectory = value; BaseDirectoryChanged?.Invoke(this, new DirectoryInfo(value)); } }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace DravaFen.Features.Rayfin
             this.romService = romService;
             this.dialog = dialog;
             UpdateCmd = new RelayCommand<RayfinCameraControlVM>(async camera => await UpdateAsync(camera), camera => camera != null && !isCameraUpdating && this.romService.RomFile != null);
-            RestartCameraCmd = new RelayCommand<RayfinCameraControlVM>(async camera => await CameraLink(camera).RestartAsync(), camera => camera != null && !isCameraUpdating);
+            RestartCameraCmd = new RelayCommand<RayfinCameraControlVM>(camera => CameraLink(camera).RestartCamera(), camera => camera != null && !isCameraUpdating);
         }
 
         /// <summary>
@@ -71,8 +71,9 @@ namespace DravaFen.Features.Rayfin
             try
             {
                 RestHelper link = CameraLink(camera);
-                if (await link.PushRomAsync(romService.CurrentVersion, await File.ReadAllBytesAsync(romService.RomFile.FullName)) && await link.RestartAsync())
+                if (await link.PushRomAsync(romService.CurrentVersion, await File.ReadAllBytesAsync(romService.RomFile.FullName)))
                 {
+                    await Task.Run(link.RestartCamera);
                     camera.SetIsUpdateAvailable(false);
                 }
                 else if (dialog != null)
