@@ -123,7 +123,15 @@ public sealed class RayfinCameraDevice : IDisposable
         ["PUT camera/jpeg"] = Keep("IsJpeg"),
         ["PUT camera/jpeg/quality"] = Keep("JPEGQuality"),
         ["PUT camera/nickname"] = Keep("Nickname"),
-        ["POST camera/restart"] = Count("Restarts"),
+        ["POST camera/restart"] = (id, body) =>
+        {
+            if (this["UpdateRomVersion"] is { } version)
+            {
+                this["RomVersion"] = version;
+            }
+
+            return Count("Restarts")(id, body);
+        },
         ["POST camera/reinitialize"] = Count("Reinitializations"),
         ["PUT pantilt/move"] = Keep("PanTiltMove"),
         ["POST pantilt/stop"] = (id, _) => Keep("PanTiltMove")(id, "{\"Pan\":0,\"Tilt\":0}"),
@@ -194,7 +202,57 @@ public sealed class RayfinCameraDevice : IDisposable
         },
         ["GET rdi"] = (_, _) => this["IsRDIing"] ?? "false",
         ["POST rtsp/restart"] = Count("RtspRestarts"),
+        ["POST still"] = (id, body) => Count("StillsTaken")(id, body) + JsonSerializer.Serialize(Still()),
+        ["POST still/internal"] = (id, body) =>
+        {
+            this["StillExif"] = body;
+            return Count("StillsKept")(id, body);
+        },
+        ["POST recording/start"] = (_, _) =>
+        {
+            this["RecordingStarted"] = DateTime.UtcNow.ToString("O");
+            this["IsRecording"] = "true";
+            return string.Empty;
+        },
+        ["POST recording/stop"] = (_, _) =>
+        {
+            this["RecordingDuration"] = Recorded();
+            this["IsRecording"] = "false";
+            return string.Empty;
+        },
+        ["GET recording"] = (_, _) => JsonSerializer.Serialize(new Dictionary<string, string>
+        {
+            ["IsRecording"] = this["IsRecording"] ?? "false",
+            ["RecordingDuration"] = Recorded(),
+            ["Encoder"] = this["Encoder"],
+            ["Resolution"] = this["Resolution"],
+        }),
+        ["GET files/templates"] = (_, _) => JsonSerializer.Serialize(new[] { "RecordingDirectory", "RecordingFilename", "StillDirectory", "StillFilename" }.ToDictionary(k => k, k => this[k])),
+        ["PUT files/templates"] = KeepEach(string.Empty),
+        ["PUT exif/gps"] = KeepEach(string.Empty),
+        ["PUT update/rom"] = (_, body) =>
+        {
+            using var rom = JsonDocument.Parse(body);
+            this["UpdateRomVersion"] = rom.RootElement.GetProperty("Version").GetString();
+            this["UpdateRomSize"] = rom.RootElement.GetProperty("Rom").GetBytesFromBase64().Length.ToString();
+            return string.Empty;
+        },
     };
+
+    /// <summary>The seconds recorded: so far while recording, else those of the last recording.</summary>
+    private string Recorded() => this["IsRecording"] == "true"
+        ? (DateTime.UtcNow - DateTime.Parse(this["RecordingStarted"], null, System.Globalization.DateTimeStyles.RoundtripKind)).TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture)
+        : this["RecordingDuration"] ?? "0";
+
+    /// <summary>A still as the camera sends it: a blank JPEG of its Resolution ("1920x1080"), 64 by 48 when it has none.</summary>
+    private byte[] Still()
+    {
+        var size = (this["Resolution"] ?? "64x48").Split('x').Select(int.Parse).ToArray();
+        using var image = new SixLabors.ImageSharp.Image<SixLabors.ImageSharp.PixelFormats.Rgb24>(size[0], size[1]);
+        using var jpeg = new MemoryStream();
+        SixLabors.ImageSharp.ImageExtensions.SaveAsJpeg(image, jpeg);
+        return jpeg.ToArray();
+    }
 
     /// <summary>A setting kept as sent: a JSON string as its text, any other JSON value as written.</summary>
     private Func<string, string, string> Keep(string key) => (_, body) =>
