@@ -1,6 +1,7 @@
 using System.IO;
 using MPLATFORMLib;
 using SoldeNia.Core.Desktop.Services;
+using SoldeNia.Core.Features.DefinedData;
 using SoldeNia.Core.Features.Hub;
 using SoldeNia.Core.Features.MAPI;
 using SoldeNia.Standard.Models;
@@ -176,8 +177,9 @@ namespace DravaFen
             udpListener = new SubCUDPListener(new JSONFileCRUD().Read(typeof(UDPDataFile), 0) is UDPDataFile saved ? saved.UDPInputPort : 0);
             audioInputVM = Keep(new AudioInputVM(new FenreRiaSource()));
             RayfinRentalAssets = new RayfinRentalAssets(new FileInfo(Path.Combine(JSONFileCRUD.DataFolder, "RayfinRentals.json")), StreamFunctionsService);
-            RomService = new RayfinRomService();
+            RomService = new RayfinRomService(dialog, dispatcher);
             rayfinDetectionService = new RayfinDetectionService(onvifCameraService = new OnvifCameraFinder(), dispatcher, RayfinRentalAssets, RomService, new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
+            RayfinUpdateVM = new RayfinUpdateVM(rayfinDetectionService, RomService, dialog);
             edgeServerModel = new EdgeServerModel();
             videoScalingService = new VideoScalingService();
             videos = Enumerable.Range(1, SKUService.NumberOfInputs).Select(CreateChannel).ToArray();
@@ -247,7 +249,7 @@ namespace DravaFen
         /// recorder, stills, timed stills, capture wizard, streaming and overlays, the grid, the
         /// priority videos, the events and the inspector.
         /// </summary>
-        private void CreateChannelParts(JSONFileCRUD jsonCrud, DefinedDataRepo definedDataRepo, HubService hub)
+        private void CreateChannelParts(JSONFileCRUD jsonCrud, DefinedDataRepo definedDataRepo, HubService hub, DataDefiningService dataDefiningService)
         {
             var projectContext = new ProjectContext();
             dataLoggingService = new DataLoggingService(dataSelectionVM, timeSource);
@@ -284,14 +286,21 @@ namespace DravaFen
                 var recorderVM = Keep(new SoldeNiaRecorderVM(recorder, new RecordingStatsService(), dialog), id);
                 recorder.FileStarted += videoLogger.Log;
                 recorder.VideoCompleted += (s, info) => _ = videoLogging.LogVideoAsync(info);
-                var saving = new PictureSavingService(new ExifService(() => video.RayfinService.LEDSettings.IsStrobeEnabled, TimeSpan.FromSeconds(10)), timeSource);
+                RestHelper camera = video.RayfinService.RestHelper;
+                RayfinFileService files = video.RayfinService.RayfinfileVM.RayfinFileService;
+                var exif = new ExifService(() => video.RayfinService.LEDSettings.IsStrobeEnabled, TimeSpan.FromSeconds(10));
+                var saving = new PictureSavingService(exif, timeSource);
                 var frameGrab = Keep(new FrameGrabService(video.PreviewVM), id);
-                var source = Keep(new PictureSourceSelectionService([frameGrab], video.InputMonitorService), id);
-                var taking = new PictureTakingVM(source, saving, paths, null, video.PreviewVM, dialog);
-                var rdiService = new RDIService(source, saving, paths, video.RayfinService.RestHelper);
-                video.RDIVM = Keep(new RDIVM(rdiService, paths, video.RayfinService.RestHelper, dialog), id);
-                video.RecordingSelectionService = new RecordingSelectionService(recorder, null, () => recorder.Directory, dispatcher, dialog);
-                video.RecordingTimer = new CompositeRecordingTimer([recorder]);
+                var source = Keep(new PictureSourceSelectionService([frameGrab, new RayfinStillService(camera), new RayfinInternalStillService(camera, exif)], video.InputMonitorService), id);
+                var taking = new PictureTakingVM(source, saving, paths, new RayfinPathService(files), video.PreviewVM, dialog);
+                var rdiService = new RDIService(source, saving, paths, camera);
+                video.RDIVM = Keep(new RDIVM(rdiService, paths, camera, dialog), id);
+                var cameraRecorder = new RayfinInternalRecorder(camera, video.PreviewVM.Inputs, dispatcher);
+                video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory, dispatcher, dialog);
+                video.RecordingTimer = new CompositeRecordingTimer([recorder, cameraRecorder]);
+                video.RayfinStorageService = Keep(new RayfinStorageService(camera, files, source, video.RecordingSelectionService), id);
+                _ = new ExifForwardingService(exif, video.RayfinService);
+                dataDefiningService.Add(new RayfinDataDefinitionParsingService(video.RayfinService.RayfinInput, video.RayfinService.RayfinDefinedDataVM));
                 video.MediaCaptureService = Keep(new MediaCaptureService(source, picturePath, taking, saving, video.RDIVM, new HotKeyService(video.RayfinService.PanAndTilt, taking, video.RayfinService.RestHelper), recorderVM, dispatcher, dialog)
                 {
                     BlackboxService = video.BlackboxService,
@@ -319,8 +328,9 @@ namespace DravaFen
             }
             pictureTakingVM = takers[0];
             var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
-            multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, Array.Empty<RayfinStorageService>()));
+            multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, videos.Select(v => v.RayfinStorageService)));
             multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Select(v => v.RecordingSelectionService), dialog);
+            multiRayfinStillVM = new MultiRayfinStillVM(takers, rdis);
             multiWhiteBalanceVM = new MultiWhiteBalanceVM(videos.Select(v => v.RayfinService));
             var gridNames = new PathService(new PathParsingService(0, "video", () => "Grid", timeSource, definedDataRepo, projectContext), 0);
             var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);

@@ -685,7 +685,7 @@ namespace DravaFen
 
             bool showSettingsError = false;
             dataRoutingService = new DataRoutingService(hub);
-            this.CreateChannelParts(jsonCrud, definedDataRepo, hub);
+            this.CreateChannelParts(jsonCrud, definedDataRepo, hub, dataDefiningService);
 
             bool applySettingsError = false;
             // Applying global settings runs off the UI thread. A failure is logged with its stack

@@ -17,8 +17,6 @@ namespace DravaFen.Features.Rayfin
 {
     public class RayfinUpdateVM : ObservableObject
     {
-        public void SetupUpdateStrategyAndInitialPath(SoldeNia.WPF.Infrastructure.Settings.JSONFileCRUD jsonCrud) => throw new NotImplementedException("gap: issue 19");
-
         private readonly RayfinDetectionService detectionService;
 
         private readonly IDialogService dialog;
