@@ -28,6 +28,7 @@ using DravaFen.Features.Blackbox;
 using DravaFen.Features.Channels;
 using DravaFen.Features.ClientIO;
 using DravaFen.Features.Clients;
+using DravaFen.Features.CloudDVR;
 using DravaFen.Features.Data;
 using DravaFen.Features.Edge;
 using DravaFen.Features.EthernetInput;
@@ -315,6 +316,8 @@ namespace DravaFen
                 if (clientHub is not null)
                 {
                     video.DataReceivingService = new SignalRDataReceivingService(clientHub, inputRelay, dispatcher, ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(id - 1));
+                    _ = new PresentationDataInputService(dataIOCollectionVM, video.DataReceivingService);
+                    _ = new CloudDVRService(clientHub, hub, video.SoldeNiaStreamingVM);
                 }
                 channelRecorders.Add(recorder);
                 recorderVMs.Add(recorderVM);
@@ -341,6 +344,7 @@ namespace DravaFen
                 Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
             priorityVideoService.PriorityVideoChanged += (s, video) => RaisePropertyChanged(nameof(MediaCaptureService));
+            _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService);
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
             inspectorService = new InspectorService(audioService = new InspectorAudioService(timeSource, remoteAudio), recent, events, gridPaths);
