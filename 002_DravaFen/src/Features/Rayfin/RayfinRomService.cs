@@ -109,39 +109,29 @@ namespace DravaFen.Features.Rayfin
             downloadProgress = 0;
             Changed(nameof(IsDownloading), nameof(HasDownloadFailed), nameof(DownloadProgress));
             var rom = new FileInfo(Path.Combine(RomDirectory.FullName, Path.GetFileName(latestKey)));
-            try
+            var download = new FileDownloadService();
+            download.ProgressChanged += (s, percent) =>
             {
-                RomDirectory.Create();
-                using HttpResponseMessage response = await client.GetAsync($"{container}{latestKey}", HttpCompletionOption.ResponseHeadersRead);
-                response.EnsureSuccessStatusCode();
-                long length = response.Content.Headers.ContentLength ?? 0;
-                await using (Stream source = await response.Content.ReadAsStreamAsync())
-                await using (FileStream target = rom.Create())
-                {
-                    var buffer = new byte[81920];
-                    long done = 0;
-                    for (int read; (read = await source.ReadAsync(buffer)) > 0;)
-                    {
-                        await target.WriteAsync(buffer.AsMemory(0, read));
-                        done += read;
-                        downloadProgress = length > 0 ? (int)(done * 100 / length) : 0;
-                        Changed(nameof(DownloadProgress));
-                    }
-                }
-
+                downloadProgress = percent;
+                Changed(nameof(DownloadProgress));
+            };
+            download.DownloadCompleted += (s, file) =>
+            {
                 downloadProgress = 100;
                 currentVersion = latestVersion;
                 isUpdateAvailable = false;
-            }
-            catch (Exception e) when (e is HttpRequestException or IOException or TaskCanceledException)
+            };
+            download.DownloadFailed += (s, reason) =>
             {
                 rom.Delete();
                 hasDownloadFailed = true;
                 if (dialog != null)
                 {
-                    ShowError($"The ROM could not be downloaded: {e.Message}");
+                    ShowError($"The ROM could not be downloaded: {reason}");
                 }
-            }
+            };
+            RomDirectory.Create();
+            await download.DownloadAsync(new Uri($"{container}{latestKey}"), rom.FullName);
 
             isDownloading = false;
             Changed(nameof(IsDownloading), nameof(HasDownloadFailed), nameof(DownloadProgress), nameof(CurrentVersion), nameof(IsUpdateAvailable));
