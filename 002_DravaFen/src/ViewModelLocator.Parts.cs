@@ -102,6 +102,16 @@ namespace DravaFen
         /// </summary>
         public MediaCaptureService MediaCaptureService => (priorityVideoService?.PriorityVideo ?? videos[0]).MediaCaptureService;
 
+        /// <summary>
+        /// The presentation input of the video that has priority, which the one-time input by URL plays.
+        /// </summary>
+        public PresentationInputVM PresentationInputVM => ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt((priorityVideoService?.PriorityVideo ?? videos[0]).ID - 1);
+
+        /// <summary>
+        /// The still taker that the bottom bar's frame grab goes through.
+        /// </summary>
+        public PictureTakingVM PictureTakingVM => pictureTakingVM;
+
         private IEnumerable<(string, StreamOutput)> ExportedOutputs => edgeSourcesService.ExportedOutputs;
 
         private readonly List<(PicturePathVM, RDIVM)> stillsVMs = new();
@@ -344,6 +354,7 @@ namespace DravaFen
                 Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
             priorityVideoService.PriorityVideoChanged += (s, video) => RaisePropertyChanged(nameof(MediaCaptureService));
+            priorityVideoService.PriorityVideoChanged += (s, video) => RaisePropertyChanged(nameof(PresentationInputVM));
             _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService);
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
