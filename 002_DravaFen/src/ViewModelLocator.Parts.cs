@@ -68,6 +68,7 @@ using SoldeNia.Standard.Inspections.Services;
 using SoldeNia.WPF.Infrastructure.Licensing;
 using SoldeNia.WPF.Infrastructure.Streaming.ViewModels;
 using SoldeNia.WPF.Infrastructure.Versioning;
+using SymeBex.DVR.Models;
 using SymeBex.DVR.ViewModels;
 
 namespace DravaFen
@@ -247,8 +248,8 @@ namespace DravaFen
 
         /// <summary>
         /// What needs the time source, the data repository or the hub: the data log, each channel's
-        /// recorder, stills, timed stills, capture wizard, streaming and overlays, the grid, the
-        /// priority videos, the events and the inspector.
+        /// recorder, stills, timed stills, capture wizard, command words, streaming and overlays, the
+        /// grid, the priority videos, the events and the inspector with its photo log.
         /// </summary>
         private void CreateChannelParts(JSONFileCRUD jsonCrud, DefinedDataRepo definedDataRepo, HubService hub, DataDefiningService dataDefiningService)
         {
@@ -270,6 +271,7 @@ namespace DravaFen
             var rdiServices = new List<RDIService>();
             var directorySyncs = new List<RecordingDirectorySyncService>();
             var recorderVMs = new List<SoldeNiaRecorderVM>();
+            var framegrabs = new List<(IInspectionFramegrabService, PreviewVM)>();
             var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
             multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(grabbers, gridSaving, gridPaths, rdis, dialog);
             HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
@@ -322,6 +324,17 @@ namespace DravaFen
                 channelRecorders.Add(recorder);
                 recorderVMs.Add(recorderVM);
                 clipRecorders.Add(new SoldeNiaRecorder(id, video.PreviewVM.Inputs, videoNames, videoNames));
+                // Each line a data input receives is read as a command word on this channel's
+                // stills, recorder and clip recorder; the answer goes back through that input.
+                var coabis = new CoabisInterpretation(taking, recorder, clipRecorders[^1]);
+                dataIOCollectionVM.DataReceived += (s, line) =>
+                {
+                    if (coabis.Interpret(line) is string answer)
+                    {
+                        _ = ((ISenderReceiver<CommunicationData>)s).SendAsync(new CommunicationData(answer));
+                    }
+                };
+                framegrabs.Add((new InspectionFramegrabService(picturePath, taking), video.PreviewVM));
                 stillsVMs.Add((picturePath, video.RDIVM));
                 takers.Add(taking);
                 grabbers.Add((frameGrab, stillNames));
@@ -357,6 +370,7 @@ namespace DravaFen
             _ = new ImageLoggingService(globalSettings, projectContext, timeSource, [.. takers, multiChannelFramegrabberVM]);
             var photoLogger = new PhotoLogger(logger, timeSource, gridPaths);
             multiChannelFramegrabberVM.FramegrabTaken += photoLogger.Log;
+            new MultiFramegrabService(framegrabs).FramegrabTaken += photoLogger.Log;
             ioc.Register(() => new GeneralSettings { ClientIOService = new ClientIOService(onvifCameraService, dispatcher, new InputConfigurationService(), rayfinDetectionService, presentations.Servers, videos.SelectMany(v => v.EdgeOutputVM.Streamers).ToArray(), videos.Select(v => (IStreamConfiguration)v.SoldeNiaStreamingVM).ToArray(), null) });
             ioc.Register(() => inspectorService);
             ioc.Register(() => channelRecorders.ToArray());
