@@ -309,7 +309,7 @@ namespace DravaFen
                 var rdiService = new RDIService(source, saving, paths, camera);
                 video.RDIVM = Keep(new RDIVM(rdiService, paths, camera, dialog), id);
                 var cameraRecorder = new RayfinInternalRecorder(camera, video.PreviewVM.Inputs, dispatcher);
-                video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory, dispatcher, dialog);
+                video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory ?? picturePath.BaseDirectory, dispatcher, dialog);
                 video.RecordingTimer = new CompositeRecordingTimer([recorder, cameraRecorder]);
                 video.RayfinStorageService = Keep(new RayfinStorageService(camera, files, source, video.RecordingSelectionService), id);
                 _ = new ExifForwardingService(exif, video.RayfinService);
