@@ -230,6 +230,10 @@ namespace DravaFen
             IPreviewInput[] inputs = [link, rayfin.RayfinInput.Link];
             ISoldeNiaStream[] streamers = [new SRTStreamer()];
             var ethernet = Keep(new MPLinkInputVM(link, dialog, logger), id);
+            // The Edge output streams what the channel's preview shows: the network input until
+            // another input starts, then the input that started last, as the preview switches.
+            var edge = Keep(new EdgeOutputVM(new EdgeOutputService(edgeServerModel, streamers, videoScalingService, new EdgeDataOutputService(() => edgeSourcesService.GetHubConnection(), inputRelay)), streamers, dialog, dispatcher) { SelectedInput = link }, id);
+            Array.ForEach(inputs, input => input.IsStartedChanged += (s, started) => edge.SelectedInput = started == true ? input : edge.SelectedInput);
             return new PriorityVideo
             {
                 ID = id,
@@ -245,7 +249,7 @@ namespace DravaFen
                 NDIOutputVM = new NDIOutputVM(preview, id),
                 RTSPOutputVM = Keep(new RTSPOutputVM(inputs, videoScalingService), id),
                 SoldeNiaOutputVM = Keep(new VideoOutputVM(preview, dialog), id),
-                EdgeOutputVM = Keep(new EdgeOutputVM(new EdgeOutputService(edgeServerModel, streamers, videoScalingService, new EdgeDataOutputService(() => edgeSourcesService.GetHubConnection(), inputRelay)), streamers, dialog, dispatcher), id),
+                EdgeOutputVM = edge,
                 RayfinService = rayfin,
                 RayfinConnectionVM = new RayfinConnectionVM(dialog, rayfin.RayfinInput, RayfinRentalAssets),
                 NetworkStatsService = new NetworkStatsService(),
