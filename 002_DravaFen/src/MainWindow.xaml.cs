@@ -52,6 +52,15 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
+    /// The recent inspections are a plain list, restored and added to after the picker is bound, so
+    /// the picker reads it again each time it opens.
+    /// </summary>
+    void RecentInspections_DropDownOpened(object sender, EventArgs e)
+    {
+        ((System.Windows.Controls.ComboBox)sender).Items.Refresh();
+    }
+
+    /// <summary>
     /// The window closes once, so the Closing handlers (the locator's shutdown among them) run once;
     /// App's shutdown routine then ends the program after the work they queued.
     /// </summary>

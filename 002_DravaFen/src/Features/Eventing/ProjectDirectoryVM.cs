@@ -26,7 +26,7 @@ public class ProjectDirectoryVM
             {
                 this.vm.CreateDirectory(DirectoryName.Trim());
             }
-        });
+        }, () => this.vm.IsProjectOpen);
     }
 
     public RelayCommand ShowNewDirectoryCmd { get; }

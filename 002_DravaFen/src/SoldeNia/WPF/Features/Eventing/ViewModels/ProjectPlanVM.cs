@@ -17,6 +17,11 @@ public class ProjectPlanVM : ObservableObject
 
     public string SelectedDirectory { get => selectedDirectory; set => Set(ref selectedDirectory, value); }
 
+    /// <summary>
+    /// True once a project's directories are loaded, so that directories can be made in it.
+    /// </summary>
+    public bool IsProjectOpen => projectDirectory != null;
+
     public void Load(string projectDirectory)
     {
         this.projectDirectory = projectDirectory;
