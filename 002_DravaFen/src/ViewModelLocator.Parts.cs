@@ -69,6 +69,7 @@ using SoldeNia.WPF.Infrastructure.Licensing;
 using SoldeNia.WPF.Infrastructure.Streaming.ViewModels;
 using SoldeNia.WPF.Infrastructure.Versioning;
 using SymeBex.DVR.ViewModels;
+using SoldeNia.WebRTC.Viewer;
 
 namespace DravaFen
 {
@@ -98,6 +99,16 @@ namespace DravaFen
         public DataMatchVM DataMatchVM { get; private set; }
 
         /// <summary>
+        /// Which Nexus TCP server the program's Nexus time is read from.
+        /// </summary>
+        public NexusTimeSourceSelectionService NexusTimeSourceSelectionService { get; private set; }
+
+        /// <summary>
+        /// The other clients on the client hub, each with its channel names.
+        /// </summary>
+        public PeerService PeerService { get; private set; }
+
+        /// <summary>
         /// The capture wizard of the video that has priority.
         /// </summary>
         public MediaCaptureService MediaCaptureService => (priorityVideoService?.PriorityVideo ?? videos[0]).MediaCaptureService;
@@ -122,12 +133,13 @@ namespace DravaFen
         }
 
         /// <summary>
-        /// The program's time: the Nexus time while the Nexus server sends it, else the GPS time of
-        /// the data, else the clock delayed by the set delay.
+        /// The program's time: the Nexus time while the selected Nexus server sends it, else the GPS
+        /// time of the data, else the clock delayed by the set delay.
         /// </summary>
         private void FallBackToDelayTimeSource()
         {
             timeSource = compositeTimeSource = new CompositeTimeSource(new DataTimeSource(), new NexusTimeSource(), new DelayTimeSource());
+            NexusTimeSourceSelectionService = new NexusTimeSourceSelectionService(dispatcher, nexusTCPServers = new(), compositeTimeSource);
             compositeNexusTimeSource = new CompositeNexusTimeSource();
             timeSourceVM = new TimeSourceVM();
             dataTimeSourceVM = Keep(new DataTimeSourceVM(compositeTimeSource.GpsTimeSource, dataIOCollectionVM));
@@ -259,6 +271,7 @@ namespace DravaFen
             dataWizardService = new DataWizardService(jsonCrud, dataIOCollectionVM);
             dataRoutingVM = new DataRoutingVM(dataRoutingService, dataIOCollectionVM);
             DataMatchVM = Keep(new DataMatchVM(dataIOCollectionVM));
+            timeSourceVM.AddTimeSource(new TimecodeReader(audioInputVM.SelectedAudioInput));
             var gridPaths = new GridPathSourceService();
             var channelRecorders = new List<SoldeNiaRecorder>();
             var videoLogger = new VideoLogger(r => channelRecorders.IndexOf(r) + 1, logger, timeSource, gridPaths);
@@ -273,6 +286,14 @@ namespace DravaFen
             var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
             multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(grabbers, gridSaving, gridPaths, rdis, dialog);
             HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
+            if (clientHub is not null)
+            {
+                PeerService = new PeerService(clientHub);
+                clientHubConnectionService.IsConnectedChanged += (s, connected) =>
+                {
+                    if (connected) _ = PeerService.AnnounceAsync(Environment.MachineName, videos.Select(v => v.ChannelNameVM.ChannelName));
+                };
+            }
             var events = new EventsService(timeSource, divePlanVM = new ProjectPlanVM(), new DVRImageCaptureService(multiChannelFramegrabberVM));
             var header = new ShowEventOverlayVM(events);
             foreach (PriorityVideo video in videos)
@@ -318,6 +339,7 @@ namespace DravaFen
                     video.DataReceivingService = new SignalRDataReceivingService(clientHub, inputRelay, dispatcher, ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(id - 1));
                     _ = new PresentationDataInputService(dataIOCollectionVM, video.DataReceivingService);
                     _ = new CloudDVRService(clientHub, hub, video.SoldeNiaStreamingVM);
+                    _ = new SignalRSendingService(clientHub, video.SoldeNiaStreamingVM, udpListener, 1000.0 / video.SoldeNiaStreamingVM.DataEmbedFrequency);
                 }
                 channelRecorders.Add(recorder);
                 recorderVMs.Add(recorderVM);

@@ -554,7 +554,7 @@ namespace DravaFen
                 var nexusSource = new NexusTimeSource();
                 compositeNexusTimeSource.AddPrimarySource(nexusSource);
 
-                nexusSource.NexusServerListener("");
+                nexusTCPServers.Add(NexusTimeSourceSelectionService.Selected = nexusSource.NexusServerListener(""));
                 LicenseService.StartNexusSuccessOrFailureTimers(this.timeSource.NexusTimeSource);
                 if (ManagementService.HasDrive((int)MAPIMessages.Commands.NEXUS_WRITELOG))
                 {

@@ -1,8 +1,10 @@
 using System.Net.Sockets;
 using System.Text;
 using DravaFen.Features.Data;
+using DravaFen.Features.Channels;
 using DravaFen.Features.Clients;
 using DravaFen.Features.Hub;
+using DravaFen.Features.Nexus;
 using DravaFen.Tests.Outputs;
 using DravaFen.ViewModels;
 using SoldeNia.Core.Models;
@@ -12,6 +14,7 @@ using SoldeNia.WPF.Features.DataLogging;
 using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.TimeSource;
+using SoldeNia.WPF.Shared.Unsorted;
 using Stubs.Servers.ClientHub;
 using SymeBex.Overlay.ViewModels.Overlays;
 using Xunit;
@@ -80,7 +83,7 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
-    public async Task AValueSentOverTheClientHubArrivesAtThePresentationDataInputOfAnotherClient()
+    public async Task AValueSentOverTheClientHubArrivesAtTheDataInputsOfAnotherClient_AndPeersLearnEachOthersChannels()
     {
         using var hub = new ClientHubServer("ClientHubConnection");
         var sending = new ClientHubConnectionService();
@@ -89,7 +92,8 @@ public sealed class DataTests : IDisposable
         await receiving.CreateMainHubConnection(hub.Address, null);
         var presentations = new PresentationSourcesService(new List<ServerId>(), new StreamClientInfo());
         var output = new PresentationDataInput(sending.MainHubConnection.HubConnection, new DataIOCollectionVM(new JSONFileCRUD(folder), new(), new()), new PresentationInputVM(presentations) { Address = Stream });
-        _ = new PresentationDataInput(receiving.MainHubConnection.HubConnection, inputs, new PresentationInputVM(presentations) { Address = Stream });
+        _ = new PresentationDataInputService(inputs, new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), new PresentationInputVM(presentations) { Address = Stream }));
+        var peers = new PeerService(receiving.MainHubConnection.HubConnection);
         string otherStream = null;
         new PresentationDataInput(receiving.MainHubConnection.HubConnection, new DataIOCollectionVM(new JSONFileCRUD(folder), new(), new()), new PresentationInputVM(presentations) { Address = "srt://127.0.0.1:9000?streamid=other" })
             .DataReceived += (s, line) => otherStream = line;
@@ -99,21 +103,23 @@ public sealed class DataTests : IDisposable
         Assert.True(receiving.IsConnected);
         await EdgeOutputTests.Until(() => selection.DataSelections.FirstOrDefault()?.Field.Value == "12.5");
         Assert.Null(otherStream);
+        await new PeerService(sending.MainHubConnection.HubConnection).AnnounceAsync("Deck", ["Channel 1", "ROV"]);
+        await EdgeOutputTests.Until(() => peers.Peers.TryGetValue("Deck", out var channels) && channels[1] == "ROV");
     }
 
     [Fact]
-    public async Task TheTimeFallsBackToTheDelayedClock_UntilTheNexusServerSendsItsTime()
+    public async Task TheTimeFallsBackToTheDelayedClock_UntilTheSelectedNexusServerSendsItsTime()
     {
-        var nexus = new NexusTimeSource { Port = 0 };
-        var time = new CompositeTimeSource(new DataTimeSource(), nexus, new DelayTimeSource { Delay = TimeSpan.FromHours(1) });
+        var time = new CompositeTimeSource(new DataTimeSource(), new NexusTimeSource(), new DelayTimeSource { Delay = TimeSpan.FromHours(1) });
         Assert.InRange(time.Now(), DateTimeOffset.Now.AddMinutes(-61), DateTimeOffset.Now.AddMinutes(-59));
 
-        using var server = nexus.NexusServerListener("127.0.0.1");
+        using var server = new NexusTimeSource { Port = 0 }.NexusServerListener("127.0.0.1");
+        new NexusTimeSourceSelectionService(new InlineDispatcher(), [server], time).Selected = server;
         using var client = new TcpClient();
         await client.ConnectAsync("127.0.0.1", server.Port);
         await new StreamWriter(client.GetStream()) { AutoFlush = true }.WriteLineAsync("ZDA,2031-05-06T07:08:09Z,survey");
 
-        await EdgeOutputTests.Until(() => nexus.IsValid);
+        await EdgeOutputTests.Until(() => time.NexusTimeSource.IsValid);
         Assert.Equal(new DateTime(2031, 5, 6, 7, 8, 9), time.Now().UtcDateTime, TimeSpan.FromSeconds(5));
     }
 
