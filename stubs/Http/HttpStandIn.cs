@@ -8,20 +8,41 @@ namespace Stubs.Http;
 
 public abstract class HttpStandIn : IDisposable
 {
-    private readonly HttpListener listener = new();
+    private readonly HttpListener listener;
 
     protected HttpStandIn()
     {
-        TcpListener probe = new(IPAddress.Loopback, 0);
-        probe.Start();
-        Address = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
-        listener.Prefixes.Add(Address);
-        listener.Start();
+        listener = Listen(out string address);
+        Address = address;
         _ = ServeAsync();
     }
 
     public string Address { get; }
+
+    /// <summary>
+    /// A listener started on a free port of 127.0.0.1, and its address; where another socket takes the port
+    /// between the look and the start, the next free one is taken.
+    /// </summary>
+    public static HttpListener Listen(out string address)
+    {
+        while (true)
+        {
+            TcpListener probe = new(IPAddress.Loopback, 0);
+            probe.Start();
+            address = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            HttpListener listener = new();
+            listener.Prefixes.Add(address);
+            try
+            {
+                listener.Start();
+                return listener;
+            }
+            catch (HttpListenerException)
+            {
+            }
+        }
+    }
 
     public void Dispose() => listener.Close();
 

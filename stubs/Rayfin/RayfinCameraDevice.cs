@@ -16,7 +16,7 @@ namespace Stubs.Rayfin;
 public sealed class RayfinCameraDevice : IDisposable
 {
     private static readonly IPEndPoint DiscoveryGroup = new(IPAddress.Parse("239.255.255.250"), 3702);
-    private readonly HttpListener listener = new();
+    private readonly HttpListener listener;
     private readonly UdpClient discovery = new();
     private readonly UdpClient data = new(new IPEndPoint(IPAddress.Loopback, 0));
     private readonly Timer dataTimer;
@@ -28,31 +28,37 @@ public sealed class RayfinCameraDevice : IDisposable
 
     /// <param name="name">The name it gives in discovery, e.g. "SoldeNia Rayfin #123 v2.1".</param>
     /// <param name="port">Its HTTP port on 127.0.0.1; 0 takes a free one.</param>
-    public RayfinCameraDevice(string name, int port = 0)
+    /// <param name="discoverable">Whether it answers discovery, which finds every camera of this machine, those of other test runs too.</param>
+    public RayfinCameraDevice(string name, int port = 0, bool discoverable = true)
     {
         Name = name;
+        routes = Routes();
         if (port == 0)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            listener = Stubs.Http.HttpStandIn.Listen(out var address);
+            Address = new Uri(address).Authority;
+        }
+        else
+        {
+            Address = $"127.0.0.1:{port}";
+            listener = new HttpListener();
+            listener.Prefixes.Add($"http://{Address}/");
+            listener.Start();
         }
 
-        Address = $"127.0.0.1:{port}";
-        routes = Routes();
-        listener.Prefixes.Add($"http://{Address}/");
-        listener.Start();
         _ = AnswerAsync();
 
-        discovery.ExclusiveAddressUse = false;
-        discovery.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-        discovery.Client.Bind(new IPEndPoint(IPAddress.Any, DiscoveryGroup.Port));
-        discovery.JoinMulticastGroup(DiscoveryGroup.Address);
-        _ = AnswerProbesAsync();
-        zeroConf = new ServiceDiscovery(mdns);
-        mdns.Start();
-        zeroConf.Advertise(new ServiceProfile(new DomainName(Name.Replace(".", "\\.")), "_rtsp._tcp", 5540, [IPAddress.Loopback]));
+        if (discoverable)
+        {
+            discovery.ExclusiveAddressUse = false;
+            discovery.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            discovery.Client.Bind(new IPEndPoint(IPAddress.Any, DiscoveryGroup.Port));
+            discovery.JoinMulticastGroup(DiscoveryGroup.Address);
+            _ = AnswerProbesAsync();
+            zeroConf = new ServiceDiscovery(mdns);
+            mdns.Start();
+            zeroConf.Advertise(new ServiceProfile(new DomainName(Name.Replace(".", "\\.")), "_rtsp._tcp", 5540, [IPAddress.Loopback]));
+        }
 
         dataTimer = new Timer(_ => SendData(), null, 0, 200);
     }
@@ -79,7 +85,7 @@ public sealed class RayfinCameraDevice : IDisposable
     public void Dispose()
     {
         dataTimer.Dispose();
-        zeroConf.Dispose();
+        zeroConf?.Dispose();
         mdns.Dispose();
         listener.Close();
         discovery.Dispose();

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Xml.Linq;
 using SymeBex.FenreRia.Models;
@@ -10,18 +9,14 @@ namespace DravaFen.Tests.Media;
 /// <summary>Against an ONVIF camera played by an HTTP/SOAP responder on 127.0.0.1.</summary>
 public sealed class OnvifCoreRTSPGrabberTests : IDisposable
 {
-    private readonly HttpListener listener = new();
+    private readonly HttpListener listener;
     private readonly List<XElement> calls = new();
     private readonly string host;
 
     public OnvifCoreRTSPGrabberTests()
     {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        host = $"127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}";
-        free.Stop();
-        listener.Prefixes.Add($"http://{host}/");
-        listener.Start();
+        listener = Stubs.Http.HttpStandIn.Listen(out string address);
+        host = new Uri(address).Authority;
         _ = AnswerAsync();
     }
 

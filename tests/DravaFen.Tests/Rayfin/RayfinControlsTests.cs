@@ -9,7 +9,7 @@ namespace DravaFen.Tests.Rayfin;
 /// <summary>Each control of a camera's RayfinService sends to the camera stand-in and shows what it then reports.</summary>
 public sealed class RayfinControlsTests : IDisposable
 {
-    private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #8 v2.1");
+    private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #8 v2.1", discoverable: false);
     private readonly List<RayfinIPService> addresses = [];
 
     /// <summary>With no address, the polls that go on call nothing.</summary>
@@ -187,7 +187,7 @@ public sealed class RayfinControlsTests : IDisposable
     [Fact]
     public async Task OneSettingIsFannedOutToTwoCameras()
     {
-        using var second = new RayfinCameraDevice("SoldeNia Rayfin #9 v2.1");
+        using var second = new RayfinCameraDevice("SoldeNia Rayfin #9 v2.1", discoverable: false);
         RayfinService[] cameras = [await Connect(), await Connect(second)];
         var multi = new MultiRayfinControlVM(null, null, [], cameras, [], []);
 

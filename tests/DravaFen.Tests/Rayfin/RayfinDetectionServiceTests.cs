@@ -8,11 +8,15 @@ using Xunit;
 
 namespace DravaFen.Tests.Rayfin;
 
-/// <summary>Detection lists cameras by address, so no other camera stand-in of 127.0.0.1 may run beside these.</summary>
+/// <summary>
+/// Detection lists cameras by address, so no other camera stand-in of 127.0.0.1 may run beside these; nor may the
+/// detection tests of another test run on this machine, whose probes and cameras reach these (Alone).
+/// </summary>
 [CollectionDefinition(nameof(RayfinDetectionServiceTests), DisableParallelization = true)]
 [Collection(nameof(RayfinDetectionServiceTests))]
 public sealed class RayfinDetectionServiceTests : IDisposable
 {
+    private readonly FileStream alone = Alone();
     private readonly string rentals = Path.GetTempFileName();
     private RayfinDetectionService detection;
     private RayfinCameraDevice camera;
@@ -22,6 +26,23 @@ public sealed class RayfinDetectionServiceTests : IDisposable
         detection.Cancel();
         camera.Dispose();
         File.Delete(rentals);
+        alone.Dispose();
+    }
+
+    /// <summary>Waits for the detection tests' lock of this machine, held until disposed.</summary>
+    internal static FileStream Alone()
+    {
+        while (true)
+        {
+            try
+            {
+                return new FileStream(Path.Combine(Path.GetTempPath(), "DravaFen.Tests.Detection.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+            }
+            catch (IOException)
+            {
+                Thread.Sleep(100);
+            }
+        }
     }
 
     [Fact]

@@ -21,7 +21,7 @@ namespace DravaFen.Tests.Rayfin;
 public sealed class RayfinMediaTests : IDisposable
 {
     private readonly string folder = Directory.CreateTempSubdirectory().FullName;
-    private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #8 v2.1");
+    private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #8 v2.1", discoverable: false);
     private readonly RayfinIPService address = new();
     private readonly ExifService exif = new(() => false, TimeSpan.FromMinutes(1));
 
@@ -65,7 +65,7 @@ public sealed class RayfinMediaTests : IDisposable
     [Fact]
     public async Task StillsAndTimedStillsOnTwoCamerasAtOnce()
     {
-        using var second = new RayfinCameraDevice("SoldeNia Rayfin #9 v2.1");
+        using var second = new RayfinCameraDevice("SoldeNia Rayfin #9 v2.1", discoverable: false);
         RestHelper[] links = [new(address), new(new RayfinIPService { IPAddress = second.Address })];
         var multi = new MultiRayfinStillVM(
             links.Select((link, i) => Stills(new RayfinStillService(link), null, i + 1)).ToList(),

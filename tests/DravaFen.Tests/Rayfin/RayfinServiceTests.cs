@@ -10,7 +10,7 @@ namespace DravaFen.Tests.Rayfin;
 
 public sealed class RayfinServiceTests : IDisposable
 {
-    private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #7 v2.1");
+    private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #7 v2.1", discoverable: false);
     private readonly RayfinIPService address = new();
 
     public RayfinServiceTests() => address.IPAddress = camera.Address;

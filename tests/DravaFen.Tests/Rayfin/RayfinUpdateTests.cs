@@ -15,6 +15,7 @@ namespace DravaFen.Tests.Rayfin;
 public sealed class RayfinUpdateTests : IDisposable
 {
     private const string Latest = "SoldeNiaSoftwareUpdate/Rom/rayfin_2.10.0.rom";
+    private readonly FileStream alone = RayfinDetectionServiceTests.Alone();
     private readonly string folder = Directory.CreateTempSubdirectory().FullName;
     private readonly RomStore store = new();
     private readonly RayfinCameraDevice camera = new("SoldeNia Rayfin #4 v2.3");
@@ -26,6 +27,7 @@ public sealed class RayfinUpdateTests : IDisposable
         camera.Dispose();
         store.Dispose();
         Directory.Delete(folder, true);
+        alone.Dispose();
     }
 
     [Fact]

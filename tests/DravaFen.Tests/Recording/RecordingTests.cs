@@ -2,6 +2,7 @@ using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.MediaCaptureWizard;
 using DravaFen.Services;
+using DravaFen.Tests.Rayfin;
 using MPLATFORMLib;
 using SoldeNia.WPF.Features.Recording;
 using SoldeNia.WPF.Shared.Dispatch;
@@ -71,7 +72,8 @@ public sealed class RecordingTests : IDisposable
         vm.PictureSaved += (s, e) => { lock (saved) saved.Add(e.SavedFile.FullName); };
         async Task Saved(int count)
         {
-            for (int i = 0; i < 100 && saved.Count < count; i++) await Task.Delay(20);
+            // The still is done once taken, just after it is saved; until then a command word takes none.
+            await Wait.Until(() => saved.Count >= count && !vm.IsTakingPicture);
             Assert.Equal(count, saved.Count);
         }
 

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using DravaFen.Services;
 using Xunit;
 
@@ -10,13 +9,7 @@ public class FileDownloadServiceTests
     [Fact]
     public async Task TheFileIsWritten_WithItsProgress_AndAMissingOneFails()
     {
-        var socket = new TcpListener(IPAddress.Loopback, 0);
-        socket.Start();
-        int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-        socket.Stop();
-        using var server = new HttpListener();
-        server.Prefixes.Add($"http://127.0.0.1:{port}/");
-        server.Start();
+        using var server = Stubs.Http.HttpStandIn.Listen(out string address);
         byte[] rom = Enumerable.Range(0, 200_000).Select(i => (byte)i).ToArray();
         _ = Task.Run(async () =>
         {
@@ -38,14 +31,14 @@ public class FileDownloadServiceTests
         service.DownloadCompleted += (s, file) => completed = file;
         service.DownloadFailed += (s, reason) => failed = reason;
 
-        await service.DownloadAsync(new Uri($"http://127.0.0.1:{port}/rom.bin"), path);
+        await service.DownloadAsync(new Uri(address + "rom.bin"), path);
         Assert.Equal(path, completed);
         Assert.Equal(rom, File.ReadAllBytes(path));
         Assert.Equal(100, progress.Last());
         File.Delete(path);
 
         completed = null;
-        await service.DownloadAsync(new Uri($"http://127.0.0.1:{port}/missing.bin"), path);
+        await service.DownloadAsync(new Uri(address + "missing.bin"), path);
         Assert.Contains("404", failed);
         Assert.Null(completed);
     }

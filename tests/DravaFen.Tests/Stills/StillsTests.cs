@@ -2,6 +2,7 @@ using DravaFen.API.Interfaces;
 using DravaFen.Features.RDI;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
+using DravaFen.Tests.Rayfin;
 using ExifLibrary;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
@@ -29,10 +30,10 @@ public sealed class StillsTests : IDisposable
     {
         var pathService = new PathService(new PathParsingService(2, "still", () => "Port", new Clock(() => Noon), new DefinedDataRepo(), null), 2);
         var picturePath = new PicturePathVM(pathService) { BaseDirectory = new DirectoryInfo(folder), DirectoryTemplate = "${yyyy}${MM}${dd}/${channelname}" };
-        var exif = new ExifService(() => true, TimeSpan.FromMilliseconds(500));
+        var exif = new ExifService(() => true, TimeSpan.FromSeconds(2));
         await new Picture().TakeFramegrabAsync();
         exif.SetTag(ExifTag.GPSLongitude, 2.25);
-        await Task.Delay(700);
+        await Task.Delay(2100);
         exif.SetTag(ExifTag.GPSLatitude, 51.5);
         exif.SetTag(ExifTag.GPSLatitudeRef, "N");
         var vm = new PictureTakingVM(null, new PictureSavingService(exif, new Clock(() => Noon)), pathService, null, null, null);
@@ -92,15 +93,18 @@ public sealed class StillsTests : IDisposable
         var taken = new List<Tuple<int, string>>();
         vm.RDITaken += (s, e) => { lock (taken) taken.Add(e); };
 
+        var clock = System.Diagnostics.Stopwatch.StartNew();
         vm.StartRDICmd.Execute(null);
         Assert.True(vm.IsRDIing);
-        await Task.Delay(1300);
+        await Wait.Until(() => taken.Count >= 3);
+        // Three stills half a second apart take a second at least.
+        Assert.True(clock.Elapsed >= TimeSpan.FromSeconds(0.95), $"{clock.Elapsed}");
         vm.StopRDICmd.Execute(null);
         int count = taken.Count;
-        await Task.Delay(700);
+        await Task.Delay(1200);
 
-        Assert.InRange(count, 2, 4);
-        Assert.Equal(count, taken.Count);
+        // At most the still that was being taken as it stopped comes after.
+        Assert.InRange(taken.Count, count, count + 1);
         Assert.False(vm.IsRDIing);
         Assert.All(taken, t => Assert.True(t.Item1 == 1 && File.Exists(t.Item2)));
     }
