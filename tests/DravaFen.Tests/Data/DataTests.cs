@@ -41,7 +41,9 @@ public sealed class DataTests : IDisposable
         logging.UpdateOverlayLogVM.FilteredLogsCollection.CollectionChanged += (s, e) => logger.UpdateLogList();
 
         await Send(udp, "Depth=35.2,Heading=270");
-        await EdgeOutputTests.Until(() => selection.DataSelections.FirstOrDefault(d => d.Name == "Depth")?.Field.Value == "35.2");
+        // The line is read on the listener's thread (the program's dispatcher runs it on its own): its last value ends it.
+        await EdgeOutputTests.Until(() => selection.DataSelections.FirstOrDefault(d => d.Name == "Heading")?.Field.Value == "270");
+        Assert.Equal("35.2", selection.DataSelections.First(d => d.Name == "Depth").Field.Value);
         selection.CurrentDataSelection = selection.DataSelections.First(d => d.Name == "Heading");
         logging.StartTimer(20);
 
