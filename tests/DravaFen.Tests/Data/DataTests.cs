@@ -40,9 +40,12 @@ public sealed class DataTests : IDisposable
         var logger = new DataLogger(logging) { WritePath = folder, PrefixName = "Dive7" };
         logging.UpdateOverlayLogVM.FilteredLogsCollection.CollectionChanged += (s, e) => logger.UpdateLogList();
 
+        bool received = false;
+        inputs.DataReceived += (s, line) => received = true;
+
         await Send(udp, "Depth=35.2,Heading=270");
-        // The line is read on the listener's thread (the program's dispatcher runs it on its own): its last value ends it.
-        await EdgeOutputTests.Until(() => selection.DataSelections.FirstOrDefault(d => d.Name == "Heading")?.Field.Value == "270");
+        // The line is read on the listener's thread; it is told on once the data selections hold it.
+        await EdgeOutputTests.Until(() => received);
         Assert.Equal("35.2", selection.DataSelections.First(d => d.Name == "Depth").Field.Value);
         selection.CurrentDataSelection = selection.DataSelections.First(d => d.Name == "Heading");
         logging.StartTimer(20);

@@ -61,7 +61,7 @@ namespace DravaFen.Features.Rayfin
         public async Task<RayfinState> GetStateAsync(bool full)
         {
             string json = await SendAsync(HttpMethod.Get, full ? "state" : "state/changes").ConfigureAwait(false);
-            return json == null ? null : new RayfinState(JsonSerializer.Deserialize<Dictionary<string, string>>(json));
+            return string.IsNullOrEmpty(json) ? null : new RayfinState(JsonSerializer.Deserialize<Dictionary<string, string>>(json));
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace DravaFen.Features.Rayfin
         public async Task<byte[]> TakeStillAsync()
         {
             string json = await SendAsync(HttpMethod.Post, "still").ConfigureAwait(false);
-            return json == null ? null : JsonSerializer.Deserialize<byte[]>(json);
+            return string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize<byte[]>(json);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace DravaFen.Features.Rayfin
         public async Task<RayfinState> GetRecordingAsync()
         {
             string json = await SendAsync(HttpMethod.Get, "recording").ConfigureAwait(false);
-            return json == null ? null : new RayfinState(JsonSerializer.Deserialize<Dictionary<string, string>>(json));
+            return string.IsNullOrEmpty(json) ? null : new RayfinState(JsonSerializer.Deserialize<Dictionary<string, string>>(json));
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace DravaFen.Features.Rayfin
         public async Task<Dictionary<string, string>> GetFileTemplatesAsync()
         {
             string json = await SendAsync(HttpMethod.Get, "files/templates").ConfigureAwait(false);
-            return json == null ? null : JsonSerializer.Deserialize<Dictionary<string, string>>(json);
+            return string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize<Dictionary<string, string>>(json);
         }
 
         public async Task<bool> SetFileTemplatesAsync(Dictionary<string, string> templates) => await SendAsync(HttpMethod.Put, "files/templates", templates).ConfigureAwait(false) != null;
@@ -284,7 +284,8 @@ namespace DravaFen.Features.Rayfin
 
         /// <summary>
         /// One call to the camera: the value goes as a JSON body; the answer's text comes back, or null when the
-        /// camera refuses or can't be reached.
+        /// camera refuses or can't be reached. A server that stops answers the calls it holds with an empty text, which
+        /// the calls that read JSON take as no answer.
         /// </summary>
         private async Task<string> SendAsync(HttpMethod method, string route, object value = null)
         {
