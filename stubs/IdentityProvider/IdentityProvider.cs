@@ -26,7 +26,8 @@ public class IdentityProvider : IDisposable
     public IdentityProvider()
     {
         using ECDsa key = ECDsa.Create();
-        CertificateRequest request = new("CN=127.0.0.1", key, HashAlgorithmName.SHA256);
+        // A subject of its own: beside a trusted certificate of the same subject (another test run's), TLS fails.
+        CertificateRequest request = new($"CN=127.0.0.1, OU={Guid.NewGuid():N}", key, HashAlgorithmName.SHA256);
         SubjectAlternativeNameBuilder names = new();
         names.AddIpAddress(IPAddress.Loopback);
         request.CertificateExtensions.Add(names.Build());
