@@ -124,8 +124,12 @@ public sealed class RayfinMediaTests : IDisposable
         files.UpdateCmd.Execute(null);
         await Wait.Until(() => files.RecordingDirectory == "Video");
         camera.Dispose();
-        files.UpdateCmd.Execute(null);
-        await Wait.Until(() => files.IsRefreshRequired);
+        // Asked again while lost: a read begun before, still under way, would end after the first ask.
+        await Wait.Until(() =>
+        {
+            files.UpdateCmd.Execute(null);
+            return files.IsRefreshRequired;
+        });
     }
 
     [Fact]
