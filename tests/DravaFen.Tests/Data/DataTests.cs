@@ -50,9 +50,11 @@ public sealed class DataTests : IDisposable
         selection.CurrentDataSelection = selection.DataSelections.First(d => d.Name == "Heading");
         logging.StartTimer(20);
 
-        await EdgeOutputTests.Until(() => Directory.GetFiles(folder, "Dive7_*.yml") is [var log] && File.ReadAllText(log).Contains("SleuthScore: '270'"));
+        // The log is written anew at each tick, so it is read once as it holds the score.
+        string text = null;
+        await EdgeOutputTests.Until(() => Directory.GetFiles(folder, "Dive7_*.yml") is [var log] && (text = File.ReadAllText(log)).Contains("SleuthScore: '270'"));
         logger.CancelToken();
-        Assert.Contains(@"""Depth"":""35.2""", File.ReadAllText(Directory.GetFiles(folder, "Dive7_*.yml")[0]));
+        Assert.Contains(@"""Depth"":""35.2""", text);
     }
 
     [Fact]

@@ -101,10 +101,29 @@ public class EdgeOutputTests : IDisposable
 
     private EdgeChannel[] Channels() => sources.EdgeSources.Single().Channels?.ToArray() ?? [];
 
+    /// <summary>
+    /// Waits until the condition holds, ten seconds at most; one that reads a list while another thread changes it
+    /// is asked again.
+    /// </summary>
     internal static async Task Until(Func<bool> condition)
     {
-        for (var i = 0; i < 400 && !condition(); i++) await Task.Delay(25);
-        Assert.True(condition());
+        for (var i = 0; !Holds(condition); i++)
+        {
+            Assert.True(i < 400, "timed out");
+            await Task.Delay(25);
+        }
+    }
+
+    private static bool Holds(Func<bool> condition)
+    {
+        try
+        {
+            return condition();
+        }
+        catch (InvalidOperationException)
+        {
+            return false;
+        }
     }
 }
 
