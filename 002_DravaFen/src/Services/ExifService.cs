@@ -71,8 +71,9 @@ namespace DravaFen.Services
             {
                 expired = tagTimestamps.Where(t => DateTime.UtcNow - t.Value > ttl).Select(t => t.Key).ToList();
                 expired.ForEach(tag => tagTimestamps.Remove(tag));
+                // Within the lock: a tag whose time is out but that is still held would go into a still.
+                expired.ForEach(tag => Tags.Remove(tag));
             }
-            expired.ForEach(tag => Tags.Remove(tag));
         }
     }
 }
