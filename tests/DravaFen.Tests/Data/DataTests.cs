@@ -43,14 +43,21 @@ public sealed class DataTests : IDisposable
         var logger = new DataLogger(logging) { WritePath = folder, PrefixName = "Dive7" };
         logging.UpdateOverlayLogVM.FilteredLogsCollection.CollectionChanged += (s, e) => logger.UpdateLogList();
 
+        bool received = false;
+        inputs.DataReceived += (s, line) => received = true;
+
         await Send(udp, "Depth=35.2,Heading=270");
-        await EdgeOutputTests.Until(() => selection.DataSelections.FirstOrDefault(d => d.Name == "Depth")?.Field.Value == "35.2");
+        // The line is read on the listener's thread; it is told on once the data selections hold it.
+        await EdgeOutputTests.Until(() => received);
+        Assert.Equal("35.2", selection.DataSelections.First(d => d.Name == "Depth").Field.Value);
         selection.CurrentDataSelection = selection.DataSelections.First(d => d.Name == "Heading");
         logging.StartTimer(20);
 
-        await EdgeOutputTests.Until(() => Directory.GetFiles(folder, "Dive7_*.yml") is [var log] && File.ReadAllText(log).Contains("SleuthScore: '270'"));
+        // The log is written anew at each tick, so it is read once as it holds the score.
+        string text = null;
+        await EdgeOutputTests.Until(() => Directory.GetFiles(folder, "Dive7_*.yml") is [var log] && (text = File.ReadAllText(log)).Contains("SleuthScore: '270'"));
         logger.CancelToken();
-        Assert.Contains(@"""Depth"":""35.2""", File.ReadAllText(Directory.GetFiles(folder, "Dive7_*.yml")[0]));
+        Assert.Contains(@"""Depth"":""35.2""", text);
     }
 
     [Fact]
