@@ -110,6 +110,11 @@ namespace DravaFen
         public PeerService PeerService { get; private set; }
 
         /// <summary>
+        /// Shows or hides the project header on every channel's preview.
+        /// </summary>
+        public DravaFen.Features.Overlays.ProjectHeaderOverlayService ProjectHeaderOverlayService { get; private set; }
+
+        /// <summary>
         /// The capture wizard of the video that has priority.
         /// </summary>
         public MediaCaptureService MediaCaptureService => (priorityVideoService?.PriorityVideo ?? videos[0]).MediaCaptureService;
@@ -379,6 +384,7 @@ namespace DravaFen
                 directorySyncs.Add(new RecordingDirectorySyncService(picturePath, paths, dataLoggingService, stillNames, videoNames) { IsListening = true });
             }
             pictureTakingVM = takers[0];
+            ProjectHeaderOverlayService = new DravaFen.Features.Overlays.ProjectHeaderOverlayService(videos.Select(v => v.SoldeNiaOverlayVM).ToArray());
             var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
             multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, videos.Select(v => v.RayfinStorageService)));
             multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Select(v => v.RecordingSelectionService), dialog);
