@@ -251,7 +251,10 @@ namespace DravaFen
             // The Edge output streams what the channel's preview shows: the network input until
             // another input starts, then the input that started last, as the preview switches.
             var edge = Keep(new EdgeOutputVM(new EdgeOutputService(edgeServerModel, streamers, videoScalingService, new EdgeDataOutputService(() => edgeSourcesService.GetHubConnection(), inputRelay)), streamers, dialog, dispatcher) { SelectedInput = link }, id);
-            Array.ForEach(inputs, input => input.IsStartedChanged += (s, started) => edge.SelectedInput = started == true ? input : edge.SelectedInput);
+            Array.ForEach(inputs, input => input.IsStartedChanged += (s, started) =>
+            {
+                if (started == true) edge.SelectedInput = input;
+            });
             return new PriorityVideo
             {
                 ID = id,
@@ -398,8 +401,11 @@ namespace DravaFen
                 new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
                 Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
-            priorityVideoService.PriorityVideoChanged += (s, video) => RaisePropertyChanged(nameof(MediaCaptureService));
-            priorityVideoService.PriorityVideoChanged += (s, video) => RaisePropertyChanged(nameof(PresentationInputVM));
+            priorityVideoService.PriorityVideoChanged += (s, video) =>
+            {
+                RaisePropertyChanged(nameof(MediaCaptureService));
+                RaisePropertyChanged(nameof(PresentationInputVM));
+            };
             _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService);
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
