@@ -117,15 +117,15 @@ namespace DravaFen
         /// <summary>
         /// The capture wizard of the video that has priority.
         /// </summary>
-        public MediaCaptureService MediaCaptureService => (priorityVideoService?.PriorityVideo ?? videos[0]).MediaCaptureService;
+        public MediaCaptureService MediaCaptureService => priorityVideoService?.PriorityVideo?.MediaCaptureService;
 
         /// <summary>
         /// The presentation input of the video that has priority, which the one-time input by URL plays.
         /// </summary>
-        public PresentationInputVM PresentationInputVM => ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt((priorityVideoService?.PriorityVideo ?? videos[0]).ID - 1);
+        public PresentationInputVM PresentationInputVM => priorityVideoService?.PriorityVideo is PriorityVideo video ? ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(video.ID - 1) : null;
 
         /// <summary>
-        /// The still taker that the bottom bar's frame grab goes through.
+        /// The still taker of the video that has priority, which the bottom bar's frame grab goes through.
         /// </summary>
         public PictureTakingVM PictureTakingVM => pictureTakingVM;
 
@@ -214,7 +214,7 @@ namespace DravaFen
             videos = Enumerable.Range(1, SKUService.NumberOfInputs).Select(CreateChannel).ToArray();
             edgeSourcesService = new EdgeSourcesService(dispatcher, videos.Select(v => (v.EdgeOutputVM.EdgeOutput, (Func<string>)(() => v.ChannelNameVM.ChannelName))).ToArray());
             NetworkStatsSelectionService = new NetworkStatsSelectionService(videos[0].NetworkStatsService);
-            multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList());
+            multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM));
             edgeServerVM = Keep(new EdgeServerVM(edgeSourcesService, edgeServerModel, dispatcher, new ToasterService(Application.Current.Dispatcher)));
             InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations)).ToArray();
             multiInputReconnectionService = new MultiInputReconnectionService(reconnections, dispatcher);
@@ -307,8 +307,10 @@ namespace DravaFen
             var directorySyncs = new List<RecordingDirectorySyncService>();
             var recorderVMs = new List<SoldeNiaRecorderVM>();
             var framegrabs = new List<(IInspectionFramegrabService, PreviewVM)>();
+            // What acts on every channel at once acts on the videos the licence activates.
+            IEnumerable<T> Active<T>(List<T> parts) => parts.Where((part, i) => videos[i].IsActive);
             var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
-            multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(grabbers, gridSaving, gridPaths, rdis, dialog);
+            multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(Active(grabbers), gridSaving, gridPaths, Active(rdis), dialog);
             HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
             if (clientHub is not null)
             {
@@ -386,23 +388,24 @@ namespace DravaFen
                 rdiServices.Add(rdiService);
                 directorySyncs.Add(new RecordingDirectorySyncService(picturePath, paths, dataLoggingService, stillNames, videoNames) { IsListening = true });
             }
-            pictureTakingVM = takers[0];
             ProjectHeaderOverlayService = new DravaFen.Features.Overlays.ProjectHeaderOverlayService(videos.Select(v => v.SoldeNiaOverlayVM).ToArray());
             var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
             multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, videos.Select(v => v.RayfinStorageService)));
-            multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Select(v => v.RecordingSelectionService), dialog);
-            multiRayfinStillVM = new MultiRayfinStillVM(takers, rdis);
+            multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Where(v => v.IsActive).Select(v => v.RecordingSelectionService), dialog);
+            multiRayfinStillVM = new MultiRayfinStillVM(Active(takers), Active(rdis));
             multiWhiteBalanceVM = new MultiWhiteBalanceVM(videos.Select(v => v.RayfinService));
             var gridNames = new PathService(new PathParsingService(0, "video", () => "Grid", timeSource, definedDataRepo, projectContext), 0);
-            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
-            var clipRecording = new SyncRecordingService(new MultiChannelRecorder(clipRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, null);
+            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(Active(channelRecorders), multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
+            var clipRecording = new SyncRecordingService(new MultiChannelRecorder(Active(clipRecorders), multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, null);
             gridVM = new GridVM(videos.Select(v => Keep(new SnapPreviewVM(v.PreviewVM), v.ID)), globalSettings.IsAutoAlign, jsonCrud, dispatcher);
             gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
                 new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
-                Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
+                Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Where(v => v.IsActive).Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
             priorityVideoService.PriorityVideoChanged += (s, video) =>
             {
+                pictureTakingVM = video?.MediaCaptureService.PictureTakingVM;
+                RaisePropertyChanged(nameof(PictureTakingVM));
                 RaisePropertyChanged(nameof(MediaCaptureService));
                 RaisePropertyChanged(nameof(PresentationInputVM));
             };

@@ -281,14 +281,14 @@ namespace DravaFen
                 // capture wizard.
                 if (m.LaunchType == DVRWizardOpened.WizardLaunchType.FrameGrabber)
                 {
-                    this.pictureTakingVM.TakeFramegrabCommand.Execute(this.pictureTakingVM.SelectedPreview);
+                    this.pictureTakingVM?.TakeFramegrabCommand.Execute(this.pictureTakingVM.SelectedPreview);
                 } else if (m.LaunchType == DVRWizardOpened.WizardLaunchType.GridFramegrabber)
                 {
                     this.multiChannelFramegrabberVM.TakePictureCommand.Execute(null);
                 }
                 else
                 {
-                    this.MediaCaptureService.LaunchWizard();
+                    this.MediaCaptureService?.LaunchWizard();
                 }
             });
 

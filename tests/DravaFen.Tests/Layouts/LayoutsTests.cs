@@ -1,3 +1,7 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using DravaFen.API.Interfaces;
+using DravaFen.Features.Edge;
 using DravaFen.Features.Grid;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
@@ -6,6 +10,11 @@ using DravaFen.ViewModels;
 using SoldeNia.WPF.Features.Recording;
 using SoldeNia.WPF.Infrastructure.Licensing;
 using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Unsorted;
+using Stubs.Licensing;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
 using SymeBex.SubCUI.Controls;
 using Xunit;
 using static DravaFen.Tests.Recording.RecordingTests;
@@ -38,6 +47,40 @@ public sealed class LayoutsTests : IDisposable
 
         Assert.Same(videos[0], service.PriorityVideo);
         Assert.Same(videos[0], changed);
+    }
+
+    // The parts over the channels made as the locator makes them, with the licence stand-in refusing:
+    // no video is active and none has priority, so Capture and the one-time input (the locator's own
+    // properties, on a locator whose constructor has not run) have none to act on.
+    [Fact]
+    public async Task WithARefusedLicence_TheGridRecordsGrabsAndStreamsNoChannel_AndNoVideoHasPriority()
+    {
+        using RefusingServer server = new();
+        var licence = new LicenseService(new Uri(server.Address));
+        var sku = new SKUVM(licence);
+        licence.ApplicationCallsServer();
+        PriorityVideo[] videos = [new() { ID = 1, EdgeOutputVM = Edge() }, new() { ID = 2, EdgeOutputVM = Edge() }];
+        var service = new PriorityVideoService(new GlobalSettingsVM(), sku, videos, new Inline());
+        service.AssignPriorityVideos();
+        IEnumerable<T> Active<T>(List<T> parts) => parts.Where((part, i) => videos[i].IsActive);
+        var paths = new GridPathSourceService() { BaseDirectory = folder, FilenameTemplate = "${channelname}" };
+        List<(IAsyncPictureTaker, IPathParsingService)> grabbers = [(new Picture(), Parser("Port")), (new Picture(), Parser("Starboard"))];
+        List<SoldeNiaRecorder> recorders = [Recorder("Port"), Recorder("Starboard")];
+        var grabber = new MultiChannelFramegrabberVM(Active(grabbers), new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(Now)), paths, null, null);
+
+        new SyncRecordingService(new MultiChannelRecorder(Active(recorders), new Tracker(true)), paths, new PathService(Parser("Grid"), 0), grabber, null).StartRecording();
+        await grabber.TakeFramegrabsAsync();
+        new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM)).Start();
+
+        var locator = (ViewModelLocator)RuntimeHelpers.GetUninitializedObject(typeof(ViewModelLocator));
+        typeof(ViewModelLocator).GetField("priorityVideoService", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(locator, service);
+
+        Assert.Null(service.PriorityVideo);
+        Assert.Null(locator.MediaCaptureService);
+        Assert.Null(locator.PresentationInputVM);
+        Assert.DoesNotContain(recorders, recorder => recorder.IsRecording);
+        Assert.All(videos, video => Assert.Null(video.EdgeOutputVM.EdgeOutput.SelectedInput)); // an Edge start takes its input first
+        Assert.Empty(Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories) : []);
     }
 
     [Fact]
@@ -113,6 +156,12 @@ public sealed class LayoutsTests : IDisposable
     {
         var saver = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(Now));
         return new MultiChannelFramegrabberVM([(new Picture(), Parser("Port")), (new Picture(), Parser("Starboard"))], saver, paths, null, null);
+    }
+
+    private static EdgeOutputVM Edge()
+    {
+        ISoldeNiaStream[] streamers = [new SRTStreamer()];
+        return new EdgeOutputVM(new EdgeOutputService(new EdgeServerModel(), streamers, new VideoScalingService(), new EdgeDataOutputService(() => null, new DataRelayService())), streamers, null, new Inline()) { SelectedInput = new MPLink() };
     }
 
     private PathParsingService Parser(string channel) => new(1, "video", () => channel, new Clock(Now), null, null);

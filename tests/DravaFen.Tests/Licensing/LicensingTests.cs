@@ -56,17 +56,19 @@ public class LicensingTests
         Assert.Null(loggedIn);
     }
 
+    // The locator reads the client's address from IDPValidation.
     [Fact]
-    public void AnUnreachableLicenceServer_GrantsNothing()
+    public void AnUnreachableLicenceServer_GrantsNothing_AndTheAddressStaysAnAddress()
     {
-        using RefusingServer server = new();
-        Uri gone = new(server.Address);
+        RefusingServer server = new();
+        LicenseService licence = new(new Uri(server.Address));
+        licence.ApplicationCallsServer();
         server.Dispose();
-        LicenseService licence = new(gone);
 
         licence.TriggerFunctionalityCheck();
 
         Assert.False(licence.IsValidLaunchCode);
         Assert.Equal(0, licence.NumberOfChannels);
+        Assert.Equal("127.0.0.1", Regex.Replace(licence.IDPValidation, "[^0-9]*$", ""));
     }
 }

@@ -1,7 +1,13 @@
 using System.Security.Cryptography.X509Certificates;
+using DravaFen.Features.Cloud;
 using DravaFen.Features.MSAL;
+using DravaFen.Services;
+using DravaFen.Tests.Rayfin;
+using SoldeNia.Core.Features.MAPI;
+using SoldeNia.Standard.Models;
 using Stubs.IdentityProvider;
 using Xunit;
+using static DravaFen.Tests.Recording.RecordingTests;
 
 namespace DravaFen.Tests.Licensing;
 
@@ -34,16 +40,22 @@ public sealed class SignInTests : IDisposable
         Directory.Delete(cacheDir, true);
     }
 
+    // The sign-in view shows SignInVM.SignInMessage.
     [Fact]
-    public async Task NobodyIsSignedIn_UntilTheIdentityProviderHasAUser()
+    public async Task NobodyIsSignedIn_UntilTheIdentityProviderHasAUser_AndTheSignInViewShowsTheRefusal()
     {
         SignInService signIn = new();
         string error = null;
         signIn.ValidationError += (s, message) => error = message;
-
         Assert.False((await signIn.ValidateFromIDPAsync()).IsValid);
-        Assert.False((await signIn.SignInAsync(message => { })).IsValid);
-        Assert.False(signIn.IsSignedIn);
+        var login = new StreamLogInService(new ActivationService(DravaFenInfo.ActivationServer, null, 1, new StreamCheck()), new ValidationService(DravaFenInfo.ValidationServer, new StreamCheck()));
+        SignInVM vm = new(new Inline(), new MAPIService(), signIn, login);
+        error = null;
+
+        vm.SignInCmd.Execute(null);
+        await Wait.Until(() => error is not null && vm.SignInMessage == error);
+
+        Assert.False(signIn.IsSignedIn || vm.IsSignedIn);
         Assert.StartsWith("Error:", error);
     }
 

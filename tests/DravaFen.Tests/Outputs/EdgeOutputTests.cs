@@ -58,7 +58,7 @@ public class EdgeOutputTests : IDisposable
         var (first, firstVM) = Output();
         var (second, secondVM) = Output();
         await ConnectAsync((first, () => "Deck"), (second, () => "Arm"));
-        var multi = new MultiChannelEdgeOutputVM(new List<EdgeOutputVM> { firstVM, secondVM });
+        var multi = new MultiChannelEdgeOutputVM(new List<EdgeOutputVM> { firstVM, secondVM }, [firstVM, secondVM]);
         firstVM.SelectedInput = await InputAsync();
         secondVM.SelectedInput = await InputAsync();
 

@@ -13,9 +13,13 @@ namespace DravaFen.Features.Edge
         private RelayCommand startCmd;
         private RelayCommand stopCmd;
 
-        public MultiChannelEdgeOutputVM(List<EdgeOutputVM> edgeOutputs)
+        /// <summary>
+        /// The commands start and stop the outputs in use; EdgeOutputs holds every channel's output.
+        /// </summary>
+        public MultiChannelEdgeOutputVM(List<EdgeOutputVM> edgeOutputs, IEnumerable<EdgeOutputVM> outputsInUse)
         {
-            outputVMs = EdgeOutputs = edgeOutputs;
+            EdgeOutputs = edgeOutputs;
+            outputVMs = outputsInUse;
         }
 
         public List<EdgeOutputVM> EdgeOutputs { get; }

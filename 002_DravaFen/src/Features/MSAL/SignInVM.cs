@@ -58,7 +58,8 @@ namespace DravaFen.Features.MSAL
             this.signInService = signInService;
             this.streamLogInService = streamLogInService;
             Groups = new System.Collections.ObjectModel.ObservableCollection<System.Tuple<string, string>>();
-            SignInCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(async () => await signInService.SignInAsync(message => dispatcher.Invoke(() => Set(nameof(SignInMessage), ref signInMessage, message))));
+            void ShowMessage(string message) => dispatcher.Invoke(() => Set(nameof(SignInMessage), ref signInMessage, message));
+            SignInCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(async () => ShowMessage((await signInService.SignInAsync(ShowMessage)).StatusMessage));
             SignOutCmd = signInService.LogoutCommand;
             signInService.IsSignedInChanged += (s, signedIn) => dispatcher.Invoke(() =>
             {
@@ -74,7 +75,7 @@ namespace DravaFen.Features.MSAL
         public SignInService SignIn => signInService;
 
         /// <summary>
-        /// What the identity provider asks the user to do to complete the sign-in.
+        /// What the identity provider asks the user to do to complete the sign-in, then the sign-in's outcome.
         /// </summary>
         public string SignInMessage => signInMessage;
 

@@ -95,6 +95,7 @@ public class LicenseService
             accepted = response.IsSuccessStatusCode;
             serverTime = response.Headers.Date;
             answer = response.Content.ReadFromJsonAsync<Answer>().GetAwaiter().GetResult();
+            IDPValidation = $"{answer.Address} {answer.Status}";
         }
         catch (Exception e) when (e is HttpRequestException or System.Text.Json.JsonException or TaskCanceledException)
         {
@@ -103,7 +104,6 @@ public class LicenseService
 
         bool granted = accepted && answer.Expires > serverTime;
         bool dongle = SKUService.UseCodeMeter && SKUService.CodemeterProductCode.Intersect(CmContainer.ProductCodes()).Any();
-        IDPValidation = $"{answer.Address} {answer.Status}";
         IsValidLaunchCode = granted || dongle;
         NumberOfChannels = granted ? answer.Channels : dongle ? SKUService.NumberOfInputs : 0;
         AllowEdgeStreaming = granted && answer.Edge;
