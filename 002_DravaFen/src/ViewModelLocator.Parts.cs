@@ -209,6 +209,12 @@ namespace DravaFen
             RomService = new RayfinRomService(dialog, dispatcher);
             rayfinDetectionService = new RayfinDetectionService(onvifCameraService = new OnvifCameraFinder(), dispatcher, RayfinRentalAssets, RomService, new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
             RayfinUpdateVM = new RayfinUpdateVM(rayfinDetectionService, RomService, dialog);
+            // Unticking "Rayfin detection" (or restoring it unticked) stops the search; ticking it resumes it.
+            globalSettings.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName is nameof(GlobalSettingsVM.RayfinDetectionEnabled) or "" && !globalSettings.RayfinDetectionEnabled) rayfinDetectionService.Pause();
+                else if (e.PropertyName == nameof(GlobalSettingsVM.RayfinDetectionEnabled)) rayfinDetectionService.Resume();
+            };
             edgeServerModel = new EdgeServerModel();
             videoScalingService = new VideoScalingService();
             videos = Enumerable.Range(1, SKUService.NumberOfInputs).Select(CreateChannel).ToArray();
@@ -251,9 +257,12 @@ namespace DravaFen
             // The Edge output streams what the channel's preview shows: the network input until
             // another input starts, then the input that started last, as the preview switches.
             var edge = Keep(new EdgeOutputVM(new EdgeOutputService(edgeServerModel, streamers, videoScalingService, new EdgeDataOutputService(() => edgeSourcesService.GetHubConnection(), inputRelay)), streamers, dialog, dispatcher) { SelectedInput = link }, id);
+            // The input monitor tells the input that started last as the one the channel shows.
+            var monitor = new InputMonitorService();
             Array.ForEach(inputs, input => input.IsStartedChanged += (s, started) =>
             {
                 if (started == true) edge.SelectedInput = input;
+                if (started == true) monitor.SelectInput(input == link ? ethernet : rayfin.RayfinInput);
             });
             return new PriorityVideo
             {
@@ -275,7 +284,7 @@ namespace DravaFen
                 RayfinConnectionVM = new RayfinConnectionVM(dialog, rayfin.RayfinInput, RayfinRentalAssets),
                 NetworkStatsService = new NetworkStatsService(),
                 InputTransitionerService = new TransitionerService(),
-                InputMonitorService = new InputMonitorService(),
+                InputMonitorService = monitor,
                 BlackboxService = new BlackboxService()
             };
         }
@@ -406,7 +415,7 @@ namespace DravaFen
                 RaisePropertyChanged(nameof(MediaCaptureService));
                 RaisePropertyChanged(nameof(PresentationInputVM));
             };
-            _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService);
+            _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService, globalSettings);
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
             inspectorService = new InspectorService(audioService = new InspectorAudioService(timeSource, remoteAudio), recent, events, gridPaths);

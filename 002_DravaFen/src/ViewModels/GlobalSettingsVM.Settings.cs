@@ -18,6 +18,7 @@ namespace DravaFen.ViewModels {
         private readonly TimedSettingsService settingsService;
         private readonly TaskCompletionSource loaded = new(TaskCreationOptions.RunContinuationsAsynchronously);
         private string alternateDVROutputFileNameParsingPrefix;
+        private bool rayfinDetectionEnabled = true;
 
         /// <summary>
         /// The settings as the program creates them; once they are among the settings service's
@@ -77,7 +78,14 @@ namespace DravaFen.ViewModels {
             }
         }
 
-        public bool RayfinDetectionEnabled { get; set; } = true;
+        /// <summary>
+        /// Whether Rayfin cameras are searched for; a change is told, so that the search follows it.
+        /// </summary>
+        public bool RayfinDetectionEnabled
+        {
+            get => rayfinDetectionEnabled;
+            set => Set(ref rayfinDetectionEnabled, value);
+        }
 
         /// <summary>
         /// How long the project header and event overlays stay shown.

@@ -6,6 +6,7 @@ using DravaFen.API;
 using DravaFen.Features.Edge;
 using DravaFen.Features.Inspector;
 using DravaFen.Features.Profiles;
+using DravaFen.Features.Rayfin;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
@@ -20,6 +21,7 @@ using SoldeNia.WPF.Shared.Projects.Persistence;
 using SoldeNia.WPF.Shared.Unsorted;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Services;
+using Stubs.Rayfin;
 using Xunit;
 using static DravaFen.Tests.Stills.StillsTests;
 
@@ -116,6 +118,25 @@ public class APIServerTests : IDisposable
 
         (await client.GetAsync("streamdeck/still")).EnsureSuccessStatusCode();
         Assert.Single(Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories));
+    }
+
+    [Fact]
+    public async Task AStillTheCameraDoesNotTake_IsAnsweredAsAnError_ByEachStillRoute()
+    {
+        var camera = new RayfinCameraDevice("SoldeNia Rayfin #6 v2.1", discoverable: false);
+        var link = new RestHelper(new RayfinIPService { IPAddress = camera.Address });
+        camera.Dispose();
+        var pathService = new PathService(new PathParsingService(1, "still", () => "Cam", new Clock(() => DateTimeOffset.Now), null, null), 1);
+        var exif = new ExifService(() => false, TimeSpan.FromSeconds(1));
+        var source = new PictureSourceSelectionService([new RayfinStillService(link), new RayfinInternalStillService(link, exif)], null);
+        var vm = Register(new PictureTakingVM(source, new PictureSavingService(exif, new Clock(() => DateTimeOffset.Now)), pathService, null, null, null));
+        Register(new[] { vm });
+
+        foreach (var (route, message) in new[] { ("stills/0", "send"), ("streamdeck/still", "send"), ("stills/0/internal", "take") })
+        {
+            var answer = await client.GetAsync(route);
+            Assert.Equal((HttpStatusCode.InternalServerError, $"The camera didn't {message} the still."), (answer.StatusCode, await answer.Content.ReadAsStringAsync()));
+        }
     }
 
     [Fact]

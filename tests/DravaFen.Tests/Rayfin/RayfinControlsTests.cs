@@ -1,7 +1,10 @@
+using DravaFen.Features.EthernetInput;
 using DravaFen.Features.Rayfin;
 using SoldeNia.WPF.Infrastructure.Communication;
 using Stubs.Rayfin;
 using SymeBex.Enums;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
 using Xunit;
 
 namespace DravaFen.Tests.Rayfin;
@@ -34,6 +37,21 @@ public sealed class RayfinControlsTests : IDisposable
         Assert.Equal("false", camera["LampIsOn"]);
         camera["LampBrightness"] = "70";
         await Wait.Until(() => led.LampBrightness == 70 && !led.LampIsOn);
+    }
+
+    [Fact]
+    public async Task TheChannelSelectingAnInputOtherThanTheRayfin_SwitchesTheStrobeOff()
+    {
+        camera["StrobeIsOn"] = "true";
+        var service = await Connect();
+        var monitor = new InputMonitorService();
+        _ = new StrobeDisableService(monitor, service.LEDSettings);
+        await Wait.Until(() => service.LEDSettings.IsStrobeEnabled);
+
+        monitor.SelectInput(service.RayfinInput);
+        Assert.Equal("true", camera["StrobeIsOn"]);
+        monitor.SelectInput(new MPLinkInputVM(new MPLink(), null, null));
+        Assert.Equal("false", camera["StrobeIsOn"]);
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public sealed class RayfinMediaTests : IDisposable
     }
 
     [Fact]
-    public async Task StillsGoTopsideWithTheirEXIF_OrStayOnTheCameraOnceItsStorageIsSet_UntilTheCameraIsLost()
+    public async Task StillsGoTopsideWithTheirEXIF_OrStayOnTheCameraWhereAsked_WhateverTheStorage_UntilTheCameraIsLost()
     {
         camera["StillDirectory"] = "Stills";
         exif.SetTag(ExifTag.GPSLatitude, 51.5);
@@ -45,17 +45,21 @@ public sealed class RayfinMediaTests : IDisposable
         var recording = new RecordingSelectionService(new SoldeNiaRecorder(1, [], null, null), null, null, new InlineDispatcher(), null);
         var storage = new RayfinStorageService(link, files, pictures, recording);
         var vm = Stills(pictures, new RayfinPathService(files), 1);
-        Tuple<int, string> taken = null;
-        vm.PictureTaken += (s, e) => taken = e;
+        var taken = new List<Tuple<int, string>>();
+        vm.PictureTaken += (s, e) => taken.Add(e);
+        await Wait.Until(() => files.StillDirectory == "Stills");
 
         await vm.TakePictureAsync(false);
-        Assert.Equal(51, Image.Identify(taken.Item2).Metadata.ExifProfile.GetValue(ImageSharpTag.GPSLatitude).Value[0].ToDouble());
-        await Wait.Until(() => files.StillDirectory == "Stills");
+        await vm.TakePictureAsync(true);
         storage.SetStorageCmd.Execute(true);
+        await vm.TakePictureAsync(false);
         await vm.TakePictureAsync(true);
 
-        Assert.Equal((1, "Stills/" + StageConstants.SF, true), (taken.Item1, taken.Item2, recording.UseRayfin));
-        Assert.Equal(("1", "1"), (camera["StillsTaken"], camera["StillsKept"]));
+        Assert.Equal(51, Image.Identify(taken[0].Item2).Metadata.ExifProfile.GetValue(ImageSharpTag.GPSLatitude).Value[0].ToDouble());
+        Assert.True(File.Exists(taken[2].Item2));
+        Assert.Equal(["Stills/" + StageConstants.SF, "Stills/" + StageConstants.SF], new[] { taken[1].Item2, taken[3].Item2 });
+        Assert.Equal((1, true), (taken[3].Item1, recording.UseRayfin));
+        Assert.Equal(("2", "2"), (camera["StillsTaken"], camera["StillsKept"]));
         Assert.Contains("\"GPSLatitude\":51.5", camera["StillExif"]);
         camera.Dispose();
         await Wait.Until(() => !storage.IsInternal);

@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using DravaFen.Features.Rayfin;
 using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Infrastructure.Settings;
@@ -41,17 +43,30 @@ public sealed class RayfinServiceTests : IDisposable
     }
 
     [Fact]
-    public async Task ADataValueTheCameraSendsIsShownUntilItIsASecondOld()
+    public async Task ADataValueTheConnectedCameraSendsIsShownUntilItIsASecondOld_NoOtherSendersLine()
     {
         camera["Roll"] = "12.5";
         camera.DataReadings = ["Roll"];
         var udp = new SubCUDPListener(0);
+        // As the locator makes it, the camera address comes once the camera is connected.
+        address.IPAddress = null;
         var data = new RayfinService(address, udp, DataInputs(), null).RayfinDefinedDataVM;
+        var keys = new System.Collections.Concurrent.ConcurrentBag<string>();
+        data.DataChanged += (s, values) => Array.ForEach(values.Keys.ToArray(), keys.Add);
+        using var other = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.2"), 0));
+        var port = new IPEndPoint(IPAddress.Loopback, udp.ListeningPort);
 
-        camera.DataDestination = new IPEndPoint(IPAddress.Loopback, udp.ListeningPort);
+        camera.DataDestination = port;
+        await other.SendAsync(Encoding.UTF8.GetBytes("Pitch=3"), port);
+        await Task.Delay(600);
+        Assert.Empty(keys);
+        address.IPAddress = camera.Address;
         await Wait.Until(() => data.HasRoll);
+        await other.SendAsync(Encoding.UTF8.GetBytes("Pitch=3"), port);
+        keys.Clear();
+        await Wait.Until(() => keys.Count(k => k == "Roll") >= 2);
         Assert.Equal("12.5", data.Roll);
-        Assert.Contains(data.Data, d => d.Key == "Roll");
+        Assert.DoesNotContain("Pitch", keys);
 
         camera.DataDestination = null;
         var silent = Stopwatch.StartNew();

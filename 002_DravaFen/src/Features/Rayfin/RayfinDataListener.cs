@@ -7,7 +7,7 @@ namespace DravaFen.Features.Rayfin
 {
     public partial class RayfinDataListener : ISenderReceiver<CommunicationData>, IDisposable
     {
-        private readonly string ipAddress;
+        private readonly RayfinIPService rayfinIPService;
 
         readonly SubCUDPListener updListener;
 
@@ -24,7 +24,7 @@ namespace DravaFen.Features.Rayfin
             return Task.CompletedTask;
         }
         [JsonIgnore]
-        public string IPAddress => ipAddress;
+        public string IPAddress => rayfinIPService?.IPAddress;
 
         /// <summary>
         /// Parameterless constructor used by the JSON deserializer.
@@ -36,11 +36,12 @@ namespace DravaFen.Features.Rayfin
         }
 
         /// <summary>
-        /// Passes on the data lines that the camera sends to the listener.
+        /// Passes on the data lines that the connected camera sends to the listener; the lines of
+        /// other senders on the same port are not its data.
         /// </summary>
-        public RayfinDataListener(string ipAddress, SubCUDPListener updListener)
+        public RayfinDataListener(RayfinIPService rayfinIPService, SubCUDPListener updListener)
         {
-            this.ipAddress = ipAddress;
+            this.rayfinIPService = rayfinIPService;
             this.updListener = updListener;
             updListener.DataReceived += UpdListener_DataReceived;
         }
@@ -55,7 +56,10 @@ namespace DravaFen.Features.Rayfin
 
         private void UpdListener_DataReceived(object sender, string line)
         {
-            DataReceived?.Invoke(this, line);
+            if (updListener.LastSender?.Address.ToString() == IPAddress?.Split(':')[0])
+            {
+                DataReceived?.Invoke(this, line);
+            }
         }
     }
 }

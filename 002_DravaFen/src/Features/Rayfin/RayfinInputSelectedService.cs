@@ -1,4 +1,5 @@
 using DravaFen.Services;
+using DravaFen.ViewModels;
 using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Services;
 using SymeBex.FenreRia.ViewModels;
@@ -13,20 +14,23 @@ namespace DravaFen.Features.Rayfin
         #region Services
         readonly PriorityVideoService priorityVideoService;
         readonly RayfinDetectionService rayfinDetection;
+        readonly GlobalSettingsVM globalSettings;
      
         #endregion
         bool isRayfinSelected;
         bool isRayfinStarted;
 
-        public RayfinInputSelectedService(PriorityVideoService priorityVideoService, RayfinDetectionService rayfinDetection)
+        public RayfinInputSelectedService(PriorityVideoService priorityVideoService, RayfinDetectionService rayfinDetection, GlobalSettingsVM globalSettings)
         {
             this.priorityVideoService = priorityVideoService;
             this.rayfinDetection = rayfinDetection;
+            this.globalSettings = globalSettings;
             priorityVideoService.PropertyChanged += PriorityVideoService_PropertyChanged;
         }
 
         /// <summary>
-        /// Detection searches while the priority video shows the Rayfin input and no camera is started on it.
+        /// Detection searches while the priority video shows the Rayfin input and no camera is started on it,
+        /// where the "Rayfin detection" setting is on.
         /// </summary>
         private void InputService_IsStartedChanged(object? sender, bool? e)
         {
@@ -83,7 +87,7 @@ namespace DravaFen.Features.Rayfin
 
         private void UpdateDetection()
         {
-            if (isRayfinSelected && !isRayfinStarted)
+            if (isRayfinSelected && !isRayfinStarted && globalSettings.RayfinDetectionEnabled)
             {
                 rayfinDetection.Resume();
             }

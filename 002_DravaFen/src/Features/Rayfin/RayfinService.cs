@@ -92,7 +92,7 @@ namespace DravaFen.Features.Rayfin
             rayfinTimeService = new RayfinTimeService(restHelper);
             RayfinTimeVM = new RayfinTimeVM(rayfinTimeService, dialogService);
             RayfinVideoOutput = new RayfinVideoOutputSettingsVM(restHelper, dispatcher);
-            var dataListener = new RayfinDataListener(rayfinIPService.IPAddress, udpListener);
+            var dataListener = new RayfinDataListener(rayfinIPService, udpListener);
             dataIOCollectionVM.Add(dataListener);
             RayfinDefinedDataVM = new RayfinDefinedDataVM(dataListener);
             RayfinInput = new RayfinRTSPInputVM(new MPLink(), dialogService, SoldeNiaLogger.Instance, restHelper);

@@ -71,6 +71,13 @@ namespace DravaFen.Features.Stills
 
         public Task<byte[]> TakePictureAsync() => SelectedPictureTaker.TakePictureAsync();
 
+        /// <summary>
+        /// A still kept on the camera is taken by the camera's internal taker; any other by the
+        /// selected taker, or, where that one keeps its stills on the camera, by the camera's topside one.
+        /// </summary>
+        public Task<byte[]> TakePictureAsync(bool isInternal) => (isInternal ? PictureTakers.OfType<RayfinInternalStillService>().First()
+            : SelectedPictureTaker is RayfinInternalStillService ? PictureTakers.OfType<RayfinStillService>().First() : SelectedPictureTaker).TakePictureAsync();
+
         [PrimaryKey]
         public int Id { get; set; }
 

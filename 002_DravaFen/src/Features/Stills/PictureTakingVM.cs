@@ -75,19 +75,20 @@ namespace DravaFen.Features.Stills
         public PathService PicturePathService => picturePathService;
 
         /// <summary>
-        /// Takes a still with the picture taker: topside it is saved under the still path; on the
-        /// camera it stays there, under the camera's still path.
+        /// Takes a still with the picture taker that keeps it where asked: topside it is saved under
+        /// the still path; on the camera it stays there, under the camera's still path. A failure is
+        /// shown, or, where showError is false (the API's calls), thrown to the caller.
         /// </summary>
-        public async Task TakePictureAsync(bool isInternal)
+        public async Task TakePictureAsync(bool isInternal, bool showError = true)
         {
             IsTakingPicture = true;
             try
             {
-                byte[] picture = await pictureTaker.TakePictureAsync();
+                byte[] picture = await (pictureTaker is PictureSourceSelectionService source ? source.TakePictureAsync(isInternal) : pictureTaker.TakePictureAsync());
                 string path = isInternal ? rayfinPicturePathService.GetStillPath() : (await SaveAsync(picture)).FullName;
                 PictureTaken?.Invoke(this, Tuple.Create(picturePathService.Id, path));
             }
-            catch (Exception e)
+            catch (Exception e) when (showError)
             {
                 ShowError(e.Message);
             }

@@ -23,13 +23,13 @@ namespace DravaFen.Services.Rayfin
         /// A still from the source at the index, saved topside.
         /// </summary>
         [Route(HttpVerbs.Get, "/stills/{index}")]
-        public Task TakeStill(int index) => GetTaker(index).TakePictureAsync(false);
+        public Task TakeStill(int index) => GetTaker(index).TakePictureAsync(false, false);
 
         /// <summary>
         /// A still from the source at the index, kept on the camera.
         /// </summary>
         [Route(HttpVerbs.Get, "/stills/{index}/internal")]
-        public Task TakeInternalStill(int index) => GetTaker(index).TakePictureAsync(true);
+        public Task TakeInternalStill(int index) => GetTaker(index).TakePictureAsync(true, false);
 
         private PictureTakingVM GetTaker(int index) => takePicture.ElementAtOrDefault(index) ?? throw HttpException.NotFound($"No picture source {index}");
     }

@@ -31,6 +31,11 @@ public class SubCUDPListener : ICommunicator
 
     public string RemoteHost { get; set; }
 
+    /// <summary>
+    /// Who sent the lines that DataReceived raises now.
+    /// </summary>
+    public IPEndPoint LastSender => lastSender;
+
     public int RemotePort { get; set; }
 
     public async Task SendAsync(CommunicationData data)
