@@ -13,8 +13,8 @@ public class SignalRSendingService : ObservableObject
     private string lastReceived;
 
     /// <summary>
-    /// On each tick of the timer, sends over the hub, with the output's stream, the latest string the
-    /// receiver received since the tick before.
+    /// On each tick of the timer, at the output's data rate, sends over the hub, under the output's
+    /// stream id once it streams, the latest string the receiver received since the tick before.
     /// </summary>
     public SignalRSendingService(HubConnection hub, DravaFen.ViewModels.SoldeNiaMultiStreamingVM output, SoldeNia.WPF.Infrastructure.Communication.ISenderReceiver<SoldeNia.WPF.Infrastructure.Communication.CommunicationData> receiver, double intervalMilliseconds)
     {
@@ -25,12 +25,17 @@ public class SignalRSendingService : ObservableObject
         timer.Elapsed += async (s, e) =>
         {
             string data = System.Threading.Interlocked.Exchange(ref lastReceived, null);
-            if (data is not null && hub.State == HubConnectionState.Connected)
+            if (data is not null && output.StreamId is not null && hub.State == HubConnectionState.Connected)
             {
                 await hub.SendAsync("SendData", output.StreamId, data);
             }
         };
         timer.Start();
+        // The stream's data rate, as it is restored or changed.
+        output.PropertyChanged += (s, e) =>
+        {
+            if (e.PropertyName == nameof(output.DataEmbedFrequency)) timer.Interval = 1000.0 / output.DataEmbedFrequency;
+        };
     }
 
     private void Receiver_DataReceived(object sender, string e)

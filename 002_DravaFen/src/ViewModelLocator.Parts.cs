@@ -70,7 +70,6 @@ using SoldeNia.WPF.Infrastructure.Streaming.ViewModels;
 using SoldeNia.WPF.Infrastructure.Versioning;
 using SymeBex.DVR.Models;
 using SymeBex.DVR.ViewModels;
-using SoldeNia.WebRTC.Viewer;
 
 namespace DravaFen
 {
@@ -294,7 +293,6 @@ namespace DravaFen
             dataWizardService = new DataWizardService(jsonCrud, dataIOCollectionVM);
             dataRoutingVM = new DataRoutingVM(dataRoutingService, dataIOCollectionVM);
             DataMatchVM = Keep(new DataMatchVM(dataIOCollectionVM));
-            timeSourceVM.AddTimeSource(new TimecodeReader(audioInputVM.SelectedAudioInput));
             var gridPaths = new GridPathSourceService();
             var channelRecorders = new List<SoldeNiaRecorder>();
             var videoLogger = new VideoLogger(r => channelRecorders.IndexOf(r) + 1, logger, timeSource, gridPaths);

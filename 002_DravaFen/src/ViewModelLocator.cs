@@ -642,8 +642,9 @@ namespace DravaFen
 
 
             dataIOCollectionVM ??= new DataIOCollectionVM(jsonCrud, this.DataSelectionVM, this.OutputDataSelectionVM);
-            Tuple<Type, string, ICommunicator>[] communicationInputs = jsonCrud.JsonFilesCommunicationInputsAsCommunicator?.Select(c => new Tuple<Type, string, ICommunicator>(c.Item1, c.Item2, c.Item3)).ToArray();
-            Tuple<Type, string, ICommunicator>[] communicationOutputs = jsonCrud?.JsonFilesCommunicationOutputsAsCommunicator?.Select(c => new Tuple<Type, string, ICommunicator>(c.Item1, c.Item2, c.Item3)).ToArray();
+            // The saved communicators, as the data inputs and outputs made them once.
+            Tuple<Type, string, ICommunicator>[] communicationInputs = dataIOCollectionVM.SavedNames.Where(c => dataIOCollectionVM.Contains(c.Key)).Select(c => new Tuple<Type, string, ICommunicator>(c.Key.GetType(), c.Value, c.Key)).ToArray();
+            Tuple<Type, string, ICommunicator>[] communicationOutputs = dataIOCollectionVM.SavedNames.Where(c => dataIOCollectionVM.Outputs.Contains(c.Key)).Select(c => new Tuple<Type, string, ICommunicator>(c.Key.GetType(), c.Value, c.Key)).ToArray();
 
             // One repository instance serves both constructor roles of the defining service and
             // both container registrations.

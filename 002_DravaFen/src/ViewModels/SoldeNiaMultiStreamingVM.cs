@@ -216,6 +216,8 @@ namespace DravaFen.ViewModels
             this.videoDeliverable = this.mixer.Mixer;
             this.selectedStreamer = this.Streamers.FirstOrDefault(s => s.TransmissionType == this.SelectedStreamerType) ?? this.Streamers.First();
             await this.selectedStreamer.StartAsync(this.videoDeliverable);
+            // The stream's data goes over the client hub under the address it is watched at, the one a receiver plays.
+            this.streamId = this.Url;
             this.SetIsStreaming(true);
         }
 

@@ -5,6 +5,7 @@ using DravaFen.Features.Channels;
 using DravaFen.Features.Clients;
 using DravaFen.Features.Hub;
 using DravaFen.Features.Nexus;
+using DravaFen.Features.Reconnection;
 using DravaFen.Tests.Outputs;
 using DravaFen.ViewModels;
 using SoldeNia.Core.Models;
@@ -13,9 +14,14 @@ using SoldeNia.Standard.Models;
 using SoldeNia.WPF.Features.DataLogging;
 using SoldeNia.WPF.Infrastructure.Communication;
 using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Abstractions;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Unsorted;
 using Stubs.Servers.ClientHub;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
+using SymeBex.FenreRia.Utilities;
 using SymeBex.Overlay.ViewModels.Overlays;
 using Xunit;
 
@@ -35,17 +41,24 @@ public sealed class DataTests : IDisposable
     public DataTests() => inputs = new DataIOCollectionVM(new JSONFileCRUD(folder), selection, new DataSelectionVM());
 
     [Fact]
-    public async Task AUdpDataLineReachesTheDataSelectionAndTheDataLogFile()
+    public async Task AUdpDataLineReachesTheDataSelectionAndTheDataLogInTheChosenFolder_StampedByTheClockWithGpsTimeOff()
     {
         using var udp = new SubCUDPListener(0);
         inputs.Add(udp);
-        var logging = new DataLoggingService(selection, new DelayTimeSource());
-        var logger = new DataLogger(logging) { WritePath = folder, PrefixName = "Dive7" };
+        var gps = new DataTimeSource();
+        new DataTimeSourceVM(gps, inputs).SelectionChanged(new[] { udp }, Array.Empty<object>());
+        var logging = new DataLoggingService(selection, new CompositeTimeSource(gps, new NexusTimeSource(), new DelayTimeSource()));
+        var logger = new DataLogger(logging) { PrefixName = "Dive7" };
+        var vm = new DataLoggingVM(logger, new JSONFileCRUD(folder));
         logging.UpdateOverlayLogVM.FilteredLogsCollection.CollectionChanged += (s, e) => logger.UpdateLogList();
+        // The folder picker's choice, as SelectDirectoryCmd sets it once the picker is closed.
+        string chosen = Path.Combine(folder, "chosen");
+        vm.DirectoryTemplate = Path.Combine(chosen, "datalog.yml").Replace(@"\", "/");
 
         bool received = false;
-        inputs.DataReceived += (s, line) => received = true;
-
+        inputs.DataReceived += (s, line) => received = line.StartsWith("Depth");
+        await Send(udp, "$GPZDA,2031-05-06T07:08:27Z");
+        await EdgeOutputTests.Until(() => gps.IsValid);
         await Send(udp, "Depth=35.2,Heading=270");
         // The line is read on the listener's thread; it is told on once the data selections hold it.
         await EdgeOutputTests.Until(() => received);
@@ -55,15 +68,29 @@ public sealed class DataTests : IDisposable
 
         // The log is written anew at each tick, so it is read once as it holds the score.
         string text = null;
-        await EdgeOutputTests.Until(() => Directory.GetFiles(folder, "Dive7_*.yml") is [var log] && (text = File.ReadAllText(log)).Contains("SleuthScore: '270'"));
+        await EdgeOutputTests.Until(() => Directory.Exists(chosen) && Directory.GetFiles(chosen, "Dive7_*.yml") is [var log] && (text = File.ReadAllText(log)).Contains("SleuthScore: '270'"));
         logger.CancelToken();
         Assert.Contains(@"""Depth"":""35.2""", text);
+        Assert.Contains($"DateString: '{DateTime.Now:MM/dd/yyyy}'", text);
     }
 
     [Fact]
-    public void AnInputAddedInTheWizardIsMadeAgainAtTheNextStart_UntilItIsRemoved()
+    public void AnInputAddedInTheWizardIsMadeAgainAtTheNextStart_UntilItIsRemoved_AndABadNameOrPortIsRefused()
     {
-        var wizard = new DataWizardService(new JSONFileCRUD(folder), inputs) { Name = "GPS", Protocol = DataWizardService.UDP };
+        var wizard = new DataWizardService(new JSONFileCRUD(folder), inputs) { Name = "GPS/1", Protocol = DataWizardService.UDP };
+        Assert.False(wizard.AddInputCmd.CanExecute(null));
+        wizard.Name = "GPS";
+        wizard.Port = 70000;
+        Assert.False(wizard.AddInputCmd.CanExecute(null));
+        using (var taken = new SubCUDPListener(0))
+        {
+            wizard.Port = taken.ListeningPort;
+            wizard.AddInputCmd.Execute(null);
+        }
+        Assert.Empty(inputs);
+        Assert.Empty(new DataIOCollectionVM(new JSONFileCRUD(folder), new DataSelectionVM(), new DataSelectionVM()));
+
+        wizard.Port = 0;
         wizard.AddInputCmd.Execute(null);
         var port = ((SubCUDPListener)inputs.Single()).ListeningPort;
         ((SubCUDPListener)inputs.Single()).Dispose();
@@ -75,43 +102,80 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
-    public async Task TheDataTcpServerAnswersAClientWithTheTaggedData_AndTheLogFolderCanBeChosen()
+    public async Task ALineTheLiveFeedsDataServerReceivesIsWhatTheDataTcpServerAnswers()
     {
         var vm = new DataLoggingVM(new DataLogger(new DataLoggingService(selection, new DelayTimeSource())), new JSONFileCRUD(folder)) { TCPServerPort = 0 };
-        vm.TaggedData.TelemLat = "57.1";
+        var feed = LiveFeedManager.Instance;
+        feed.DataServerPort = 0;
+        // The locator's handler: the live data is the tagged data.
+        feed.OnDataChanged += (date, time, telemlat, telemlon, livedata) =>
+        {
+            vm.TaggedData.Date = date;
+            vm.TaggedData.Time = time;
+            vm.TaggedData.TelemLat = telemlat;
+            vm.TaggedData.TelemLon = telemlon;
+            vm.TaggedData.LiveData = livedata;
+        };
+        Assert.True(feed.EnableDataServer);
+        feed.LaunchDataServer();
         vm.LaunchTCPServer();
 
+        using var feeder = new TcpClient();
+        await feeder.ConnectAsync("127.0.0.1", feed.DataServer.Port);
+        await new StreamWriter(feeder.GetStream()) { AutoFlush = true }.WriteLineAsync("12/14/2026,11:50:00,57.1,11.9,Depth=35");
         using var client = new TcpClient();
         await client.ConnectAsync("127.0.0.1", vm.ListeningPort);
-        var stream = client.GetStream();
-        await new StreamWriter(stream) { AutoFlush = true }.WriteLineAsync("data?");
-        Assert.Contains(@"""TelemLat"":""57.1""", await new StreamReader(stream).ReadLineAsync());
-        Assert.True(vm.SelectDirectoryCmd.CanExecute(null));
+        var writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+        var reader = new StreamReader(client.GetStream());
+        // The feed's line is read on the data server's thread: asked again until it is answered.
+        string answer = "";
+        for (int tries = 0; tries < 100 && !answer.Contains(@"""TelemLat"":""57.1"""); tries++)
+        {
+            await writer.WriteLineAsync("data?");
+            answer = await reader.ReadLineAsync();
+            await Task.Delay(50);
+        }
+        Assert.Contains(@"""LiveData"":""Depth=35""", answer);
+        feed.DataServer.StopServer();
     }
 
     [Fact]
-    public async Task AValueSentOverTheClientHubArrivesAtTheDataInputsOfAnotherClient_AndPeersLearnEachOthersChannels()
+    public async Task AStreamSendsTheUdpDataToAClientPlayingIt_AtItsRate_AndAPeerThatConnectsLaterLearnsTheEarlierOne()
     {
         using var hub = new ClientHubServer("ClientHubConnection");
         var sending = new ClientHubConnectionService();
         var receiving = new ClientHubConnectionService();
         await sending.CreateMainHubConnection(hub.Address, null);
+        var earlier = new PeerService(sending.MainHubConnection.HubConnection);
+        await earlier.AnnounceAsync("Deck", ["Channel 1", "ROV"]);
         await receiving.CreateMainHubConnection(hub.Address, null);
         var presentations = new PresentationSourcesService(new List<ServerId>(), new StreamClientInfo());
-        var output = new PresentationDataInput(sending.MainHubConnection.HubConnection, new DataIOCollectionVM(new JSONFileCRUD(folder), new(), new()), new PresentationInputVM(presentations) { Address = Stream });
-        _ = new PresentationDataInputService(inputs, new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), new PresentationInputVM(presentations) { Address = Stream }));
-        var peers = new PeerService(receiving.MainHubConnection.HubConnection);
-        string otherStream = null;
-        new PresentationDataInput(receiving.MainHubConnection.HubConnection, new DataIOCollectionVM(new JSONFileCRUD(folder), new(), new()), new PresentationInputVM(presentations) { Address = "srt://127.0.0.1:9000?streamid=other" })
-            .DataReceived += (s, line) => otherStream = line;
 
-        await output.SendAsync(new CommunicationData("Depth=12.5"));
+        var link = new MPLink();
+        await link.StartAsync("srt://127.0.0.1:9000");
+        var stream = new SoldeNiaMultiStreamingVM(new IPreviewInput[] { link }, new ISoldeNiaStream[] { new SRTStreamer() }, presentations.Servers, new ChannelNameVM(1, "Channel 1"),
+            new VideoScalingService(), new DataRelayService(inputs), new DelayTimeSource(), null, null, presentations) { Address = Stream };
+        using var udp = new SubCUDPListener(0);
+        var sender = new SignalRSendingService(sending.MainHubConnection.HubConnection, stream, udp, 1000.0 / stream.DataEmbedFrequency);
+        stream.DataEmbedFrequency = 20;
+        Assert.Equal(50, ((System.Timers.Timer)typeof(SignalRSendingService).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(sender)!).Interval);
+        // The receiver plays the stream's address; another client plays nothing.
+        var playing = new InputReconnectionService(presentations).Input;
+        playing.Address = Stream;
+        _ = new PresentationDataInputService(inputs, new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), playing));
+        string toNobody = null;
+        new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), new InputReconnectionService(presentations).Input)
+            .DataReceived += (s, line) => toNobody = line;
 
-        Assert.True(receiving.IsConnected);
+        stream.StartCmd.Execute(null);
+        await EdgeOutputTests.Until(() => stream.IsStreaming == true);
+        await Send(udp, "Depth=12.5");
+
         await EdgeOutputTests.Until(() => selection.DataSelections.FirstOrDefault()?.Field.Value == "12.5");
-        Assert.Null(otherStream);
-        await new PeerService(sending.MainHubConnection.HubConnection).AnnounceAsync("Deck", ["Channel 1", "ROV"]);
-        await EdgeOutputTests.Until(() => peers.Peers.TryGetValue("Deck", out var channels) && channels[1] == "ROV");
+        Assert.Null(toNobody);
+        var later = new PeerService(receiving.MainHubConnection.HubConnection);
+        await later.AnnounceAsync("Pilot", ["Channel 1"]);
+        await EdgeOutputTests.Until(() => later.Peers.TryGetValue("Deck", out var channels) && channels[1] == "ROV" && earlier.Peers.TryGetValue("Pilot", out _));
     }
 
     [Fact]
@@ -131,21 +195,30 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
-    public async Task TheDataMatchTakesTheFieldOfTheLinesWithItsHeader_Formatted()
+    public async Task TheDataMatchTakesTheFieldOfTheLinesWithItsHeader_AfterALineItFailedOn_AndItsInputIsRestored()
     {
         using var udp = new SubCUDPListener(0);
         inputs.Add(udp);
-        var match = new DataMatchVM(inputs) { HeaderToMatch = "$SDDPT", ExpressionToMatch = "1", MatchType = MatchTypes.Field, Format = "{0} m" };
+        var match = new DataMatchVM(inputs) { HeaderToMatch = "$SDDPT", ExpressionToMatch = "(", MatchType = MatchTypes.Regex, Format = "{0} m" };
         match.SelectionChanged(new[] { udp });
 
+        await Send(udp, "$SDDPT,34.0,0.5");
+        await EdgeOutputTests.Until(() => match.LatestData == "$SDDPT,34.0,0.5");
+        match.MatchType = MatchTypes.Field;
+        match.ExpressionToMatch = "1";
         await Send(udp, "$GPGGA,1,2");
         await Send(udp, "$SDDPT,35.2,0.5");
-
         await EdgeOutputTests.Until(() => match.LatestMatch == "35.2 m");
         match.MatchType = MatchTypes.Regex;
         match.ExpressionToMatch = @",([\d.]+)$";
         await Send(udp, "$SDDPT,36.0,0.75");
         await EdgeOutputTests.Until(() => match.LatestMatch == "0.75 m");
+
+        // Its saved copy (not serialized here: its selection command's type is WPF's) is applied at the next start.
+        var restored = new DataMatchVM(inputs);
+        await ((ISetting)restored).ApplySettingsAsync(match);
+        Assert.Same(udp, restored.Selected);
+        Assert.Equal("$SDDPT", restored.HeaderToMatch);
     }
 
     [Fact]

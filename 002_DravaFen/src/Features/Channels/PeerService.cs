@@ -10,9 +10,12 @@ public class PeerService
 {
     private const string PeerKey = "peer";
     private readonly HubConnection hubConnection;
+    private string announcedName;
+    private IEnumerable<string> announcedChannelNames;
 
     /// <summary>
-    /// Keeps the channel names that each peer on the hub announces.
+    /// Keeps the channel names that each peer on the hub announces, and answers a peer it didn't know
+    /// with its own, so that a peer that connects later learns the earlier ones.
     /// </summary>
     public PeerService(HubConnection hubConnection)
     {
@@ -21,7 +24,12 @@ public class PeerService
         {
             if (key == PeerKey && data.Split('\n') is [var name, .. var channelNames])
             {
+                bool isNew = !Peers.TryGetValue(name, out _);
                 Peers[name] = channelNames;
+                if (isNew && announcedName is not null)
+                {
+                    _ = AnnounceAsync(announcedName, announcedChannelNames);
+                }
             }
         });
     }
@@ -36,6 +44,8 @@ public class PeerService
     /// </summary>
     public Task AnnounceAsync(string name, IEnumerable<string> channelNames)
     {
+        announcedName = name;
+        announcedChannelNames = channelNames;
         return hubConnection.SendAsync("SendData", PeerKey, string.Join('\n', channelNames.Prepend(name)));
     }
 }

@@ -27,11 +27,13 @@ namespace DravaFen.Features.Data
         private PathService pathService;
         private RelayCommand selectDirectoryCmd;
         private readonly ICRUD settingsCrud;
+        private readonly DataLogger dataLogger;
         private NexusTCPServer tcpServer;
 
         public DataLoggingVM(DataLogger dataLogger, ICRUD settingsCrud)
         {
             this.settingsCrud = settingsCrud;
+            this.dataLogger = dataLogger;
             dataLogger.LogFileCreated += OnLogFileCreated;
             DirectoryTemplate = Path.Combine(JSONFileCRUD.DataFolder, "Logs", "datalog.yml").Replace(@"\", @"/");
         }
@@ -172,12 +174,16 @@ namespace DravaFen.Features.Data
         [PrimaryKey]
         public int Id { get; set; }
 
+        /// <summary>
+        /// The data log is written to the folder chosen, from then on.
+        /// </summary>
         public DirectoryInfo Directory
         {
             get => directory;
             private set
             {
                 directory = value;
+                if (value is not null && dataLogger is not null) dataLogger.WritePath = value.FullName;
                 RaisePropertyChanged(nameof(Directory));
             }
         }

@@ -93,7 +93,7 @@ public class NexusTCPServer : ICommunicator
             using var reader = new StreamReader(client.GetStream());
             while (await reader.ReadLineAsync() is { } line)
             {
-                DataReceived?.Invoke(this, line);
+                SubCUDPListener.Raise(DataReceived, this, line);
                 if (Answer is not null)
                 {
                     await writer.WriteLineAsync(Answer(line));

@@ -20,7 +20,11 @@ public class LiveFeedManager
     /// </summary>
     public string AAPIBaseURI { get; set; }
 
-    public bool EnableDataServer { get; set; }
+    /// <summary>
+    /// On unless turned off: the program launches the data server at start and stops it on close,
+    /// and the data TCP server answers with what it receives.
+    /// </summary>
+    public bool EnableDataServer { get; set; } = true;
 
     /// <summary>
     /// Whether the feed stands without a data server of its own.

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Text.Json;
 using SoldeNia.WPF.Infrastructure.Communication;
+using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.TimeSource;
 using SoldeNia.WPF.Shared.Unsorted;
 using Timer = System.Timers.Timer;
@@ -69,7 +70,10 @@ public class DataLoggingService
 
     private void Log()
     {
-        DateTimeOffset now = timeSource.Now();
+        // With "GPS time in the data log" off, the clock stands in where the time would be the GPS time.
+        DateTimeOffset now = SettingsManager.GlobalSettings?.UseGPSTime != true && timeSource.GpsTimeSource?.IsValid == true && timeSource.NexusTimeSource?.IsValid != true
+            ? DateTimeOffset.Now
+            : timeSource.Now();
         CurrentTime = now.ToString("HH:mm:ss.fff");
         CurrentPointValue = dataSelection.CurrentDataSelection?.Field.Value;
         string data;

@@ -1,3 +1,6 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using DravaFen.Features.Nexus;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
@@ -42,20 +45,35 @@ public class DataWizardService : ObservableObject
     /// </summary>
     public int Port { get; set; }
 
-    public RelayCommand AddInputCmd => addInputCmd ??= new RelayCommand(() => DataIOCollection.Add(Create(true)), CanAdd);
+    public RelayCommand AddInputCmd => addInputCmd ??= new RelayCommand(() => { if (Create(true) is { } input) DataIOCollection.Add(input); }, CanAdd);
 
-    public RelayCommand AddOutputCmd => addOutputCmd ??= new RelayCommand(() => DataIOCollection.Outputs.Add(Create(false)), CanAdd);
+    public RelayCommand AddOutputCmd => addOutputCmd ??= new RelayCommand(() => { if (Create(false) is { } output) DataIOCollection.Outputs.Add(output); }, CanAdd);
 
     public RelayCommand<ISenderReceiver<CommunicationData>> RemoveCmd => removeCmd ??= new RelayCommand<ISenderReceiver<CommunicationData>>(Remove);
 
-    private bool CanAdd() => !string.IsNullOrWhiteSpace(Name);
+    /// <summary>
+    /// A name that can name its file, and a port that can be one.
+    /// </summary>
+    private bool CanAdd() => !string.IsNullOrWhiteSpace(Name) && Name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && Port is >= 0 and <= IPEndPoint.MaxPort;
 
+    /// <summary>
+    /// Null where the port is taken or the input can't be saved; what it took is freed.
+    /// </summary>
     private ICommunicator Create(bool isInput)
     {
-        ICommunicator communicator = Protocol == TCP
-            ? new NexusTCPServer("", Port)
-            : isInput ? new SubCUDPListener(Port) : new SubCUDPListener(0) { RemoteHost = Host, RemotePort = Port };
-        crud.UpdateCommunicator(isInput, Name, communicator);
+        ICommunicator communicator = null;
+        try
+        {
+            communicator = Protocol == TCP
+                ? new NexusTCPServer("", Port)
+                : isInput ? new SubCUDPListener(Port) : new SubCUDPListener(0) { RemoteHost = Host, RemotePort = Port };
+            crud.UpdateCommunicator(isInput, Name, communicator);
+        }
+        catch (Exception e) when (e is SocketException or IOException or UnauthorizedAccessException)
+        {
+            communicator?.Dispose();
+            return null;
+        }
         DataIOCollection.SavedNames[communicator] = Name;
         return communicator;
     }

@@ -50,6 +50,24 @@ public class SubCUDPListener : ICommunicator
 
     public override string ToString() => $"UDP {ListeningPort}";
 
+    /// <summary>
+    /// Hands the line to each handler; one whose handling fails misses it, and the input keeps
+    /// listening.
+    /// </summary>
+    internal static void Raise(EventHandler<string> handlers, object sender, string line)
+    {
+        foreach (EventHandler<string> handler in handlers?.GetInvocationList() ?? [])
+        {
+            try
+            {
+                handler(sender, line);
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+
     private async Task ReceiveAsync()
     {
         while (true)
@@ -73,7 +91,7 @@ public class SubCUDPListener : ICommunicator
             {
                 if (line.Length > 0)
                 {
-                    DataReceived?.Invoke(this, line);
+                    Raise(DataReceived, this, line);
                 }
             }
         }

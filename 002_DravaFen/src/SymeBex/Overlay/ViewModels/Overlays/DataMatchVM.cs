@@ -28,6 +28,7 @@ public class DataMatchVM : ObservableObject, ISetting, IId
     string latestMatch;
     MatchTypes matchType;
     ISenderReceiver<CommunicationData> selected;
+    string selectedName;
 
     RelayCommand<SelectionChangedEventArgs> selectionChangedCmd;
     public event EventHandler<string> MatchUpdated;
@@ -91,9 +92,27 @@ public class DataMatchVM : ObservableObject, ISetting, IId
         private set => Set(ref latestData, value);
     }
 
+    [JsonIgnore]
     public ISenderReceiver<CommunicationData> Selected
     {
         get => selected;
+    }
+
+    /// <summary>
+    /// Saved in place of Selected, as DataTimeSourceVM does: the saved choice is found again among
+    /// the inputs by its name.
+    /// </summary>
+    public string SelectedCommunicatorName
+    {
+        get => selected?.ToString() ?? selectedName;
+        set
+        {
+            selectedName = value;
+            if (InputCollection?.FirstOrDefault(x => x.ToString() == value) is { } input)
+            {
+                SelectionChanged(new[] { input });
+            }
+        }
     }
 
     public string ExpressionToMatch
