@@ -237,7 +237,7 @@ namespace DravaFen
             ioc.Register<IEnumerable<PresentationInputVM>>(() => reconnections.Select(r => r.Input).ToArray());
             ioc.Register(() => videos[0].EthernetInputVM);
             ioc.Register(() => edgeSourcesService);
-            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Select(v => v.EdgeOutputVM.EdgeOutput).ToArray());
+            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM.EdgeOutput).ToArray());
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace DravaFen
             ioc.Register(() => inspectorService);
             ioc.Register(() => channelRecorders.ToArray());
             ioc.Register(() => pictureTakingVM);
-            ioc.Register(() => takers.ToArray());
+            ioc.Register(() => Active(takers).ToArray());
             ioc.Register(() => remoteAudio);
         }
     }
