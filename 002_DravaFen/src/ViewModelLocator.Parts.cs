@@ -343,6 +343,9 @@ namespace DravaFen
                 video.RDIVM = Keep(new RDIVM(rdiService, paths, camera, dialog), id);
                 var cameraRecorder = new RayfinInternalRecorder(camera, video.PreviewVM.Inputs, dispatcher);
                 video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory ?? picturePath.BaseDirectory, dispatcher, dialog);
+                // The recording folder follows the capture folder as it is chosen; one a command word sets holds until then.
+                recorder.Directory = picturePath.BaseDirectory;
+                picturePath.PropertyChanged += (s, e) => recorder.Directory = e.PropertyName == nameof(PicturePathVM.BaseDirectory) ? picturePath.BaseDirectory : recorder.Directory;
                 video.RecordingTimer = new CompositeRecordingTimer([recorder, cameraRecorder]);
                 video.RayfinStorageService = Keep(new RayfinStorageService(camera, files, source, video.RecordingSelectionService), id);
                 _ = new ExifForwardingService(exif, video.RayfinService);
@@ -390,6 +393,7 @@ namespace DravaFen
             ProjectHeaderOverlayService = new DravaFen.Features.Overlays.ProjectHeaderOverlayService(videos.Select(v => v.SoldeNiaOverlayVM).ToArray());
             var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
             multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, videos.Select(v => v.RayfinStorageService)));
+            globalSettings.PropertyChanged += (s, e) => multiRayfinControlVM.SetIsActiveCmd.Execute(globalSettings.IsGridLayout);
             multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Select(v => v.RecordingSelectionService), dialog);
             multiRayfinStillVM = new MultiRayfinStillVM(takers, rdis);
             multiWhiteBalanceVM = new MultiWhiteBalanceVM(videos.Select(v => v.RayfinService));

@@ -136,6 +136,7 @@ namespace DravaFen.MediaCaptureWizard
             this.dispatcher = dispatcher;
             this.dialog = dialog;
             pictureTakingVM.PictureSaved += (s, e) => ShowLatestPicture(e.SavedFile.FullName);
+            rdiVM.FramegrabRDITaken += (s, still) => ShowLatestPicture(still.Item2);
             soldeNiaRecordingVM.FileCompleted += (s, path) => ShowLatestRecording(path);
         }
 

@@ -1,4 +1,5 @@
 using DravaFen.Features.Grid;
+using DravaFen.Features.Rayfin;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
@@ -63,7 +64,7 @@ public sealed class LayoutsTests : IDisposable
     {
         var paths = new GridPathSourceService() { BaseDirectory = folder, DirectoryTemplate = "${yyyy}", FilenameTemplate = "${HH}${mm}${ss}@${channelname}" };
         var grabber = Framegrabber(paths);
-        var sync = new SyncRecordingService(new MultiChannelRecorder([Recorder("Port"), Recorder("Starboard")], new Tracker(true)), paths, new PathService(Parser("Grid"), 0), grabber, null);
+        var sync = new SyncRecordingService(new MultiChannelRecorder([Recorder("Port"), Recorder("Starboard")], GridMode(true)), paths, new PathService(Parser("Grid"), 0), grabber, null);
         var vm = new GridRecordingVM(sync, null, new Inline());
         DirectoryInfo directory = null;
         vm.DirectorySet += (s, d) => directory = d;
@@ -82,13 +83,13 @@ public sealed class LayoutsTests : IDisposable
     {
         var recorders = new[] { Recorder("Port") };
         var paths = new GridPathSourceService();
-        var sync = new SyncRecordingService(new MultiChannelRecorder(recorders, new Tracker(true)), paths, new PathService(Parser("Grid"), 0), null, null);
+        var sync = new SyncRecordingService(new MultiChannelRecorder(recorders, GridMode(true)), paths, new PathService(Parser("Grid"), 0), null, null);
         string error = null;
         sync.RecordingError += (s, message) => error = message;
 
         sync.StartRecording();
         paths.BaseDirectory = folder;
-        new SyncRecordingService(new MultiChannelRecorder(recorders, new Tracker(false)), paths, new PathService(Parser("Grid"), 0), null, null).StartRecording();
+        new SyncRecordingService(new MultiChannelRecorder(recorders, GridMode(false)), paths, new PathService(Parser("Grid"), 0), null, null).StartRecording();
 
         Assert.NotNull(error);
         Assert.False(recorders[0].IsRecording || sync.IsRecording);
@@ -122,8 +123,13 @@ public sealed class LayoutsTests : IDisposable
     /// <summary>Each reading one second later than the one before.</summary>
     private DateTimeOffset Now() => new DateTimeOffset(2024, 5, 6, 14, 0, 0, TimeSpan.Zero).AddSeconds(Interlocked.Increment(ref tick));
 
-    private sealed class Tracker(bool isActive) : IGridModeTracker
+    /// <summary>The grid-mode tracker the locator makes, set as the locator sets it when the Layout setting changes.</summary>
+    private static MultiRayfinControlVM GridMode(bool isGridLayout)
     {
-        public bool IsActive => isActive;
+        var settings = new GlobalSettingsVM();
+        var tracker = new MultiRayfinControlVM(new Inline(), new GridPathSourceVM(new GridPathSourceService()), [], [], [], []);
+        settings.PropertyChanged += (s, e) => tracker.SetIsActiveCmd.Execute(settings.IsGridLayout);
+        (isGridLayout ? settings.ToGridModeCmd : settings.ToPriorityModeCmd).Execute(null);
+        return tracker;
     }
 }

@@ -1,3 +1,4 @@
+using DravaFen.Features.RDI;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.MediaCaptureWizard;
@@ -29,7 +30,6 @@ public sealed class RecordingTests : IDisposable
         var recorder = Recorder("Port");
         recorder.DirectoryTemplate = "${yyyy}/${channelname}";
         recorder.FilenameTemplate = "${HH}${mm}${ss}";
-        recorder.EnableTemplating();
         var completed = new List<string>();
         string split = null;
         recorder.FileCompleted += (s, path) => completed.Add(path);
@@ -49,24 +49,28 @@ public sealed class RecordingTests : IDisposable
     }
 
     [Fact]
-    public void RecordingSelection_StartsTheTopsideRecorderInTheRecordingDirectory()
+    public void RecordingSelection_StartsTheTopsideRecorderInTheRecordingDirectory_AndStopsItWithNoProjectOpen()
     {
         var recorder = Recorder("Cam");
+        var videoLogging = new InspectionVideoLoggingService(new GridPathSourceService(), new SoldeNia.WPF.Shared.Projects.ProjectContext());
+        recorder.VideoCompleted += (s, info) => _ = videoLogging.LogVideoAsync(info);
         var selection = new RecordingSelectionService(recorder, null, () => new DirectoryInfo(Path.Combine(folder, "rec")), new Inline(), null);
 
         selection.StartCmd.Execute(null);
         Assert.Equal(RecordingStates.Recording, selection.RecordingState);
         Assert.StartsWith(Path.Combine(folder, "rec"), recorder.Path);
         selection.StopCmd.Execute(null);
-        Assert.Equal(RecordingStates.Stopped, selection.RecordingState);
+        Assert.Equal((RecordingStates.Stopped, false), (selection.RecordingState, recorder.IsRecording));
     }
+
 
     [Fact]
     public async Task EachCommandWord_ReachesTheStillsOrTheRecorders()
     {
         var (vm, _) = Stills();
         var recorder = Recorder("Main");
-        var anomaly = Recorder("Anomaly");
+        var parsing = new PathParsingService(1, "video", () => "Anomaly", new Clock(Now), null, null);
+        var anomaly = new SoldeNiaRecorder(1, [new Input()], parsing, parsing);
         var coabis = new CoabisInterpretation(vm, recorder, anomaly);
         var saved = new List<string>();
         vm.PictureSaved += (s, e) => { lock (saved) saved.Add(e.SavedFile.FullName); };
@@ -88,6 +92,10 @@ public sealed class RecordingTests : IDisposable
         Assert.Equal("stop", coabis.Interpret("record stop"));
         coabis.Interpret("start_recording");
         Assert.Equal("stop", coabis.Interpret("stop_recording"));
+        File.WriteAllText(Path.Combine(folder, "file"), "");
+        coabis.Interpret($"set recording_path {folder}/file/dive");
+        Assert.NotEqual("record", coabis.Interpret("record"));
+        Assert.False(recorder.IsRecording);
         coabis.Interpret($"set recording_path {folder}/dive");
         coabis.Interpret("set recording_prefix run_");
         Assert.Equal($"{folder}/dive", coabis.Interpret("get recording_path"));
@@ -98,9 +106,10 @@ public sealed class RecordingTests : IDisposable
         Assert.Equal("stop open", coabis.Interpret("anom open"));
         Assert.True(anomaly.IsRecording);
         coabis.Interpret("anom close");
+        Assert.StartsWith(Path.Combine(folder, "dive"), anomaly.Path);
 
         Assert.Equal(("close", false), (coabis.AnomalyStatus, anomaly.IsRecording));
-        Assert.Equal("run_${yyyy}${MM}${dd}${HH}${mm}${ss}", recorder.FilenameTemplate);
+        Assert.Equal("run_${yyyy}${MM}${dd}${HH}${mm}${ss}${fff}", recorder.FilenameTemplate);
         Assert.All(saved, path => Assert.StartsWith(Path.Combine(folder, "stills", "dive_2024"), path));
     }
 
@@ -109,12 +118,17 @@ public sealed class RecordingTests : IDisposable
     {
         var (vm, picturePath) = Stills();
         var recorder = Recorder("Cam");
-        var wizard = new MediaCaptureService(null, picturePath, vm, null, null, null, new SoldeNiaRecorderVM(recorder, null, null), new Inline(run: false), null);
+        var rdi = new RDIVM(new RDIService(new Picture(), new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(Now)), vm.PicturePathService, null), vm.PicturePathService, null, null);
+        var wizard = new MediaCaptureService(null, picturePath, vm, null, rdi, null, new SoldeNiaRecorderVM(recorder, null, null), new Inline(run: false), null);
 
         wizard.LaunchWizard();
         await vm.TakePictureAsync(false);
         Assert.True(wizard.ShowMediaCaptureWizard);
         Assert.Equal(Path.Combine(folder, "140001_000.jpg"), wizard.LatestPictureFile);
+        rdi.StartRDICmd.Execute(null);
+        await Wait.Until(() => wizard.LatestPictureFile != Path.Combine(folder, "140001_000.jpg"));
+        rdi.StopRDICmd.Execute(null);
+        Assert.True(File.Exists(wizard.LatestPictureFile));
         recorder.StartRecording();
         recorder.StopRecording();
         Assert.Equal((recorder.Path, recorder.GetFilename()), (wizard.LatestRecordingFile, wizard.MediaFilename));

@@ -168,9 +168,6 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
                                           if (this.RDIRate < 10d)
                                           {
                                             this.RDIRate = Math.Round(this.RDIRate + 0.5, 1);
-                                            // RDIRate has a plain setter without notification, so
-                                            // the change is raised here by hand before saving.
-                                            this.RaisePropertyChanged(nameof(this.RDIRate));
                                             this.Save();
                                           }
                                         }, () => this.RDIRate < 10d));
@@ -186,7 +183,6 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
                                         if (this.RDIRate > 0.5)
                                         {
                                           this.RDIRate = Math.Round(this.RDIRate - 0.5, 1);
-                                          this.RaisePropertyChanged(nameof(this.RDIRate));
                                           this.Save();
                                         }
                                       }, () => this.RDIRate > 0.5));
@@ -196,10 +192,8 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
   /// </summary>
   public double RDIRate
   {
-    // The setter raises no notification; callers that change it must raise PropertyChanged
-    // themselves.
     get => this.rdiRate;
-    set => this.rdiRate = value;
+    set => this.Set(ref this.rdiRate, value);
   }
 
   /// <summary>
@@ -236,7 +230,11 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
     };
     service.RDITaken += (s, path) => RDITaken?.Invoke(this, Tuple.Create(picturePathService.Id, path));
     service.FramegrabRDITaken += (s, path) => FramegrabRDITaken?.Invoke(this, Tuple.Create(picturePathService.Id, path));
-    service.CaptureFailed += (s, e) => CaptureFailed?.Invoke(this, EventArgs.Empty);
+    service.CaptureFailed += (s, e) =>
+    {
+      CaptureFailed?.Invoke(this, EventArgs.Empty);
+      this.ShowError(e);
+    };
     rayfinRDIStateTimer = new Timer(1000);
     rayfinRDIStateTimer.Elapsed += async (s, e) => await CheckInternalRDIAsync();
   }

@@ -25,10 +25,15 @@ namespace DravaFen.Features.Recording
         }
 
         /// <summary>
-        /// Adds a recorded file to the open project's media, by its path under the base directory.
+        /// Adds a recorded file to the open project's media, by its path under the base directory;
+        /// with no project open there is no media to add it to.
         /// </summary>
         public Task LogVideoAsync(VideoInfo video)
         {
+            if (projectContext.Stores == null)
+            {
+                return Task.CompletedTask;
+            }
             return projectContext.Stores.Media.AddVideoAsync(new VideoInfo
             {
                 ChannelNumber = video.ChannelNumber,

@@ -52,7 +52,7 @@ namespace DravaFen.Features.Recording
         private bool isSmartEncoding;
         /// <summary>
         /// Splitting and templating start off and are switched only by the Enable and Disable
-        /// methods.
+        /// methods, which setting a split time or a directory template calls.
         /// </summary>
         private bool isSplittingEnabled = false;
         private bool isTemplatingEnabled = false;
@@ -138,7 +138,18 @@ namespace DravaFen.Features.Recording
 
         public DirectoryInfo Directory { get => directory; set => SetValue(ref directory, value, DirectoryChanged); }
 
-        public string DirectoryTemplate { get => directoryTemplate; set => SetValue(ref directoryTemplate, value, DirectoryTemplateChanged); }
+        /// <summary>
+        /// A directory template that is set is applied from the next file on.
+        /// </summary>
+        public string DirectoryTemplate
+        {
+            get => directoryTemplate;
+            set
+            {
+                SetValue(ref directoryTemplate, value, DirectoryTemplateChanged);
+                EnableTemplating();
+            }
+        }
 
         public int Bitrate { get => bitrate; set => SetValue(ref bitrate, value, BitrateChanged); }
 
@@ -146,7 +157,18 @@ namespace DravaFen.Features.Recording
 
         public string FilenameTemplate { get => filenameTemplate; set => SetValue(ref filenameTemplate, value, FilenameTemplateChanged); }
 
-        public int SplitTimeMinutes { get => splitTime; set => SetValue(ref splitTime, value, SplitTimeMinutesChanged); }
+        /// <summary>
+        /// A split time that is set splits the recording every so many minutes; 0 splits it never.
+        /// </summary>
+        public int SplitTimeMinutes
+        {
+            get => splitTime;
+            set
+            {
+                SetValue(ref splitTime, value, SplitTimeMinutesChanged);
+                if (value > 0) EnableSplitting(); else DisableSplitting();
+            }
+        }
 
         public Size Resolution { get => resolution; set => SetValue(ref resolution, value, ResolutionChanged); }
 

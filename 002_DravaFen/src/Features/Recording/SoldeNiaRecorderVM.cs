@@ -107,7 +107,22 @@ namespace DravaFen.Features.Recording
         public IEnumerable<double> FrameRates { get; }
 
         [JsonIgnore]
-        public RelayCommand StartCmd => startCmd ??= new RelayCommand(() => recorder.StartRecording(), () => !IsRecording);
+        public RelayCommand StartCmd => startCmd ??= new RelayCommand(() =>
+        {
+            try
+            {
+                recorder.StartRecording();
+            }
+            catch (Exception e)
+            {
+                ShowError(e.Message);
+            }
+        }, () => !IsRecording);
+
+        private void ShowError(string message)
+        {
+            dialogService?.ShowDialog(message, "Recording", System.Windows.MessageBoxButton.OK);
+        }
 
         [JsonIgnore]
         public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() => recorder.StopRecording(), () => IsRecording);

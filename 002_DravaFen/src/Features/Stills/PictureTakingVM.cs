@@ -99,8 +99,15 @@ namespace DravaFen.Features.Stills
 
         public async Task TakeFramegrabAsync(IFramegrabbable preview)
         {
-            FileInfo file = await SaveAsync(await preview.TakeFramegrabAsync());
-            FramegrabTaken?.Invoke(this, file.FullName);
+            try
+            {
+                FileInfo file = await SaveAsync(await preview.TakeFramegrabAsync());
+                FramegrabTaken?.Invoke(this, file.FullName);
+            }
+            catch (Exception e)
+            {
+                ShowError(e.Message);
+            }
         }
 
         private void ShowError(string message)

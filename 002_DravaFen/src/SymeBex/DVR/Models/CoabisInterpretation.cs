@@ -53,7 +53,7 @@ public class CoabisInterpretation
     /// </summary>
     public string AnomalyStatus { get; private set; }
 
-    private const string TimeTemplate = "${yyyy}${MM}${dd}${HH}${mm}${ss}";
+    private const string TimeTemplate = "${yyyy}${MM}${dd}${HH}${mm}${ss}${fff}";
     private string storePath = string.Empty;
     private string storePrefix = string.Empty;
 
@@ -65,14 +65,30 @@ public class CoabisInterpretation
         this.framegrabClass = framegrabClass;
         this.recordingClass = recordingClass;
         this.anomRecording = anomRecording;
+        // Anomaly clips go where the recordings go.
+        anomRecording.Directory = recordingClass.Directory;
+        recordingClass.DirectoryChanged += (s, directory) => anomRecording.Directory = directory;
         soldeNiaCommands = [still, take_still, record, start_recording, stop_recording, clipstart, clipstop, clipstatus, anom, set, get, status, update_status];
     }
 
     /// <summary>
     /// Carries out one command line ("record", "set store_path D:/stills", "anom open"...) and
-    /// answers with the status, or with the value asked for; null for a line that is no command.
+    /// answers with the status, or with the value asked for; null for a line that is no command; a
+    /// command that fails answers why.
     /// </summary>
     public string Interpret(string line)
+    {
+        try
+        {
+            return Carry(line);
+        }
+        catch (Exception e)
+        {
+            return e.Message;
+        }
+    }
+
+    private string Carry(string line)
     {
         string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         string command = words.Length > 0 ? words[0].ToLowerInvariant() : string.Empty;
