@@ -393,7 +393,6 @@ namespace DravaFen
             ProjectHeaderOverlayService = new DravaFen.Features.Overlays.ProjectHeaderOverlayService(videos.Select(v => v.SoldeNiaOverlayVM).ToArray());
             var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
             multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, videos.Select(v => v.RayfinStorageService)));
-            globalSettings.PropertyChanged += (s, e) => multiRayfinControlVM.SetIsActiveCmd.Execute(globalSettings.IsGridLayout);
             multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Select(v => v.RecordingSelectionService), dialog);
             multiRayfinStillVM = new MultiRayfinStillVM(takers, rdis);
             multiWhiteBalanceVM = new MultiWhiteBalanceVM(videos.Select(v => v.RayfinService));
@@ -401,6 +400,8 @@ namespace DravaFen
             var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
             var clipRecording = new SyncRecordingService(new MultiChannelRecorder(clipRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, null);
             gridVM = new GridVM(videos.Select(v => Keep(new SnapPreviewVM(v.PreviewVM), v.ID)), globalSettings.IsAutoAlign, jsonCrud, dispatcher);
+            // The synced recordings' grid-mode tracker follows the Layout setting.
+            globalSettings.PropertyChanged += (s, e) => multiRayfinControlVM.SetIsActiveCmd.Execute(globalSettings.IsGridLayout);
             gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
                 new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
                 Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
