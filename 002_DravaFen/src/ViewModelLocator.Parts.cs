@@ -352,6 +352,9 @@ namespace DravaFen
                 video.RDIVM = Keep(new RDIVM(rdiService, paths, camera, dialog), id);
                 var cameraRecorder = new RayfinInternalRecorder(camera, video.PreviewVM.Inputs, dispatcher);
                 video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory ?? picturePath.BaseDirectory, dispatcher, dialog);
+                // The recording folder follows the capture folder as it is chosen; one a command word sets holds until then.
+                recorder.Directory = picturePath.BaseDirectory;
+                picturePath.PropertyChanged += (s, e) => recorder.Directory = e.PropertyName == nameof(PicturePathVM.BaseDirectory) ? picturePath.BaseDirectory : recorder.Directory;
                 video.RecordingTimer = new CompositeRecordingTimer([recorder, cameraRecorder]);
                 video.RayfinStorageService = Keep(new RayfinStorageService(camera, files, source, video.RecordingSelectionService), id);
                 _ = new ExifForwardingService(exif, video.RayfinService);
@@ -405,6 +408,8 @@ namespace DravaFen
             var gridRecording = new SyncRecordingService(new MultiChannelRecorder(Active(channelRecorders), multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
             var clipRecording = new SyncRecordingService(new MultiChannelRecorder(Active(clipRecorders), multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, null);
             gridVM = new GridVM(videos.Select(v => Keep(new SnapPreviewVM(v.PreviewVM), v.ID)), globalSettings.IsAutoAlign, jsonCrud, dispatcher);
+            // The synced recordings' grid-mode tracker follows the Layout setting.
+            globalSettings.PropertyChanged += (s, e) => multiRayfinControlVM.SetIsActiveCmd.Execute(globalSettings.IsGridLayout);
             gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
                 new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
                 Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Where(v => v.IsActive).Select(v => v.PreviewVM.Preview)));
