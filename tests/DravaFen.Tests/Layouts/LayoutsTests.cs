@@ -69,7 +69,7 @@ public sealed class LayoutsTests : IDisposable
         List<SoldeNiaRecorder> recorders = [Recorder("Port"), Recorder("Starboard")];
         var grabber = new MultiChannelFramegrabberVM(Active(grabbers), new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(Now)), paths, null, null);
 
-        new SyncRecordingService(new MultiChannelRecorder(Active(recorders), new Tracker(true)), paths, new PathService(Parser("Grid"), 0), grabber, null).StartRecording();
+        new SyncRecordingService(new MultiChannelRecorder(Active(recorders), GridMode(true)), paths, new PathService(Parser("Grid"), 0), grabber, null).StartRecording();
         await grabber.TakeFramegrabsAsync();
         new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM)).Start();
 
