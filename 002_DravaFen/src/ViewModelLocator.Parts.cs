@@ -246,7 +246,7 @@ namespace DravaFen
             var rayfin = new RayfinService(new RayfinIPService(), udpListener, dataIOCollectionVM, dialog);
             Keep(rayfin.RayfinInput, id);
             IPreviewInput[] inputs = [link, rayfin.RayfinInput.Link];
-            ISoldeNiaStream[] streamers = [new SRTStreamer()];
+            ISoldeNiaStream[] streamers = [new SRTStreamer(id)];
             var ethernet = Keep(new MPLinkInputVM(link, dialog, logger), id);
             // The Edge output streams what the channel's preview shows: the network input until
             // another input starts, then the input that started last, as the preview switches.
@@ -356,7 +356,7 @@ namespace DravaFen
                 }, id);
                 _ = new BlackboxDataLoggingService(logger, timeSource, video.BlackboxService);
                 _ = new StrobeDisableService(video.InputMonitorService, video.RayfinService.LEDSettings);
-                video.SoldeNiaStreamingVM = Keep(new SoldeNiaMultiStreamingVM(video.PreviewVM.Inputs, video.EdgeOutputVM.Streamers, presentations.Servers, video.ChannelNameVM, videoScalingService, inputRelay, timeSource, dialog, logger, presentations), id);
+                video.SoldeNiaStreamingVM = Keep(new SoldeNiaMultiStreamingVM(video.PreviewVM.Inputs, [new SRTStreamer(id)], presentations.Servers, video.ChannelNameVM, videoScalingService, inputRelay, timeSource, dialog, logger, presentations), id);
                 video.SoldeNiaOverlayVM = new SoldeNiaOverlayVM(video.PreviewVM.Preview, projectHeaderOverlayVM, header, new InspectorOverlayVM(), new CoordinatesOverlayVM());
                 if (clientHub is not null)
                 {

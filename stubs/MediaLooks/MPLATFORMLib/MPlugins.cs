@@ -3,6 +3,8 @@
 // preview switch; writers can be started on the mixer and the preview (IMPlugins). Nothing is mixed,
 // shown or sent to an output card.
 
+using System.Runtime.InteropServices;
+
 namespace MPLATFORMLib;
 
 public class MMixerClass : MObject, IMPlugins
@@ -31,9 +33,13 @@ public class MPreviewClass : MObject, IMPlugins
     public void PreviewEnableGet(out string device, out int audio, out int video) => (device, audio, video) = enabled;
 }
 
-/// <summary>A renderer to an output card or the network (NDI); this machine has no output cards.</summary>
+/// <summary>
+/// A renderer to an output card or the network (NDI); this machine has no output cards, so it lists
+/// only the NDI renderer, and refuses to start on a device it doesn't list.
+/// </summary>
 public class MRendererClass : MObject
 {
+    private const string NDIRenderer = "NDI Renderer";
     private static readonly List<MRendererClass> running = new();
 
     /// <summary>The sources the running NDI renderers of this process offer on the network.</summary>
@@ -51,6 +57,8 @@ public class MRendererClass : MObject
 
     public override void ObjectStart(object pSource)
     {
+        DeviceGet("renderer", out var device, out _);
+        if (device != NDIRenderer) throw new COMException($"No renderer device '{device}'.");
         base.ObjectStart(pSource);
         lock (running)
         {
@@ -67,10 +75,11 @@ public class MRendererClass : MObject
         base.ObjectClose();
     }
 
-    public void DeviceGetCount(string type, out int count) => count = 0;
+    public void DeviceGetCount(string type, out int count) => count = type == "renderer" ? 1 : 0;
 
     public void DeviceGetByIndex(string type, int index, out string name)
     {
-        throw new ArgumentOutOfRangeException(nameof(index), "There are no output cards.");
+        if (type != "renderer" || index != 0) throw new ArgumentOutOfRangeException(nameof(index), "There are no output cards.");
+        name = NDIRenderer;
     }
 }

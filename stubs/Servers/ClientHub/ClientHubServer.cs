@@ -33,5 +33,10 @@ public sealed class ClientHubServer : IDisposable
 
 public class RelayHub : Hub
 {
+    /// <summary>The cloud DVR's start and stop of the clients' streams, passed on to every other client.</summary>
+    public Task StartStreaming() => Clients.Others.SendAsync("StartStreaming");
+
+    public Task StopStreaming() => Clients.Others.SendAsync("StopStreaming");
+
     public Task SendData(string key, string data) => Clients.Others.SendAsync("ReceiveData", key, data);
 }

@@ -1,12 +1,17 @@
 using System.Reflection;
 using DravaFen.Features.Channels;
+using DravaFen.Features.CloudDVR;
+using DravaFen.Features.Hub;
 using DravaFen.Features.Edge;
 using DravaFen.Features.VideoOutput;
 using DravaFen.ViewModels;
+using Microsoft.AspNetCore.SignalR.Client;
 using MPLATFORMLib;
+using SoldeNia.Core.Features.Hub;
 using SoldeNia.Core.Models;
 using SoldeNia.WebRTC.Viewer;
 using SoldeNia.WPF.Shared.Unsorted;
+using Stubs.Servers.ClientHub;
 using SymeBex.FenreRia.Interfaces;
 using SymeBex.FenreRia.Models;
 using SymeBex.FenreRia.Services;
@@ -16,19 +21,29 @@ namespace DravaFen.Tests.Outputs;
 
 public class ChannelOutputTests
 {
+    // The cloud DVR, another client of the management server's hub, starts and stops the channel's stream.
     [Fact]
-    public async Task TheStreamingPanelStreamsTheInputThroughTheTimecodeMixer()
+    public async Task TheCloudDvrStartsAndStopsTheStreamingPanelThroughTheTimecodeMixer()
     {
+        using var server = new ClientHubServer("ClientHubConnection");
+        var program = new ClientHubConnectionService();
+        var cloudDvr = new ClientHubConnectionService();
+        await program.CreateMainHubConnection(server.Address, null);
+        await cloudDvr.CreateMainHubConnection(server.Address, null);
         var input = new MPLink();
         await input.StartAsync("srt://127.0.0.1:9000");
         var streamer = new SRTStreamer();
         var panel = new SoldeNiaMultiStreamingVM(new IPreviewInput[] { input }, new ISoldeNiaStream[] { streamer }, Array.Empty<ServerId>(), new ChannelNameVM(),
             new VideoScalingService(), new DataRelayService(), new TimecodeReader(), null, null, null);
+        HubConnection hub = program.MainHubConnection.HubConnection;
+        _ = new CloudDVRService(hub, new HubService(hub), panel);
 
-        panel.StartCmd.Execute(null);
-
+        await cloudDvr.MainHubConnection.HubConnection.InvokeAsync("StartStreaming");
         await EdgeOutputTests.Until(() => panel.IsStreaming == true);
         Assert.True(streamer.IsStarted);
+
+        await cloudDvr.MainHubConnection.HubConnection.InvokeAsync("StopStreaming");
+        await EdgeOutputTests.Until(() => panel.IsStreaming == false);
     }
 
     [Fact]
@@ -46,19 +61,19 @@ public class ChannelOutputTests
         });
     }
 
+    // This machine has no output card: the renderer refuses to start, and the program takes the SDK's
+    // error to its dialog service, whose WPF message box Linux can't load; the output stays stopped.
     [Fact]
-    public void TheVideoCardOutputPlaysTheChannelOutOfTheChosenCard()
+    public void TheVideoCardOutputWithNoCardStaysStopped()
     {
-        var output = new VideoOutputVM(new SoldeNiaPreview(), null) { Output = "SDI 1" };
+        var output = new VideoOutputVM(new SoldeNiaPreview(), null);
 
-        output.StartCmd.Execute(null);
+        var error = Assert.Throws<TargetInvocationException>(() => output.StartCmd.Execute(null));
+        Assert.Contains("PresentationFramework", Assert.IsType<FileNotFoundException>(error.InnerException).Message);
 
-        var renderer = Field<MRendererClass>(output, "renderer");
-        renderer.DeviceGet("renderer", out var card, out _);
-        renderer.ObjectStateGet(out var state);
-        Assert.Equal("SDI 1", card);
-        Assert.Equal(eMState.eMS_Running, state);
-        Assert.True(output.IsStarted);
+        Field<MRendererClass>(output, "renderer").ObjectStateGet(out var state);
+        Assert.NotEqual(eMState.eMS_Running, state);
+        Assert.False(output.IsStarted);
     }
 
     private static T Field<T>(object owner, string name) =>

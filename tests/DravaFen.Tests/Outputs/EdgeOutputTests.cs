@@ -70,6 +70,18 @@ public class EdgeOutputTests : IDisposable
         Assert.NotEqual(first.Key, second.Key);
     }
 
+    // The start and refresh commands show this error with the dialog service (WPF).
+    [Fact]
+    public async Task BeforeConnecting_TheStartAndTheRefreshFailWithTheEdgeError()
+    {
+        var (service, vm) = Output();
+        sources = new EdgeSourcesService(dispatcher, (service, () => "Deck"));
+
+        await Assert.ThrowsAsync<EdgeStreamingException>(async () => await service.StartAsync(await InputAsync(), null));
+        await Assert.ThrowsAsync<EdgeStreamingException>(sources.RefreshAsync);
+        Assert.Null(vm.IsStreaming);
+    }
+
     public void Dispose()
     {
         WeakReferenceMessenger.Default.UnregisterAll(this);

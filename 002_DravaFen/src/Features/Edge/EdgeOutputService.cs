@@ -59,6 +59,7 @@ public class EdgeOutputService : IStreamOutput, IDisposable
     public async Task StartAsync(IPreviewInput input, string streamerType)
     {
         SelectedInput = input ?? throw new EdgeStreamingException("Input must be selected");
+        if (model.Address is null) throw new EdgeStreamingException("Edge server must be connected");
         SelectedStreamer = outputs.FirstOrDefault(o => o.TransmissionType.ToString() == streamerType) ?? outputs.First();
         if (SelectedStreamer is SRTStreamer srt)
         {

@@ -68,7 +68,8 @@ public class EdgeServerVM : ObservableObject, ISetting, IId
     public bool? IsConnected => isConnected;
 
     /// <summary>
-    /// Connects to the server at Address; a server that can't be reached leaves it disconnected.
+    /// Connects to the server at Address; a server that can't be reached leaves it disconnected, and
+    /// any other failure (no such address or host, a server that drops) is shown to the user.
     /// </summary>
     [JsonIgnore]
     public RelayCommand ConnectCmd => connectCmd ??= new RelayCommand(async () =>
@@ -82,7 +83,19 @@ public class EdgeServerVM : ObservableObject, ISetting, IId
         {
             dispatcher.Invoke(() => SetIsConnected(false));
         }
+        catch (Exception e)
+        {
+            ShowError(e.Message);
+        }
     });
+
+    /// <summary>
+    /// Tells the user why the server could not be joined or listed.
+    /// </summary>
+    private void ShowError(string message)
+    {
+        dispatcher.Invoke(() => SoldeNia.Core.Desktop.IOC.SimpleIoc.Default.GetService<SoldeNia.WPF.Shared.Dialogs.IDialogService>().ShowDialog(message, "Edge server", System.Windows.MessageBoxButton.OK));
+    }
 
     [PrimaryKey]
     public int Id { get; set; }
@@ -99,7 +112,17 @@ public class EdgeServerVM : ObservableObject, ISetting, IId
     public NetworkStatsService NetworkStatsService => networkStatsService;
 
     [JsonIgnore]
-    public RelayCommand RefreshCmd => refreshCmd ??= new RelayCommand(async () => await edgeSourcesService.RefreshAsync());
+    public RelayCommand RefreshCmd => refreshCmd ??= new RelayCommand(async () =>
+    {
+        try
+        {
+            await edgeSourcesService.RefreshAsync();
+        }
+        catch (Exception e)
+        {
+            ShowError(e.Message);
+        }
+    });
 
     /// <summary>
     /// The Edge server, as "host:port".

@@ -95,7 +95,7 @@ public class EdgeSourcesService
         await refreshing.WaitAsync();
         try
         {
-            var sources = await hubConnection.InvokeAsync<EdgeSource[]>("GetSources");
+            var sources = await (hubConnection ?? throw new EdgeStreamingException("Edge server must be connected")).InvokeAsync<EdgeSource[]>("GetSources");
             foreach (var source in sources)
             {
                 source.Channels = await hubConnection.InvokeAsync<EdgeChannel[]>("GetChannels", source.Identity.ConnectionId);
