@@ -125,6 +125,11 @@ namespace DravaFen
         public PresentationInputVM PresentationInputVM => ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt((priorityVideoService?.PriorityVideo ?? videos[0]).ID - 1);
 
         /// <summary>
+        /// Opens an audio file on the link that the inspection's audio file records.
+        /// </summary>
+        public RemoteAudioInputVM RemoteAudioInputVM { get; private set; }
+
+        /// <summary>
         /// The still taker that the bottom bar's frame grab goes through.
         /// </summary>
         public PictureTakingVM PictureTakingVM => pictureTakingVM;
@@ -409,6 +414,7 @@ namespace DravaFen
             _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService);
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
+            RemoteAudioInputVM = new RemoteAudioInputVM(remoteAudio);
             inspectorService = new InspectorService(audioService = new InspectorAudioService(timeSource, remoteAudio), recent, events, gridPaths);
             dialogFilePickingService = new InspectionFilePickingService(inspectorService, recent);
             eventsVM = new EventsVM(events, dialog);

@@ -14,5 +14,9 @@ namespace DravaFen.Models
         private string accessCode = null;
         public string AccessCode { get => accessCode; set => Set(ref accessCode, value); }
         public Presentation Presentation { get; init; }
+        /// <summary>
+        /// The server that offers the presentation.
+        /// </summary>
+        public SoldeNia.Core.Models.ServerId Server { get; init; }
     }
 }

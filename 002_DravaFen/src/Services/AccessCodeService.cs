@@ -43,7 +43,8 @@ namespace DravaFen.Services
         }
 
         /// <summary>
-        /// Asks at once for the codes the inputs need.
+        /// Asks at once for the codes the inputs need, and again whenever an input's presentation or
+        /// the validity of its code changes.
         /// </summary>
         public AccessCodeService(IEnumerable<PresentationInputVM> inputs, IDispatcher dispatcher)
         {
@@ -51,20 +52,25 @@ namespace DravaFen.Services
             this.dispatcher = dispatcher;
             Presentations = new ObservableCollection<PresentationAccessCodeEntry>();
             StartInputsCmd = new RelayCommand(ExecuteStartInputs);
+            foreach (var input in inputs) input.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName is nameof(PresentationInputVM.SelectedPresentation) or nameof(PresentationInputVM.IsValidAccessCode)) RequestAccessCodes();
+            };
             RequestAccessCodes();
         }
 
         /// <summary>
         /// Lists, once each, the presentations of the inputs that have no valid code, and opens the
-        /// dialog when there are any.
+        /// dialog when there are any. Servers number their presentations each on its own, so a
+        /// presentation is told by its server and Id.
         /// </summary>
         public void RequestAccessCodes()
         {
             Presentations.Clear();
             foreach (var presentation in inputs.Where(i => !i.IgnoreAccessCode && !i.IsValidAccessCode)
-                         .Select(i => i.SelectedPresentation?.Presentation).Where(p => p is not null).DistinctBy(p => p.Id))
+                         .Select(i => i.SelectedPresentation).Where(p => p?.Presentation is not null).DistinctBy(p => (p.Server, p.Presentation.Id)))
             {
-                Presentations.Add(new PresentationAccessCodeEntry { Presentation = presentation });
+                Presentations.Add(new PresentationAccessCodeEntry { Server = presentation.Server, Presentation = presentation.Presentation });
             }
             Set(ref isDialogOpen, Presentations.Count > 0, nameof(IsDialogOpen));
         }
@@ -84,9 +90,9 @@ namespace DravaFen.Services
         /// </summary>
         private void StartInputs()
         {
-            foreach (var entry in Presentations)
+            foreach (var entry in Presentations.ToArray())
             {
-                foreach (var input in inputs.Where(i => i.SelectedPresentation?.Presentation?.Id == entry.Presentation.Id))
+                foreach (var input in inputs.Where(i => i.SelectedPresentation?.Server == entry.Server && i.SelectedPresentation.Presentation?.Id == entry.Presentation.Id))
                 {
                     void Start()
                     {

@@ -278,7 +278,7 @@ namespace DravaFen.ViewModels {
         {
             this.presentationService = presentationService;
             this.streamInputs = presentationService.Channels;
-            this.PresentationSources = new ObservableCollection<PresentationSources>();
+            this.PresentationSources = SoldeNia.Core.Desktop.IOC.SimpleIoc.Default.GetService<ObservableCollection<PresentationSources>>() ?? new ObservableCollection<PresentationSources>();
         }
 
         /// <summary>

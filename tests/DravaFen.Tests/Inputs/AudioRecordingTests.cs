@@ -17,17 +17,38 @@ public sealed class AudioRecordingTests : IDisposable
     }
 
     [Fact]
-    public void EachFileTheRecorderStartsGetsItsAudioFileBesideIt()
+    public void WithTheAudioFileSwitchOn_EachFileTheRecorderStartsGetsItsAudioFileBesideIt()
     {
         var clock = new Clock(() => new DateTimeOffset(2024, 5, 6, 14, 0, 0, TimeSpan.Zero));
         var parsing = new PathParsingService(1, "video", () => "Port", clock, null, null);
         var recorder = new SoldeNiaRecorder(1, [new MPLink()], parsing, parsing) { Directory = new DirectoryInfo(folder) };
-        var audio = new AudioRecordingService(new FenreRiaSource(), recorder, clock) { IsEnabled = true };
+        var audio = new AudioRecordingService(new AudioInputVM(new FenreRiaSource()).SelectedAudioInput, recorder, clock);
 
+        recorder.StartRecording();
+        recorder.StopRecording();
+        Assert.Null(audio.AudioFile);
+
+        // The Inputs panel's switch, bound to the priority video's AudioRecordingService.IsEnabled.
+        audio.IsEnabled = true;
         recorder.StartRecording();
         recorder.StopRecording();
 
         Assert.Equal(Path.ChangeExtension(recorder.Path, null) + "_audio1.wav", audio.AudioFile);
         Assert.True(File.Exists(audio.AudioFile));
+    }
+
+    [Fact]
+    public async Task TheRemoteAudioInputOpensItsFileOnTheLink_ThatTheInspectionRecordsAndTheAudioRoutesSet()
+    {
+        var remoteAudio = new MPLink();
+        var input = new RemoteAudioInputVM(remoteAudio);
+        string file = Path.Combine(folder, "diver.wav");
+
+        await input.OpenAsync(file);
+
+        Assert.Equal((true, file), (remoteAudio.IsStarted, remoteAudio.GetAddress()));
+        Assert.Same(remoteAudio, input.AudioInput);
+        ((MPLATFORMLib.MLiveClass)remoteAudio.GetMObject()).ObjectStateGet(out var state);
+        Assert.Equal(MPLATFORMLib.eMState.eMS_Running, state);
     }
 }

@@ -3,6 +3,7 @@ using DravaFen.Features.EthernetInput;
 using DravaFen.Tests.Outputs;
 using MPLATFORMLib;
 using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.ViewModels;
 using Xunit;
 
 namespace DravaFen.Tests.Inputs;
@@ -32,16 +33,29 @@ public class NetworkInputTests
     }
 
     [Fact]
-    public void AStoppedUDPInputNoLongerPlaysItsAddress()
+    public async Task TheUDPInputPlaysItsChannelsLinkOnItsAddress_AndAStoppedOneNoLonger()
     {
-        var file = new MFileClass();
-        var input = new UDPInputVM(file, new SoldeNiaPreview()) { Address = "127.0.0.1", Parameters = "5000" };
+        var link = new MPLink();
+        var input = new UDPInputVM(link, new SoldeNiaPreview()) { Address = "127.0.0.1", Parameters = "5000" };
 
         input.StartCmd.Execute(null);
-        Assert.Equal("udp://127.0.0.1:5000?overrun_nonfatal=1&fifo_size=50000000", file.URI);
+        await EdgeOutputTests.Until(() => link.IsStarted == true);
+        Assert.Equal("udp://127.0.0.1:5000?overrun_nonfatal=1&fifo_size=50000000", link.GetAddress());
 
         input.StopCmd.Execute(null);
-        Assert.Empty(file.URI);
+        Assert.Empty(link.GetAddress());
+    }
+
+    [Fact]
+    public async Task TheInputsWizardsCameraButton_PlaysTheCamerasRTSPAddressOnTheChannelsNetworkInput()
+    {
+        var link = new MPLink();
+        var connection = new RTSPConnectionService(new MPLinkInputVM(link, null, null), null);
+
+        connection.ConnectCmd.Execute(new RayfinCameraControlVM(new RayfinCamera("Rayfin 3", "127.0.0.1", false), new OnvifCoreRTSPGrabber()));
+
+        await EdgeOutputTests.Until(() => link.IsStarted == true);
+        Assert.Equal("rtsp://127.0.0.1:5540/ch0", link.GetAddress());
     }
 
     [Fact]

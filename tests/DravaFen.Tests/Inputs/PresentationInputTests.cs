@@ -6,6 +6,7 @@ using DravaFen.Features.Reconnection;
 using DravaFen.Services;
 using DravaFen.Tests.Outputs;
 using DravaFen.ViewModels;
+using SoldeNia.Core.Desktop.IOC;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.Core.Models;
 using SoldeNia.Standard.Models;
@@ -45,23 +46,40 @@ public class PresentationInputTests
     }
 
     [Fact]
-    public async Task TheInputsOfAPresentationStartWithItsAccessCode_AndRefuseAWrongOne()
+    public async Task APresentationChosenAfterTheStartAsksForItsCode_ToldApartFromTheSameIdOnAnotherServer_AndARightCodeStartsItsInput()
     {
-        var input = new PresentationInputVM(service) { SelectedPresentation = Offered("Dive 12", "4711", "srt://127.0.0.1:9000") };
-        var codes = new AccessCodeService(new[] { input }, new InlineDispatcher());
-        Assert.True(codes.IsDialogOpen);
-        var entry = Assert.Single(codes.Presentations);
-
-        entry.AccessCode = "1234";
-        codes.StartInputsCmd.Execute(null);
-        Assert.False(input.IsSended);
-        Assert.Null(input.Input);
-
-        entry.AccessCode = "4711";
-        codes.StartInputsCmd.Execute(null);
+        using var control = new ManagementServer();
+        using var replay = new ManagementServer();
+        static string Listed(string name, string code, string address) =>
+            $$"""[{"presentation":{"id":12,"name":"{{name}}","accessCodeHash":"{{Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(code)))}}"},"channels":[{"name":"Main","address":"{{address}}"}]}]""";
+        control.Put("presentations", Listed("Dive 12", "4711", "srt://127.0.0.1:9000"));
+        replay.Put("presentations", Listed("Survey 12", "0815", "srt://127.0.0.1:9005"));
+        // As the locator starts: the servers' list loads into the collection it registers, then
+        // each channel's input is made, then the access codes.
+        var presentations = new PresentationSourcesService(new List<ServerId> { new("Edge", null), new("Control", control.Address), new("Replay", replay.Address) }, new StreamClientInfo { ClientName = "topside" });
+        var sources = new ObservableCollection<PresentationSources>();
+        Task loading = presentations.LoadAndRegisterSourcesInBackground(sources);
+        GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.Unregister<ObservableCollection<PresentationSources>>();
+        SimpleIoc.Default.Register(() => sources);
+        PresentationInputVM[] inputs = [new InputReconnectionService(presentations).Input, new InputReconnectionService(presentations).Input];
+        var codes = new AccessCodeService(inputs, new InlineDispatcher());
+        await loading;
         Assert.False(codes.IsDialogOpen);
-        await EdgeOutputTests.Until(() => input.IsStarted == true);
-        Assert.Equal("srt://127.0.0.1:9000", ((Channel)input.Input).GetAddress());
+
+        // Each channel chooses from its list, as the Inputs panel does.
+        inputs[0].SelectedPresentation = inputs[0].PresentationSources.Single(p => p.Server.Name == "Control");
+        inputs[1].SelectedPresentation = inputs[1].PresentationSources.Single(p => p.Server.Name == "Replay");
+        Assert.True(codes.IsDialogOpen);
+        Assert.Equal(new[] { "Dive 12", "Survey 12" }, codes.Presentations.Select(e => e.Presentation.Name));
+
+        codes.Presentations[0].AccessCode = "4711";
+        codes.Presentations[1].AccessCode = "4711";
+        codes.StartInputsCmd.Execute(null);
+
+        await EdgeOutputTests.Until(() => inputs[0].IsStarted == true);
+        Assert.Equal("srt://127.0.0.1:9000", ((Channel)inputs[0].Input).GetAddress());
+        Assert.Null(inputs[1].Input);
+        Assert.Equal("Survey 12", Assert.Single(codes.Presentations).Presentation.Name);
     }
 
     [Fact]

@@ -12,22 +12,30 @@ namespace DravaFen.Features.AudioInput
     /// </summary>
     public class RemoteAudioInputVM
     {
+        private readonly MPLink link;
         private RelayCommand openCmd;
         public RelayCommand OpenCmd => openCmd ??= new RelayCommand(() =>
         {
             var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Audio|*.wav;*.mp3;*.aac;*.m4a;*.flac|All files|*.*" };
-            if (dialog.ShowDialog() == true) Open(dialog.FileName);
+            if (dialog.ShowDialog() == true) _ = OpenAsync(dialog.FileName);
         });
 
         /// <summary>
-        /// Plays the file as the audio source, in place of the one before.
+        /// The link that the inspection's audio file records and the API's audio routes set.
         /// </summary>
-        public void Open(string file)
+        public RemoteAudioInputVM(MPLink link)
         {
-            AudioInput?.ObjectClose();
-            AudioInput = new MFileClass();
-            AudioInput.FileNameSet(file, string.Empty);
-            AudioInput.FilePlayStart();
+            this.link = link;
+        }
+
+        /// <summary>
+        /// Plays the file on the link, in place of the one before.
+        /// </summary>
+        public async Task OpenAsync(string file)
+        {
+            if (link.IsStarted == true) await link.StopAsync();
+            await link.StartAsync(file);
+            AudioInput = link;
             IsStarted = true;
         }
         /// <summary>

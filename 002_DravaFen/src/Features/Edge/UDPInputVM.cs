@@ -8,7 +8,7 @@ namespace DravaFen.Features.Edge
 {
     public class UDPInputVM : ObservableObject
     {
-        private readonly MFileClass file;
+        private readonly MPLink file;
         private readonly SoldeNiaPreview preview;
         private string address;
         private string parameters;
@@ -16,9 +16,9 @@ namespace DravaFen.Features.Edge
         private RelayCommand stopCmd;
 
         /// <summary>
-        /// The preview shows the file, which plays what arrives at the address and port.
+        /// The preview shows the link, which plays what arrives at the address and port.
         /// </summary>
-        public UDPInputVM(MFileClass file, SoldeNiaPreview preview)
+        public UDPInputVM(MPLink file, SoldeNiaPreview preview)
         {
             this.file = file;
             this.preview = preview;
@@ -55,7 +55,7 @@ namespace DravaFen.Features.Edge
                     // keeps running.
                     if (string.IsNullOrWhiteSpace(address) || string.IsNullOrWhiteSpace(parameters)) return;
                     preview.Stop();
-                    file.URI = $@"udp://{address}:{parameters}?overrun_nonfatal=1&fifo_size=50000000";
+                    _ = file.StartAsync($@"udp://{address}:{parameters}?overrun_nonfatal=1&fifo_size=50000000");
                     preview.Start();
                 });
             }
