@@ -124,6 +124,11 @@ namespace DravaFen
         public PresentationInputVM PresentationInputVM => priorityVideoService?.PriorityVideo is PriorityVideo video ? ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(video.ID - 1) : null;
 
         /// <summary>
+        /// Opens an audio file on the link that the inspection's audio file records.
+        /// </summary>
+        public RemoteAudioInputVM RemoteAudioInputVM { get; private set; }
+
+        /// <summary>
         /// The still taker of the video that has priority, which the bottom bar's frame grab goes through.
         /// </summary>
         public PictureTakingVM PictureTakingVM => pictureTakingVM;
@@ -424,6 +429,7 @@ namespace DravaFen
             _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService, globalSettings);
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
+            RemoteAudioInputVM = new RemoteAudioInputVM(remoteAudio);
             inspectorService = new InspectorService(audioService = new InspectorAudioService(timeSource, remoteAudio), recent, events, gridPaths);
             dialogFilePickingService = new InspectionFilePickingService(inspectorService, recent);
             eventsVM = new EventsVM(events, dialog);
