@@ -43,7 +43,7 @@ public class NetworkInputTests
         Assert.Equal("udp://127.0.0.1:5000?overrun_nonfatal=1&fifo_size=50000000", link.GetAddress());
 
         input.StopCmd.Execute(null);
-        Assert.Empty(link.GetAddress());
+        await EdgeOutputTests.Until(() => link.IsStarted == false);
     }
 
     [Fact]

@@ -35,11 +35,11 @@ namespace DravaFen.Features.Edge
         {
             get
             {
-                // The file's URI is cleared before the preview restarts, so nothing plays.
+                // The link is stopped before the preview restarts, so nothing plays.
                 return stopCmd ??= new RelayCommand(() =>
                 {
                     preview.Stop();
-                    file.URI = string.Empty;
+                    _ = file.StopAsync();
                     preview.Start();
                 });
             }
