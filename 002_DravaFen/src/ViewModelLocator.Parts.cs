@@ -169,15 +169,26 @@ namespace DravaFen
         }
 
         /// <summary>
+        /// The saved settings, restored before the start reads them: the global settings and the proxy
+        /// here, before the first HTTP call, and each setting made later as it joins.
+        /// </summary>
+        private void RestoreSettings()
+        {
+            dialog = ioc.GetService<IDialogService>();
+            settings = ioc.GetService<SettingsService>();
+            settingsService = ioc.GetService<TimedSettingsService>();
+            globalSettings = Keep(new GlobalSettingsVM(settingsService));
+            proxyVM = Keep(new ProxyVM(dialog));
+            _ = globalSettings.LoadGlobalSettingsAsync(onSuccess: null);
+        }
+
+        /// <summary>
         /// The services, and each channel's inputs and outputs; the exported outputs and the shared
         /// inputs are ready for the constructor's start.
         /// </summary>
         private void CreateParts(PresentationSourcesService presentationSources, SignInService signInService)
         {
             presentations = presentationSources;
-            dialog = ioc.GetService<IDialogService>();
-            settings = ioc.GetService<SettingsService>();
-            settingsService = ioc.GetService<TimedSettingsService>();
             AppInfo = new ApplicationInfo();
             EnvironmentService = new EnvironmentService();
             StreamFunctionsService = new StreamFunctionsService();
@@ -188,8 +199,6 @@ namespace DravaFen
             progressService = new ProgressService();
             overlaysTransitioner = new TransitionerService();
             projectHeaderOverlayVM = new ShowProjectHeaderOverlayVM();
-            globalSettings = Keep(new GlobalSettingsVM(settingsService));
-            proxyVM = Keep(new ProxyVM(dialog));
             licenseService = new LicenseService(DravaFenInfo.LicenseServer);
             skuVM = new SKUVM(licenseService);
             activationService = new ActivationService(DravaFenInfo.ActivationServer, dialog, 1, new StreamCheck());

@@ -257,6 +257,7 @@ namespace DravaFen
 
             ioc.Register<SoldeNia.WPF.Shared.Dispatch.IDispatcher>(() => new DVRODispatcher());
             ioc.Register<SoldeNia.WPF.Shared.Dispatch.IUiDispatcher>(() => new DVRODispatcher());
+            this.RestoreSettings();
 
 
             // Handlers are registered with this locator as recipient on the weak reference
@@ -654,21 +655,8 @@ namespace DravaFen
             ioc.Register<DefinedDataRepo>(() => definedDataRepo);
             DataDefinitionParsingService dataDefinitionParsingService = new();
 
-            _ = Dispatcher.CurrentDispatcher.InvokeAsync(async () =>
-            {
-                bool loadingSettings = true;
-                await this.GlobalSettingsVM.LoadGlobalSettingsAsync(onSuccess: () =>
-                {
-                    loadingSettings = false;
-                });
-
-                this.GlobalSettingsVM.AlternateDVROutputFileNameParsingPrefix = this.GlobalSettingsVM.AlternateDVROutputFileNameParsingPrefix;
-
-                while (loadingSettings)
-                {
-                    Thread.Sleep(100);
-                }
-            });
+            // The settings restored first are told again once what follows them listens.
+            _ = Dispatcher.CurrentDispatcher.InvokeAsync(() => this.GlobalSettingsVM.AlternateDVROutputFileNameParsingPrefix = this.GlobalSettingsVM.AlternateDVROutputFileNameParsingPrefix);
 
             _ = Dispatcher.CurrentDispatcher.InvokeAsync(() =>
             {
@@ -901,6 +889,7 @@ namespace DravaFen
                             jsonCrud.UpdateJSONFileLog(dataSelectionVM.JSONKeyValuePairs);
                             jsonCrud.UpdateJsonFile<UDPDataFile>(new UDPDataFile() { UDPInputPort = udpListener.ListeningPort });
                             this.gridVM.StopTimerIfSleuthActive();
+                            this.settingsService.Save();
                         });
 
                         // The grid layout is saved as startup only when the layout allows it and

@@ -133,7 +133,7 @@ public class ProxyVM : GalaSoft.MvvmLight.ObservableObject, ISetting, IId
         }
         // The true argument bypasses the proxy for local addresses. Connections that already exist
         // keep their old proxy, which is why the message asks for a restart.
-        WebRequest.DefaultWebProxy = new WebProxy(ProxyServerUrl, true)
+        WebRequest.DefaultWebProxy = System.Net.Http.HttpClient.DefaultProxy = new WebProxy(ProxyServerUrl, true)
         {
             Credentials = new NetworkCredential(ProxyUsername, ProxyPassword)
         };

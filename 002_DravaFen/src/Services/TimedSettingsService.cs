@@ -40,29 +40,36 @@ namespace DravaFen.Services
         }
 
         /// <summary>
-        /// Applies the saved copy of each setting, then starts the save timer, so that values not yet
-        /// restored are never saved over the saved ones. A setting whose saved copy can't be read or
-        /// applied keeps its values and is reported through ApplySettingsError; the others still load.
+        /// Applies the saved copy of each setting, and from then on of each setting as it joins, then
+        /// starts the save timer, so that values not yet restored are never saved over the saved ones.
+        /// A setting whose saved copy can't be read or applied keeps its values and is reported through
+        /// ApplySettingsError; the others still load.
         /// </summary>
         public async Task LoadAsync()
         {
             foreach (ISetting setting in settings.Settings)
             {
-                try
-                {
-                    object saved = settingsCrud.Read(setting.GetType(), PrimaryKeyAttribute.KeyOf(setting));
-                    if (saved is not null)
-                    {
-                        await setting.ApplySettingsAsync(saved);
-                    }
-                }
-                catch (Exception e)
-                {
-                    ApplySettingsError?.Invoke(this, $"{setting.GetType().Name} {PrimaryKeyAttribute.KeyOf(setting)}: {e.Message}");
-                }
+                await RestoreAsync(setting);
             }
+            settings.Joining += (s, setting) => _ = RestoreAsync(setting);
             saveTimer.Start();
             SettingsLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        private async Task RestoreAsync(ISetting setting)
+        {
+            try
+            {
+                object saved = settingsCrud.Read(setting.GetType(), PrimaryKeyAttribute.KeyOf(setting));
+                if (saved is not null)
+                {
+                    await setting.ApplySettingsAsync(saved);
+                }
+            }
+            catch (Exception e)
+            {
+                ApplySettingsError?.Invoke(this, $"{setting.GetType().Name} {PrimaryKeyAttribute.KeyOf(setting)}: {e.Message}");
+            }
         }
 
         /// <summary>

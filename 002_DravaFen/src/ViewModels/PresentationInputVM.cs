@@ -274,6 +274,15 @@ namespace DravaFen.ViewModels {
         [JsonIgnore]
         public RelayCommand StartCmd => this.startCmd ??= new RelayCommand(this.Start);
 
+        /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private PresentationInputVM()
+            : this(new PresentationSourcesService(new(), null))
+        {
+        }
+
         public PresentationInputVM(PresentationSourcesService presentationService)
         {
             this.presentationService = presentationService;

@@ -44,6 +44,14 @@ namespace DravaFen.ViewModels {
 
         private RelayCommand selectDirectoryCmd;
 
+        /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private SCIPathSourceVM()
+        {
+        }
+
         public SCIPathSourceVM(SCIPathSourceService service, DefinedDataRepo definedDataRepo, IDispatcher dispatcher)
         {
             this.service = service;

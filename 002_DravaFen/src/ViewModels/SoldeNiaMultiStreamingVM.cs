@@ -169,6 +169,14 @@ namespace DravaFen.ViewModels
 
         private string watermarkId;
 
+        /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private SoldeNiaMultiStreamingVM()
+        {
+        }
+
         public SoldeNiaMultiStreamingVM(IEnumerable<IPreviewInput> inputs, IEnumerable<ISoldeNiaStream> streamers, IEnumerable<ServerId> servers, ChannelNameVM channelNameVM, VideoScalingService scaler, DataRelayService dataOutput, ITimeSourceService timeSource, IDialogService dialog, ILogger logger, PresentationSourcesService presentationService)
         {
             this.inputs = inputs;

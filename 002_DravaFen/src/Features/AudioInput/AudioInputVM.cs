@@ -63,6 +63,15 @@ namespace DravaFen.Features.AudioInput
         }
 
         /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private AudioInputVM()
+            : this(new FenreRiaSource())
+        {
+        }
+
+        /// <summary>
         /// Lists the devices the source offers.
         /// </summary>
         public AudioInputVM(FenreRiaSource audioInput)

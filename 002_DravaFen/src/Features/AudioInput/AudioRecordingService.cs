@@ -37,6 +37,14 @@ namespace DravaFen.Features.AudioInput
         public bool IsEnabled { get => isEnabled; set => Set(ref isEnabled, value); }
 
         /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [System.Text.Json.Serialization.JsonConstructor]
+        private AudioRecordingService()
+        {
+        }
+
+        /// <summary>
         /// Follows the recorder: each file it starts gets its audio file beside it, until it stops.
         /// </summary>
         public AudioRecordingService(MLiveClass audioInput, DravaFen.Features.Recording.SoldeNiaRecorder recordingVM, ITimeSourceService timeSource)

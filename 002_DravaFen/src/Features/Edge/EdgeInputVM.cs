@@ -111,6 +111,14 @@ public partial class EdgeInputVM : ObservableObject, IPreviewInputVM, ISetting, 
     public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() => _ = StopAsync());
 
     /// <summary>
+    /// The copy that the settings store reads back.
+    /// </summary>
+    [JsonConstructor]
+    private EdgeInputVM()
+    {
+    }
+
+    /// <summary>
     /// The sources are the Edge server's list; an input whose transmission type is the channel's
     /// receives it.
     /// </summary>

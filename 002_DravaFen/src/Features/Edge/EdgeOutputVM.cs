@@ -41,6 +41,14 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     private RelayCommand startCmd;
     private RelayCommand stopCmd;
 
+    /// <summary>
+    /// The copy that the settings store reads back.
+    /// </summary>
+    [JsonConstructor]
+    private EdgeOutputVM()
+    {
+    }
+
     public EdgeOutputVM(EdgeOutputService edgeOutput, IEnumerable<ISoldeNiaStream> streamers, IDialogService dialogService, IDispatcher dispatcher)
     {
         this.edgeOutput = edgeOutput;

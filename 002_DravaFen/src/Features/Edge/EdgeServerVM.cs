@@ -49,6 +49,14 @@ public class EdgeServerVM : ObservableObject, ISetting, IId
     private NetworkStatsService networkStatsService;
     private RelayCommand refreshCmd;
 
+    /// <summary>
+    /// The copy that the settings store reads back.
+    /// </summary>
+    [JsonConstructor]
+    private EdgeServerVM()
+    {
+    }
+
     public EdgeServerVM(EdgeSourcesService edgeSourcesService, EdgeServerModel model, IDispatcher dispatcher, ToasterService toastService)
     {
         this.edgeSourcesService = edgeSourcesService;

@@ -76,9 +76,9 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     public string SelectedFramerate => selectedFramerate;
 
     /// <summary>
-    /// Exposes the rtspRTSPAddress field.
+    /// Exposes the rtspRTSPAddress field; the saved address is set back at the next start.
     /// </summary>
-    public string RTSPAddress => rtspRTSPAddress;
+    public string RTSPAddress { get => rtspRTSPAddress; set => Set(ref rtspRTSPAddress, value); }
 
     [JsonIgnore]
     public RelayCommand AutoDetectConnectCmd { get; }
@@ -189,6 +189,14 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     private void OnVideoDetected(object sender, EventArgs e)
     {
         SetHasVideo(true);
+    }
+
+    /// <summary>
+    /// The copy that the settings store reads back.
+    /// </summary>
+    [JsonConstructor]
+    protected MPLinkInputVM()
+    {
     }
 
     public MPLinkInputVM(MPLink mpLink, IDialogService dialog, ILogger logger)

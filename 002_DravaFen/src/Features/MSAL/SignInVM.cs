@@ -60,11 +60,12 @@ namespace DravaFen.Features.MSAL
             Groups = new System.Collections.ObjectModel.ObservableCollection<System.Tuple<string, string>>();
             SignInCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(async () => await signInService.SignInAsync(message => dispatcher.Invoke(() => Set(nameof(SignInMessage), ref signInMessage, message))));
             SignOutCmd = signInService.LogoutCommand;
-            signInService.IsSignedInChanged += (s, signedIn) => dispatcher.Invoke(() =>
+            // Handed on without waiting: the start's sign-in check raises this while the UI thread waits for it.
+            signInService.IsSignedInChanged += (s, signedIn) => _ = Task.Run(() => dispatcher.Invoke(() =>
             {
                 Set(nameof(User), ref user, signInService.User);
                 Set(nameof(IsSignedIn), ref isSignedIn, signedIn);
-            });
+            }));
             streamLogInService.PropertyChanged += (s, e) => dispatcher.Invoke(() => Set(nameof(IsStreamAuthenticated), ref isStreamAuthenticated, streamLogInService.IsValidated));
         }
 

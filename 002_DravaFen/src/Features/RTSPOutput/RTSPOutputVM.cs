@@ -48,6 +48,14 @@ namespace DravaFen.Features.RTSPOutput
         private bool userStarted;
         private MWriterClass writer;
 
+        /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private RTSPOutputVM()
+        {
+        }
+
         public RTSPOutputVM(IEnumerable<IPreviewInput> inputs, VideoScalingService scaler)
         {
             this.inputs = inputs;

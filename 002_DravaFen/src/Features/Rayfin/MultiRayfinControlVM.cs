@@ -70,6 +70,14 @@ public class MultiRayfinControlVM : ObservableObject, ISetting, IId, IGridModeTr
 	private EventHandler<bool>? changedHandler;
 
 	/// <summary>
+	/// The copy that the settings store reads back.
+	/// </summary>
+	[JsonConstructor]
+	private MultiRayfinControlVM()
+	{
+	}
+
+	/// <summary>
 	/// Each command runs the same command on every connected camera; the values shown are the first one's.
 	/// </summary>
 	public MultiRayfinControlVM(IDispatcher dispatcher, GridPathSourceVM gridPathSourceVM, IEnumerable<InputMonitorService> inputs, IEnumerable<RayfinService> rayfinControlServices, IEnumerable<SoldeNiaRecorderVM> recordingVMs, IEnumerable<RayfinStorageService> storageServices) {

@@ -44,6 +44,14 @@ namespace DravaFen.Features.Rayfin
         private RelayCommand setQualityCmd;
         private RelayCommand ultraCmd;
 
+        /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private RayfinRTSPInputVM()
+        {
+        }
+
         public RayfinRTSPInputVM(MPLink mpLink, IDialogService dialog, ILogger logger, RestHelper restHelper)
             : base(mpLink, dialog, logger)
         {

@@ -59,6 +59,14 @@ namespace DravaFen.Features.Rayfin
         private bool wasInternal;
 
         /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private RayfinStorageService()
+        {
+        }
+
+        /// <summary>
         /// Watches the camera from the start; stills and recordings stay topside until the camera's storage is set.
         /// </summary>
         public RayfinStorageService(RestHelper restHelper, RayfinFileService rayfinFileService, DravaFen.Features.Stills.PictureSourceSelectionService pictureSourceSelectionService, RecordingSelectionService recordingSelectionService)

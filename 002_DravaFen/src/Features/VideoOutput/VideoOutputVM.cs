@@ -36,6 +36,14 @@ namespace DravaFen.Features.VideoOutput
         private RelayCommand? stopCmd;
         private eMVideoFormat videoFormat = eMVideoFormat.eVidFormatNTSC;
 
+        /// <summary>
+        /// The copy that the settings store reads back.
+        /// </summary>
+        [JsonConstructor]
+        private VideoOutputVM()
+        {
+        }
+
         public VideoOutputVM(SymeBex.FenreRia.Models.SoldeNiaPreview preview, IDialogService dialogService)
         {
             this.preview = preview;

@@ -24,8 +24,14 @@ public class SettingsService
         }
     }
 
+    /// <summary>
+    /// Raised as a setting joins, before it is among the settings.
+    /// </summary>
+    public event EventHandler<ISetting> Joining;
+
     public void Add(ISetting setting)
     {
+        Joining?.Invoke(this, setting);
         lock (settings)
         {
             settings.Add(setting);
