@@ -70,7 +70,6 @@ using SoldeNia.WPF.Infrastructure.Streaming.ViewModels;
 using SoldeNia.WPF.Infrastructure.Versioning;
 using SymeBex.DVR.Models;
 using SymeBex.DVR.ViewModels;
-using SoldeNia.WebRTC.Viewer;
 
 namespace DravaFen
 {
@@ -117,15 +116,20 @@ namespace DravaFen
         /// <summary>
         /// The capture wizard of the video that has priority.
         /// </summary>
-        public MediaCaptureService MediaCaptureService => (priorityVideoService?.PriorityVideo ?? videos[0]).MediaCaptureService;
+        public MediaCaptureService MediaCaptureService => priorityVideoService?.PriorityVideo?.MediaCaptureService;
 
         /// <summary>
         /// The presentation input of the video that has priority, which the one-time input by URL plays.
         /// </summary>
-        public PresentationInputVM PresentationInputVM => ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt((priorityVideoService?.PriorityVideo ?? videos[0]).ID - 1);
+        public PresentationInputVM PresentationInputVM => priorityVideoService?.PriorityVideo is PriorityVideo video ? ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(video.ID - 1) : null;
 
         /// <summary>
-        /// The still taker that the bottom bar's frame grab goes through.
+        /// Opens an audio file on the link that the inspection's audio file records.
+        /// </summary>
+        public RemoteAudioInputVM RemoteAudioInputVM { get; private set; }
+
+        /// <summary>
+        /// The still taker of the video that has priority, which the bottom bar's frame grab goes through.
         /// </summary>
         public PictureTakingVM PictureTakingVM => pictureTakingVM;
 
@@ -218,12 +222,18 @@ namespace DravaFen
             RomService = new RayfinRomService(dialog, dispatcher);
             rayfinDetectionService = new RayfinDetectionService(onvifCameraService = new OnvifCameraFinder(), dispatcher, RayfinRentalAssets, RomService, new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
             RayfinUpdateVM = new RayfinUpdateVM(rayfinDetectionService, RomService, dialog);
+            // Unticking "Rayfin detection" (or restoring it unticked) stops the search; ticking it resumes it.
+            globalSettings.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName is nameof(GlobalSettingsVM.RayfinDetectionEnabled) or "" && !globalSettings.RayfinDetectionEnabled) rayfinDetectionService.Pause();
+                else if (e.PropertyName == nameof(GlobalSettingsVM.RayfinDetectionEnabled)) rayfinDetectionService.Resume();
+            };
             edgeServerModel = new EdgeServerModel();
             videoScalingService = new VideoScalingService();
             videos = Enumerable.Range(1, SKUService.NumberOfInputs).Select(CreateChannel).ToArray();
             edgeSourcesService = new EdgeSourcesService(dispatcher, videos.Select(v => (v.EdgeOutputVM.EdgeOutput, (Func<string>)(() => v.ChannelNameVM.ChannelName))).ToArray());
             NetworkStatsSelectionService = new NetworkStatsSelectionService(videos[0].NetworkStatsService);
-            multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList());
+            multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM));
             edgeServerVM = Keep(new EdgeServerVM(edgeSourcesService, edgeServerModel, dispatcher, new ToasterService(Application.Current.Dispatcher)));
             InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations)).ToArray();
             multiInputReconnectionService = new MultiInputReconnectionService(reconnections, dispatcher);
@@ -241,7 +251,7 @@ namespace DravaFen
             ioc.Register<IEnumerable<PresentationInputVM>>(() => reconnections.Select(r => r.Input).ToArray());
             ioc.Register(() => videos[0].EthernetInputVM);
             ioc.Register(() => edgeSourcesService);
-            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Select(v => v.EdgeOutputVM.EdgeOutput).ToArray());
+            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM.EdgeOutput).ToArray());
         }
 
         /// <summary>
@@ -255,14 +265,17 @@ namespace DravaFen
             var rayfin = new RayfinService(new RayfinIPService(), udpListener, dataIOCollectionVM, dialog);
             Keep(rayfin.RayfinInput, id);
             IPreviewInput[] inputs = [link, rayfin.RayfinInput.Link];
-            ISoldeNiaStream[] streamers = [new SRTStreamer()];
+            ISoldeNiaStream[] streamers = [new SRTStreamer(id)];
             var ethernet = Keep(new MPLinkInputVM(link, dialog, logger), id);
             // The Edge output streams what the channel's preview shows: the network input until
             // another input starts, then the input that started last, as the preview switches.
             var edge = Keep(new EdgeOutputVM(new EdgeOutputService(edgeServerModel, streamers, videoScalingService, new EdgeDataOutputService(() => edgeSourcesService.GetHubConnection(), inputRelay)), streamers, dialog, dispatcher) { SelectedInput = link }, id);
+            // The input monitor tells the input that started last as the one the channel shows.
+            var monitor = new InputMonitorService();
             Array.ForEach(inputs, input => input.IsStartedChanged += (s, started) =>
             {
                 if (started == true) edge.SelectedInput = input;
+                if (started == true) monitor.SelectInput(input == link ? ethernet : rayfin.RayfinInput);
             });
             return new PriorityVideo
             {
@@ -284,7 +297,7 @@ namespace DravaFen
                 RayfinConnectionVM = new RayfinConnectionVM(dialog, rayfin.RayfinInput, RayfinRentalAssets),
                 NetworkStatsService = new NetworkStatsService(),
                 InputTransitionerService = new TransitionerService(),
-                InputMonitorService = new InputMonitorService(),
+                InputMonitorService = monitor,
                 BlackboxService = new BlackboxService()
             };
         }
@@ -303,7 +316,6 @@ namespace DravaFen
             dataWizardService = new DataWizardService(jsonCrud, dataIOCollectionVM);
             dataRoutingVM = new DataRoutingVM(dataRoutingService, dataIOCollectionVM);
             DataMatchVM = Keep(new DataMatchVM(dataIOCollectionVM));
-            timeSourceVM.AddTimeSource(new TimecodeReader(audioInputVM.SelectedAudioInput));
             var gridPaths = new GridPathSourceService();
             var channelRecorders = new List<SoldeNiaRecorder>();
             var videoLogger = new VideoLogger(r => channelRecorders.IndexOf(r) + 1, logger, timeSource, gridPaths);
@@ -316,8 +328,10 @@ namespace DravaFen
             var directorySyncs = new List<RecordingDirectorySyncService>();
             var recorderVMs = new List<SoldeNiaRecorderVM>();
             var framegrabs = new List<(IInspectionFramegrabService, PreviewVM)>();
+            // What acts on every channel at once acts on the videos the licence activates.
+            IEnumerable<T> Active<T>(List<T> parts) => parts.Where((part, i) => videos[i].IsActive);
             var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
-            multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(grabbers, gridSaving, gridPaths, rdis, dialog);
+            multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(Active(grabbers), gridSaving, gridPaths, Active(rdis), dialog);
             HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
             if (clientHub is not null)
             {
@@ -352,6 +366,9 @@ namespace DravaFen
                 video.RDIVM = Keep(new RDIVM(rdiService, paths, camera, dialog), id);
                 var cameraRecorder = new RayfinInternalRecorder(camera, video.PreviewVM.Inputs, dispatcher);
                 video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory ?? picturePath.BaseDirectory, dispatcher, dialog);
+                // The recording folder follows the capture folder as it is chosen; one a command word sets holds until then.
+                recorder.Directory = picturePath.BaseDirectory;
+                picturePath.PropertyChanged += (s, e) => recorder.Directory = e.PropertyName == nameof(PicturePathVM.BaseDirectory) ? picturePath.BaseDirectory : recorder.Directory;
                 video.RecordingTimer = new CompositeRecordingTimer([recorder, cameraRecorder]);
                 video.RayfinStorageService = Keep(new RayfinStorageService(camera, files, source, video.RecordingSelectionService), id);
                 _ = new ExifForwardingService(exif, video.RayfinService);
@@ -365,7 +382,7 @@ namespace DravaFen
                 }, id);
                 _ = new BlackboxDataLoggingService(logger, timeSource, video.BlackboxService);
                 _ = new StrobeDisableService(video.InputMonitorService, video.RayfinService.LEDSettings);
-                video.SoldeNiaStreamingVM = Keep(new SoldeNiaMultiStreamingVM(video.PreviewVM.Inputs, video.EdgeOutputVM.Streamers, presentations.Servers, video.ChannelNameVM, videoScalingService, inputRelay, timeSource, dialog, logger, presentations), id);
+                video.SoldeNiaStreamingVM = Keep(new SoldeNiaMultiStreamingVM(video.PreviewVM.Inputs, [new SRTStreamer(id)], presentations.Servers, video.ChannelNameVM, videoScalingService, inputRelay, timeSource, dialog, logger, presentations), id);
                 video.SoldeNiaOverlayVM = new SoldeNiaOverlayVM(video.PreviewVM.Preview, projectHeaderOverlayVM, header, new InspectorOverlayVM(), new CoordinatesOverlayVM());
                 if (clientHub is not null)
                 {
@@ -395,29 +412,33 @@ namespace DravaFen
                 rdiServices.Add(rdiService);
                 directorySyncs.Add(new RecordingDirectorySyncService(picturePath, paths, dataLoggingService, stillNames, videoNames) { IsListening = true });
             }
-            pictureTakingVM = takers[0];
             ProjectHeaderOverlayService = new DravaFen.Features.Overlays.ProjectHeaderOverlayService(videos.Select(v => v.SoldeNiaOverlayVM).ToArray());
             var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
             multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, videos.Select(v => v.RayfinStorageService)));
-            multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Select(v => v.RecordingSelectionService), dialog);
-            multiRayfinStillVM = new MultiRayfinStillVM(takers, rdis);
+            multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Where(v => v.IsActive).Select(v => v.RecordingSelectionService), dialog);
+            multiRayfinStillVM = new MultiRayfinStillVM(Active(takers), Active(rdis));
             multiWhiteBalanceVM = new MultiWhiteBalanceVM(videos.Select(v => v.RayfinService));
             var gridNames = new PathService(new PathParsingService(0, "video", () => "Grid", timeSource, definedDataRepo, projectContext), 0);
-            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(channelRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
-            var clipRecording = new SyncRecordingService(new MultiChannelRecorder(clipRecorders, multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, null);
+            var gridRecording = new SyncRecordingService(new MultiChannelRecorder(Active(channelRecorders), multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, [.. directorySyncs]);
+            var clipRecording = new SyncRecordingService(new MultiChannelRecorder(Active(clipRecorders), multiRayfinControlVM), gridPaths, gridNames, multiChannelFramegrabberVM, null);
             gridVM = new GridVM(videos.Select(v => Keep(new SnapPreviewVM(v.PreviewVM), v.ID)), globalSettings.IsAutoAlign, jsonCrud, dispatcher);
+            // The synced recordings' grid-mode tracker follows the Layout setting.
+            globalSettings.PropertyChanged += (s, e) => multiRayfinControlVM.SetIsActiveCmd.Execute(globalSettings.IsGridLayout);
             gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
                 new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
-                Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Select(v => v.PreviewVM.Preview)));
+                Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Where(v => v.IsActive).Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
             priorityVideoService.PriorityVideoChanged += (s, video) =>
             {
+                pictureTakingVM = video?.MediaCaptureService.PictureTakingVM;
+                RaisePropertyChanged(nameof(PictureTakingVM));
                 RaisePropertyChanged(nameof(MediaCaptureService));
                 RaisePropertyChanged(nameof(PresentationInputVM));
             };
-            _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService);
+            _ = new RayfinInputSelectedService(priorityVideoService, rayfinDetectionService, globalSettings);
             var recent = Keep(new RecentInspectionService());
             var remoteAudio = new MPLink();
+            RemoteAudioInputVM = new RemoteAudioInputVM(remoteAudio);
             inspectorService = new InspectorService(audioService = new InspectorAudioService(timeSource, remoteAudio), recent, events, gridPaths);
             dialogFilePickingService = new InspectionFilePickingService(inspectorService, recent);
             eventsVM = new EventsVM(events, dialog);
@@ -433,7 +454,7 @@ namespace DravaFen
             ioc.Register(() => inspectorService);
             ioc.Register(() => channelRecorders.ToArray());
             ioc.Register(() => pictureTakingVM);
-            ioc.Register(() => takers.ToArray());
+            ioc.Register(() => Active(takers).ToArray());
             ioc.Register(() => remoteAudio);
         }
     }

@@ -1,4 +1,9 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using DravaFen.API.Interfaces;
+using DravaFen.Features.Edge;
 using DravaFen.Features.Grid;
+using DravaFen.Features.Rayfin;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
@@ -6,6 +11,11 @@ using DravaFen.ViewModels;
 using SoldeNia.WPF.Features.Recording;
 using SoldeNia.WPF.Infrastructure.Licensing;
 using SoldeNia.WPF.Infrastructure.Settings;
+using SoldeNia.WPF.Shared.Unsorted;
+using Stubs.Licensing;
+using SymeBex.FenreRia.Interfaces;
+using SymeBex.FenreRia.Models;
+using SymeBex.FenreRia.Services;
 using SymeBex.SubCUI.Controls;
 using Xunit;
 using static DravaFen.Tests.Recording.RecordingTests;
@@ -40,6 +50,40 @@ public sealed class LayoutsTests : IDisposable
         Assert.Same(videos[0], changed);
     }
 
+    // The parts over the channels made as the locator makes them, with the licence stand-in refusing:
+    // no video is active and none has priority, so Capture and the one-time input (the locator's own
+    // properties, on a locator whose constructor has not run) have none to act on.
+    [Fact]
+    public async Task WithARefusedLicence_TheGridRecordsGrabsAndStreamsNoChannel_AndNoVideoHasPriority()
+    {
+        using RefusingServer server = new();
+        var licence = new LicenseService(new Uri(server.Address));
+        var sku = new SKUVM(licence);
+        licence.ApplicationCallsServer();
+        PriorityVideo[] videos = [new() { ID = 1, EdgeOutputVM = Edge() }, new() { ID = 2, EdgeOutputVM = Edge() }];
+        var service = new PriorityVideoService(new GlobalSettingsVM(), sku, videos, new Inline());
+        service.AssignPriorityVideos();
+        IEnumerable<T> Active<T>(List<T> parts) => parts.Where((part, i) => videos[i].IsActive);
+        var paths = new GridPathSourceService() { BaseDirectory = folder, FilenameTemplate = "${channelname}" };
+        List<(IAsyncPictureTaker, IPathParsingService)> grabbers = [(new Picture(), Parser("Port")), (new Picture(), Parser("Starboard"))];
+        List<SoldeNiaRecorder> recorders = [Recorder("Port"), Recorder("Starboard")];
+        var grabber = new MultiChannelFramegrabberVM(Active(grabbers), new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(Now)), paths, null, null);
+
+        new SyncRecordingService(new MultiChannelRecorder(Active(recorders), GridMode(true)), paths, new PathService(Parser("Grid"), 0), grabber, null).StartRecording();
+        await grabber.TakeFramegrabsAsync();
+        new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM)).Start();
+
+        var locator = (ViewModelLocator)RuntimeHelpers.GetUninitializedObject(typeof(ViewModelLocator));
+        typeof(ViewModelLocator).GetField("priorityVideoService", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(locator, service);
+
+        Assert.Null(service.PriorityVideo);
+        Assert.Null(locator.MediaCaptureService);
+        Assert.Null(locator.PresentationInputVM);
+        Assert.DoesNotContain(recorders, recorder => recorder.IsRecording);
+        Assert.All(videos, video => Assert.Null(video.EdgeOutputVM.EdgeOutput.SelectedInput)); // an Edge start takes its input first
+        Assert.Empty(Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories) : []);
+    }
+
     [Fact]
     public void AGridLayout_IsSavedAndLoadedBack_AsTheStartupLayout()
     {
@@ -63,7 +107,7 @@ public sealed class LayoutsTests : IDisposable
     {
         var paths = new GridPathSourceService() { BaseDirectory = folder, DirectoryTemplate = "${yyyy}", FilenameTemplate = "${HH}${mm}${ss}@${channelname}" };
         var grabber = Framegrabber(paths);
-        var sync = new SyncRecordingService(new MultiChannelRecorder([Recorder("Port"), Recorder("Starboard")], new Tracker(true)), paths, new PathService(Parser("Grid"), 0), grabber, null);
+        var sync = new SyncRecordingService(new MultiChannelRecorder([Recorder("Port"), Recorder("Starboard")], GridMode(true)), paths, new PathService(Parser("Grid"), 0), grabber, null);
         var vm = new GridRecordingVM(sync, null, new Inline());
         DirectoryInfo directory = null;
         vm.DirectorySet += (s, d) => directory = d;
@@ -82,13 +126,13 @@ public sealed class LayoutsTests : IDisposable
     {
         var recorders = new[] { Recorder("Port") };
         var paths = new GridPathSourceService();
-        var sync = new SyncRecordingService(new MultiChannelRecorder(recorders, new Tracker(true)), paths, new PathService(Parser("Grid"), 0), null, null);
+        var sync = new SyncRecordingService(new MultiChannelRecorder(recorders, GridMode(true)), paths, new PathService(Parser("Grid"), 0), null, null);
         string error = null;
         sync.RecordingError += (s, message) => error = message;
 
         sync.StartRecording();
         paths.BaseDirectory = folder;
-        new SyncRecordingService(new MultiChannelRecorder(recorders, new Tracker(false)), paths, new PathService(Parser("Grid"), 0), null, null).StartRecording();
+        new SyncRecordingService(new MultiChannelRecorder(recorders, GridMode(false)), paths, new PathService(Parser("Grid"), 0), null, null).StartRecording();
 
         Assert.NotNull(error);
         Assert.False(recorders[0].IsRecording || sync.IsRecording);
@@ -115,6 +159,12 @@ public sealed class LayoutsTests : IDisposable
         return new MultiChannelFramegrabberVM([(new Picture(), Parser("Port")), (new Picture(), Parser("Starboard"))], saver, paths, null, null);
     }
 
+    private static EdgeOutputVM Edge()
+    {
+        ISoldeNiaStream[] streamers = [new SRTStreamer()];
+        return new EdgeOutputVM(new EdgeOutputService(new EdgeServerModel(), streamers, new VideoScalingService(), new EdgeDataOutputService(() => null, new DataRelayService())), streamers, null, new Inline()) { SelectedInput = new MPLink() };
+    }
+
     private PathParsingService Parser(string channel) => new(1, "video", () => channel, new Clock(Now), null, null);
 
     private SoldeNiaRecorder Recorder(string channel) => new(1, [new Input()], Parser(channel), Parser(channel));
@@ -122,8 +172,13 @@ public sealed class LayoutsTests : IDisposable
     /// <summary>Each reading one second later than the one before.</summary>
     private DateTimeOffset Now() => new DateTimeOffset(2024, 5, 6, 14, 0, 0, TimeSpan.Zero).AddSeconds(Interlocked.Increment(ref tick));
 
-    private sealed class Tracker(bool isActive) : IGridModeTracker
+    /// <summary>The grid-mode tracker the locator makes, set as the locator sets it when the Layout setting changes.</summary>
+    private static MultiRayfinControlVM GridMode(bool isGridLayout)
     {
-        public bool IsActive => isActive;
+        var settings = new GlobalSettingsVM();
+        var tracker = new MultiRayfinControlVM(new Inline(), new GridPathSourceVM(new GridPathSourceService()), [], [], [], []);
+        settings.PropertyChanged += (s, e) => tracker.SetIsActiveCmd.Execute(settings.IsGridLayout);
+        (isGridLayout ? settings.ToGridModeCmd : settings.ToPriorityModeCmd).Execute(null);
+        return tracker;
     }
 }

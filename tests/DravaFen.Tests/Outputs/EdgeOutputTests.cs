@@ -58,7 +58,7 @@ public class EdgeOutputTests : IDisposable
         var (first, firstVM) = Output();
         var (second, secondVM) = Output();
         await ConnectAsync((first, () => "Deck"), (second, () => "Arm"));
-        var multi = new MultiChannelEdgeOutputVM(new List<EdgeOutputVM> { firstVM, secondVM });
+        var multi = new MultiChannelEdgeOutputVM(new List<EdgeOutputVM> { firstVM, secondVM }, [firstVM, secondVM]);
         firstVM.SelectedInput = await InputAsync();
         secondVM.SelectedInput = await InputAsync();
 
@@ -68,6 +68,18 @@ public class EdgeOutputTests : IDisposable
         Assert.True(multi.IsStreaming);
         Assert.Equal(new[] { "Deck", "Arm" }, Channels().Select(c => c.Name));
         Assert.NotEqual(first.Key, second.Key);
+    }
+
+    // The start and refresh commands show this error with the dialog service (WPF).
+    [Fact]
+    public async Task BeforeConnecting_TheStartAndTheRefreshFailWithTheEdgeError()
+    {
+        var (service, vm) = Output();
+        sources = new EdgeSourcesService(dispatcher, (service, () => "Deck"));
+
+        await Assert.ThrowsAsync<EdgeStreamingException>(async () => await service.StartAsync(await InputAsync(), null));
+        await Assert.ThrowsAsync<EdgeStreamingException>(sources.RefreshAsync);
+        Assert.Null(vm.IsStreaming);
     }
 
     public void Dispose()

@@ -31,6 +31,11 @@ public class SubCUDPListener : ICommunicator
 
     public string RemoteHost { get; set; }
 
+    /// <summary>
+    /// Who sent the lines that DataReceived raises now.
+    /// </summary>
+    public IPEndPoint LastSender => lastSender;
+
     public int RemotePort { get; set; }
 
     public async Task SendAsync(CommunicationData data)
@@ -49,6 +54,24 @@ public class SubCUDPListener : ICommunicator
     public void Dispose() => client.Dispose();
 
     public override string ToString() => $"UDP {ListeningPort}";
+
+    /// <summary>
+    /// Hands the line to each handler; one whose handling fails misses it, and the input keeps
+    /// listening.
+    /// </summary>
+    internal static void Raise(EventHandler<string> handlers, object sender, string line)
+    {
+        foreach (EventHandler<string> handler in handlers?.GetInvocationList() ?? [])
+        {
+            try
+            {
+                handler(sender, line);
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
 
     private async Task ReceiveAsync()
     {
@@ -73,7 +96,7 @@ public class SubCUDPListener : ICommunicator
             {
                 if (line.Length > 0)
                 {
-                    DataReceived?.Invoke(this, line);
+                    Raise(DataReceived, this, line);
                 }
             }
         }
