@@ -68,9 +68,15 @@ public sealed class SignInTests : IDisposable
         Assert.True((await signIn.SignInAsync(message => { })).IsValid);
         Assert.Equal("diver@example.org", signIn.User.DisplayName);
 
+        // As the locator joins them: the sign-in panel first, then the check, which the UI thread waits for.
         SignInService nextStart = new();
-        Assert.Equal("Signed in as diver@example.org", (await nextStart.ValidateFromIDPAsync()).StatusMessage);
+        using var uiThreadFree = new ManualResetEventSlim();
+        var login = new StreamLogInService(new ActivationService(DravaFenInfo.ActivationServer, null, 1, new StreamCheck()), new ValidationService(DravaFenInfo.ValidationServer, new StreamCheck()));
+        SignInVM vm = new(new WaitingDispatcher(uiThreadFree), new MAPIService(), nextStart, login);
+        Assert.Equal("Signed in as diver@example.org", (await nextStart.ValidateFromIDPAsync().WaitAsync(TimeSpan.FromSeconds(30))).StatusMessage);
         Assert.True(nextStart.IsSignedIn);
+        uiThreadFree.Set();
+        await Wait.Until(() => vm.IsSignedIn);
 
         string closed = null;
         nextStart.ConnectionClosed += (s, message) => closed = message;
@@ -78,5 +84,15 @@ public sealed class SignInTests : IDisposable
 
         Assert.NotNull(closed);
         Assert.False((await new SignInService().ValidateFromIDPAsync()).IsValid);
+    }
+
+    /// <summary>Runs the work once the UI thread is free.</summary>
+    private sealed class WaitingDispatcher(ManualResetEventSlim free) : SoldeNia.WPF.Shared.Dispatch.IDispatcher
+    {
+        public void Invoke(Action action)
+        {
+            free.Wait();
+            action();
+        }
     }
 }
