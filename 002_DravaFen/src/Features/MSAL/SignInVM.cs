@@ -61,11 +61,12 @@ namespace DravaFen.Features.MSAL
             void ShowMessage(string message) => dispatcher.Invoke(() => Set(nameof(SignInMessage), ref signInMessage, message));
             SignInCmd = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(async () => ShowMessage((await signInService.SignInAsync(ShowMessage)).StatusMessage));
             SignOutCmd = signInService.LogoutCommand;
-            signInService.IsSignedInChanged += (s, signedIn) => dispatcher.Invoke(() =>
+            // Handed on without waiting: the start's sign-in check raises this while the UI thread waits for it.
+            signInService.IsSignedInChanged += (s, signedIn) => _ = Task.Run(() => dispatcher.Invoke(() =>
             {
                 Set(nameof(User), ref user, signInService.User);
                 Set(nameof(IsSignedIn), ref isSignedIn, signedIn);
-            });
+            }));
             streamLogInService.PropertyChanged += (s, e) => dispatcher.Invoke(() => Set(nameof(IsStreamAuthenticated), ref isStreamAuthenticated, streamLogInService.IsValidated));
         }
 
