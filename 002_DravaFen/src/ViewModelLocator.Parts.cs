@@ -222,10 +222,10 @@ namespace DravaFen
             RomService = new RayfinRomService(dialog, dispatcher);
             rayfinDetectionService = new RayfinDetectionService(onvifCameraService = new OnvifCameraFinder(), dispatcher, RayfinRentalAssets, RomService, new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
             RayfinUpdateVM = new RayfinUpdateVM(rayfinDetectionService, RomService, dialog);
-            // Unticking "Rayfin detection" (or restoring it unticked) stops the search; ticking it resumes it.
+            // Unticking "Rayfin detection" (or restoring it unticked, told again once the start listens) stops the search; ticking it resumes it.
             globalSettings.PropertyChanged += (s, e) =>
             {
-                if (e.PropertyName is nameof(GlobalSettingsVM.RayfinDetectionEnabled) or "" && !globalSettings.RayfinDetectionEnabled) rayfinDetectionService.Pause();
+                if (!globalSettings.RayfinDetectionEnabled) rayfinDetectionService.Pause();
                 else if (e.PropertyName == nameof(GlobalSettingsVM.RayfinDetectionEnabled)) rayfinDetectionService.Resume();
             };
             edgeServerModel = new EdgeServerModel();
@@ -251,7 +251,7 @@ namespace DravaFen
             ioc.Register<IEnumerable<PresentationInputVM>>(() => reconnections.Select(r => r.Input).ToArray());
             ioc.Register(() => videos[0].EthernetInputVM);
             ioc.Register(() => edgeSourcesService);
-            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM.EdgeOutput).ToArray());
+            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM.EdgeOutput));
         }
 
         /// <summary>
@@ -453,8 +453,9 @@ namespace DravaFen
             ioc.Register(() => new GeneralSettings { ClientIOService = new ClientIOService(onvifCameraService, dispatcher, new InputConfigurationService(), rayfinDetectionService, presentations.Servers, videos.SelectMany(v => v.EdgeOutputVM.Streamers).ToArray(), videos.Select(v => (IStreamConfiguration)v.SoldeNiaStreamingVM).ToArray(), null) });
             ioc.Register(() => inspectorService);
             ioc.Register(() => channelRecorders.ToArray());
-            ioc.Register(() => pictureTakingVM);
-            ioc.Register(() => Active(takers).ToArray());
+            // The API asks at each request: the priority video's still and the takers the licence activates now.
+            ioc.Register<Func<PictureTakingVM>>(() => () => pictureTakingVM);
+            ioc.Register(() => Active(takers));
             ioc.Register(() => remoteAudio);
         }
     }

@@ -108,13 +108,16 @@ public class APIServerTests : IDisposable
     }
 
     [Fact]
-    public async Task AStreamDeckStill_IsTakenAndSaved()
+    public async Task AStreamDeckStill_IsTakenFromTheVideoThatHasPriorityWhenAsked()
     {
         var clock = new Clock(() => DateTimeOffset.Now);
         var pathService = new PathService(new PathParsingService(1, "still", () => "Cam", clock, null, null), 1);
         _ = new PicturePathVM(pathService) { BaseDirectory = new DirectoryInfo(folder) };
         var saver = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), clock);
-        Register(new PictureTakingVM(new Picture(), saver, pathService, null, null, null));
+        PictureTakingVM priority = null;
+        Register<Func<PictureTakingVM>>(() => priority);
+        Assert.Equal(HttpStatusCode.InternalServerError, (await client.GetAsync("streamdeck/still")).StatusCode);
+        priority = new PictureTakingVM(new Picture(), saver, pathService, null, null, null);
 
         (await client.GetAsync("streamdeck/still")).EnsureSuccessStatusCode();
         Assert.Single(Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories));
@@ -129,8 +132,9 @@ public class APIServerTests : IDisposable
         var pathService = new PathService(new PathParsingService(1, "still", () => "Cam", new Clock(() => DateTimeOffset.Now), null, null), 1);
         var exif = new ExifService(() => false, TimeSpan.FromSeconds(1));
         var source = new PictureSourceSelectionService([new RayfinStillService(link), new RayfinInternalStillService(link, exif)], null);
-        var vm = Register(new PictureTakingVM(source, new PictureSavingService(exif, new Clock(() => DateTimeOffset.Now)), pathService, null, null, null));
-        Register(new[] { vm });
+        var vm = new PictureTakingVM(source, new PictureSavingService(exif, new Clock(() => DateTimeOffset.Now)), pathService, null, null, null);
+        Register<Func<PictureTakingVM>>(() => vm);
+        Register<IEnumerable<PictureTakingVM>>([vm]);
 
         foreach (var (route, message) in new[] { ("stills/0", "send"), ("streamdeck/still", "send"), ("stills/0/internal", "take") })
         {
