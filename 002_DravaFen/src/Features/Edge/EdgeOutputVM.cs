@@ -91,7 +91,7 @@ public class EdgeOutputVM : ObservableObject, ISetting, IId
     public ISoldeNiaStream SelectedStreamer => selectedStreamer;
 
     [JsonIgnore]
-    public RelayCommand CopyUrlCmd => copyUrlCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(address));
+    public RelayCommand CopyUrlCmd => copyUrlCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(address ?? string.Empty));
 
     /// <summary>
     /// Settable string saved with the settings, separate from the JsonIgnore SelectedStreamer
