@@ -1,4 +1,7 @@
+using System.Collections.Concurrent;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using DravaFen.Features.Data;
 using DravaFen.Features.Channels;
@@ -8,6 +11,7 @@ using DravaFen.Features.Nexus;
 using DravaFen.Features.Reconnection;
 using DravaFen.Tests.Outputs;
 using DravaFen.ViewModels;
+using SoldeNia.Core.Desktop.Services;
 using SoldeNia.Core.Models;
 using SoldeNia.Nexus;
 using SoldeNia.Standard.Models;
@@ -179,18 +183,26 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
-    public async Task TheTimeFallsBackToTheDelayedClock_UntilTheSelectedNexusServerSendsItsTime()
+    public async Task TheTimeFallsBackToTheClock_UntilTheNexusListenerTheLocatorSelectsSendsItsTime()
     {
-        var time = new CompositeTimeSource(new DataTimeSource(), new NexusTimeSource(), new DelayTimeSource { Delay = TimeSpan.FromHours(1) });
-        Assert.InRange(time.Now(), DateTimeOffset.Now.AddMinutes(-61), DateTimeOffset.Now.AddMinutes(-59));
+        // The locator's time sources and its Nexus line, on a locator whose constructor (WPF) has not run.
+        var locator = (ViewModelLocator)RuntimeHelpers.GetUninitializedObject(typeof(ViewModelLocator));
+        FieldInfo Field(string name) => typeof(ViewModelLocator).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!;
+        Field("settings").SetValue(locator, new SettingsService());
+        Field("dataIOCollectionVM").SetValue(locator, inputs);
+        Field("dispatcher").SetValue(locator, new InlineDispatcher());
+        typeof(ViewModelLocator).GetMethod("FallBackToDelayTimeSource", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(locator, null);
+        var time = (ITimeSourceService)Field("timeSource").GetValue(locator)!;
+        Assert.InRange(time.Now(), DateTimeOffset.Now.AddSeconds(-5), DateTimeOffset.Now.AddSeconds(5));
 
-        using var server = new NexusTimeSource { Port = 0 }.NexusServerListener("127.0.0.1");
-        new NexusTimeSourceSelectionService(new InlineDispatcher(), [server], time).Selected = server;
+        var nexusSource = new NexusTimeSource { Port = 0 };
+        ((ConcurrentBag<NexusTCPServer>)Field("nexusTCPServers").GetValue(locator)!).Add(locator.NexusTimeSourceSelectionService.Selected = nexusSource.NexusServerListener(""));
+        using var server = locator.NexusTimeSourceSelectionService.Selected;
         using var client = new TcpClient();
         await client.ConnectAsync("127.0.0.1", server.Port);
         await new StreamWriter(client.GetStream()) { AutoFlush = true }.WriteLineAsync("ZDA,2031-05-06T07:08:09Z,survey");
 
-        await EdgeOutputTests.Until(() => time.NexusTimeSource.IsValid);
+        await EdgeOutputTests.Until(() => time.Now().Year == 2031);
         Assert.Equal(new DateTime(2031, 5, 6, 7, 8, 9), time.Now().UtcDateTime, TimeSpan.FromSeconds(5));
     }
 
