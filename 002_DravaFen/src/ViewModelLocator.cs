@@ -786,9 +786,10 @@ namespace DravaFen
 
             // Exactly one RTSP connection service exists here, and its setup is not awaited.
             this.RTSPConnectionServices.Add(new RTSPConnectionService());
-            _ = this.RTSPConnectionServices.First().SetupRTSPConnectionAsync();
 
             _ = Dispatcher.CurrentDispatcher.InvokeAsync(() => this.PriorityVideoService.AssignPriorityVideos());
+            // The network input replays its address once the videos are assigned, only on a channel the licence activates.
+            _ = Dispatcher.CurrentDispatcher.InvokeAsync(() => videos[0].IsActive ? this.RTSPConnectionServices.First().SetupRTSPConnectionAsync() : Task.CompletedTask);
             _ = Dispatcher.CurrentDispatcher.InvokeAsync(() => this.GridService.LoadInitialLayout());
 
             _ = Dispatcher.CurrentDispatcher.InvokeAsync(() =>
