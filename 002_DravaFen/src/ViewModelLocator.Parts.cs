@@ -388,18 +388,18 @@ namespace DravaFen
                 {
                     video.DataReceivingService = new SignalRDataReceivingService(clientHub, inputRelay, dispatcher, ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(id - 1));
                     _ = new PresentationDataInputService(dataIOCollectionVM, video.DataReceivingService);
-                    _ = new CloudDVRService(clientHub, hub, video.SoldeNiaStreamingVM);
+                    _ = new CloudDVRService(clientHub, hub, video.SoldeNiaStreamingVM, () => video.IsActive);
                     _ = new SignalRSendingService(clientHub, video.SoldeNiaStreamingVM, udpListener, 1000.0 / video.SoldeNiaStreamingVM.DataEmbedFrequency);
                 }
                 channelRecorders.Add(recorder);
                 recorderVMs.Add(recorderVM);
                 clipRecorders.Add(new SoldeNiaRecorder(id, video.PreviewVM.Inputs, videoNames, videoNames));
                 // Each line a data input receives is read as a command word on this channel's
-                // stills, recorder and clip recorder; the answer goes back through that input.
+                // stills, recorder and clip recorder while the licence activates it; the answer goes back through that input.
                 var coabis = new CoabisInterpretation(taking, recorder, clipRecorders[^1]);
                 dataIOCollectionVM.DataReceived += (s, line) =>
                 {
-                    if (coabis.Interpret(line) is string answer)
+                    if (video.IsActive && coabis.Interpret(line) is string answer)
                     {
                         _ = ((ISenderReceiver<CommunicationData>)s).SendAsync(new CommunicationData(answer));
                     }

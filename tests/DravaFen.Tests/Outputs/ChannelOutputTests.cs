@@ -36,7 +36,7 @@ public class ChannelOutputTests
         var panel = new SoldeNiaMultiStreamingVM(new IPreviewInput[] { input }, new ISoldeNiaStream[] { streamer }, Array.Empty<ServerId>(), new ChannelNameVM(),
             new VideoScalingService(), new DataRelayService(), new TimecodeReader(), null, null, null);
         HubConnection hub = program.MainHubConnection.HubConnection;
-        _ = new CloudDVRService(hub, new HubService(hub), panel);
+        _ = new CloudDVRService(hub, new HubService(hub), panel, () => true);
 
         await cloudDvr.MainHubConnection.HubConnection.InvokeAsync("StartStreaming");
         await EdgeOutputTests.Until(() => panel.IsStreaming == true);

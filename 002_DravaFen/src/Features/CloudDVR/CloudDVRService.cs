@@ -13,14 +13,15 @@ public class CloudDVRService
     private readonly SoldeNiaMultiStreamingVM streamingVM;
 
     /// <summary>
-    /// The cloud DVR starts and stops the channel's stream over the hub.
+    /// The cloud DVR starts and stops the channel's stream over the hub; it starts it only while the licence
+    /// activates the channel (isActive).
     /// </summary>
-    public CloudDVRService(HubConnection hub, SoldeNia.Core.Features.Hub.HubService hubService, SoldeNiaMultiStreamingVM streamingVM)
+    public CloudDVRService(HubConnection hub, SoldeNia.Core.Features.Hub.HubService hubService, SoldeNiaMultiStreamingVM streamingVM, Func<bool> isActive)
     {
         this.hub = hub;
         this.hubService = hubService;
         this.streamingVM = streamingVM;
-        hub.On("StartStreaming", () => streamingVM.StartCmd.Execute(null));
+        hub.On("StartStreaming", () => { if (isActive()) streamingVM.StartCmd.Execute(null); });
         hub.On("StopStreaming", () => streamingVM.StopCmd.Execute(null));
     }
 }
