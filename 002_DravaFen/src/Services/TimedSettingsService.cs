@@ -73,14 +73,18 @@ namespace DravaFen.Services
         }
 
         /// <summary>
-        /// Writes every setting to the store under its id.
+        /// Writes every setting to the store under its id, one save at a time (the timer's and the
+        /// shutdown's).
         /// </summary>
         public void Save()
         {
-            foreach (ISetting setting in settings.Settings)
+            lock (saveTimer)
             {
-                (setting as IPrepareToSave)?.PrepareToSave();
-                settingsCrud.Update(setting);
+                foreach (ISetting setting in settings.Settings)
+                {
+                    (setting as IPrepareToSave)?.PrepareToSave();
+                    settingsCrud.Update(setting);
+                }
             }
         }
     }
