@@ -274,8 +274,11 @@ namespace DravaFen
             var monitor = new InputMonitorService();
             Array.ForEach(inputs, input => input.IsStartedChanged += (s, started) =>
             {
-                if (started == true) edge.SelectedInput = input;
-                if (started == true) monitor.SelectInput(input == link ? ethernet : rayfin.RayfinInput);
+                if (started == true)
+                {
+                    edge.SelectedInput = input;
+                    monitor.SelectInput(input == link ? ethernet : rayfin.RayfinInput);
+                }
             });
             return new PriorityVideo
             {
@@ -365,10 +368,13 @@ namespace DravaFen
                 var rdiService = new RDIService(source, saving, paths, camera);
                 video.RDIVM = Keep(new RDIVM(rdiService, paths, camera, dialog), id);
                 var cameraRecorder = new RayfinInternalRecorder(camera, video.PreviewVM.Inputs, dispatcher);
-                video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory ?? picturePath.BaseDirectory, dispatcher, dialog);
+                video.RecordingSelectionService = new RecordingSelectionService(recorder, cameraRecorder, () => recorder.Directory, dispatcher, dialog);
                 // The recording folder follows the capture folder as it is chosen; one a command word sets holds until then.
                 recorder.Directory = picturePath.BaseDirectory;
-                picturePath.PropertyChanged += (s, e) => recorder.Directory = e.PropertyName == nameof(PicturePathVM.BaseDirectory) ? picturePath.BaseDirectory : recorder.Directory;
+                picturePath.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(PicturePathVM.BaseDirectory)) recorder.Directory = picturePath.BaseDirectory;
+                };
                 video.RecordingTimer = new CompositeRecordingTimer([recorder, cameraRecorder]);
                 video.RayfinStorageService = Keep(new RayfinStorageService(camera, files, source, video.RecordingSelectionService), id);
                 _ = new ExifForwardingService(exif, video.RayfinService);
