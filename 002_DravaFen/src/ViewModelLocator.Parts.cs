@@ -142,6 +142,12 @@ namespace DravaFen
         private IEnumerable<SoldeNiaMultiStreamingVM> getPreviewStreaming() => videos.Select(v => v.SoldeNiaStreamingVM);
 
         /// <summary>
+        /// What acts on every channel at once acts on the channels the licence activates at each call;
+        /// a Stop stops what its Start started.
+        /// </summary>
+        private IEnumerable<T> Active<T>(IEnumerable<T> parts) => parts.Where((part, i) => videos[i].IsActive);
+
+        /// <summary>
         /// Reports the registration that the management server holds for this client, with what the
         /// client has running: previews and streams started, the API's port, the outputs and the user.
         /// </summary>
@@ -222,18 +228,12 @@ namespace DravaFen
             RomService = new RayfinRomService(dialog, dispatcher);
             rayfinDetectionService = new RayfinDetectionService(onvifCameraService = new OnvifCameraFinder(), dispatcher, RayfinRentalAssets, RomService, new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
             RayfinUpdateVM = new RayfinUpdateVM(rayfinDetectionService, RomService, dialog);
-            // Unticking "Rayfin detection" (or restoring it unticked, told again once the start listens) stops the search; ticking it resumes it.
-            globalSettings.PropertyChanged += (s, e) =>
-            {
-                if (!globalSettings.RayfinDetectionEnabled) rayfinDetectionService.Pause();
-                else if (e.PropertyName == nameof(GlobalSettingsVM.RayfinDetectionEnabled)) rayfinDetectionService.Resume();
-            };
             edgeServerModel = new EdgeServerModel();
             videoScalingService = new VideoScalingService();
             videos = Enumerable.Range(1, SKUService.NumberOfInputs).Select(CreateChannel).ToArray();
             edgeSourcesService = new EdgeSourcesService(dispatcher, videos.Select(v => (v.EdgeOutputVM.EdgeOutput, (Func<string>)(() => v.ChannelNameVM.ChannelName))).ToArray());
             NetworkStatsSelectionService = new NetworkStatsSelectionService(videos[0].NetworkStatsService);
-            multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM));
+            multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), Active(videos).Select(v => v.EdgeOutputVM));
             edgeServerVM = Keep(new EdgeServerVM(edgeSourcesService, edgeServerModel, dispatcher, new ToasterService(Application.Current.Dispatcher)));
             InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations)).ToArray();
             multiInputReconnectionService = new MultiInputReconnectionService(reconnections, dispatcher);
@@ -251,7 +251,7 @@ namespace DravaFen
             ioc.Register<IEnumerable<PresentationInputVM>>(() => reconnections.Select(r => r.Input).ToArray());
             ioc.Register(() => videos[0].EthernetInputVM);
             ioc.Register(() => edgeSourcesService);
-            ioc.Register<IEnumerable<EdgeOutputService>>(() => videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM.EdgeOutput));
+            ioc.Register<IEnumerable<EdgeOutputService>>(() => Active(videos).Select(v => v.EdgeOutputVM.EdgeOutput));
         }
 
         /// <summary>
@@ -331,8 +331,6 @@ namespace DravaFen
             var directorySyncs = new List<RecordingDirectorySyncService>();
             var recorderVMs = new List<SoldeNiaRecorderVM>();
             var framegrabs = new List<(IInspectionFramegrabService, PreviewVM)>();
-            // What acts on every channel at once acts on the videos the licence activates.
-            IEnumerable<T> Active<T>(List<T> parts) => parts.Where((part, i) => videos[i].IsActive);
             var gridSaving = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(10)), timeSource);
             multiChannelFramegrabberVM = new MultiChannelFramegrabberVM(Active(grabbers), gridSaving, gridPaths, Active(rdis), dialog);
             HubConnection clientHub = clientHubConnectionService.MainHubConnection?.HubConnection;
@@ -421,7 +419,7 @@ namespace DravaFen
             ProjectHeaderOverlayService = new DravaFen.Features.Overlays.ProjectHeaderOverlayService(videos.Select(v => v.SoldeNiaOverlayVM).ToArray());
             var gridPathSourceVM = Keep(new GridPathSourceVM(gridPaths));
             multiRayfinControlVM = Keep(new MultiRayfinControlVM(dispatcher, gridPathSourceVM, videos.Select(v => v.InputMonitorService), videos.Select(v => v.RayfinService), recorderVMs, videos.Select(v => v.RayfinStorageService)));
-            multiRayfinRecordingVM = new MultiRayfinRecordingVM(videos.Where(v => v.IsActive).Select(v => v.RecordingSelectionService), dialog);
+            multiRayfinRecordingVM = new MultiRayfinRecordingVM(Active(videos).Select(v => v.RecordingSelectionService), dialog);
             multiRayfinStillVM = new MultiRayfinStillVM(Active(takers), Active(rdis));
             multiWhiteBalanceVM = new MultiWhiteBalanceVM(videos.Select(v => v.RayfinService));
             var gridNames = new PathService(new PathParsingService(0, "video", () => "Grid", timeSource, definedDataRepo, projectContext), 0);
@@ -432,7 +430,7 @@ namespace DravaFen
             globalSettings.PropertyChanged += (s, e) => multiRayfinControlVM.SetIsActiveCmd.Execute(globalSettings.IsGridLayout);
             gridService = new GridService(gridVM, new GlobalStateListener(getPreviewCollection(), videos.Select(v => v.RecordingSelectionService), rdiServices, channelRecorders),
                 new ProjectDetailsVM(projectContext, new ToasterService(Application.Current.Dispatcher)), gridPathSourceVM, gridSaving,
-                Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(videos.Where(v => v.IsActive).Select(v => v.PreviewVM.Preview)));
+                Keep(new GridRecordingVM(clipRecording, dialog, dispatcher), 1), Keep(new GridRecordingVM(gridRecording, dialog, dispatcher), 2), multiChannelFramegrabberVM, new GridMixerService(Active(videos).Select(v => v.PreviewVM.Preview)));
             priorityVideoService = new PriorityVideoService(globalSettings, skuVM, videos, dispatcher);
             priorityVideoService.PriorityVideoChanged += (s, video) =>
             {

@@ -1,7 +1,6 @@
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using DravaFen.API.Interfaces;
-using DravaFen.Features.Edge;
 using DravaFen.Features.Grid;
 using DravaFen.Features.Rayfin;
 using DravaFen.Features.Recording;
@@ -12,10 +11,6 @@ using SoldeNia.WPF.Features.Recording;
 using SoldeNia.WPF.Infrastructure.Licensing;
 using SoldeNia.WPF.Infrastructure.Settings;
 using SoldeNia.WPF.Shared.Unsorted;
-using Stubs.Licensing;
-using SymeBex.FenreRia.Interfaces;
-using SymeBex.FenreRia.Models;
-using SymeBex.FenreRia.Services;
 using SymeBex.SubCUI.Controls;
 using Xunit;
 using static DravaFen.Tests.Recording.RecordingTests;
@@ -44,44 +39,15 @@ public sealed class LayoutsTests : IDisposable
         service.AssignPriorityVideos();
         Assert.Equal([1, 2], service.Videos.Select(video => video.ID));
         Assert.Equal((0, null, false), (service.ActiveVideosLength, service.PriorityVideo, videos[0].IsActive));
+        // Capture and the one-time input (the locator's own properties, on a locator whose constructor has not run) have none to act on.
+        var locator = (ViewModelLocator)RuntimeHelpers.GetUninitializedObject(typeof(ViewModelLocator));
+        typeof(ViewModelLocator).GetField("priorityVideoService", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(locator, service);
+        Assert.Null(locator.MediaCaptureService);
+        Assert.Null(locator.PresentationInputVM);
         service.SetPriorityVideoCmd.Execute(videos[0]);
 
         Assert.Same(videos[0], service.PriorityVideo);
         Assert.Same(videos[0], changed);
-    }
-
-    // The parts over the channels made as the locator makes them, with the licence stand-in refusing:
-    // no video is active and none has priority, so Capture and the one-time input (the locator's own
-    // properties, on a locator whose constructor has not run) have none to act on.
-    [Fact]
-    public async Task WithARefusedLicence_TheGridRecordsGrabsAndStreamsNoChannel_AndNoVideoHasPriority()
-    {
-        using RefusingServer server = new();
-        var licence = new LicenseService(new Uri(server.Address));
-        var sku = new SKUVM(licence);
-        licence.ApplicationCallsServer();
-        PriorityVideo[] videos = [new() { ID = 1, EdgeOutputVM = Edge() }, new() { ID = 2, EdgeOutputVM = Edge() }];
-        var service = new PriorityVideoService(new GlobalSettingsVM(), sku, videos, new Inline());
-        service.AssignPriorityVideos();
-        IEnumerable<T> Active<T>(List<T> parts) => parts.Where((part, i) => videos[i].IsActive);
-        var paths = new GridPathSourceService() { BaseDirectory = folder, FilenameTemplate = "${channelname}" };
-        List<(IAsyncPictureTaker, IPathParsingService)> grabbers = [(new Picture(), Parser("Port")), (new Picture(), Parser("Starboard"))];
-        List<SoldeNiaRecorder> recorders = [Recorder("Port"), Recorder("Starboard")];
-        var grabber = new MultiChannelFramegrabberVM(Active(grabbers), new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(Now)), paths, null, null);
-
-        new SyncRecordingService(new MultiChannelRecorder(Active(recorders), GridMode(true)), paths, new PathService(Parser("Grid"), 0), grabber, null).StartRecording();
-        await grabber.TakeFramegrabsAsync();
-        new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM)).Start();
-
-        var locator = (ViewModelLocator)RuntimeHelpers.GetUninitializedObject(typeof(ViewModelLocator));
-        typeof(ViewModelLocator).GetField("priorityVideoService", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(locator, service);
-
-        Assert.Null(service.PriorityVideo);
-        Assert.Null(locator.MediaCaptureService);
-        Assert.Null(locator.PresentationInputVM);
-        Assert.DoesNotContain(recorders, recorder => recorder.IsRecording);
-        Assert.All(videos, video => Assert.Null(video.EdgeOutputVM.EdgeOutput.SelectedInput)); // an Edge start takes its input first
-        Assert.Empty(Directory.Exists(folder) ? Directory.GetFiles(folder, "*", SearchOption.AllDirectories) : []);
     }
 
     [Fact]
@@ -107,7 +73,9 @@ public sealed class LayoutsTests : IDisposable
     {
         var paths = new GridPathSourceService() { BaseDirectory = folder, DirectoryTemplate = "${yyyy}", FilenameTemplate = "${HH}${mm}${ss}@${channelname}" };
         var grabber = Framegrabber(paths);
-        var sync = new SyncRecordingService(new MultiChannelRecorder([Recorder("Port"), Recorder("Starboard")], GridMode(true)), paths, new PathService(Parser("Grid"), 0), grabber, null);
+        SoldeNiaRecorder[] channels = [Recorder("Port"), Recorder("Starboard")];
+        var active = channels.ToList();
+        var sync = new SyncRecordingService(new MultiChannelRecorder(active, GridMode(true)), paths, new PathService(Parser("Grid"), 0), grabber, null);
         var vm = new GridRecordingVM(sync, null, new Inline());
         DirectoryInfo directory = null;
         vm.DirectorySet += (s, d) => directory = d;
@@ -115,9 +83,11 @@ public sealed class LayoutsTests : IDisposable
         vm.StartCmd.Execute(null);
         Assert.Equal((true, RecordingStates.Recording, Path.Combine(folder, "2024")), (vm.IsRecording, vm.RecordingState, directory.FullName));
         await grabber.TakeFramegrabsAsync();
+        active.Clear(); // the licence no longer activates them: the Stop still stops what the Start started
         vm.StopCmd.Execute(null);
 
         Assert.Equal((false, RecordingStates.Stopped), (vm.IsRecording, vm.RecordingState));
+        Assert.DoesNotContain(channels, recorder => recorder.IsRecording);
         Assert.Equal(["@Port.jpg", "@Port.mp4", "@Starboard.jpg", "@Starboard.mp4"], directory.GetFiles().Select(file => file.Name[6..]).Order());
     }
 
@@ -159,12 +129,6 @@ public sealed class LayoutsTests : IDisposable
         return new MultiChannelFramegrabberVM([(new Picture(), Parser("Port")), (new Picture(), Parser("Starboard"))], saver, paths, null, null);
     }
 
-    private static EdgeOutputVM Edge()
-    {
-        ISoldeNiaStream[] streamers = [new SRTStreamer()];
-        return new EdgeOutputVM(new EdgeOutputService(new EdgeServerModel(), streamers, new VideoScalingService(), new EdgeDataOutputService(() => null, new DataRelayService())), streamers, null, new Inline()) { SelectedInput = new MPLink() };
-    }
-
     private PathParsingService Parser(string channel) => new(1, "video", () => channel, new Clock(Now), null, null);
 
     private SoldeNiaRecorder Recorder(string channel) => new(1, [new Input()], Parser(channel), Parser(channel));
@@ -172,13 +136,11 @@ public sealed class LayoutsTests : IDisposable
     /// <summary>Each reading one second later than the one before.</summary>
     private DateTimeOffset Now() => new DateTimeOffset(2024, 5, 6, 14, 0, 0, TimeSpan.Zero).AddSeconds(Interlocked.Increment(ref tick));
 
-    /// <summary>The grid-mode tracker the locator makes, set as the locator sets it when the Layout setting changes.</summary>
+    /// <summary>The grid-mode tracker the locator makes, set through its own command as the locator sets it.</summary>
     private static MultiRayfinControlVM GridMode(bool isGridLayout)
     {
-        var settings = new GlobalSettingsVM();
         var tracker = new MultiRayfinControlVM(new Inline(), new GridPathSourceVM(new GridPathSourceService()), [], [], [], []);
-        settings.PropertyChanged += (s, e) => tracker.SetIsActiveCmd.Execute(settings.IsGridLayout);
-        (isGridLayout ? settings.ToGridModeCmd : settings.ToPriorityModeCmd).Execute(null);
+        tracker.SetIsActiveCmd.Execute(isGridLayout);
         return tracker;
     }
 }

@@ -1,4 +1,7 @@
 using DravaFen.Features.Rayfin;
+using DravaFen.Services;
+using DravaFen.ViewModels;
+using SoldeNia.WPF.Infrastructure.Licensing;
 using SoldeNia.WPF.Shared.Dispatch;
 using Stubs.Rayfin;
 using SymeBex.FenreRia.Models;
@@ -50,14 +53,16 @@ public sealed class RayfinDetectionServiceTests : IDisposable
     {
         File.WriteAllText(rentals, "[]");
         detection = Detect();
-        detection.Pause();
+        // "Rayfin detection" restored unticked: no search at start.
+        var settings = new GlobalSettingsVM { RayfinDetectionEnabled = false };
+        _ = new RayfinInputSelectedService(new PriorityVideoService(settings, new SKUVM(new LicenseService(new Uri("http://127.0.0.1:9/"))), [], new Serial()), detection, settings);
         camera = new RayfinCameraDevice("SoldeNia Rayfin #31 v2.1");
-        // Unpaused, the zero-conf search would have found it by now, in its second round.
+        // Searching, the zero-conf search would have found it by now, in its second round.
         await Task.Delay(5000);
         Assert.Empty(detection.Cameras);
         Assert.Equal(0, camera.ProbesAnswered);
 
-        detection.Resume();
+        settings.RayfinDetectionEnabled = true;
         await Wait.Until(() => detection.Cameras.Any(c => c.Camera.SerialNumber == "31"));
         Assert.Equal(1, camera.ProbesAnswered);
         Assert.False(detection.Cameras.Single().Camera.IsRentalAsset);
@@ -69,6 +74,7 @@ public sealed class RayfinDetectionServiceTests : IDisposable
         File.WriteAllText(rentals, "[\"31\"]");
         camera = new RayfinCameraDevice("SoldeNia Rayfin #31 v2.1");
         detection = Detect();
+        detection.Resume();
 
         await Wait.Until(() => detection.Cameras.Any(c => c.Camera.SerialNumber == "31"));
         Assert.True(detection.Cameras.Single().Camera.IsRentalAsset);

@@ -42,6 +42,7 @@ public sealed class RayfinUpdateTests : IDisposable
         var dispatcher = new InlineDispatcher();
         var roms = new RayfinRomService(null, dispatcher);
         detection = new RayfinDetectionService(new OnvifCameraFinder(), dispatcher, new RayfinRentalAssets(new FileInfo(Path.Combine(folder, "rentals")), null), roms, new OnvifCoreRTSPGrabber(), new RayfinZeroConfDetectionService(new ZeroConfDetector(), dispatcher));
+        detection.Resume();
         var update = new RayfinUpdateVM(detection, roms, null);
 
         update.SetupUpdateStrategyAndInitialPath(new JSONFileCRUD(folder));

@@ -63,9 +63,8 @@ public sealed class RecordingTests : IDisposable
         Assert.Equal((RecordingStates.Stopped, false), (selection.RecordingState, recorder.IsRecording));
     }
 
-
     [Fact]
-    public async Task EachCommandWord_ReachesTheStillsOrTheRecorders()
+    public void EachCommandWord_ReachesTheStillsOrTheRecorders()
     {
         var (vm, _) = Stills();
         var recorder = Recorder("Main");
@@ -74,20 +73,13 @@ public sealed class RecordingTests : IDisposable
         var coabis = new CoabisInterpretation(vm, recorder, anomaly);
         var saved = new List<string>();
         vm.PictureSaved += (s, e) => { lock (saved) saved.Add(e.SavedFile.FullName); };
-        async Task Saved(int count)
-        {
-            // The still is done once taken, just after it is saved; until then a command word takes none.
-            await Wait.Until(() => saved.Count >= count && !vm.IsTakingPicture);
-            Assert.Equal(count, saved.Count);
-        }
 
         Assert.Null(coabis.Interpret("hello"));
         coabis.Interpret($"set store_path {folder}/stills");
         coabis.Interpret("set store_prefix dive_");
         coabis.Interpret("still");
-        await Saved(1);
         coabis.Interpret("take_still");
-        await Saved(2);
+        Assert.Equal(2, saved.Count);
         Assert.Equal("record", coabis.Interpret("record"));
         Assert.Equal("stop", coabis.Interpret("record stop"));
         coabis.Interpret("start_recording");
@@ -96,6 +88,8 @@ public sealed class RecordingTests : IDisposable
         coabis.Interpret($"set recording_path {folder}/file/dive");
         Assert.NotEqual("record", coabis.Interpret("record"));
         Assert.False(recorder.IsRecording);
+        coabis.Interpret($"set store_path {folder}/file");
+        Assert.NotEqual("stop", coabis.Interpret("still")); // a still that can't be saved answers why
         coabis.Interpret($"set recording_path {folder}/dive");
         coabis.Interpret("set recording_prefix run_");
         Assert.Equal($"{folder}/dive", coabis.Interpret("get recording_path"));

@@ -1,4 +1,5 @@
 using DravaFen.API.Interfaces;
+using DravaFen.Features.Rayfin;
 using DravaFen.Features.RDI;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
@@ -70,7 +71,7 @@ public sealed class StillsTests : IDisposable
     }
 
     [Fact]
-    public async Task ThePictureFolderAndTemplates_AreSavedAndRestored()
+    public async Task ThePictureFolderTemplatesAndSource_AreSavedAndRestored()
     {
         var crud = new SoldeNia.WPF.Infrastructure.Settings.JSONFileCRUD(folder);
         crud.Update(new PicturePathVM { Id = 3, BaseDirectory = new DirectoryInfo(folder), FilenameTemplate = "${ss}" });
@@ -78,8 +79,12 @@ public sealed class StillsTests : IDisposable
         SoldeNia.WPF.Shared.Abstractions.ISetting restored = new PicturePathVM(pathService) { Id = 3 };
 
         await restored.ApplySettingsAsync(crud.Read(typeof(PicturePathVM), 3));
+        crud.Update(new PictureSourceSelectionService([new RayfinStillService(null)], null) { Id = 3 });
+        var source = new PictureSourceSelectionService([new FrameGrabService(), new RayfinStillService(null)], null) { Id = 3 };
+        await ((SoldeNia.WPF.Shared.Abstractions.ISetting)source).ApplySettingsAsync(crud.Read(typeof(PictureSourceSelectionService), 3));
 
         Assert.Equal(Path.Combine(folder, "07.jpg"), pathService.GetPath());
+        Assert.IsType<RayfinStillService>(source.SelectedPictureTaker);
     }
 
     [Fact]
@@ -89,16 +94,17 @@ public sealed class StillsTests : IDisposable
         new PicturePathVM(pathService) { BaseDirectory = new DirectoryInfo(folder), FilenameTemplate = "${HHmmssfffffff}" };
         var taker = new Picture();
         var service = new RDIService(taker, new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), new Clock(() => DateTimeOffset.Now)), pathService, null);
-        var vm = new RDIVM(service, pathService, null, null) { RDIRate = 0.5 };
+        var vm = new RDIVM(service, pathService, null, null);
         var taken = new List<Tuple<int, string>>();
         vm.RDITaken += (s, e) => { lock (taken) taken.Add(e); };
 
         var clock = System.Diagnostics.Stopwatch.StartNew();
         vm.StartRDICmd.Execute(null);
-        Assert.True(vm.IsRDIing);
+        // At a fresh start the rate shown is the one the stills are taken at.
+        Assert.Equal((true, vm.RDIRate), (vm.IsRDIing, service.RDIRate));
         await Wait.Until(() => taken.Count >= 3);
-        // Three stills half a second apart take a second at least.
-        Assert.True(clock.Elapsed >= TimeSpan.FromSeconds(0.95), $"{clock.Elapsed}");
+        // Three stills a second apart take two seconds at least.
+        Assert.True(clock.Elapsed >= TimeSpan.FromSeconds(1.95), $"{clock.Elapsed}");
         vm.StopRDICmd.Execute(null);
         int count = taken.Count;
         await Task.Delay(1200);

@@ -9,12 +9,14 @@ namespace DravaFen.Features.Edge
     public class MultiChannelEdgeOutputVM : ObservableObject
     {
         private readonly IEnumerable<EdgeOutputVM> outputVMs;
+        private IEnumerable<EdgeOutputVM> started = [];
         private bool isStreaming;
         private RelayCommand startCmd;
         private RelayCommand stopCmd;
 
         /// <summary>
-        /// The commands start and stop the outputs in use; EdgeOutputs holds every channel's output.
+        /// The commands start and stop the outputs in use, Stop also those its Start started; EdgeOutputs
+        /// holds every channel's output.
         /// </summary>
         public MultiChannelEdgeOutputVM(List<EdgeOutputVM> edgeOutputs, IEnumerable<EdgeOutputVM> outputsInUse)
         {
@@ -32,7 +34,7 @@ namespace DravaFen.Features.Edge
                 {
                     // Every output is told to stop whether or not it started, and IsStreaming is
                     // cleared afterwards regardless.
-                    foreach (var output in outputVMs) output.StopCmd.Execute(null);
+                    foreach (var output in started.Union(outputVMs)) output.StopCmd.Execute(null);
                     isStreaming = false;
                     RaisePropertyChanged(nameof(IsStreaming));
                 });
@@ -67,7 +69,7 @@ namespace DravaFen.Features.Edge
         /// </summary>
         internal void Start()
         {
-            foreach (var output in outputVMs) output.StartCmd.Execute(null);
+            foreach (var output in started = outputVMs.ToArray()) output.StartCmd.Execute(null);
             isStreaming = true;
             RaisePropertyChanged(nameof(IsStreaming));
         }

@@ -31,6 +31,7 @@ namespace DravaFen.Features.Grid
         private readonly List<PathService> picturePathServices;
         private readonly PictureSavingService pictureSavingService;
         private readonly IEnumerable<RDIVM> rdiVMs;
+        private List<RDIVM> started = [];
         private readonly MultiChannelRecorder recorder;
         private readonly ITimeSourceService timeSource;
         private RelayCommand startRDICmd;
@@ -39,7 +40,7 @@ namespace DravaFen.Features.Grid
 
         /// <summary>
         /// Each channel's picture taker (its FrameGrabService) with the path parser that names its
-        /// files; the pictures go to the grid's media folder.
+        /// files; the pictures go to the grid's media folder. Stop RDI also stops what Start RDI started.
         /// </summary>
         public MultiChannelFramegrabberVM(IEnumerable<(IAsyncPictureTaker service, IPathParsingService pathParsingService)> frameGrabServices, PictureSavingService pictureSavingService,
             GridPathSourceService gridPathSourceService, IEnumerable<RDIVM> rdiVMs, IDialogService dialogService)
@@ -50,8 +51,8 @@ namespace DravaFen.Features.Grid
             this.rdiVMs = rdiVMs ?? [];
             this.dialogService = dialogService;
             takeFramegrabsCmd = new RelayCommand(async () => await TakeFramegrabsAsync());
-            startRDICmd = new RelayCommand(() => this.rdiVMs.ToList().ForEach(rdi => rdi.StartRDICmd.Execute(null)));
-            stopRDICmd = new RelayCommand(() => this.rdiVMs.ToList().ForEach(rdi => rdi.StopRDICmd.Execute(null)));
+            startRDICmd = new RelayCommand(() => (started = this.rdiVMs.ToList()).ForEach(rdi => rdi.StartRDICmd.Execute(null)));
+            stopRDICmd = new RelayCommand(() => started.Union(this.rdiVMs).ToList().ForEach(rdi => rdi.StopRDICmd.Execute(null)));
         }
 
         public event EventHandler<string>? OnFileEvent;

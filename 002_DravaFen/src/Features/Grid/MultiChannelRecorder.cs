@@ -15,6 +15,7 @@ namespace DravaFen.Features.Grid
     {
         private readonly IGridModeTracker gridModeTracker;
         private readonly IEnumerable<SoldeNiaRecorder> recorders;
+        private SoldeNiaRecorder[] started = [];
         private readonly PrecisionTimer timer;
         private string filename;
         private bool isRecording;
@@ -87,7 +88,8 @@ namespace DravaFen.Features.Grid
 
         /// <summary>
         /// Starts every channel's recording in the directory, each file named from the filename
-        /// template set with SetFilename; outside grid mode nothing starts.
+        /// template set with SetFilename; outside grid mode nothing starts. Splits and the stop go to
+        /// the channels started here.
         /// </summary>
         public void StartRecording(string directory)
         {
@@ -95,7 +97,7 @@ namespace DravaFen.Features.Grid
             {
                 return;
             }
-            foreach (SoldeNiaRecorder recorder in recorders)
+            foreach (SoldeNiaRecorder recorder in started = recorders.ToArray())
             {
                 Prepare(recorder, directory);
                 recorder.StartRecording();
@@ -113,7 +115,7 @@ namespace DravaFen.Features.Grid
                 return;
             }
             timer.Stop();
-            foreach (SoldeNiaRecorder recorder in recorders)
+            foreach (SoldeNiaRecorder recorder in started)
             {
                 recorder.StopRecording();
             }
@@ -135,7 +137,7 @@ namespace DravaFen.Features.Grid
             try
             {
                 Splitting?.Invoke(this, EventArgs.Empty);
-                foreach (SoldeNiaRecorder recorder in recorders)
+                foreach (SoldeNiaRecorder recorder in started)
                 {
                     Prepare(recorder, directory);
                     recorder.Split();

@@ -38,7 +38,7 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
   bool isRDI;
   bool isRDIing;
   Timer rayfinRDIStateTimer;
-  double rdiRate;
+  double rdiRate = 1;
   RelayCommand rdiRateDownCmd;
   RelayCommand rdiRateUpCmd;
   bool restartOnFailure = false;

@@ -333,20 +333,21 @@ public class MultiRayfinRecordingVM : ObservableObject {
     private GalaSoft.MvvmLight.Command.RelayCommand stoptRecordingCmd;
 	private readonly IDialogService dialog;
 	private readonly IEnumerable<RecordingSelectionService> recordings;
+	private IEnumerable<RecordingSelectionService> started = [];
 
 	/// <summary>
-	/// Starts and stops the recording of every input at once.
+	/// Starts and stops the recording of every input at once; Stop also stops those its Start started.
 	/// </summary>
 	public MultiRayfinRecordingVM(IEnumerable<RecordingSelectionService> recordings, IDialogService dialog) {
 		this.recordings = recordings;
 		this.dialog = dialog;
 		StartRecordingCmd = new GalaSoft.MvvmLight.Command.RelayCommand(() => {
-			foreach (RecordingSelectionService recording in this.recordings) {
+			foreach (RecordingSelectionService recording in started = this.recordings.ToArray()) {
 				recording.StartCmd.Execute(null);
 			}
 		});
 		StopRecordingCmd = new GalaSoft.MvvmLight.Command.RelayCommand(() => {
-			foreach (RecordingSelectionService recording in this.recordings) {
+			foreach (RecordingSelectionService recording in started.Union(this.recordings)) {
 				recording.StopCmd.Execute(null);
 			}
 		});

@@ -3,7 +3,7 @@ using SoldeNia.WPF.Shared.Dispatch;
 using DravaFen.MediaCaptureWizard;
 using DravaFen.API.Interfaces;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using DravaFen.Features.Grid;
 using DravaFen.Features.RDI;
 using DravaFen.Features.Stills;
@@ -35,6 +35,7 @@ public class MultiRayfinStillVM : ObservableObject
     private readonly MultiRayfinControlVM multiRayfinControlVM;
     private readonly IEnumerable<PictureTakingVM> pictureTakingVMs;
     private readonly IEnumerable<RDIVM> rdivms;
+    private List<RDIVM> started = [];
     private readonly IEnumerable<MediaCaptureService> mediaCaptureServices;
     private readonly GridPathSourceService gridPathSourceService;
     /// <summary>
@@ -145,11 +146,11 @@ public class MultiRayfinStillVM : ObservableObject
     }
 
     /// <summary>
-    /// Starts or stops each source's series at the rate set here.
+    /// Starts or stops each source's series at the rate set here; a stop also stops those the start started.
     /// </summary>
     private void SetRDIing(bool isRDIing, Func<RDIVM, System.Windows.Input.ICommand> command)
     {
-        foreach (RDIVM vm in rdivms)
+        foreach (RDIVM vm in isRDIing ? started = rdivms.ToList() : started.Union(rdivms))
         {
             vm.RDIRate = multiRDIRate;
             command(vm).Execute(null);

@@ -17,7 +17,7 @@ namespace DravaFen.Features.Rayfin
         readonly GlobalSettingsVM globalSettings;
      
         #endregion
-        bool isRayfinSelected;
+        bool isRayfinSelected = true;
         bool isRayfinStarted;
 
         public RayfinInputSelectedService(PriorityVideoService priorityVideoService, RayfinDetectionService rayfinDetection, GlobalSettingsVM globalSettings)
@@ -26,11 +26,16 @@ namespace DravaFen.Features.Rayfin
             this.rayfinDetection = rayfinDetection;
             this.globalSettings = globalSettings;
             priorityVideoService.PropertyChanged += PriorityVideoService_PropertyChanged;
+            globalSettings.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(GlobalSettingsVM.RayfinDetectionEnabled)) UpdateDetection();
+            };
+            UpdateDetection();
         }
 
         /// <summary>
-        /// Detection searches while the priority video shows the Rayfin input and no camera is started on it,
-        /// where the "Rayfin detection" setting is on.
+        /// Detection searches while the priority video shows the Rayfin input (or, from the start, no input yet)
+        /// and no camera is started on it, where the "Rayfin detection" setting is on.
         /// </summary>
         private void InputService_IsStartedChanged(object? sender, bool? e)
         {

@@ -75,21 +75,33 @@ namespace DravaFen.Features.Recording
         public bool UseRayfin { get => useRayfin; set => Set(ref useRayfin, value); }
 
         /// <summary>
-        /// Starts the camera's recorder, or the topside one in the recording directory.
+        /// Starts the camera's recorder, or the topside one in the recording directory; a failure is shown.
         /// </summary>
         [JsonIgnore]
         public RelayCommand StartCmd => startCmd ??= new RelayCommand(() =>
         {
-            if (UseRayfin)
+            try
             {
-                RayfinInternalRecorder.StartRecording();
+                if (UseRayfin)
+                {
+                    RayfinInternalRecorder.StartRecording();
+                }
+                else
+                {
+                    topsideRecorder.Directory = recordingDirectory();
+                    topsideRecorder.StartRecording();
+                }
             }
-            else
+            catch (Exception e)
             {
-                topsideRecorder.Directory = recordingDirectory();
-                topsideRecorder.StartRecording();
+                ShowError(e.Message);
             }
         });
+
+        private void ShowError(string message)
+        {
+            dialogService?.ShowDialog(message, "Recording", System.Windows.MessageBoxButton.OK);
+        }
 
         private void Recorder_RecordingStateChanged(object sender, RecordingStates state)
         {

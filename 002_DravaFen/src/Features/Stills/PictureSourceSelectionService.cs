@@ -24,6 +24,7 @@ namespace DravaFen.Features.Stills
         private readonly InputMonitorService inputMonitorService;
         private RelayCommand selectCmd;
         private IAsyncPictureTaker selectedPictureTaker;
+        private string savedName;
         private bool wasRayfinOnFramegrab;
         public event EventHandler<IAsyncPictureTaker> SelectedPictureTakerChanged;
 
@@ -83,12 +84,16 @@ namespace DravaFen.Features.Stills
 
         /// <summary>
         /// The taker is stored by name, since the taker object is JsonIgnore and cannot be
-        /// serialized.
+        /// serialized; the copy read back, which has no takers, keeps the name for the live service.
         /// </summary>
         public string SelectedPictureTakerName
         {
-            get => selectedPictureTaker?.GetType().Name;
-            set => SelectedPictureTaker = PictureTakers?.FirstOrDefault(t => t.GetType().Name == value) ?? selectedPictureTaker;
+            get => selectedPictureTaker?.GetType().Name ?? savedName;
+            set
+            {
+                savedName = value;
+                SelectedPictureTaker = PictureTakers?.FirstOrDefault(t => t.GetType().Name == value) ?? selectedPictureTaker;
+            }
         }
     }
 }

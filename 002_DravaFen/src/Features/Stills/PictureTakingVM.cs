@@ -77,7 +77,7 @@ namespace DravaFen.Features.Stills
         /// <summary>
         /// Takes a still with the picture taker that keeps it where asked: topside it is saved under
         /// the still path; on the camera it stays there, under the camera's still path. A failure is
-        /// shown, or, where showError is false (the API's calls), thrown to the caller.
+        /// shown, or, where showError is false (the API's calls and the command words), thrown to the caller.
         /// </summary>
         public async Task TakePictureAsync(bool isInternal, bool showError = true)
         {

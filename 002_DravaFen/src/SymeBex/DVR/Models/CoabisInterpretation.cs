@@ -101,7 +101,7 @@ public class CoabisInterpretation
         {
             case still:
             case take_still:
-                framegrabClass.TakePictureCmd.Execute(null);
+                framegrabClass.TakePictureAsync(false, false).GetAwaiter().GetResult();
                 break;
             case record when argument == stop:
             case stop_recording:

@@ -70,7 +70,6 @@ public class RayfinDetectionService : GalaSoft.MvvmLight.ObservableObject
                 camera.SetIsUpdateAvailable(true);
             }
         });
-        Resume();
     }
 
     /// <summary>
