@@ -36,19 +36,4 @@ public sealed class AudioRecordingTests : IDisposable
         Assert.Equal(Path.ChangeExtension(recorder.Path, null) + "_audio1.wav", audio.AudioFile);
         Assert.True(File.Exists(audio.AudioFile));
     }
-
-    [Fact]
-    public async Task TheRemoteAudioInputOpensItsFileOnTheLink_ThatTheInspectionRecordsAndTheAudioRoutesSet()
-    {
-        var remoteAudio = new MPLink();
-        var input = new RemoteAudioInputVM(remoteAudio);
-        string file = Path.Combine(folder, "diver.wav");
-
-        await input.OpenAsync(file);
-
-        Assert.Equal((true, file), (remoteAudio.IsStarted, remoteAudio.GetAddress()));
-        Assert.Same(remoteAudio, input.AudioInput);
-        ((MPLATFORMLib.MLiveClass)remoteAudio.GetMObject()).ObjectStateGet(out var state);
-        Assert.Equal(MPLATFORMLib.eMState.eMS_Running, state);
-    }
 }

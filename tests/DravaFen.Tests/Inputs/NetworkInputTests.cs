@@ -18,11 +18,12 @@ public class NetworkInputTests
         var video = new List<bool>();
         input.HasVideoChanged += (s, hasVideo) => video.Add(hasVideo);
 
-        await input.ConnectAsync("rtsp://127.0.0.1:8554/cam");
+        // The inputs wizard's camera button plays the camera's address on the channel's network input.
+        new RTSPConnectionService(input, null).ConnectCmd.Execute(new RayfinCameraControlVM(new RayfinCamera("Rayfin 3", "127.0.0.1", false), new OnvifCoreRTSPGrabber()));
+        await EdgeOutputTests.Until(() => input.IsStarted == true);
         link.FileNameGet(out var address, out var properties);
-        Assert.Equal("rtsp://127.0.0.1:8554/cam", address);
+        Assert.Equal("rtsp://127.0.0.1:5540/ch0", address);
         Assert.Contains("pixel_format=NV12", properties);
-        Assert.True(input.IsStarted);
 
         // The stand-in's source closing is the camera's stream ending.
         link.ObjectClose();
@@ -44,18 +45,6 @@ public class NetworkInputTests
 
         input.StopCmd.Execute(null);
         await EdgeOutputTests.Until(() => link.IsStarted == false);
-    }
-
-    [Fact]
-    public async Task TheInputsWizardsCameraButton_PlaysTheCamerasRTSPAddressOnTheChannelsNetworkInput()
-    {
-        var link = new MPLink();
-        var connection = new RTSPConnectionService(new MPLinkInputVM(link, null, null), null);
-
-        connection.ConnectCmd.Execute(new RayfinCameraControlVM(new RayfinCamera("Rayfin 3", "127.0.0.1", false), new OnvifCoreRTSPGrabber()));
-
-        await EdgeOutputTests.Until(() => link.IsStarted == true);
-        Assert.Equal("rtsp://127.0.0.1:5540/ch0", link.GetAddress());
     }
 
     [Fact]

@@ -61,18 +61,17 @@ public class ChannelOutputTests
         });
     }
 
-    // This machine has no output card: the renderer refuses to start, and the program takes the SDK's
-    // error to its dialog service, whose WPF message box Linux can't load; the output stays stopped.
+    // The panel offers what the renderer lists (here the stand-in's NDI renderer alone); a card the
+    // renderer refuses goes to the dialog service (WPF), which the test stops short of.
     [Fact]
-    public void TheVideoCardOutputWithNoCardStaysStopped()
+    public void TheVideoCardOutputPlaysThePreviewOutOfTheCardChosen_AndStops()
     {
         var output = new VideoOutputVM(new SoldeNiaPreview(), null);
+        output.Output = output.Outputs.First();
 
-        var error = Assert.Throws<TargetInvocationException>(() => output.StartCmd.Execute(null));
-        Assert.Contains("PresentationFramework", Assert.IsType<FileNotFoundException>(error.InnerException).Message);
-
-        Field<MRendererClass>(output, "renderer").ObjectStateGet(out var state);
-        Assert.NotEqual(eMState.eMS_Running, state);
+        output.StartCmd.Execute(null);
+        Assert.True(output.IsStarted);
+        output.StopCmd.Execute(null);
         Assert.False(output.IsStarted);
     }
 

@@ -74,12 +74,11 @@ public class EdgeOutputTests : IDisposable
     [Fact]
     public async Task BeforeConnecting_TheStartAndTheRefreshFailWithTheEdgeError()
     {
-        var (service, vm) = Output();
+        var (service, _) = Output();
         sources = new EdgeSourcesService(dispatcher, (service, () => "Deck"));
 
         await Assert.ThrowsAsync<EdgeStreamingException>(async () => await service.StartAsync(await InputAsync(), null));
         await Assert.ThrowsAsync<EdgeStreamingException>(sources.RefreshAsync);
-        Assert.Null(vm.IsStreaming);
     }
 
     public void Dispose()

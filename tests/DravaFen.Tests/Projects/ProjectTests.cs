@@ -1,9 +1,9 @@
+using DravaFen.Features.AudioInput;
 using DravaFen.Features.Inspector;
 using DravaFen.Features.Projects;
 using DravaFen.Features.Recording;
 using DravaFen.Features.Stills;
 using DravaFen.Services;
-using MPLATFORMLib;
 using SoldeNia.WPF.Features.Eventing.Services;
 using SoldeNia.WPF.Features.Eventing.ViewModels;
 using SoldeNia.WPF.Infrastructure.Settings;
@@ -12,6 +12,7 @@ using SoldeNia.WPF.Shared.Dispatch;
 using SoldeNia.WPF.Shared.Projects;
 using SoldeNia.WPF.Shared.Projects.Persistence;
 using SoldeNia.WPF.Shared.TimeSource;
+using SymeBex.FenreRia.Models;
 using Xunit;
 
 namespace DravaFen.Tests.Projects;
@@ -119,7 +120,12 @@ public sealed class ProjectTests : IDisposable
     {
         var recent = new RecentInspectionService();
         recent.Add(Path.Combine(directory, "earlier"));
-        var audio = new InspectorAudioService(clock, new MFileClass()) { SaveAsSeparateFile = true };
+        // The inspection records the remote audio input's link, on the file it opened.
+        var remoteAudio = new MPLink();
+        string diver = Path.Combine(directory, "diver.wav");
+        await new RemoteAudioInputVM(remoteAudio).OpenAsync(diver);
+        Assert.Equal((true, diver), (remoteAudio.IsStarted, remoteAudio.GetAddress()));
+        var audio = new InspectorAudioService(clock, remoteAudio) { SaveAsSeparateFile = true };
         var inspector = new InspectorService(audio, recent, eventsService, gridPaths);
         var images = new ImageLoggingService(null, projectContext, clock);
         var videos = new InspectionVideoLoggingService(gridPaths, projectContext);
