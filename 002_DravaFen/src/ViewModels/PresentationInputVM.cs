@@ -279,15 +279,15 @@ namespace DravaFen.ViewModels {
         /// </summary>
         [JsonConstructor]
         private PresentationInputVM()
-            : this(new PresentationSourcesService(new(), null))
+            : this(new PresentationSourcesService(new(), null), new())
         {
         }
 
-        public PresentationInputVM(PresentationSourcesService presentationService)
+        public PresentationInputVM(PresentationSourcesService presentationService, ObservableCollection<PresentationSources> presentationSources)
         {
             this.presentationService = presentationService;
             this.streamInputs = presentationService.Channels;
-            this.PresentationSources = SoldeNia.Core.Desktop.IOC.SimpleIoc.Default.GetService<ObservableCollection<PresentationSources>>() ?? new ObservableCollection<PresentationSources>();
+            this.PresentationSources = presentationSources;
         }
 
         /// <summary>

@@ -164,11 +164,11 @@ public sealed class DataTests : IDisposable
         stream.DataEmbedFrequency = 20;
         Assert.Equal(50, ((System.Timers.Timer)typeof(SignalRSendingService).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(sender)!).Interval);
         // The receiver plays the stream's address; another client plays nothing.
-        var playing = new InputReconnectionService(presentations).Input;
+        var playing = new InputReconnectionService(presentations, new()).Input;
         playing.Address = Stream;
         _ = new PresentationDataInputService(inputs, new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), playing));
         string toNobody = null;
-        new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), new InputReconnectionService(presentations).Input)
+        new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), new InputReconnectionService(presentations, new()).Input)
             .DataReceived += (s, line) => toNobody = line;
 
         stream.StartCmd.Execute(null);

@@ -6,7 +6,6 @@ using DravaFen.Features.Reconnection;
 using DravaFen.Services;
 using DravaFen.Tests.Outputs;
 using DravaFen.ViewModels;
-using SoldeNia.Core.Desktop.IOC;
 using SoldeNia.Core.Features.Client;
 using SoldeNia.Core.Models;
 using SoldeNia.Standard.Models;
@@ -55,13 +54,11 @@ public class PresentationInputTests
         control.Put("presentations", Listed("Dive 12", "4711", "srt://127.0.0.1:9000"));
         replay.Put("presentations", Listed("Survey 12", "0815", "srt://127.0.0.1:9005"));
         // As the locator starts: the servers' list loads into the collection it registers, then
-        // each channel's input is made, then the access codes.
+        // each channel's input is made on it, then the access codes.
         var presentations = new PresentationSourcesService(new List<ServerId> { new("Edge", null), new("Control", control.Address), new("Replay", replay.Address) }, new StreamClientInfo { ClientName = "topside" });
         var sources = new ObservableCollection<PresentationSources>();
         Task loading = presentations.LoadAndRegisterSourcesInBackground(sources);
-        GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.Unregister<ObservableCollection<PresentationSources>>();
-        SimpleIoc.Default.Register(() => sources);
-        PresentationInputVM[] inputs = [new InputReconnectionService(presentations).Input, new InputReconnectionService(presentations).Input];
+        PresentationInputVM[] inputs = [new InputReconnectionService(presentations, sources).Input, new InputReconnectionService(presentations, sources).Input];
         var codes = new AccessCodeService(inputs, new InlineDispatcher());
         await loading;
         Assert.False(codes.IsDialogOpen);
@@ -85,7 +82,7 @@ public class PresentationInputTests
     [Fact]
     public async Task AOneTimeLinkPlaysWithoutAnAccessCode()
     {
-        var input = new PresentationInputVM(service) { Address = "srt://127.0.0.1:9001?streamid=once" };
+        var input = new PresentationInputVM(service, new()) { Address = "srt://127.0.0.1:9001?streamid=once" };
 
         input.StartOneTimeCmd.Execute(null);
 
@@ -97,7 +94,7 @@ public class PresentationInputTests
     public async Task ADroppedInputIsPlayedAgainOnItsOwnChannel_AndTheDropoutIsCounted()
     {
         service.Register(new Channel { Address = "srt://127.0.0.1:9002" });
-        var reconnection = new InputReconnectionService(service);
+        var reconnection = new InputReconnectionService(service, new());
         var input = reconnection.Input;
         input.IgnoreAccessCode = true;
         input.SelectedPresentation = Offered("Dive 13", "4711", "srt://127.0.0.1:9003");

@@ -24,7 +24,7 @@ namespace DravaFen.Features.Rayfin
             return Task.CompletedTask;
         }
         [JsonIgnore]
-        public string IPAddress => rayfinIPService?.IPAddress;
+        public string IPAddress => rayfinIPService.IPAddress;
 
         /// <summary>
         /// Parameterless constructor used by the JSON deserializer.
@@ -56,7 +56,7 @@ namespace DravaFen.Features.Rayfin
 
         private void UpdListener_DataReceived(object sender, string line)
         {
-            if (updListener.LastSender?.Address.ToString() == IPAddress?.Split(':')[0])
+            if (updListener.LastSender.Address.ToString() == IPAddress?.Split(':')[0])
             {
                 DataReceived?.Invoke(this, line);
             }

@@ -21,10 +21,10 @@ public class InputReconnectionService : ObservableObject
   /// Wires the input's connect, disconnect and user-stop events before any of them can fire, so no
   /// early disconnect is missed.
   /// </summary>
-  public InputReconnectionService(Clients.PresentationSourcesService presentationSourcesService)
+  public InputReconnectionService(Clients.PresentationSourcesService presentationSourcesService, System.Collections.ObjectModel.ObservableCollection<SoldeNia.Core.Features.Client.PresentationSources> presentationSources)
   {
     this.presentationSourcesService = presentationSourcesService;
-    this.Input = new PresentationInputVM(presentationSourcesService);
+    this.Input = new PresentationInputVM(presentationSourcesService, presentationSources);
     this.Input.Connected += this.Input_Connected;
     this.Input.Disconnected += this.Input_Disconnected;
     this.Input.UserStopped += this.Input_UserStopped;
