@@ -52,10 +52,13 @@ namespace DravaFen.Services
             this.dispatcher = dispatcher;
             Presentations = new ObservableCollection<PresentationAccessCodeEntry>();
             StartInputsCmd = new RelayCommand(ExecuteStartInputs);
-            foreach (var input in inputs) input.PropertyChanged += (s, e) =>
+            foreach (var input in inputs)
             {
-                if (e.PropertyName is nameof(PresentationInputVM.SelectedPresentation) or nameof(PresentationInputVM.IsValidAccessCode)) RequestAccessCodes();
-            };
+                input.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName is nameof(PresentationInputVM.SelectedPresentation) or nameof(PresentationInputVM.IsValidAccessCode)) RequestAccessCodes();
+                };
+            }
             RequestAccessCodes();
         }
 

@@ -116,7 +116,7 @@ public class APIServerTests : IDisposable
         var saver = new PictureSavingService(new ExifService(() => false, TimeSpan.FromSeconds(1)), clock);
         PictureTakingVM priority = null;
         Register<Func<PictureTakingVM>>(() => priority);
-        Assert.Equal(HttpStatusCode.InternalServerError, (await client.GetAsync("streamdeck/still")).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("streamdeck/still")).StatusCode);
         priority = new PictureTakingVM(new Picture(), saver, pathService, null, null, null);
 
         (await client.GetAsync("streamdeck/still")).EnsureSuccessStatusCode();

@@ -119,11 +119,6 @@ namespace DravaFen.Features.Recording
             }
         }, () => !IsRecording);
 
-        private void ShowError(string message)
-        {
-            dialogService?.ShowDialog(message, "Recording", System.Windows.MessageBoxButton.OK);
-        }
-
         [JsonIgnore]
         public RelayCommand StopCmd => stopCmd ??= new RelayCommand(() => recorder.StopRecording(), () => IsRecording);
 
@@ -174,6 +169,11 @@ namespace DravaFen.Features.Recording
             };
             recorder.RecordingDurationChanged += (s, duration) => Set(ref recordingDuration, duration, nameof(RecordingDuration));
             recorder.FileCompleted += (s, path) => FileCompleted?.Invoke(this, path);
+        }
+
+        private void ShowError(string message)
+        {
+            dialogService?.ShowDialog(message, "Recording", System.Windows.MessageBoxButton.OK);
         }
     }
 }

@@ -23,6 +23,6 @@ namespace DravaFen.Features.StreamDeck
         }
 
         [Route(HttpVerbs.Get, "/streamdeck/still")]
-        public Task TakeStill() => asyncPictureTaker.TakePictureAsync(false, false);
+        public Task TakeStill() => (asyncPictureTaker ?? throw HttpException.NotFound("No video has priority")).TakePictureAsync(false, false);
     }
 }
