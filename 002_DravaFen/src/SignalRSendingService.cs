@@ -16,12 +16,12 @@ public class SignalRSendingService : ObservableObject
     /// On each tick of the timer, at the output's data rate, sends over the hub, under the output's
     /// stream id once it streams, the latest string the receiver received since the tick before.
     /// </summary>
-    public SignalRSendingService(HubConnection hub, DravaFen.ViewModels.SoldeNiaMultiStreamingVM output, SoldeNia.WPF.Infrastructure.Communication.ISenderReceiver<SoldeNia.WPF.Infrastructure.Communication.CommunicationData> receiver, double intervalMilliseconds)
+    public SignalRSendingService(HubConnection hub, DravaFen.ViewModels.SoldeNiaMultiStreamingVM output, SoldeNia.WPF.Infrastructure.Communication.ISenderReceiver<SoldeNia.WPF.Infrastructure.Communication.CommunicationData> receiver)
     {
         this.hub = hub;
         this.output = output;
         receiver.DataReceived += Receiver_DataReceived;
-        timer = new System.Timers.Timer(intervalMilliseconds);
+        timer = new System.Timers.Timer(Interval);
         timer.Elapsed += async (s, e) =>
         {
             string data = System.Threading.Interlocked.Exchange(ref lastReceived, null);
@@ -34,9 +34,11 @@ public class SignalRSendingService : ObservableObject
         // The stream's data rate, as it is restored or changed.
         output.PropertyChanged += (s, e) =>
         {
-            if (e.PropertyName == nameof(output.DataEmbedFrequency)) timer.Interval = 1000.0 / output.DataEmbedFrequency;
+            if (e.PropertyName == nameof(output.DataEmbedFrequency)) timer.Interval = Interval;
         };
     }
+
+    private double Interval => 1000.0 / output.DataEmbedFrequency;
 
     private void Receiver_DataReceived(object sender, string e)
     {

@@ -395,7 +395,7 @@ namespace DravaFen
                     video.DataReceivingService = new SignalRDataReceivingService(clientHub, inputRelay, dispatcher, ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(id - 1));
                     _ = new PresentationDataInputService(dataIOCollectionVM, video.DataReceivingService);
                     _ = new CloudDVRService(clientHub, hub, video.SoldeNiaStreamingVM, () => video.IsActive);
-                    _ = new SignalRSendingService(clientHub, video.SoldeNiaStreamingVM, udpListener, 1000.0 / video.SoldeNiaStreamingVM.DataEmbedFrequency);
+                    _ = new SignalRSendingService(clientHub, video.SoldeNiaStreamingVM, udpListener);
                 }
                 channelRecorders.Add(recorder);
                 recorderVMs.Add(recorderVM);

@@ -390,10 +390,10 @@ namespace DravaFen
                     DataLog item = new DataLog()
                     {
                         ID = this.dataLoggingService.LoggerList.Count,
-                        TimeString = SoldeNia.WPF.Infrastructure.Settings.SettingsManager.GlobalSettings.UseGPSTime && this.timeSource.GpsTimeSource.IsValid
+                        TimeString = this.dataLoggingService.IsGpsTimeUsed
                             ? this.timeSource.GpsTimeSource.CurrentTime.ToGregorianRepresentation(DravaFen.Features.Data.DataTimeSourceVM.TargetZone.FromGMT).ToString("HH:mm:ss")
                             : DateTime.Now.ToString("HH:mm:ss"),
-                        DateString = SoldeNia.WPF.Infrastructure.Settings.SettingsManager.GlobalSettings.UseGPSTime && this.timeSource.GpsTimeSource.IsValid
+                        DateString = this.dataLoggingService.IsGpsTimeUsed
                             ? this.timeSource.GpsTimeSource.CurrentTime.ToGregorianRepresentation(DravaFen.Features.Data.DataTimeSourceVM.TargetZone.FromGMT).ToString("MM/dd/yyyy")
                             : DateTime.Now.ToString("MM/dd/yyyy"),
                         ConfigInput = true,
@@ -848,10 +848,10 @@ namespace DravaFen
                 dataLoggingService.LoggerList.Add(new DataLog()
                 {
                     ID = dataLoggingService.LoggerList.Count,
-                    TimeString = SoldeNia.WPF.Infrastructure.Settings.SettingsManager.GlobalSettings.UseGPSTime && timeSource.GpsTimeSource.IsValid
+                    TimeString = dataLoggingService.IsGpsTimeUsed
                         ? timeSource.GpsTimeSource.CurrentTime.ToGregorianRepresentation(DravaFen.Features.Data.DataTimeSourceVM.TargetZone.FromGMT).ToString("HH:mm:ss")
                         : DateTime.Now.ToString("HH:mm:ss"),
-                    DateString = SoldeNia.WPF.Infrastructure.Settings.SettingsManager.GlobalSettings.UseGPSTime && timeSource.GpsTimeSource.IsValid
+                    DateString = dataLoggingService.IsGpsTimeUsed
                         ? timeSource.GpsTimeSource.CurrentTime.ToGregorianRepresentation(DravaFen.Features.Data.DataTimeSourceVM.TargetZone.FromGMT).ToString("MM/dd/yyyy")
                         : DateTime.Now.ToString("MM/dd/yyyy"),
                     ConfigInput = true,

@@ -343,7 +343,7 @@ namespace DravaFen.ViewModels
         /// Copies the URL of this input to the clipboard.
         /// </summary>
         [JsonIgnore]
-        public RelayCommand CopyUrlCmd => this.copyUrlCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(this.Url));
+        public RelayCommand CopyUrlCmd => this.copyUrlCmd ??= new RelayCommand(() => System.Windows.Clipboard.SetText(this.Url ?? string.Empty));
 
         /// <summary>
         /// Multipliers the number of tries against <see cref="IStreamConfiguration.LoginTimeout"/> to determine the total amount of time between

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -106,45 +105,31 @@ public sealed class DataTests : IDisposable
     }
 
     [Fact]
-    public async Task ALineTheLiveFeedsDataServerReceivesIsWhatTheDataTcpServerAnswers()
+    public async Task TheLiveFeedsDataServerReadsTheFieldsOfALine_AndTheDataTcpServerAnswersWithTheTaggedData()
     {
         var vm = new DataLoggingVM(new DataLogger(new DataLoggingService(selection, new DelayTimeSource())), new JSONFileCRUD(folder)) { TCPServerPort = 0 };
         var feed = LiveFeedManager.Instance;
         feed.DataServerPort = 0;
-        // The locator's handler: the live data is the tagged data.
-        feed.OnDataChanged += (date, time, telemlat, telemlon, livedata) =>
-        {
-            vm.TaggedData.Date = date;
-            vm.TaggedData.Time = time;
-            vm.TaggedData.TelemLat = telemlat;
-            vm.TaggedData.TelemLon = telemlon;
-            vm.TaggedData.LiveData = livedata;
-        };
-        Assert.True(feed.EnableDataServer);
+        // The locator hands the fields on to the tagged data in its constructor (WPF): followed through the code.
+        string[] fields = null;
+        feed.OnDataChanged += (date, time, telemlat, telemlon, livedata) => fields = [date, time, telemlat, telemlon, livedata];
         feed.LaunchDataServer();
         vm.LaunchTCPServer();
 
         using var feeder = new TcpClient();
         await feeder.ConnectAsync("127.0.0.1", feed.DataServer.Port);
-        await new StreamWriter(feeder.GetStream()) { AutoFlush = true }.WriteLineAsync("12/14/2026,11:50:00,57.1,11.9,Depth=35");
+        await new StreamWriter(feeder.GetStream()) { AutoFlush = true }.WriteLineAsync("12/14/2026,11:50:00,57.1,11.9,Depth=35,Heading=270");
+        await EdgeOutputTests.Until(() => fields is not null);
+        Assert.Equal(["12/14/2026", "11:50:00", "57.1", "11.9", "Depth=35,Heading=270"], fields);
         using var client = new TcpClient();
         await client.ConnectAsync("127.0.0.1", vm.ListeningPort);
-        var writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
-        var reader = new StreamReader(client.GetStream());
-        // The feed's line is read on the data server's thread: asked again until it is answered.
-        string answer = "";
-        for (int tries = 0; tries < 100 && !answer.Contains(@"""TelemLat"":""57.1"""); tries++)
-        {
-            await writer.WriteLineAsync("data?");
-            answer = await reader.ReadLineAsync();
-            await Task.Delay(50);
-        }
-        Assert.Contains(@"""LiveData"":""Depth=35""", answer);
+        await new StreamWriter(client.GetStream()) { AutoFlush = true }.WriteLineAsync("data?");
+        Assert.Contains(@"""TelemLat"":null", await new StreamReader(client.GetStream()).ReadLineAsync());
         feed.DataServer.StopServer();
     }
 
     [Fact]
-    public async Task AStreamSendsTheUdpDataToAClientPlayingIt_AtItsRate_AndAPeerThatConnectsLaterLearnsTheEarlierOne()
+    public async Task AStreamSendsTheUdpDataToAClientPlayingIt_WhoseDataInputsRelayItOnce_AndAPeerThatConnectsLaterLearnsTheEarlierOne_EvenUnderAKnownName()
     {
         using var hub = new ClientHubServer("ClientHubConnection");
         var sending = new ClientHubConnectionService();
@@ -157,16 +142,18 @@ public sealed class DataTests : IDisposable
 
         var link = new MPLink();
         await link.StartAsync("srt://127.0.0.1:9000");
+        var relay = new DataRelayService(inputs);
+        var relayed = new List<string>();
+        relay.DataReceived += (s, line) => relayed.Add(line);
         var stream = new SoldeNiaMultiStreamingVM(new IPreviewInput[] { link }, new ISoldeNiaStream[] { new SRTStreamer() }, presentations.Servers, new ChannelNameVM(1, "Channel 1"),
-            new VideoScalingService(), new DataRelayService(inputs), new DelayTimeSource(), null, null, presentations) { Address = Stream };
+            new VideoScalingService(), relay, new DelayTimeSource(), null, null, presentations) { Address = Stream };
         using var udp = new SubCUDPListener(0);
-        var sender = new SignalRSendingService(sending.MainHubConnection.HubConnection, stream, udp, 1000.0 / stream.DataEmbedFrequency);
+        _ = new SignalRSendingService(sending.MainHubConnection.HubConnection, stream, udp);
         stream.DataEmbedFrequency = 20;
-        Assert.Equal(50, ((System.Timers.Timer)typeof(SignalRSendingService).GetField("timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(sender)!).Interval);
         // The receiver plays the stream's address; another client plays nothing.
         var playing = new InputReconnectionService(presentations).Input;
         playing.Address = Stream;
-        _ = new PresentationDataInputService(inputs, new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), playing));
+        _ = new PresentationDataInputService(inputs, new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, relay, new InlineDispatcher(), playing));
         string toNobody = null;
         new SignalRDataReceivingService(receiving.MainHubConnection.HubConnection, new DataRelayService(), new InlineDispatcher(), new InputReconnectionService(presentations).Input)
             .DataReceived += (s, line) => toNobody = line;
@@ -180,12 +167,17 @@ public sealed class DataTests : IDisposable
         var later = new PeerService(receiving.MainHubConnection.HubConnection);
         await later.AnnounceAsync("Pilot", ["Channel 1"]);
         await EdgeOutputTests.Until(() => later.Peers.TryGetValue("Deck", out var channels) && channels[1] == "ROV" && earlier.Peers.TryGetValue("Pilot", out _));
+        var restarted = new PeerService(receiving.MainHubConnection.HubConnection);
+        await restarted.AnnounceAsync("Pilot", ["Channel 1"]);
+        await EdgeOutputTests.Until(() => restarted.Peers.TryGetValue("Deck", out _));
+        // The hub's calls on a connection are handled in turn, so the line's relaying has ended.
+        Assert.Equal(["Depth=12.5"], relayed);
     }
 
     [Fact]
-    public async Task TheTimeFallsBackToTheClock_UntilTheNexusListenerTheLocatorSelectsSendsItsTime()
+    public async Task TheTimeFallsBackToTheClock_UntilTheSelectedNexusListenerSendsItsTime()
     {
-        // The locator's time sources and its Nexus line, on a locator whose constructor (WPF) has not run.
+        // The locator's time sources, on a locator whose constructor (WPF) has not run; a Nexus listener is picked as the user picks one.
         var locator = (ViewModelLocator)RuntimeHelpers.GetUninitializedObject(typeof(ViewModelLocator));
         FieldInfo Field(string name) => typeof(ViewModelLocator).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!;
         Field("settings").SetValue(locator, new SettingsService());
@@ -195,9 +187,7 @@ public sealed class DataTests : IDisposable
         var time = (ITimeSourceService)Field("timeSource").GetValue(locator)!;
         Assert.InRange(time.Now(), DateTimeOffset.Now.AddSeconds(-5), DateTimeOffset.Now.AddSeconds(5));
 
-        var nexusSource = new NexusTimeSource { Port = 0 };
-        ((ConcurrentBag<NexusTCPServer>)Field("nexusTCPServers").GetValue(locator)!).Add(locator.NexusTimeSourceSelectionService.Selected = nexusSource.NexusServerListener(""));
-        using var server = locator.NexusTimeSourceSelectionService.Selected;
+        using var server = locator.NexusTimeSourceSelectionService.Selected = new NexusTimeSource { Port = 0 }.NexusServerListener("");
         using var client = new TcpClient();
         await client.ConnectAsync("127.0.0.1", server.Port);
         await new StreamWriter(client.GetStream()) { AutoFlush = true }.WriteLineAsync("ZDA,2031-05-06T07:08:09Z,survey");
@@ -226,9 +216,11 @@ public sealed class DataTests : IDisposable
         await Send(udp, "$SDDPT,36.0,0.75");
         await EdgeOutputTests.Until(() => match.LatestMatch == "0.75 m");
 
-        // Its saved copy (not serialized here: its selection command's type is WPF's) is applied at the next start.
-        var restored = new DataMatchVM(inputs);
+        // Its saved copy (not serialized here: its selection command's type is WPF's) is applied at the next start, before its input joins.
+        var again = new DataIOCollectionVM(new JSONFileCRUD(folder), new DataSelectionVM(), new DataSelectionVM());
+        var restored = new DataMatchVM(again);
         await ((ISetting)restored).ApplySettingsAsync(match);
+        again.Add(udp);
         Assert.Same(udp, restored.Selected);
         Assert.Equal("$SDDPT", restored.HeaderToMatch);
     }

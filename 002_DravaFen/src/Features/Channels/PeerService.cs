@@ -9,26 +9,27 @@ namespace DravaFen.Features.Channels;
 public class PeerService
 {
     private const string PeerKey = "peer";
+    private const string AnswerKey = "peer answer";
     private readonly HubConnection hubConnection;
     private string announcedName;
     private IEnumerable<string> announcedChannelNames;
 
     /// <summary>
-    /// Keeps the channel names that each peer on the hub announces, and answers a peer it didn't know
-    /// with its own, so that a peer that connects later learns the earlier ones.
+    /// Keeps the channel names that each peer on the hub announces or answers with, and answers each
+    /// announcement, even under a known name, with its own, so that a peer that connects later learns
+    /// the earlier ones; an answer is not answered.
     /// </summary>
     public PeerService(HubConnection hubConnection)
     {
         this.hubConnection = hubConnection;
         hubConnection.On<string, string>("ReceiveData", (key, data) =>
         {
-            if (key == PeerKey && data.Split('\n') is [var name, .. var channelNames])
+            if (key is PeerKey or AnswerKey && data.Split('\n') is [var name, .. var channelNames])
             {
-                bool isNew = !Peers.TryGetValue(name, out _);
                 Peers[name] = channelNames;
-                if (isNew && announcedName is not null)
+                if (key == PeerKey && announcedName is not null)
                 {
-                    _ = AnnounceAsync(announcedName, announcedChannelNames);
+                    _ = SendAsync(AnswerKey);
                 }
             }
         });
@@ -46,6 +47,8 @@ public class PeerService
     {
         announcedName = name;
         announcedChannelNames = channelNames;
-        return hubConnection.SendAsync("SendData", PeerKey, string.Join('\n', channelNames.Prepend(name)));
+        return SendAsync(PeerKey);
     }
+
+    private Task SendAsync(string key) => hubConnection.SendAsync("SendData", key, string.Join('\n', announcedChannelNames.Prepend(announcedName)));
 }

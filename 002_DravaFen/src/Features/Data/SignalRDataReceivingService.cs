@@ -25,8 +25,8 @@ namespace DravaFen.Features.Data
         public ObservableCollection<RelaySender> Senders { get; } = new();
 
         /// <summary>
-        /// Takes the data that the hub relays for the input's stream and relays it on to the data
-        /// outputs, keeping each sender and its latest data.
+        /// Takes the data that the hub relays for the input's stream, keeping each sender and its
+        /// latest data, and raises it for the data inputs, whose lines go on to the data outputs.
         /// </summary>
         public SignalRDataReceivingService(HubConnection clientHub, DataRelayService dataOutputService, IDispatcher dispatcher, PresentationInputVM input)
         {
@@ -42,7 +42,6 @@ namespace DravaFen.Features.Data
                 {
                     return;
                 }
-                dataOutputService.Relay(data);
                 dispatcher.Invoke(() =>
                 {
                     RelaySender sender = Senders.FirstOrDefault(s => s.Name == key);

@@ -44,7 +44,7 @@ public class RTSPConnectionService
         Uri address;
         try
         {
-            address = await camera.GetRTSPAddress();
+            address = await camera.GetRTSPAddress() ?? throw new InvalidOperationException("none was found.");
         }
         catch (Exception e)
         {

@@ -58,6 +58,12 @@ public class DataLoggingService
     public string CurrentTime { get; private set; }
 
     /// <summary>
+    /// GPS time is used in the data log only when the UseGPSTime setting is on and the GPS source
+    /// reports a valid time.
+    /// </summary>
+    public bool IsGpsTimeUsed => SettingsManager.GlobalSettings?.UseGPSTime == true && timeSource.GpsTimeSource?.IsValid == true;
+
+    /// <summary>
     /// Logs the current data every interval, in milliseconds.
     /// </summary>
     public void StartTimer(int interval)
@@ -71,7 +77,7 @@ public class DataLoggingService
     private void Log()
     {
         // With "GPS time in the data log" off, the clock stands in where the time would be the GPS time.
-        DateTimeOffset now = SettingsManager.GlobalSettings?.UseGPSTime != true && timeSource.GpsTimeSource?.IsValid == true && timeSource.NexusTimeSource?.IsValid != true
+        DateTimeOffset now = !IsGpsTimeUsed && timeSource.GpsTimeSource?.IsValid == true && timeSource.NexusTimeSource?.IsValid != true
             ? DateTimeOffset.Now
             : timeSource.Now();
         CurrentTime = now.ToString("HH:mm:ss.fff");

@@ -38,6 +38,14 @@ public class DataMatchVM : ObservableObject, ISetting, IId
         InputCollection = inputCollection;
         matcher = new Matcher();
         matcher.MatchUpdated += Matcher_MatchUpdated;
+        if (inputCollection is not null)
+        {
+            // A saved input that joins after the setting is restored is chosen as it joins.
+            inputCollection.CollectionChanged += (s, e) =>
+            {
+                if (selected is null) SelectedCommunicatorName = selectedName;
+            };
+        }
     }
 
     /// <summary>
