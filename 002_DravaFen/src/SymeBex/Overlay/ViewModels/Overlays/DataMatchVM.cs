@@ -43,7 +43,10 @@ public class DataMatchVM : ObservableObject, ISetting, IId
             // A saved input that joins after the setting is restored is chosen as it joins.
             inputCollection.CollectionChanged += (s, e) =>
             {
-                if (selected is null) SelectedCommunicatorName = selectedName;
+                if (selected is null)
+                {
+                    SelectedCommunicatorName = selectedName;
+                }
             };
         }
     }
