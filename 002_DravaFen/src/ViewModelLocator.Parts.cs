@@ -235,7 +235,7 @@ namespace DravaFen
             NetworkStatsSelectionService = new NetworkStatsSelectionService(videos[0].NetworkStatsService);
             multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), Active(videos).Select(v => v.EdgeOutputVM));
             edgeServerVM = Keep(new EdgeServerVM(edgeSourcesService, edgeServerModel, dispatcher, new ToasterService(Application.Current.Dispatcher)));
-            InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations)).ToArray();
+            InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations, ioc.GetService<System.Collections.ObjectModel.ObservableCollection<SoldeNia.Core.Features.Client.PresentationSources>>())).ToArray();
             multiInputReconnectionService = new MultiInputReconnectionService(reconnections, dispatcher);
             foreach (PriorityVideo video in videos)
             {
@@ -393,7 +393,7 @@ namespace DravaFen
                     video.DataReceivingService = new SignalRDataReceivingService(clientHub, inputRelay, dispatcher, ioc.GetService<IEnumerable<PresentationInputVM>>().ElementAt(id - 1));
                     _ = new PresentationDataInputService(dataIOCollectionVM, video.DataReceivingService);
                     _ = new CloudDVRService(clientHub, hub, video.SoldeNiaStreamingVM, () => video.IsActive);
-                    _ = new SignalRSendingService(clientHub, video.SoldeNiaStreamingVM, udpListener, 1000.0 / video.SoldeNiaStreamingVM.DataEmbedFrequency);
+                    _ = new SignalRSendingService(clientHub, video.SoldeNiaStreamingVM, udpListener);
                 }
                 channelRecorders.Add(recorder);
                 recorderVMs.Add(recorderVM);
