@@ -72,6 +72,8 @@ public class ChannelOutputTests
         output.StartCmd.Execute(null);
         Assert.True(output.IsStarted);
         output.StopCmd.Execute(null);
+        Field<MRendererClass>(output, "renderer").ObjectStateGet(out var state);
+        Assert.NotEqual(eMState.eMS_Running, state);
         Assert.False(output.IsStarted);
     }
 
