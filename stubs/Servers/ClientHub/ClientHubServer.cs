@@ -1,6 +1,6 @@
 // Stand-in for the management server's client hub (its "ClientHubConnection" reception), which can't be
 // had here: a SignalR hub that relays what it is sent. Each data line a client sends with its key
-// (a stream's key, or "peer") goes on, with that key, to every other client.
+// (a stream's key, "peer" or "peer answer") goes on, with that key, to every other client.
 
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
