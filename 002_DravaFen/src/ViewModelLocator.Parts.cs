@@ -1,6 +1,8 @@
+using System.Collections.ObjectModel;
 using System.IO;
 using MPLATFORMLib;
 using SoldeNia.Core.Desktop.Services;
+using SoldeNia.Core.Features.Client;
 using SoldeNia.Core.Features.DefinedData;
 using SoldeNia.Core.Features.Hub;
 using SoldeNia.Core.Features.MAPI;
@@ -235,7 +237,7 @@ namespace DravaFen
             NetworkStatsSelectionService = new NetworkStatsSelectionService(videos[0].NetworkStatsService);
             multiChannelEdgeOutputVM = new MultiChannelEdgeOutputVM(videos.Select(v => v.EdgeOutputVM).ToList(), videos.Where(v => v.IsActive).Select(v => v.EdgeOutputVM));
             edgeServerVM = Keep(new EdgeServerVM(edgeSourcesService, edgeServerModel, dispatcher, new ToasterService(Application.Current.Dispatcher)));
-            InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations, ioc.GetService<System.Collections.ObjectModel.ObservableCollection<SoldeNia.Core.Features.Client.PresentationSources>>())).ToArray();
+            InputReconnectionService[] reconnections = videos.Select(v => new InputReconnectionService(presentations, ioc.GetService<ObservableCollection<PresentationSources>>())).ToArray();
             multiInputReconnectionService = new MultiInputReconnectionService(reconnections, dispatcher);
             foreach (PriorityVideo video in videos)
             {
