@@ -401,9 +401,9 @@ namespace DravaFen
                 // Each line a data input receives is read as a command word on this channel's
                 // stills, recorder and clip recorder while the licence activates it; the answer goes back through that input.
                 var coabis = new CoabisInterpretation(taking, recorder, clipRecorders[^1]);
-                dataIOCollectionVM.DataReceived += (s, line) =>
+                dataIOCollectionVM.DataReceived += async (s, line) =>
                 {
-                    if (video.IsActive && coabis.Interpret(line) is string answer)
+                    if (video.IsActive && await coabis.InterpretAsync(line) is string answer)
                     {
                         _ = ((ISenderReceiver<CommunicationData>)s).SendAsync(new CommunicationData(answer));
                     }

@@ -64,7 +64,7 @@ public sealed class RecordingTests : IDisposable
     }
 
     [Fact]
-    public void EachCommandWord_ReachesTheStillsOrTheRecorders()
+    public async Task EachCommandWord_ReachesTheStillsOrTheRecorders()
     {
         var (vm, _) = Stills();
         var recorder = Recorder("Main");
@@ -74,32 +74,32 @@ public sealed class RecordingTests : IDisposable
         var saved = new List<string>();
         vm.PictureSaved += (s, e) => { lock (saved) saved.Add(e.SavedFile.FullName); };
 
-        Assert.Null(coabis.Interpret("hello"));
-        coabis.Interpret($"set store_path {folder}/stills");
-        coabis.Interpret("set store_prefix dive_");
-        coabis.Interpret("still");
-        coabis.Interpret("take_still");
+        Assert.Null(await coabis.InterpretAsync("hello"));
+        await coabis.InterpretAsync($"set store_path {folder}/stills");
+        await coabis.InterpretAsync("set store_prefix dive_");
+        await coabis.InterpretAsync("still");
+        await coabis.InterpretAsync("take_still");
         Assert.Equal(2, saved.Count);
-        Assert.Equal("record", coabis.Interpret("record"));
-        Assert.Equal("stop", coabis.Interpret("record stop"));
-        coabis.Interpret("start_recording");
-        Assert.Equal("stop", coabis.Interpret("stop_recording"));
+        Assert.Equal("record", await coabis.InterpretAsync("record"));
+        Assert.Equal("stop", await coabis.InterpretAsync("record stop"));
+        await coabis.InterpretAsync("start_recording");
+        Assert.Equal("stop", await coabis.InterpretAsync("stop_recording"));
         File.WriteAllText(Path.Combine(folder, "file"), "");
-        coabis.Interpret($"set recording_path {folder}/file/dive");
-        Assert.NotEqual("record", coabis.Interpret("record"));
+        await coabis.InterpretAsync($"set recording_path {folder}/file/dive");
+        Assert.NotEqual("record", await coabis.InterpretAsync("record"));
         Assert.False(recorder.IsRecording);
-        coabis.Interpret($"set store_path {folder}/file");
-        Assert.NotEqual("stop", coabis.Interpret("still")); // a still that can't be saved answers why
-        coabis.Interpret($"set recording_path {folder}/dive");
-        coabis.Interpret("set recording_prefix run_");
-        Assert.Equal($"{folder}/dive", coabis.Interpret("get recording_path"));
-        coabis.Interpret("clipstart");
-        Assert.Equal("record", coabis.Interpret("clipstatus"));
-        coabis.Interpret("clipstop");
-        Assert.Equal("stop", coabis.Interpret("clipstatus"));
-        Assert.Equal("stop open", coabis.Interpret("anom open"));
+        await coabis.InterpretAsync($"set store_path {folder}/file");
+        Assert.NotEqual("stop", await coabis.InterpretAsync("still")); // a still that can't be saved answers why
+        await coabis.InterpretAsync($"set recording_path {folder}/dive");
+        await coabis.InterpretAsync("set recording_prefix run_");
+        Assert.Equal($"{folder}/dive", await coabis.InterpretAsync("get recording_path"));
+        await coabis.InterpretAsync("clipstart");
+        Assert.Equal("record", await coabis.InterpretAsync("clipstatus"));
+        await coabis.InterpretAsync("clipstop");
+        Assert.Equal("stop", await coabis.InterpretAsync("clipstatus"));
+        Assert.Equal("stop open", await coabis.InterpretAsync("anom open"));
         Assert.True(anomaly.IsRecording);
-        coabis.Interpret("anom close");
+        await coabis.InterpretAsync("anom close");
         Assert.StartsWith(Path.Combine(folder, "dive"), anomaly.Path);
 
         Assert.Equal(("close", false), (coabis.AnomalyStatus, anomaly.IsRecording));

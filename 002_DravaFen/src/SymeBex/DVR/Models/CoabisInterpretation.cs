@@ -76,11 +76,11 @@ public class CoabisInterpretation
     /// answers with the status, or with the value asked for; null for a line that is no command; a
     /// command that fails answers why.
     /// </summary>
-    public string Interpret(string line)
+    public async Task<string> InterpretAsync(string line)
     {
         try
         {
-            return Carry(line);
+            return await CarryAsync(line);
         }
         catch (Exception e)
         {
@@ -88,7 +88,7 @@ public class CoabisInterpretation
         }
     }
 
-    private string Carry(string line)
+    private async Task<string> CarryAsync(string line)
     {
         string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         string command = words.Length > 0 ? words[0].ToLowerInvariant() : string.Empty;
@@ -101,7 +101,7 @@ public class CoabisInterpretation
         {
             case still:
             case take_still:
-                framegrabClass.TakePictureAsync(false, false).GetAwaiter().GetResult();
+                await framegrabClass.TakePictureAsync(false, false);
                 break;
             case record when argument == stop:
             case stop_recording:
