@@ -46,6 +46,7 @@ public sealed class EfCoreProjectInspectionEventStore : IProjectInspectionEventS
                 {
                     await using ReviewStudioDbContext db =
                         await dbContextFactory.CreateDbContextAsync(cancellationToken);
+                    await using var transaction = await db.Database.BeginTransactionAsync(cancellationToken);
 
                     // Events are deleted before categories so no event row is left pointing at a
                     // removed category.
@@ -58,6 +59,7 @@ public sealed class EfCoreProjectInspectionEventStore : IProjectInspectionEventS
                         await db.InspectionEventCategories.AddRangeAsync(entities, cancellationToken);
                         await db.SaveChangesAsync(cancellationToken);
                     }
+                    await transaction.CommitAsync(cancellationToken);
                     return;
                 }
                 catch (Exception ex) when (SqliteRetryPolicy.IsTransient(ex))

@@ -91,7 +91,7 @@ public sealed class ProjectStoresTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task TheEventCatalogueIsSavedWholeAndReadBack()
+    public async Task TheEventCatalogueIsSavedWholeAndReadBack_AndAFailedSaveKeepsIt()
     {
         await stores.InspectionEvents.SaveCategoriesAsync(new[] { Category("Old", "Gone") });
         await stores.InspectionEvents.SaveCategoriesAsync(new[] { Category("Pipeline", "Free span", "Crossing") });
@@ -102,6 +102,17 @@ public sealed class ProjectStoresTests : IAsyncLifetime
         Assert.Equal(new[] { "Length", "Height" }, category.InspectionEvents[0].Fields);
         Assert.True(category.InspectionEvents[0].TakeStill);
         Assert.False(category.InspectionEvents[1].TakeStill);
+
+        // A save that fails after its deletes keeps the catalogue it was to replace.
+        using (SqliteConnection connection = new($"Data Source={databasePath};Pooling=False"))
+        {
+            connection.Open();
+            using SqliteCommand command = connection.CreateCommand();
+            command.CommandText = "CREATE TRIGGER Refuse BEFORE INSERT ON InspectionEventCategories WHEN NEW.Name = 'Refused' BEGIN SELECT RAISE(ABORT, 'refused'); END";
+            command.ExecuteNonQuery();
+        }
+        await stores.InspectionEvents.SaveCategoriesAsync(new[] { Category("Refused", "Anode") });
+        Assert.Equal("Pipeline", Assert.Single(await stores.InspectionEvents.GetCategoriesAsync()).Name);
 
         static InspectionEventCategory Category(string name, params string[] events) => new()
         {
