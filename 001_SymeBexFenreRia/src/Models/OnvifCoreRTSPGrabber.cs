@@ -49,7 +49,9 @@ namespace SymeBex.FenreRia.Models
                 var urlSplit = System.Text.RegularExpressions.Regex.Split(streamUri.Uri, "rtsp://");
                 if (urlSplit.Length == 2)
                 {
-                    return new Uri($"rtsp://{username}:{password}@{urlSplit[1]}");
+                    // Escaped so an '@', ':' or '#' in the login is not read as part of the address;
+                    // a missing login stays empty, as before.
+                    return new Uri($"rtsp://{Uri.EscapeDataString(username ?? string.Empty)}:{Uri.EscapeDataString(password ?? string.Empty)}@{urlSplit[1]}");
                 }
                 return null;
             });

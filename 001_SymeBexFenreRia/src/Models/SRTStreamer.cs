@@ -142,6 +142,8 @@ namespace SymeBex.FenreRia.Models
             {
                 reconnectionTimer.Stop();
                 reconnectedTimer.Stop();
+                // A later start is a new stream, not a reconnect after the drop.
+                lostConnection = false;
 
                 // Stop is also called from UtilityVM.StopGUI directly, which bypasses
                 // FenreRiaService.RemoveSRTStreamerAsync where the handler was removed,

@@ -38,8 +38,8 @@ namespace SymeBex.FenreRia.Models
             this.sourceName = sourceName;
             NoSignalMaxWait = noSignalMaxWait;
             this.log = log ?? (_ => { });
-            // Subscribed here, not in StartAsync, so a reconnect that comes before the start is
-            // ignored by the isStarted check.
+            // Subscribed here, so a reconnect that comes before the start is ignored by the
+            // isStarted check; StartAsync subscribes again after a stop removed it.
             this.source.Connected += Source_Connected;
         }
 
@@ -54,6 +54,9 @@ namespace SymeBex.FenreRia.Models
                 await Task.Run(Attach).ConfigureAwait(false);
                 // Set only after a successful attach; a throwing attach leaves the input stopped.
                 isStarted = true;
+                // Removed first so the constructor's subscription is not doubled.
+                source.Connected -= Source_Connected;
+                source.Connected += Source_Connected;
             }
             finally
             {

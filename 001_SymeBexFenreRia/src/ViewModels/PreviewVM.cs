@@ -412,9 +412,16 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
             try
             {
                 captureObject.ObjectFrameGet(out var frame, string.Empty);
-                frame.FrameVideoSaveToFile(path);
-                frame.FrameRelease();
-                Marshal.ReleaseComObject(frame);
+                try
+                {
+                    frame.FrameVideoSaveToFile(path);
+                }
+                finally
+                {
+                    // Released when the save fails too.
+                    frame.FrameRelease();
+                    Marshal.ReleaseComObject(frame);
+                }
                 return true;
             }
             catch
@@ -552,7 +559,8 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
                     // PInvoke呼出によりセットバックバッファする。
                     try
                     {
-                        RefreshPreview();
+                        // The image can be locked only on its own thread, as in StopCoreAsync.
+                        dispatcher.Invoke(RefreshPreview);
                     }
                     catch (Exception)
                     {
@@ -573,41 +581,45 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
                 return;
             }
 
-            lock (surfaceSync)
+            // Marked dirty on the image's own thread too; a failure still logs and skips the frame.
+            dispatcher.Invoke(() =>
             {
-                try
-                {
-                    previewImage.Lock();
-                }
-                catch (Exception e)
-                {
-                    EventLogService.WriteEntry(nameof(PreviewVM), e.ToString(), EventLogEntryType.Error, 1);
-                    return;
-                }
-
-                try
-                {
-                    // Marks the whole surface dirty so WPF presents the new frame.
-                    previewImage.AddDirtyRect(new Int32Rect(0, 0, previewImage.PixelWidth, previewImage.PixelHeight));
-                }
-                catch (Exception)
+                lock (surfaceSync)
                 {
                     try
                     {
-                        // AddDirtyRect can fail when the back buffer has been lost. Binding the
-                        // surface again lets later frames display.
-                        previewImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, pSavedSurfaceIUnk, IsSoftwareFallbackEnabled);
+                        previewImage.Lock();
                     }
                     catch (Exception e)
                     {
                         EventLogService.WriteEntry(nameof(PreviewVM), e.ToString(), EventLogEntryType.Error, 1);
-                        previewImage.Unlock();
                         return;
                     }
-                }
 
-                previewImage.Unlock();
-            }
+                    try
+                    {
+                        // Marks the whole surface dirty so WPF presents the new frame.
+                        previewImage.AddDirtyRect(new Int32Rect(0, 0, previewImage.PixelWidth, previewImage.PixelHeight));
+                    }
+                    catch (Exception)
+                    {
+                        try
+                        {
+                            // AddDirtyRect can fail when the back buffer has been lost. Binding the
+                            // surface again lets later frames display.
+                            previewImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, pSavedSurfaceIUnk, IsSoftwareFallbackEnabled);
+                        }
+                        catch (Exception e)
+                        {
+                            EventLogService.WriteEntry(nameof(PreviewVM), e.ToString(), EventLogEntryType.Error, 1);
+                            previewImage.Unlock();
+                            return;
+                        }
+                    }
+
+                    previewImage.Unlock();
+                }
+            });
 
             if (!this.isPreviewing)
             {

@@ -45,6 +45,12 @@ public class MPLinkTests
         var events = new List<string>();
         link.Connected += (_, _) => events.Add("connected");
         link.Disconnected += (_, _) => events.Add("disconnected");
+        // A stabilized input on the link that was stopped and started again.
+        var reattached = new TaskCompletionSource();
+        var stabilized = new StabilizedLiveInput(link, link.GetName(), TimeSpan.FromSeconds(2), line => { if (line.StartsWith("source reconnected")) reattached.TrySetResult(); });
+        await stabilized.StartAsync();
+        await stabilized.StopAsync();
+        await stabilized.StartAsync();
 
         // The source's connection ends ("connect" "false"), then it plays again ("start").
         link.ObjectClose();
@@ -53,6 +59,7 @@ public class MPLinkTests
 
         Assert.Equal(new[] { "disconnected", "connected" }, events);
         Assert.True(link.HasSignal);
+        await reattached.Task.WaitAsync(TimeSpan.FromSeconds(5));
     }
 
     [Fact]

@@ -30,6 +30,11 @@ public sealed class OnvifCoreRTSPGrabberTests : IDisposable
         Assert.Equal("main", Value(streamRequest, "ProfileToken"));
         Assert.Equal("RTP-Unicast", Value(streamRequest, "Stream"));
         Assert.Equal("UDP", Value(streamRequest, "Protocol"));
+
+        // A login with '@', ':' or '#' is escaped, so the address still names the camera.
+        uri = await new OnvifCoreRTSPGrabber().GetRTSPUriAsync("admin", "p@ss:#1", host);
+        Assert.Equal("127.0.0.1", uri.Host);
+        Assert.Equal("admin:p@ss:#1", Uri.UnescapeDataString(uri.UserInfo));
     }
 
     [Fact]
