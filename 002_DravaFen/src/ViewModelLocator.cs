@@ -328,7 +328,7 @@ namespace DravaFen
                         overlayVM.HideAfterBottomTimer(TimeSpan.FromSeconds(this.GlobalSettingsVM.PermanentOverlayDisplayTime));
                         break;
                     case ShowEventOverlayVM overlayVm:
-                        overlayVm.TurnOnOverlayForTimerAndDisable(TimeSpan.FromMilliseconds(this.GlobalSettingsVM.PermanentOverlayDisplayTime));
+                        overlayVm.TurnOnOverlayForTimerAndDisable(TimeSpan.FromSeconds(this.GlobalSettingsVM.PermanentOverlayDisplayTime));
                         break;
                     case InspectorOverlayVM overlayVm:
                         overlayVm.VideoPath = this.DataSelectionVM.CurrentDataSelection.Field.Value;
@@ -477,7 +477,7 @@ namespace DravaFen
             // This AAPI endpoint is also handed to the data time source view model and decides
             // below whether the hub gets a connection.
             Uri aapi = ManagementService.GetReceptionEndpoint(DataRoutingsManagerVM.AAPI);
-            System.Diagnostics.Debug.WriteLine($"ML Protobuf program started up! trying to connect to {aapi.AbsoluteUri}");
+            System.Diagnostics.Debug.WriteLine($"ML Protobuf program started up! trying to connect to {aapi?.AbsoluteUri}");
             APPMessageService appMessage = APPMessageService.Instance;
 
             DataTimeSourceVM.AAPIUri = aapi;

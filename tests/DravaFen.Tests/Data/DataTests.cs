@@ -54,6 +54,7 @@ public sealed class DataTests : IDisposable
         var logger = new DataLogger(logging) { PrefixName = "Dive7" };
         var vm = new DataLoggingVM(logger, new JSONFileCRUD(folder));
         logging.UpdateOverlayLogVM.FilteredLogsCollection.CollectionChanged += (s, e) => logger.UpdateLogList();
+        Assert.True(vm.SelectDirectoryCmd.CanExecute(null));
         // The folder picker's choice, as SelectDirectoryCmd sets it once the picker is closed.
         string chosen = Path.Combine(folder, "chosen");
         vm.DirectoryTemplate = Path.Combine(chosen, "datalog.yml").Replace(@"\", "/");

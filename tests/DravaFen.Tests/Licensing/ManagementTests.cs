@@ -29,7 +29,7 @@ public class ManagementTests
     }
 
     [Fact]
-    public void ACommandIsDrivenOnlyWhenTheServerSaysSo_AndAnUnknownReceptionThrows()
+    public void ACommandIsDrivenOnlyWhenTheServerSaysSo_AndAnUnknownReceptionThrows_OrHasNoEndpoint()
     {
         using ManagementServer server = new();
         Uri address = new(server.Address);
@@ -39,5 +39,6 @@ public class ManagementTests
         server.Put($"clients/DravaFen/drives/{(int)MAPIMessages.Commands.NEXUS_WRITELOG}", "true");
         Assert.True(management.HasDrive((int)MAPIMessages.Commands.NEXUS_WRITELOG));
         Assert.Throws<HttpRequestException>(() => management.GetReceptionUri(DataRoutingsManagerVM.AAPI));
+        Assert.Null(management.GetReceptionEndpoint(DataRoutingsManagerVM.AAPI));
     }
 }

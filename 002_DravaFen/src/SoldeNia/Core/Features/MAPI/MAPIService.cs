@@ -39,7 +39,10 @@ public class MAPIService
     /// </summary>
     public Uri GetReceptionUri(string reception) => new Uri(Get($"receptions/{reception}"));
 
-    public Uri GetReceptionEndpoint(string reception) => GetReceptionUri(reception);
+    /// <summary>
+    /// Where the named reception is reached; null when the server does not know it.
+    /// </summary>
+    public Uri GetReceptionEndpoint(string reception) => Get($"receptions/{reception}", true) is { } uri ? new Uri(uri) : null;
 
     public string GetEdgeUrl() => GetReceptionUri("Edge").ToString();
 
