@@ -19,8 +19,8 @@ namespace DravaFen.Controls
         /// the inherited FrameworkElement margin.
         /// </summary>
         public static readonly DependencyProperty MarginProperty = DependencyProperty.Register("Margin", typeof(Thickness), typeof(IconHeader));
-        public Geometry Icon { get; set; }
-        public string Header { get; set; }
+        public Geometry Icon { get => (Geometry)GetValue(IconProperty); set => SetValue(IconProperty, value); }
+        public string Header { get => (string)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
         /// <summary>
         /// The new modifier is implied here, so this member hides the inherited Margin.
         /// </summary>

@@ -11,15 +11,13 @@ namespace DravaFen.Controls
     public partial class NetworkStats : UserControl
     {
         /// <summary>
-        /// The callback copies each new value into the plain Server property, so code can read it
-        /// without calling GetValue.
+        /// The callback has each new value measured, whether markup or code sets it.
         /// </summary>
         public static readonly DependencyProperty ServerProperty = DependencyProperty.Register(nameof(Server), typeof(string), typeof(NetworkStats), new PropertyMetadata(new PropertyChangedCallback((d, e) => {
             // The type check keeps the callback quiet if it ever runs for another type of object.
             if (d is NetworkStats networkStats)
-                networkStats.Server = (string)e.NewValue;
+                (networkStats.DataContext as NetworkStatsSelectionService)?.Select((string)e.NewValue);
         })));
-        private string server;
 
         public NetworkStats()
         {
@@ -29,6 +27,6 @@ namespace DravaFen.Controls
         /// <summary>
         /// The server is measured as soon as it is set.
         /// </summary>
-        public string Server { get => server; set { server = value; (DataContext as NetworkStatsSelectionService)?.Select(value); } }
+        public string Server { get => (string)GetValue(ServerProperty); set => SetValue(ServerProperty, value); }
     }
 }

@@ -10,17 +10,14 @@ namespace DravaFen.Controls
     public partial class ProjectSettings : UserControl
     {
         /// <summary>
-        /// The callback mirrors each new value into the plain Title property.
+        /// Backs the Title property below, which the markup binds and the text box shows.
         /// </summary>
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(ProjectSettings), new PropertyMetadata(new PropertyChangedCallback((d,e) => {
-            if (d is ProjectSettings projectSettings)
-                projectSettings.Title = (string)e.NewValue;
-        })));
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(ProjectSettings));
         /// <summary>
         /// Keeps the caret position so that it can be put back after the text is changed.
         /// </summary>
         private int lastCaretIndex;
-        public string Title { get; set; }
+        public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
 
         public ProjectSettings()
         {

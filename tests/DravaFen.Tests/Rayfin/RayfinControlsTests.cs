@@ -26,7 +26,11 @@ public sealed class RayfinControlsTests : IDisposable
     public async Task TheLampGoesOnAndOffAndABrightnessStepIsSent()
     {
         var led = (await Connect()).LEDSettings;
+        var changed = new System.Collections.Concurrent.ConcurrentBag<string>();
+        led.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
         led.SetLampBrightness.Execute("50");
+        led.SetStrobeBrightness.Execute("50");
+        Assert.Superset(new HashSet<string> { nameof(led.LampBrightness), nameof(led.StrobeBrightness) }, changed.ToHashSet());
         led.LampBrightnessUpCmd.Execute(null);
         led.SetLampBrightness.Execute(led.LampBrightness.ToString());
         Assert.Equal("55", camera["LampBrightness"]);

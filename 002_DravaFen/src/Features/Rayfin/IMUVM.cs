@@ -1,5 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
+using SoldeNia.WPF.Shared.Dialogs;
 using System.Threading.Tasks;
 using System.Timers;
 
@@ -10,6 +11,7 @@ namespace DravaFen.Features.Rayfin;
 /// </summary>
 public class IMUVM : ObservableObject
 {
+  private readonly IDialogService dialog;
   private readonly RestHelper restHelper;
   private RelayCommand horizontalCmd;
   private string imuZero;
@@ -21,9 +23,10 @@ public class IMUVM : ObservableObject
   /// <summary>
   /// The camera starts mounted horizontally, with no tilt offset.
   /// </summary>
-  public IMUVM(RestHelper restHelper)
+  public IMUVM(RestHelper restHelper, IDialogService dialog)
   {
     this.restHelper = restHelper;
+    this.dialog = dialog;
     this.isHorizontalOrientation = true;
   }
 
@@ -84,9 +87,12 @@ public class IMUVM : ObservableObject
   /// </summary>
   public RelayCommand IMUZeroCmd => this.imuZeroCmd ?? (this.imuZeroCmd = new RelayCommand(() =>
                                     {
-                                      // int.Parse throws if IMUZero is empty or not a whole
-                                      // number, so the input must hold digits only.
-                                      this.restHelper.SetIMUConfigurationAsync(0, 0, int.Parse(this.IMUZero));
+                                      // An IMUZero that is empty or not a whole number is
+                                      // refused with a message, and nothing is sent.
+                                      if (int.TryParse(this.IMUZero, out var zero))
+                                        this.restHelper.SetIMUConfigurationAsync(0, 0, zero);
+                                      else
+                                        this.ShowError("The zero value must be a whole number.");
                                     }));
 
   /// <summary>
@@ -117,5 +123,13 @@ public class IMUVM : ObservableObject
     {
       state.Read<float>($"Imu{unit.ID}TiltOffset", offset => this.Set(nameof(this.IsHorizontalOrientation), ref this.isHorizontalOrientation, offset == 0));
     }
+  }
+
+  /// <summary>
+  /// Apart from the command, so that only a message shown needs WPF.
+  /// </summary>
+  private void ShowError(string message)
+  {
+    this.dialog.ShowDialog(message, "Rayfin IMU", System.Windows.MessageBoxButton.OK);
   }
 }

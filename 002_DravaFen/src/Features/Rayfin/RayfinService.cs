@@ -83,7 +83,7 @@ namespace DravaFen.Features.Rayfin
             LaserSettings = new LaserSettingsVM(restHelper, dispatcher);
             MultiSenseSettings = new MultiSenseSettingsVM(restHelper, dispatcher);
             FunctionalSafety = new FunctionalSafety(LEDSettings, LaserSettings);
-            IMUVM = new IMUVM(restHelper);
+            IMUVM = new IMUVM(restHelper, dialogService);
             AuxDevicesVM0 = new AuxDevicesVM(restHelper, 0, LaserSettings);
             AuxDevicesVM1 = new AuxDevicesVM(restHelper, 1, LaserSettings);
             ExpansionVM = new ExpansionVM(restHelper);
