@@ -490,7 +490,7 @@ namespace DravaFen
                 streamClientInfo_MANAGE.Status = validRes.StatusMessage;
                 streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{o.Item2.Stream?.OutputURI}:{o.Item2.Stream?.IncomingPort}")];
                 StreamRegistrationManager registrationManager = new StreamRegistrationManager();
-                var ep = ManagementService.GetReceptionEndpoint(DataRoutingsManagerVM.StatusListener);
+                var ep = ManagementService.GetReceptionUri(DataRoutingsManagerVM.StatusListener);
 
                 registrationManager.OnStatusReceived += registration_OnStatusReceived;
 
@@ -931,7 +931,7 @@ namespace DravaFen
 
         private void CreateClientHubConnection()
         {
-            var ep = ManagementService.GetReceptionEndpoint(DataRoutingsManagerVM.ClientHubConnection);
+            var ep = ManagementService.GetReceptionUri(DataRoutingsManagerVM.ClientHubConnection);
 
             string ip_address_for_connection = ep.Host.ToString();
 
