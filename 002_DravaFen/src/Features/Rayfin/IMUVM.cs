@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using SoldeNia.WPF.Shared.Dialogs;
 using System.Threading.Tasks;
 using System.Timers;

@@ -1,5 +1,7 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
+// The brightness steps' +/- buttons are re-checked by WPF as the brightness changes.
+using RelayCommand = GalaSoft.MvvmLight.CommandWpf.RelayCommand;
 
 namespace DravaFen.Features.Rayfin;
 
