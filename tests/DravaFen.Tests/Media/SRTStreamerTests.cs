@@ -48,6 +48,13 @@ public class SRTStreamerTests
 
         Assert.False(streamer.IsStarted);
         Assert.Equal(1, disconnected);
+
+        // A stop during the drop ends the retries, and a later start is a new stream, not a
+        // reconnect. (The stop's last line, the COM release, throws on the stand-in writer.)
+        await Record.ExceptionAsync(streamer.StopAsync);
+        Assert.False(((System.Timers.Timer)typeof(SRTStreamer).GetField("reconnectionTimer", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(streamer)!).Enabled);
+        await streamer.StartAsync(plugin);
+        Assert.True(streamer.IsStarted);
     }
 
     private static MWriterClass Writer(SRTStreamer streamer) =>
