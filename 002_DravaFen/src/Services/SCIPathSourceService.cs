@@ -14,8 +14,8 @@ namespace DravaFen.Services
     public class SCIPathSourceService
     {
         private readonly DataLoggingVM dataLoggingVM;
-        private readonly PicturePathVM pictureSaver;
-        private readonly SoldeNiaRecorder recordingVM;
+        private readonly PicturePathVM picturePath;
+        private readonly SoldeNiaRecorder recorder;
         /// <summary>
         /// These events share their names and argument types with GridPathSourceService, so
         /// handlers can subscribe to either.
@@ -27,17 +27,17 @@ namespace DravaFen.Services
         /// <summary>
         /// Passes on the data log's directory and the picture templates as they change.
         /// </summary>
-        public SCIPathSourceService(DataLoggingVM dataLoggingVM, PicturePathVM pictureSaver, SoldeNiaRecorder recordingVM)
+        public SCIPathSourceService(DataLoggingVM dataLoggingVM, PicturePathVM picturePath, SoldeNiaRecorder recorder)
         {
             this.dataLoggingVM = dataLoggingVM;
-            this.pictureSaver = pictureSaver;
-            this.recordingVM = recordingVM;
+            this.picturePath = picturePath;
+            this.recorder = recorder;
             dataLoggingVM.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(DataLoggingVM.Directory)) BaseDirectoryChanged?.Invoke(this, dataLoggingVM.Directory);
             };
-            pictureSaver.DirectoryTemplateChanged += (s, e) => DirectoryTemplateChanged?.Invoke(this, e);
-            pictureSaver.FilenameTemplateChanged += (s, e) => FilenameTemplateChanged?.Invoke(this, e);
+            picturePath.DirectoryTemplateChanged += (s, e) => DirectoryTemplateChanged?.Invoke(this, e);
+            picturePath.FilenameTemplateChanged += (s, e) => FilenameTemplateChanged?.Invoke(this, e);
         }
 
         public void SelectBaseDirectory(DirectoryInfo directory) => BaseDirectoryChanged?.Invoke(this, directory);
