@@ -38,13 +38,13 @@ public class CoabisInterpretation
     private const string take_still = "take_still";
     private const string update_status = "update_status";
 
-    private readonly PictureTakingVM framegrabClass;
-    private readonly SoldeNiaRecorder recordingClass;
+    private readonly PictureTakingVM pictureTakingVM;
+    private readonly SoldeNiaRecorder recorder;
     /// <summary>
-    /// A second recorder of the same type, held apart from recordingClass. Both fields are
+    /// A second recorder of the same type, held apart from the recorder. Both fields are
     /// readonly, so they are fixed after construction.
     /// </summary>
-    private readonly SoldeNiaRecorder anomRecording;
+    private readonly SoldeNiaRecorder anomalyRecorder;
 
     private readonly List<String> soldeNiaCommands;
 
@@ -60,14 +60,14 @@ public class CoabisInterpretation
     /// <summary>
     /// Stills go to the picture taker; recordings to the recorder, anomaly clips to the second one.
     /// </summary>
-    public CoabisInterpretation(PictureTakingVM framegrabClass, SoldeNiaRecorder recordingClass, SoldeNiaRecorder anomRecording)
+    public CoabisInterpretation(PictureTakingVM pictureTakingVM, SoldeNiaRecorder recorder, SoldeNiaRecorder anomalyRecorder)
     {
-        this.framegrabClass = framegrabClass;
-        this.recordingClass = recordingClass;
-        this.anomRecording = anomRecording;
+        this.pictureTakingVM = pictureTakingVM;
+        this.recorder = recorder;
+        this.anomalyRecorder = anomalyRecorder;
         // Anomaly clips go where the recordings go.
-        anomRecording.Directory = recordingClass.Directory;
-        recordingClass.DirectoryChanged += (s, directory) => anomRecording.Directory = directory;
+        anomalyRecorder.Directory = recorder.Directory;
+        recorder.DirectoryChanged += (s, directory) => anomalyRecorder.Directory = directory;
         soldeNiaCommands = [still, take_still, record, start_recording, stop_recording, clipstart, clipstop, clipstatus, anom, set, get, status, update_status];
     }
 
@@ -101,33 +101,33 @@ public class CoabisInterpretation
         {
             case still:
             case take_still:
-                await framegrabClass.TakePictureAsync(false, false);
+                await pictureTakingVM.TakePictureAsync(false, false);
                 break;
             case record when argument == stop:
             case stop_recording:
-                recordingClass.StopRecording();
+                recorder.StopRecording();
                 break;
             case record:
             case start_recording:
-                recordingClass.StartRecording();
+                recorder.StartRecording();
                 break;
             case clipstart:
-                anomRecording.StartRecording();
+                anomalyRecorder.StartRecording();
                 break;
             case clipstop:
-                anomRecording.StopRecording();
+                anomalyRecorder.StopRecording();
                 break;
             case clipstatus:
-                return anomRecording.IsRecording ? record : stop;
+                return anomalyRecorder.IsRecording ? record : stop;
             case anom:
                 AnomalyStatus = argument ?? AnomalyStatus;
                 if (argument == open)
                 {
-                    anomRecording.StartRecording();
+                    anomalyRecorder.StartRecording();
                 }
                 else if (argument == close)
                 {
-                    anomRecording.StopRecording();
+                    anomalyRecorder.StopRecording();
                 }
                 break;
             case set when words.Length == 3:
@@ -144,10 +144,10 @@ public class CoabisInterpretation
         switch (name)
         {
             case recording_path:
-                recordingClass.Directory = new System.IO.DirectoryInfo(value);
+                recorder.Directory = new System.IO.DirectoryInfo(value);
                 break;
             case recording_prefix:
-                recordingClass.FilenameTemplate = value + TimeTemplate;
+                recorder.FilenameTemplate = value + TimeTemplate;
                 break;
             case store_path:
                 storePath = value;
@@ -158,14 +158,14 @@ public class CoabisInterpretation
         }
         if (name is store_path or store_prefix)
         {
-            framegrabClass.PicturePathService.PathTemplate = System.IO.Path.Combine(storePath, storePrefix + TimeTemplate) + ".jpg";
+            pictureTakingVM.PicturePathService.PathTemplate = System.IO.Path.Combine(storePath, storePrefix + TimeTemplate) + ".jpg";
         }
     }
 
     private string Get(string name) => name switch
     {
-        recording_path => recordingClass.Directory?.FullName,
-        recording_prefix => recordingClass.FilenameTemplate,
+        recording_path => recorder.Directory?.FullName,
+        recording_prefix => recorder.FilenameTemplate,
         store_path => storePath,
         store_prefix => storePrefix,
         _ => Status()
@@ -174,5 +174,5 @@ public class CoabisInterpretation
     /// <summary>
     /// Whether the recorder is recording, then the anomaly status.
     /// </summary>
-    private string Status() => $"{(recordingClass.IsRecording ? record : stop)} {AnomalyStatus}".Trim();
+    private string Status() => $"{(recorder.IsRecording ? record : stop)} {AnomalyStatus}".Trim();
 }
