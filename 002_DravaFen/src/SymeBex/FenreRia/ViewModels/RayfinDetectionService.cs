@@ -20,7 +20,7 @@ public class RayfinDetectionService : GalaSoft.MvvmLight.ObservableObject
         readonly RayfinRentalAssets rentalAssets;
         readonly RayfinRomService romService;
         readonly SymeBex.FenreRia.Interfaces.IRTSPGrabber rtspGrabber;
-        readonly IList<SoldeNia.Core.Desktop.Interfaces.IOnvifCamera> tempCameras;
+        readonly IList<SoldeNia.Core.Desktop.Interfaces.IOnvifCamera> foundThisRound;
         readonly RayfinZeroConfDetectionService zcDetector;
         /// <summary>
         /// Static, so one lock object is shared by every instance.
@@ -57,7 +57,7 @@ public class RayfinDetectionService : GalaSoft.MvvmLight.ObservableObject
         this.rtspGrabber = rtspGrabber;
         this.zcDetector = zcDetector;
         onvifCameras = new List<RayfinCameraControlVM>();
-        tempCameras = new List<SoldeNia.Core.Desktop.Interfaces.IOnvifCamera>();
+        foundThisRound = new List<SoldeNia.Core.Desktop.Interfaces.IOnvifCamera>();
         zeroConfCameras = new List<RayfinCameraControlVM>();
         Cameras = new ObservableCollection<RayfinCameraControlVM>();
         cameraFinder.CameraFound += CameraFinder_CameraFound;
@@ -103,7 +103,7 @@ public class RayfinDetectionService : GalaSoft.MvvmLight.ObservableObject
     {
         lock (Sync)
         {
-            tempCameras.Add(camera);
+            foundThisRound.Add(camera);
             if (!onvifCameras.Any(c => c.Camera.IPAddress == camera.IPAddress))
             {
                 onvifCameras.Add(Create(camera.CameraName, camera.IPAddress));
@@ -122,10 +122,10 @@ public class RayfinDetectionService : GalaSoft.MvvmLight.ObservableObject
         {
             if (!isPaused)
             {
-                onvifCameras.RemoveAll(c => !tempCameras.Any(t => t.IPAddress == c.Camera.IPAddress));
+                onvifCameras.RemoveAll(c => !foundThisRound.Any(t => t.IPAddress == c.Camera.IPAddress));
             }
 
-            tempCameras.Clear();
+            foundThisRound.Clear();
             isConnected = onvifCameras.Count + zeroConfCameras.Count > 0;
         }
 
