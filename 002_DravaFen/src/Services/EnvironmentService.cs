@@ -8,14 +8,14 @@ namespace DravaFen.Services
     /// </summary>
     public class EnvironmentService : ObservableObject
     {
-        private DeploymentEnvironments deploymentEnvironments = DeploymentEnvironments.Production;
+        private DeploymentEnvironments deploymentEnvironment = DeploymentEnvironments.Production;
 
         public EnvironmentService()
         {
-            DisplayEnvironment = deploymentEnvironments.ToString();
+            DisplayEnvironment = deploymentEnvironment.ToString();
         }
 
-        public DeploymentEnvironments DeploymentEnvironment => deploymentEnvironments;
+        public DeploymentEnvironments DeploymentEnvironment => deploymentEnvironment;
         /// <summary>
         /// Display form of the environment for the UI.
         /// </summary>
