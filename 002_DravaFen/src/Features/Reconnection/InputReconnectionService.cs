@@ -69,7 +69,7 @@ public class InputReconnectionService : ObservableObject
       if (this.inputTimer is null)
       {
         this.inputTimer = new System.Timers.Timer(5000);
-        this.inputTimer.Elapsed += new ElapsedEventHandler(TimerTick);
+        this.inputTimer.Elapsed += TimerTick;
         this.inputTimer.Enabled = true;
       }
       else
@@ -110,9 +110,7 @@ public class InputReconnectionService : ObservableObject
       if (this.isReconnecting == false)
       {
         this.isReconnecting = true;
-        EventHandler<bool>? handler = this.IsReconnectingChanged;
-        if (handler is not null)
-          handler(this, true);
+        this.IsReconnectingChanged?.Invoke(this, true);
       }
     }
     else
@@ -122,9 +120,7 @@ public class InputReconnectionService : ObservableObject
       {
         this.isReconnecting = false;
 
-        EventHandler<bool>? handler = this.IsReconnectingChanged;
-        if (handler is not null)
-          handler(this, false);
+        this.IsReconnectingChanged?.Invoke(this, false);
       }
     }
 
