@@ -20,7 +20,7 @@ namespace DravaFen.Features.AudioInput
     public class AudioRecordingService : ObservableObject , ISetting, IId
     {
         private readonly MLiveClass audioInput;
-        private readonly DravaFen.Features.Recording.SoldeNiaRecorder recordingVM;
+        private readonly DravaFen.Features.Recording.SoldeNiaRecorder recorder;
         private readonly ITimeSourceService timeSource;
         /// <summary>
         /// Not readonly, so a new writer can take the place of this one.
@@ -47,13 +47,13 @@ namespace DravaFen.Features.AudioInput
         /// <summary>
         /// Follows the recorder: each file it starts gets its audio file beside it, until it stops.
         /// </summary>
-        public AudioRecordingService(MLiveClass audioInput, DravaFen.Features.Recording.SoldeNiaRecorder recordingVM, ITimeSourceService timeSource)
+        public AudioRecordingService(MLiveClass audioInput, DravaFen.Features.Recording.SoldeNiaRecorder recorder, ITimeSourceService timeSource)
         {
             this.audioInput = audioInput;
-            this.recordingVM = recordingVM;
+            this.recorder = recorder;
             this.timeSource = timeSource;
-            recordingVM.FileStarted += (s, videoFile) => Start(videoFile);
-            recordingVM.RecordingStopped += (s, e) => Stop();
+            recorder.FileStarted += (s, videoFile) => Start(videoFile);
+            recorder.RecordingStopped += (s, e) => Stop();
         }
 
         /// <summary>

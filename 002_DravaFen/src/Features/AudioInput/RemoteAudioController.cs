@@ -11,23 +11,23 @@ namespace DravaFen.Features.AudioInput
     /// </summary>
     public class RemoteAudioController : WebApiController
     {
-        private readonly MPLink mFileClass;
+        private readonly MPLink link;
 
-        public RemoteAudioController(MPLink mFileClass)
+        public RemoteAudioController(MPLink link)
         {
-            this.mFileClass = mFileClass;
+            this.link = link;
         }
 
         [Route(HttpVerbs.Get, "/audio/device/{audioDevice}/{gain}")]
         public void SetAudioDevice(string audioDevice, int gain)
         {
-            mFileClass.SetAudioDevice(audioDevice, gain);
+            link.SetAudioDevice(audioDevice, gain);
         }
 
         [Route(HttpVerbs.Get, "/audio/gain/{gain}")]
         public void SetAudioGain(int gain)
         {
-            mFileClass.SetAudioGain(gain);
+            link.SetAudioGain(gain);
         }
     }
 }

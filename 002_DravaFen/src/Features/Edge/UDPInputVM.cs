@@ -8,7 +8,7 @@ namespace DravaFen.Features.Edge
 {
     public class UDPInputVM : ObservableObject
     {
-        private readonly MPLink file;
+        private readonly MPLink link;
         private readonly SoldeNiaPreview preview;
         private string address;
         private string parameters;
@@ -18,9 +18,9 @@ namespace DravaFen.Features.Edge
         /// <summary>
         /// The preview shows the link, which plays what arrives at the address and port.
         /// </summary>
-        public UDPInputVM(MPLink file, SoldeNiaPreview preview)
+        public UDPInputVM(MPLink link, SoldeNiaPreview preview)
         {
-            this.file = file;
+            this.link = link;
             this.preview = preview;
         }
 
@@ -39,7 +39,7 @@ namespace DravaFen.Features.Edge
                 return stopCmd ??= new RelayCommand(() =>
                 {
                     preview.Stop();
-                    _ = file.StopAsync();
+                    _ = link.StopAsync();
                     preview.Start();
                 });
             }
@@ -55,7 +55,7 @@ namespace DravaFen.Features.Edge
                     // keeps running.
                     if (string.IsNullOrWhiteSpace(address) || string.IsNullOrWhiteSpace(parameters)) return;
                     preview.Stop();
-                    _ = file.StartAsync($@"udp://{address}:{parameters}?overrun_nonfatal=1&fifo_size=50000000");
+                    _ = link.StartAsync($@"udp://{address}:{parameters}?overrun_nonfatal=1&fifo_size=50000000");
                     preview.Start();
                 });
             }

@@ -54,7 +54,7 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     private string parameters;
     private eMFCC pixelFormat;
     private string resolution;
-    private string rtspRTSPAddress;
+    private string rtspAddress;
     private string selectedDecoder;
     private string selectedFramerate;
     private KeyValuePair<string, Size> selectedResolution;
@@ -76,9 +76,9 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     public string SelectedFramerate => selectedFramerate;
 
     /// <summary>
-    /// Exposes the rtspRTSPAddress field; the saved address is set back at the next start.
+    /// Exposes the rtspAddress field; the saved address is set back at the next start.
     /// </summary>
-    public string RTSPAddress { get => rtspRTSPAddress; set => Set(ref rtspRTSPAddress, value); }
+    public string RTSPAddress { get => rtspAddress; set => Set(ref rtspAddress, value); }
 
     [JsonIgnore]
     public RelayCommand AutoDetectConnectCmd { get; }
@@ -223,7 +223,7 @@ public partial class MPLinkInputVM : ObservableObject, ISetting, IId, IPreviewIn
     public async Task ConnectAsync(string address)
     {
         if (string.IsNullOrWhiteSpace(address)) return;
-        Set(ref rtspRTSPAddress, address, nameof(RTSPAddress));
+        Set(ref rtspAddress, address, nameof(RTSPAddress));
         Set(ref ipAddress, Uri.TryCreate(address, UriKind.Absolute, out var uri) ? uri.Host : address, nameof(IPAddress));
         if (!RecentAddresses.Contains(address)) RecentAddresses.Insert(0, address);
         var properties = pixelFormat == default ? parameters : $"{parameters} pixel_format={PixelFormats[pixelFormat]}";

@@ -25,16 +25,16 @@ namespace DravaFen.Features.Inspector
 		/// </summary>
 		private const string InspectionConfigFile = "inspection.json";
 		/// <summary>
-		/// Shares a type with gridRecordingVM but is a separate instance, one for clips and one for
+		/// Shares a type with gridRecordingService but is a separate instance, one for clips and one for
 		/// the grid.
 		/// </summary>
-		private readonly DravaFen.Features.Grid.SyncRecordingService clipRecordingVM;
+		private readonly DravaFen.Features.Grid.SyncRecordingService clipRecordingService;
 		private readonly SoldeNia.WPF.Features.DataDefinition.DefinedDataRepo dataRepo;
 		private readonly SoldeNia.WPF.Shared.Dispatch.IDispatcher dispatcher;
 		private readonly SoldeNia.WPF.Features.Eventing.Services.EventsService eventsService;
 		private readonly DravaFen.ViewModels.GlobalSettingsVM globalSettings;
 		private readonly DravaFen.Services.GridPathSourceService gridPathSourceService;
-		private readonly DravaFen.Features.Grid.SyncRecordingService gridRecordingVM;
+		private readonly DravaFen.Features.Grid.SyncRecordingService gridRecordingService;
 		private readonly InspectorStreamingService inspectorStreamingService;
 		private readonly DravaFen.Features.Grid.MultiChannelFramegrabberVM multiChannelFramegrabber;
 		/// <summary>

@@ -12,15 +12,15 @@ namespace DravaFen.Features.Inspector
         /// <summary>
         /// Recorders whose settings this controller exposes.
         /// </summary>
-        private readonly SoldeNiaRecorder[] recordingVMs;
+        private readonly SoldeNiaRecorder[] recorders;
 
-        public RecorderSettingsController(SoldeNiaRecorder[] recordingVMs)
+        public RecorderSettingsController(SoldeNiaRecorder[] recorders)
         {
-            this.recordingVMs = recordingVMs;
+            this.recorders = recorders;
         }
 
         [Route(HttpVerbs.Get, "/recorders")]
-        public IEnumerable<RecorderSettings> GetSettings() => recordingVMs.Select(RecorderSettings.Of).ToList();
+        public IEnumerable<RecorderSettings> GetSettings() => recorders.Select(RecorderSettings.Of).ToList();
 
         [Route(HttpVerbs.Get, "/recorders/{index}")]
         public RecorderSettings GetSettings(int index) => RecorderSettings.Of(GetRecorder(index));
@@ -44,7 +44,7 @@ namespace DravaFen.Features.Inspector
             recorder.IsEmbeddingAudio = settings.IsEmbeddingAudio;
         }
 
-        private SoldeNiaRecorder GetRecorder(int index) => recordingVMs.ElementAtOrDefault(index) ?? throw HttpException.NotFound($"No recorder {index}");
+        private SoldeNiaRecorder GetRecorder(int index) => recorders.ElementAtOrDefault(index) ?? throw HttpException.NotFound($"No recorder {index}");
 
         public record RecorderSettings(int Bitrate, string Encoder, double FrameRate, System.Drawing.Size Resolution, int SplitTimeMinutes, string DirectoryTemplate, string FilenameTemplate, bool IsEmbeddingAudio)
         {

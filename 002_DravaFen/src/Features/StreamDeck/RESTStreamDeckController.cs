@@ -15,14 +15,14 @@ namespace DravaFen.Features.StreamDeck
         /// <summary>
         /// A single picture taker serves every request this controller handles.
         /// </summary>
-        private readonly PictureTakingVM asyncPictureTaker;
+        private readonly PictureTakingVM pictureTakingVM;
 
-        public RESTStreamDeckController(PictureTakingVM asyncPictureTaker)
+        public RESTStreamDeckController(PictureTakingVM pictureTakingVM)
         {
-            this.asyncPictureTaker = asyncPictureTaker;
+            this.pictureTakingVM = pictureTakingVM;
         }
 
         [Route(HttpVerbs.Get, "/streamdeck/still")]
-        public Task TakeStill() => (asyncPictureTaker ?? throw HttpException.NotFound("No video has priority")).TakePictureAsync(false, false);
+        public Task TakeStill() => (pictureTakingVM ?? throw HttpException.NotFound("No video has priority")).TakePictureAsync(false, false);
     }
 }
