@@ -122,7 +122,7 @@ namespace DravaFen.Features.Data
             {
                 // An added item always wins. A removal, or having no selection yet, falls back to
                 // InputCollection. Anything else keeps the current selection.
-                return selectionChangedCmd ??= new RelayCommand<SelectionChangedEventArgs>(sender => SelectionChanged(sender?.AddedItems, sender?.RemovedItems));
+                return selectionChangedCmd ??= new RelayCommand<SelectionChangedEventArgs>(args => SelectionChanged(args?.AddedItems, args?.RemovedItems));
             }
         }
 

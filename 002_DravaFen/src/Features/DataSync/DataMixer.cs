@@ -88,7 +88,7 @@ namespace DravaFen.Features.DataSync
         /// The timer only raises the flag; the encoding itself is left to whatever code reads
         /// encodeFlag.
         /// </summary>
-        private void EncodeTimer_Elapsed(object sender, ElapsedEventArgs __)
+        private void EncodeTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             encodeFlag = true;
         }

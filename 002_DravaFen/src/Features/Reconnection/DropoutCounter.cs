@@ -11,7 +11,7 @@ namespace DravaFen.Features.Reconnection
     {
         private readonly FenreRiaWebRTCInput input;
 
-        private RelayCommand dropoutCmd;
+        private RelayCommand resetDropoutCmd;
 
         private int dropouts;
 
@@ -36,6 +36,6 @@ namespace DravaFen.Features.Reconnection
             RaisePropertyChanged(nameof(Dropouts));
         }
 
-        public RelayCommand ResetDropoutCmd => dropoutCmd ??= new RelayCommand(ResetDropoutCount);
+        public RelayCommand ResetDropoutCmd => resetDropoutCmd ??= new RelayCommand(ResetDropoutCount);
     }
 }
