@@ -8,7 +8,7 @@ namespace DravaFen.Features.Edge
     /// <summary>
     /// Interaction logic for UDPInput.xaml
     /// </summary>
-    public partial class UDPInput : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
+    public partial class UDPInput : System.Windows.Controls.UserControl
     {
         public UDPInput()
         {

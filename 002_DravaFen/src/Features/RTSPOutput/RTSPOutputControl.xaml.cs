@@ -7,7 +7,7 @@ namespace DravaFen.Features.RTSPOutput
     /// <summary>
     /// Interaction logic for RTSPOutputControl.xaml
     /// </summary>
-    public partial class RTSPOutputControl : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
+    public partial class RTSPOutputControl : System.Windows.Controls.UserControl
     {
         public RTSPOutputControl()
         {
