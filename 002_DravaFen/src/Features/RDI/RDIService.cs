@@ -25,8 +25,8 @@ public class RDIService
   /// </summary>
   private const int QueueMaxSeconds = 10;
   private const double RawRDIRateMin = 1.5;
-  private const double RDIRateMax = 10d;
-  private const double RDIRateMin = 0.5;
+  internal const double RDIRateMax = 10d;
+  internal const double RDIRateMin = 0.5;
   /// <summary>
   /// Never assigned, so it holds TimeSpan.Zero, and rdiDriftCompensation starts at zero.
   /// </summary>

@@ -165,12 +165,12 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
                                           // Steps by 0.5 up to a ceiling of 10; rounding to one
                                           // decimal keeps floating error out, e.g. 2.5 becomes
                                           // 3.0.
-                                          if (this.RDIRate < 10d)
+                                          if (this.RDIRate < RDIService.RDIRateMax)
                                           {
                                             this.RDIRate = Math.Round(this.RDIRate + 0.5, 1);
                                             this.Save();
                                           }
-                                        }, () => this.RDIRate < 10d));
+                                        }, () => this.RDIRate < RDIService.RDIRateMax));
 
   /// <summary>
   /// Command to raise the RDI rate.
@@ -180,12 +180,12 @@ public partial class RDIVM : ObservableObject, ISetting, IId, IRDI
                                       {
                                         // Steps by 0.5 down to a floor of 0.5; for example 1.0
                                         // becomes 0.5 and then the guard stops further steps.
-                                        if (this.RDIRate > 0.5)
+                                        if (this.RDIRate > RDIService.RDIRateMin)
                                         {
                                           this.RDIRate = Math.Round(this.RDIRate - 0.5, 1);
                                           this.Save();
                                         }
-                                      }, () => this.RDIRate > 0.5));
+                                      }, () => this.RDIRate > RDIService.RDIRateMin));
 
   /// <summary>
   /// Gets the RDI rate.
