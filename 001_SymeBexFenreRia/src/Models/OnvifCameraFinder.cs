@@ -34,9 +34,7 @@ namespace SymeBex.FenreRia.Models
 
             try
             {
-                System.Collections.Generic.IAsyncEnumerable<OnvifDiscovery.Models.DiscoveryDevice> discoverEnumerable = discovery.DiscoverAsync(TickTime, cancellationToken);
-
-                await foreach (OnvifDiscovery.Models.DiscoveryDevice device in discoverEnumerable)
+                await foreach (var device in discovery.DiscoverAsync(TickTime, cancellationToken))
                 {
                     if (device == null) continue;
 

@@ -185,12 +185,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         {
             if (this.Set<bool>("IsStarted", ref this.isStarted, value))
             {
-                EventHandler<bool?> isStartedChanged = this.IsStartedChanged;
-
-                if (isStartedChanged != null)
-                {
-                    isStartedChanged(this, new bool?(value));
-                }
+                this.IsStartedChanged?.Invoke(this, value);
             }
         }
     }
@@ -444,20 +439,10 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
                     this.fullScreenWindow.UserClosed += delegate (object s, EventArgs e)
                     {
                         this.IsFullScreen = false;
-                        EventHandler<bool> isFullScreenChanged = this.IsFullScreenChanged;
-
-                        if (isFullScreenChanged != null)
-                        {
-                            isFullScreenChanged(this, this.IsFullScreen);
-                        }
+                        this.IsFullScreenChanged?.Invoke(this, this.IsFullScreen);
                     };
                     this.IsFullScreen = true;
-                    EventHandler<bool> isFullScreenChanged2 = this.IsFullScreenChanged;
-                    if (isFullScreenChanged2 == null)
-                    {
-                        return;
-                    }
-                    isFullScreenChanged2(this, this.IsFullScreen);
+                    this.IsFullScreenChanged?.Invoke(this, this.IsFullScreen);
                 });
     }
 
@@ -480,12 +465,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
             {
                 this.StopCoreAsync();
             }
-            EventHandler<bool?> inputIsStartedChanged = this.InputIsStartedChanged;
-            if (inputIsStartedChanged == null)
-            {
-                return;
-            }
-            inputIsStartedChanged(this, e);
+            this.InputIsStartedChanged?.Invoke(this, e);
         }
     }
 
