@@ -37,7 +37,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
     private bool isStarted;
     private Thickness previewButtonMargin;
     private Thickness previewEnhanceMargin;
-    private IPreviewInput previewObject;
+    private IPreviewInput previewInput;
     private Thickness previewPopoutMargin;
     private IntPtr pSavedSurfaceIUnk;
     private readonly SoldeNiaImage previewImage = new();
@@ -303,14 +303,14 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         fullScreenWindow.MoveToScreen(screenName);
     }
 
-    public string GetFullScreenDispalyName()
+    public string GetFullScreenDisplayName()
     {
         return fullScreenWindow?.MyScreen ?? string.Empty;
     }
 
     public IMObject GetMObject()
     {
-        return this.previewObject.GetMObject();
+        return this.previewInput.GetMObject();
     }
 
     public IPreviewInput GetStartedInput()
@@ -353,7 +353,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
 
     public Task StartAsync()
     {
-        StartPreview(previewObject);
+        StartPreview(previewInput);
         return Task.CompletedTask;
     }
 
@@ -367,7 +367,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         var format = type == ImageFileTypes.JPG ? ImageFormat.Jpeg : ImageFormat.Png;
         // Both the frame and the COM wrapper are released only on the success path. If the
         // conversion or Save throws, they are not freed.
-        previewObject.GetMObject().ObjectFrameGet(out var frame, string.Empty);
+        previewInput.GetMObject().ObjectFrameGet(out var frame, string.Empty);
 
         using var image = MedialooksFrameConverter.MFrame2Bitmap(ref frame);
         using var stream = new MemoryStream();
@@ -391,7 +391,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
     public async Task<bool> TakeFramegrabAsync(string path)
     {
         // Grabs from the input's media object, as the other grabs do; with no input it returns false.
-        return await TakeFramegrabAsync(path, previewObject?.GetMObject());
+        return await TakeFramegrabAsync(path, previewInput?.GetMObject());
     }
 
     /// <summary>
@@ -457,7 +457,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
             this.signalDropped = false;
             return;
         }
-        if (input == this.previewObject)
+        if (input == this.previewInput)
         {
             // Links are stopped through their own Stopping event, so only other inputs stop the
             // preview here.
@@ -654,10 +654,10 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
     /// The input's object becomes the one used for framegrabs and later restarts. The start Task is
     /// not awaited.
     /// </summary>
-    private void StartPreview(IPreviewInput preview)
+    private void StartPreview(IPreviewInput input)
     {
-        this.previewObject = preview;
-        this.Preview.StartAsync(preview.GetMObject());
+        this.previewInput = input;
+        this.Preview.StartAsync(input.GetMObject());
     }
 
     /// <summary>
