@@ -15,8 +15,8 @@ namespace SymeBex.FenreRia.Models
             {
                 // Runs on the thread pool so the ONVIF calls never block the calling thread.
                 var onvifAccount = new Onvif.Core.Client.Account(ipAddress, username, password);
-                var testing = new Camera(onvifAccount);
-                if (!await testing.Testing(onvifAccount, (ex) =>
+                var testCamera = new Camera(onvifAccount);
+                if (!await testCamera.Testing(onvifAccount, (ex) =>
                 {
                 }))
                 {
@@ -32,7 +32,7 @@ namespace SymeBex.FenreRia.Models
                     return null;
                 }
 
-                var srtSetup = new StreamSetup()
+                var streamSetup = new StreamSetup()
                 {
                     Stream = StreamType.RTPUnicast,
                     Transport = new Transport()
@@ -45,7 +45,7 @@ namespace SymeBex.FenreRia.Models
                 // Only the first media profile is used.
                 var firstProfile = allProfiles.Profiles.FirstOrDefault();
 
-                var streamUri = await camera.Media.GetStreamUriAsync(srtSetup, firstProfile.token);
+                var streamUri = await camera.Media.GetStreamUriAsync(streamSetup, firstProfile.token);
                 var urlSplit = System.Text.RegularExpressions.Regex.Split(streamUri.Uri, "rtsp://");
                 if (urlSplit.Length == 2)
                 {
