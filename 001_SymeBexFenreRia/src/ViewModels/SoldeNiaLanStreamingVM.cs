@@ -22,11 +22,11 @@ public class SoldeNiaLanStreamingVM
     private RelayCommand copyCmd;
     private IPAddress selectedAddress;
 
-    public SoldeNiaLanStreamingVM(IEnumerable<IPreviewInput> inputs, ISoldeNiaStream streamer, string vAddress, SettingsService settings, string id)
+    public SoldeNiaLanStreamingVM(IEnumerable<IPreviewInput> inputs, ISoldeNiaStream streamer, string viewAddress, SettingsService settings, string id)
     {
         // Only IPv4 addresses of this host are offered, so the copied link uses an IPv4 address.
         this.IPAddresses = new ObservableCollection<IPAddress>(Dns.GetHostEntry(Dns.GetHostName()).AddressList.Where((IPAddress ip) => ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork));
-        this.viewAddress = vAddress;
+        this.viewAddress = viewAddress;
     }
 
     public RelayCommand CopyCmd
@@ -35,12 +35,12 @@ public class SoldeNiaLanStreamingVM
         {
             return this.copyCmd ?? (this.copyCmd = new RelayCommand(delegate ()
             {
-                string text = this.viewAddress.Replace("127.0.0.1", this.SelectedAddress.ToString()).Replace("localhost", this.SelectedAddress.ToString());
+                string link = this.viewAddress.Replace("127.0.0.1", this.SelectedAddress.ToString()).Replace("localhost", this.SelectedAddress.ToString());
                 try
                 {
                     // Clipboard.SetText can throw when another process holds the clipboard. The
                     // copy is then skipped without notice.
-                    Clipboard.SetText(text);
+                    Clipboard.SetText(link);
                 }
                 catch
                 {
