@@ -13,7 +13,7 @@ public class RayfinCameraControlVM : GalaSoft.MvvmLight.ObservableObject, IRTSPC
     private bool isFetchingAddress;
     private bool isUpdating;
     private string password;
-    private Uri rtspPAddress;
+    private Uri rtspAddress;
     private string username;
 
     public RayfinCameraControlVM(RayfinCamera camera, IRTSPGrabber rtspGrabber)
@@ -78,12 +78,12 @@ public class RayfinCameraControlVM : GalaSoft.MvvmLight.ObservableObject, IRTSPC
     {
         get
         {
-            return this.rtspPAddress;
+            return this.rtspAddress;
         }
 
         private set
         {
-            this.Set<Uri>("RTSPAddress", ref this.rtspPAddress, value);
+            this.Set<Uri>("RTSPAddress", ref this.rtspAddress, value);
         }
     }
 
