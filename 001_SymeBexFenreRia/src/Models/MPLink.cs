@@ -128,8 +128,8 @@ namespace SymeBex.FenreRia.Models
 
         public string GetName()
         {
-            ObjectNameGet(out var machineName);
-            return machineName;
+            ObjectNameGet(out var name);
+            return name;
         }
 
         public Size GetResolution()
