@@ -61,7 +61,7 @@ namespace SymeBex.FenreRia.Models
 
         // A private ctor with arguments doesn't work for the MVVMLight IoC
         [PreferredConstructor]
-        public SRTStreamer(int bunk)
+        public SRTStreamer(int id)
         {
             if (CanEncodeH265())
             {
