@@ -1,3 +1,4 @@
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Threading;
 using MPLATFORMLib;
 using SoldeNia.Core.Enums;
@@ -22,15 +23,13 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using CommandRelayCommand = GalaSoft.MvvmLight.CommandWpf.RelayCommand;
-using CommandRelayCommandOfBoolean = GalaSoft.MvvmLight.CommandWpf.RelayCommand<System.Boolean>;
 
 namespace SymeBex.FenreRia.ViewModels;
 
 public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.FenreRia.Interfaces.IFramegrabbable, INexusPreview
 {
     private readonly SoldeNia.WPF.Shared.Dispatch.IDispatcher dispatcher;
-    private CommandRelayCommand fullScreenCmd;
+    private RelayCommand fullScreenCmd;
     private OutputWindow fullScreenWindow;
     private int id;
     private bool isPreviewing;
@@ -41,11 +40,11 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
     private Thickness previewPopoutMargin;
     private IntPtr pSavedSurfaceIUnk;
     private readonly SoldeNiaImage previewImage = new();
-    private CommandRelayCommandOfBoolean setIsPreviewingCmd;
-    private CommandRelayCommand startEnhanceCmd;
-    private CommandRelayCommand stopCmd;
-    private CommandRelayCommand stopEnhanceCmd;
-    private CommandRelayCommand toggleIsPreviewingCmd;
+    private RelayCommand<bool> setIsPreviewingCmd;
+    private RelayCommand startEnhanceCmd;
+    private RelayCommand stopCmd;
+    private RelayCommand stopEnhanceCmd;
+    private RelayCommand toggleIsPreviewingCmd;
     private readonly object surfaceSync = new();
     private bool isSoftwareFallbackEnabled = true;
     private bool signalDropped;
@@ -122,11 +121,11 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         }
     }
 
-    public CommandRelayCommand FullScreenCommand
+    public RelayCommand FullScreenCommand
     {
         get
         {
-            return this.fullScreenCmd ?? (this.fullScreenCmd = new CommandRelayCommand(delegate ()
+            return this.fullScreenCmd ?? (this.fullScreenCmd = new RelayCommand(delegate ()
             {
                 this.FullScreen();
             }, false));
@@ -233,33 +232,33 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
 
     public SoldeNiaImage PreviewSource => this.previewSource;
 
-    public CommandRelayCommandOfBoolean SetIsPreviewingCmd
+    public RelayCommand<bool> SetIsPreviewingCmd
     {
         get
         {
-            return this.setIsPreviewingCmd ?? (this.setIsPreviewingCmd = new CommandRelayCommandOfBoolean(delegate (bool b)
+            return this.setIsPreviewingCmd ?? (this.setIsPreviewingCmd = new RelayCommand<bool>(delegate (bool b)
             {
                 this.SetPreviewIsEnabled(b);
             }, false));
         }
     }
 
-    public CommandRelayCommand StartEnhanceCmd
+    public RelayCommand StartEnhanceCmd
     {
         get
         {
-            return this.startEnhanceCmd ?? (this.startEnhanceCmd = new CommandRelayCommand(delegate ()
+            return this.startEnhanceCmd ?? (this.startEnhanceCmd = new RelayCommand(delegate ()
             {
                 this.ImageEnhancementService.EnhanceImage();
             }, false));
         }
     }
 
-    public CommandRelayCommand StopCmd
+    public RelayCommand StopCmd
     {
         get
         {
-            return this.stopCmd ?? (this.stopCmd = new CommandRelayCommand(delegate ()
+            return this.stopCmd ?? (this.stopCmd = new RelayCommand(delegate ()
             {
                 // The returned Task is not awaited, so the command returns before the preview has
                 // stopped and the surface is cleared.
@@ -268,22 +267,22 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         }
     }
 
-    public CommandRelayCommand StopEnhanceCmd
+    public RelayCommand StopEnhanceCmd
     {
         get
         {
-            return this.stopEnhanceCmd ?? (this.stopEnhanceCmd = new CommandRelayCommand(delegate ()
+            return this.stopEnhanceCmd ?? (this.stopEnhanceCmd = new RelayCommand(delegate ()
             {
                 this.ImageEnhancementService.StopEnhance();
             }, false));
         }
     }
 
-    public CommandRelayCommand ToggleIsPreviewingCmd
+    public RelayCommand ToggleIsPreviewingCmd
     {
         get
         {
-            return toggleIsPreviewingCmd ?? (toggleIsPreviewingCmd = new CommandRelayCommand(delegate ()
+            return toggleIsPreviewingCmd ?? (toggleIsPreviewingCmd = new RelayCommand(delegate ()
             {
                 this.SetPreviewIsEnabled(!this.isPreviewing);
             }, false));
