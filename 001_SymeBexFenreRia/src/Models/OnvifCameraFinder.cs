@@ -27,7 +27,7 @@ namespace SymeBex.FenreRia.Models
         // If there's more than one camera discovery running at the same time we won't get any replies
         public async Task StartAsync()
         {
-            Console.WriteLine($"Starting ONVIF camera discovery...");
+            Console.WriteLine("Starting ONVIF camera discovery...");
             // Cancels any running round first, since concurrent discoveries get no replies.
             Stop();
             cancellationToken = cancellationTokenSource.Token;

@@ -126,7 +126,7 @@ namespace SymeBex.FenreRia.Models
                 writer.ConfigSetValue(mAttributes, "audio", "mpegaudio", out _);
                 writer.ConfigSetValue(mAttributes, "video", Encoder, out _);
                 // Listens on port 9000 with no host given.
-                writer.ConfigSetValue(mAttributes, "url", $"srt://:9000", out _);
+                writer.ConfigSetValue(mAttributes, "url", "srt://:9000", out _);
 
                 // Stored properties are applied after the format config and before ObjectStart.
                 ApplyWriterProps();
