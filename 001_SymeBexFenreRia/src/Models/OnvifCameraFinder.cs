@@ -27,16 +27,14 @@ namespace SymeBex.FenreRia.Models
         // If there's more than one camera discovery running at the same time we won't get any replies
         public async Task StartAsync()
         {
-            Console.WriteLine($"Starting ONVIF camera discovery...");
+            Console.WriteLine("Starting ONVIF camera discovery...");
             // Cancels any running round first, since concurrent discoveries get no replies.
             Stop();
             cancellationToken = cancellationTokenSource.Token;
 
             try
             {
-                System.Collections.Generic.IAsyncEnumerable<OnvifDiscovery.Models.DiscoveryDevice> discoverEnumerable = discovery.DiscoverAsync(TickTime, cancellationToken);
-
-                await foreach (OnvifDiscovery.Models.DiscoveryDevice device in discoverEnumerable)
+                await foreach (var device in discovery.DiscoverAsync(TickTime, cancellationToken))
                 {
                     if (device == null) continue;
 

@@ -1,3 +1,4 @@
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Threading;
 using MPLATFORMLib;
 using SoldeNia.Core.Enums;
@@ -22,30 +23,28 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using CommandRelayCommand = GalaSoft.MvvmLight.CommandWpf.RelayCommand;
-using CommandRelayCommandOfBoolean = GalaSoft.MvvmLight.CommandWpf.RelayCommand<System.Boolean>;
 
 namespace SymeBex.FenreRia.ViewModels;
 
 public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.FenreRia.Interfaces.IFramegrabbable, INexusPreview
 {
     private readonly SoldeNia.WPF.Shared.Dispatch.IDispatcher dispatcher;
-    private CommandRelayCommand fullScreenCmd;
+    private RelayCommand fullScreenCmd;
     private OutputWindow fullScreenWindow;
     private int id;
     private bool isPreviewing;
     private bool isStarted;
     private Thickness previewButtonMargin;
     private Thickness previewEnhanceMargin;
-    private IPreviewInput previewObject;
+    private IPreviewInput previewInput;
     private Thickness previewPopoutMargin;
     private IntPtr pSavedSurfaceIUnk;
     private readonly SoldeNiaImage previewImage = new();
-    private CommandRelayCommandOfBoolean setIsPreviewingCmd;
-    private CommandRelayCommand startEnhanceCmd;
-    private CommandRelayCommand stopCmd;
-    private CommandRelayCommand stopEnhanceCmd;
-    private CommandRelayCommand toggleIsPreviewingCmd;
+    private RelayCommand<bool> setIsPreviewingCmd;
+    private RelayCommand startEnhanceCmd;
+    private RelayCommand stopCmd;
+    private RelayCommand stopEnhanceCmd;
+    private RelayCommand toggleIsPreviewingCmd;
     private readonly object surfaceSync = new();
     private bool isSoftwareFallbackEnabled = true;
     private bool signalDropped;
@@ -122,11 +121,11 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         }
     }
 
-    public CommandRelayCommand FullScreenCommand
+    public RelayCommand FullScreenCommand
     {
         get
         {
-            return this.fullScreenCmd ?? (this.fullScreenCmd = new CommandRelayCommand(delegate ()
+            return this.fullScreenCmd ?? (this.fullScreenCmd = new RelayCommand(delegate ()
             {
                 this.FullScreen();
             }, false));
@@ -185,12 +184,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         {
             if (this.Set<bool>("IsStarted", ref this.isStarted, value))
             {
-                EventHandler<bool?> isStartedChanged = this.IsStartedChanged;
-
-                if (isStartedChanged != null)
-                {
-                    isStartedChanged(this, new bool?(value));
-                }
+                this.IsStartedChanged?.Invoke(this, value);
             }
         }
     }
@@ -238,33 +232,33 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
 
     public SoldeNiaImage PreviewSource => this.previewSource;
 
-    public CommandRelayCommandOfBoolean SetIsPreviewingCmd
+    public RelayCommand<bool> SetIsPreviewingCmd
     {
         get
         {
-            return this.setIsPreviewingCmd ?? (this.setIsPreviewingCmd = new CommandRelayCommandOfBoolean(delegate (bool b)
+            return this.setIsPreviewingCmd ?? (this.setIsPreviewingCmd = new RelayCommand<bool>(delegate (bool b)
             {
                 this.SetPreviewIsEnabled(b);
             }, false));
         }
     }
 
-    public CommandRelayCommand StartEnhanceCmd
+    public RelayCommand StartEnhanceCmd
     {
         get
         {
-            return this.startEnhanceCmd ?? (this.startEnhanceCmd = new CommandRelayCommand(delegate ()
+            return this.startEnhanceCmd ?? (this.startEnhanceCmd = new RelayCommand(delegate ()
             {
                 this.ImageEnhancementService.EnhanceImage();
             }, false));
         }
     }
 
-    public CommandRelayCommand StopCmd
+    public RelayCommand StopCmd
     {
         get
         {
-            return this.stopCmd ?? (this.stopCmd = new CommandRelayCommand(delegate ()
+            return this.stopCmd ?? (this.stopCmd = new RelayCommand(delegate ()
             {
                 // The returned Task is not awaited, so the command returns before the preview has
                 // stopped and the surface is cleared.
@@ -273,22 +267,22 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         }
     }
 
-    public CommandRelayCommand StopEnhanceCmd
+    public RelayCommand StopEnhanceCmd
     {
         get
         {
-            return this.stopEnhanceCmd ?? (this.stopEnhanceCmd = new CommandRelayCommand(delegate ()
+            return this.stopEnhanceCmd ?? (this.stopEnhanceCmd = new RelayCommand(delegate ()
             {
                 this.ImageEnhancementService.StopEnhance();
             }, false));
         }
     }
 
-    public CommandRelayCommand ToggleIsPreviewingCmd
+    public RelayCommand ToggleIsPreviewingCmd
     {
         get
         {
-            return toggleIsPreviewingCmd ?? (toggleIsPreviewingCmd = new CommandRelayCommand(delegate ()
+            return toggleIsPreviewingCmd ?? (toggleIsPreviewingCmd = new RelayCommand(delegate ()
             {
                 this.SetPreviewIsEnabled(!this.isPreviewing);
             }, false));
@@ -308,14 +302,14 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         fullScreenWindow.MoveToScreen(screenName);
     }
 
-    public string GetFullScreenDispalyName()
+    public string GetFullScreenDisplayName()
     {
         return fullScreenWindow?.MyScreen ?? string.Empty;
     }
 
     public IMObject GetMObject()
     {
-        return this.previewObject.GetMObject();
+        return this.previewInput.GetMObject();
     }
 
     public IPreviewInput GetStartedInput()
@@ -358,7 +352,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
 
     public Task StartAsync()
     {
-        StartPreview(previewObject);
+        StartPreview(previewInput);
         return Task.CompletedTask;
     }
 
@@ -372,7 +366,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
         var format = type == ImageFileTypes.JPG ? ImageFormat.Jpeg : ImageFormat.Png;
         // Both the frame and the COM wrapper are released only on the success path. If the
         // conversion or Save throws, they are not freed.
-        previewObject.GetMObject().ObjectFrameGet(out var frame, string.Empty);
+        previewInput.GetMObject().ObjectFrameGet(out var frame, string.Empty);
 
         using var image = MedialooksFrameConverter.MFrame2Bitmap(ref frame);
         using var stream = new MemoryStream();
@@ -396,7 +390,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
     public async Task<bool> TakeFramegrabAsync(string path)
     {
         // Grabs from the input's media object, as the other grabs do; with no input it returns false.
-        return await TakeFramegrabAsync(path, previewObject?.GetMObject());
+        return await TakeFramegrabAsync(path, previewInput?.GetMObject());
     }
 
     /// <summary>
@@ -444,20 +438,10 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
                     this.fullScreenWindow.UserClosed += delegate (object s, EventArgs e)
                     {
                         this.IsFullScreen = false;
-                        EventHandler<bool> isFullScreenChanged = this.IsFullScreenChanged;
-
-                        if (isFullScreenChanged != null)
-                        {
-                            isFullScreenChanged(this, this.IsFullScreen);
-                        }
+                        this.IsFullScreenChanged?.Invoke(this, this.IsFullScreen);
                     };
                     this.IsFullScreen = true;
-                    EventHandler<bool> isFullScreenChanged2 = this.IsFullScreenChanged;
-                    if (isFullScreenChanged2 == null)
-                    {
-                        return;
-                    }
-                    isFullScreenChanged2(this, this.IsFullScreen);
+                    this.IsFullScreenChanged?.Invoke(this, this.IsFullScreen);
                 });
     }
 
@@ -472,7 +456,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
             this.signalDropped = false;
             return;
         }
-        if (input == this.previewObject)
+        if (input == this.previewInput)
         {
             // Links are stopped through their own Stopping event, so only other inputs stop the
             // preview here.
@@ -480,12 +464,7 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
             {
                 this.StopCoreAsync();
             }
-            EventHandler<bool?> inputIsStartedChanged = this.InputIsStartedChanged;
-            if (inputIsStartedChanged == null)
-            {
-                return;
-            }
-            inputIsStartedChanged(this, e);
+            this.InputIsStartedChanged?.Invoke(this, e);
         }
     }
 
@@ -674,10 +653,10 @@ public partial class PreviewVM : GalaSoft.MvvmLight.ObservableObject, SymeBex.Fe
     /// The input's object becomes the one used for framegrabs and later restarts. The start Task is
     /// not awaited.
     /// </summary>
-    private void StartPreview(IPreviewInput preview)
+    private void StartPreview(IPreviewInput input)
     {
-        this.previewObject = preview;
-        this.Preview.StartAsync(preview.GetMObject());
+        this.previewInput = input;
+        this.Preview.StartAsync(input.GetMObject());
     }
 
     /// <summary>
