@@ -9,7 +9,7 @@ namespace DravaFen.Features.Rayfin
     {
         private readonly RayfinIPService rayfinIPService;
 
-        readonly SubCUDPListener updListener;
+        readonly SubCUDPListener udpListener;
 
         #region Events
 
@@ -39,24 +39,24 @@ namespace DravaFen.Features.Rayfin
         /// Passes on the data lines that the connected camera sends to the listener; the lines of
         /// other senders on the same port are not its data.
         /// </summary>
-        public RayfinDataListener(RayfinIPService rayfinIPService, SubCUDPListener updListener)
+        public RayfinDataListener(RayfinIPService rayfinIPService, SubCUDPListener udpListener)
         {
             this.rayfinIPService = rayfinIPService;
-            this.updListener = updListener;
-            updListener.DataReceived += UpdListener_DataReceived;
+            this.udpListener = udpListener;
+            udpListener.DataReceived += UdpListener_DataReceived;
         }
 
         public void Dispose()
         {
-            if (updListener != null)
+            if (udpListener != null)
             {
-                updListener.DataReceived -= UpdListener_DataReceived;
+                udpListener.DataReceived -= UdpListener_DataReceived;
             }
         }
 
-        private void UpdListener_DataReceived(object sender, string line)
+        private void UdpListener_DataReceived(object sender, string line)
         {
-            if (updListener.LastSender.Address.ToString() == IPAddress?.Split(':')[0])
+            if (udpListener.LastSender.Address.ToString() == IPAddress?.Split(':')[0])
             {
                 DataReceived?.Invoke(this, line);
             }
