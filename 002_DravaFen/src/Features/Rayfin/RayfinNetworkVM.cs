@@ -20,9 +20,9 @@ namespace DravaFen.Features.Rayfin
 
          string dns1;
         string dns2;
-        RelayCommand<RayfinCameraControlVM> enableDHCPCameraCmd;
+        RelayCommand<RayfinCameraControlVM> recoverToDHCPCameraCmd;
         RelayCommand enableDHCPCmd;
-        RelayCommand<string> enableDHCPSerialCmd;
+        RelayCommand<string> recoverToDHCPSerialCmd;
         RelayCommand enableStaticIPCmd;
 
         string gateway;
@@ -40,8 +40,8 @@ namespace DravaFen.Features.Rayfin
             this.dialog = dialog;
             enableDHCPCmd = new RelayCommand(() => this.restHelper.EnableDHCP());
             enableStaticIPCmd = new RelayCommand(EnableStaticIP);
-            enableDHCPSerialCmd = new RelayCommand<string>(serial => Recover(() => this.restHelper.RecoverToDHCP(serial)));
-            enableDHCPCameraCmd = new RelayCommand<RayfinCameraControlVM>(camera => Recover(() => new RestHelper(new RayfinIPService { IPAddress = camera.Camera.IPAddress }).EnableDHCP()));
+            recoverToDHCPSerialCmd = new RelayCommand<string>(serial => Recover(() => this.restHelper.RecoverToDHCP(serial)));
+            recoverToDHCPCameraCmd = new RelayCommand<RayfinCameraControlVM>(camera => Recover(() => new RestHelper(new RayfinIPService { IPAddress = camera.Camera.IPAddress }).EnableDHCP()));
         }
 
         #region Events
@@ -98,12 +98,11 @@ namespace DravaFen.Features.Rayfin
         }
         public bool IsRecovering => isRecovering;
         /// <summary>
-        /// Exposed name differs from the backing field enableDHCPCameraCmd; the camera to recover
-        /// is passed as the command parameter.
+        /// The camera to recover is passed as the command parameter.
         /// </summary>
         public RelayCommand<RayfinCameraControlVM> RecoverToDHCPCameraCmd
         {
-            get { return enableDHCPCameraCmd; }
+            get { return recoverToDHCPCameraCmd; }
         }
 
         public string DNS2
@@ -120,7 +119,7 @@ namespace DravaFen.Features.Rayfin
         /// </summary>
         public RelayCommand<string> RecoverToDHCPSerialCmd
         {
-            get { return enableDHCPSerialCmd; }
+            get { return recoverToDHCPSerialCmd; }
         }
 
         #endregion
