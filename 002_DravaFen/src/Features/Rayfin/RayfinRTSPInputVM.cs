@@ -37,8 +37,8 @@ namespace DravaFen.Features.Rayfin
         private RelayCommand lowCmd;
         private RelayCommand mediumCmd;
         private RelayCommand restartRtspCmd;
-        private int rTSPBitrate;
-        private string rTSPEncoder;
+        private int rtspBitrate;
+        private string rtspEncoder;
         private string rtspResolution;
         private string selectedEncoder;
         private RelayCommand setQualityCmd;
@@ -66,7 +66,7 @@ namespace DravaFen.Features.Rayfin
             MediumCmd = new RelayCommand(() => _ = this.restHelper.SetRtspQualityAsync("Medium"));
             HighCmd = new RelayCommand(() => _ = this.restHelper.SetRtspQualityAsync("High"));
             UltraCmd = new RelayCommand(() => _ = this.restHelper.SetRtspQualityAsync("Ultra"));
-            SetQualityCmd = new RelayCommand(() => _ = this.restHelper.SetRtspEncoderAsync(selectedEncoder, rTSPBitrate));
+            SetQualityCmd = new RelayCommand(() => _ = this.restHelper.SetRtspEncoderAsync(selectedEncoder, rtspBitrate));
             RestartRtspCmd = new RelayCommand(async () =>
             {
                 await this.restHelper.RestartRtspAsync();
@@ -88,7 +88,7 @@ namespace DravaFen.Features.Rayfin
         public RelayCommand ConnectCmd { get; }
 
         [JsonIgnore]
-        public string RTSPEncoder => rTSPEncoder;
+        public string RTSPEncoder => rtspEncoder;
 
         [JsonIgnore]
         public RelayCommand LowCmd { get; }
@@ -111,8 +111,8 @@ namespace DravaFen.Features.Rayfin
         [JsonIgnore]
         public int RTSPBitrate
         {
-            get => rTSPBitrate;
-            set => Set(ref rTSPBitrate, value);
+            get => rtspBitrate;
+            set => Set(ref rtspBitrate, value);
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace DravaFen.Features.Rayfin
         {
             if (state.TryGet("RtspEncoder", out string encoder))
             {
-                Set(nameof(RTSPEncoder), ref rTSPEncoder, encoder);
+                Set(nameof(RTSPEncoder), ref rtspEncoder, encoder);
             }
 
             if (state.TryGet("RtspBitrate", out int bitrate))
