@@ -359,7 +359,7 @@ namespace DravaFen
                 recorder.FileStarted += videoLogger.Log;
                 recorder.VideoCompleted += (s, info) => _ = videoLogging.LogVideoAsync(info);
                 RestHelper camera = video.RayfinService.RestHelper;
-                RayfinFileService files = video.RayfinService.RayfinfileVM.RayfinFileService;
+                RayfinFileService files = video.RayfinService.RayfinFileVM.RayfinFileService;
                 var exif = new ExifService(() => video.RayfinService.LEDSettings.IsStrobeEnabled, TimeSpan.FromSeconds(10));
                 var saving = new PictureSavingService(exif, timeSource);
                 var frameGrab = Keep(new FrameGrabService(video.PreviewVM), id);

@@ -115,7 +115,7 @@ public sealed class RayfinMediaTests : IDisposable
     [Fact]
     public async Task FileNameTemplatesAreAppliedOnTheCameraAndReadBack_ButNotAnEmptyFileName()
     {
-        var files = new RayfinService(address, new SubCUDPListener(0), RayfinServiceTests.DataInputs(), null).RayfinfileVM;
+        var files = new RayfinService(address, new SubCUDPListener(0), RayfinServiceTests.DataInputs(), null).RayfinFileVM;
         Assert.Equal(StageConstants.RF, files.RecordingFilename);
 
         files.StillFilename = " ";

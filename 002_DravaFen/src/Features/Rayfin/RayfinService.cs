@@ -104,7 +104,7 @@ namespace DravaFen.Features.Rayfin
                 }
             };
 
-            RayfinfileVM = new RayfinFileVM(new RayfinFileService(restHelper), dialogService);
+            RayfinFileVM = new RayfinFileVM(new RayfinFileService(restHelper), dialogService);
             pollTimer = new Timer(PollInterval) { AutoReset = false };
             pollTimer.Elapsed += OnPollTimerElapsed;
             pollTimer.Start();
@@ -167,7 +167,7 @@ namespace DravaFen.Features.Rayfin
         public RayfinRTSPInputVM RayfinInput { get; }
 
         [JsonIgnore]
-        public RayfinFileVM RayfinfileVM { get; }
+        public RayfinFileVM RayfinFileVM { get; }
 
         [JsonIgnore]
         public IMUVM IMUVM { get; }
