@@ -5,11 +5,11 @@ namespace DravaFen.Features.Rayfin;
 /// </summary>
 public class RayfinPathService
 {
-    private readonly RayfinFileService rayfinfile;
+    private readonly RayfinFileService rayfinFileService;
 
-    public RayfinPathService(RayfinFileService rayfinfile)
+    public RayfinPathService(RayfinFileService rayfinFileService)
     {
-        this.rayfinfile = rayfinfile;
+        this.rayfinFileService = rayfinFileService;
     }
 
     /// <summary>
@@ -18,6 +18,6 @@ public class RayfinPathService
     /// </summary>
     public string GetStillPath()
     {
-        return $"{rayfinfile.StillDirectory}/{rayfinfile.StillFilename}";
+        return $"{rayfinFileService.StillDirectory}/{rayfinFileService.StillFilename}";
     }
 }
