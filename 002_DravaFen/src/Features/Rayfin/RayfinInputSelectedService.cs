@@ -37,12 +37,12 @@ namespace DravaFen.Features.Rayfin
         /// Detection searches while the priority video shows the Rayfin input (or, from the start, no input yet)
         /// and no camera is started on it, where the "Rayfin detection" setting is on.
         /// </summary>
-        private void InputService_IsStartedChanged(object? sender, bool? e)
+        private void RayfinInput_IsStartedChanged(object? sender, bool? e)
         {
             isRayfinStarted = e == true;
             UpdateDetection();
         }
-        private void Ims_SelectedInputTypeChanged(object? sender, IPreviewInputVM e)
+        private void InputMonitor_SelectedInputTypeChanged(object? sender, IPreviewInputVM e)
         {
             isRayfinSelected = e is RayfinRTSPInputVM;
             UpdateDetection();
@@ -72,19 +72,19 @@ namespace DravaFen.Features.Rayfin
         {
             if (video?.InputMonitorService is InputMonitorService monitor)
             {
-                monitor.SelectedInputTypeChanged -= Ims_SelectedInputTypeChanged;
+                monitor.SelectedInputTypeChanged -= InputMonitor_SelectedInputTypeChanged;
                 if (follow)
                 {
-                    monitor.SelectedInputTypeChanged += Ims_SelectedInputTypeChanged;
+                    monitor.SelectedInputTypeChanged += InputMonitor_SelectedInputTypeChanged;
                 }
             }
 
             if (video?.RayfinService?.RayfinInput is RayfinRTSPInputVM input)
             {
-                input.IsStartedChanged -= InputService_IsStartedChanged;
+                input.IsStartedChanged -= RayfinInput_IsStartedChanged;
                 if (follow)
                 {
-                    input.IsStartedChanged += InputService_IsStartedChanged;
+                    input.IsStartedChanged += RayfinInput_IsStartedChanged;
                     isRayfinStarted = input.IsStarted == true;
                 }
             }
