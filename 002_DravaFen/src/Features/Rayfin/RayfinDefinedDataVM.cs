@@ -21,7 +21,7 @@ namespace DravaFen.Features.Rayfin
         /// <summary>
         /// Half-second interval, shorter than ttl.
         /// </summary>
-        private readonly TimeSpan tts = TimeSpan.FromSeconds(.5);
+        private readonly TimeSpan cleanupInterval = TimeSpan.FromSeconds(.5);
         #region Members
 
         bool hasRoll;
@@ -35,7 +35,7 @@ namespace DravaFen.Features.Rayfin
         {
             Data = new ObservableDictionary<string, string>();
             dataListener.DataReceived += DataListener_DataReceived;
-            cleanupTimer = new Timer(tts.TotalMilliseconds);
+            cleanupTimer = new Timer(cleanupInterval.TotalMilliseconds);
             cleanupTimer.Elapsed += CleanupTimer_Elapsed;
             cleanupTimer.Start();
         }
