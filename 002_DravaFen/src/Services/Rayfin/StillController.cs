@@ -12,11 +12,11 @@ namespace DravaFen.Services.Rayfin
     /// </summary>
     public class StillController: WebApiController
     {
-        private readonly PictureTakingVM[] takePicture;
+        private readonly PictureTakingVM[] pictureTakers;
 
-        public StillController(PictureTakingVM[] takePicture)
+        public StillController(PictureTakingVM[] pictureTakers)
         {
-            this.takePicture = takePicture;
+            this.pictureTakers = pictureTakers;
         }
 
         /// <summary>
@@ -31,6 +31,6 @@ namespace DravaFen.Services.Rayfin
         [Route(HttpVerbs.Get, "/stills/{index}/internal")]
         public Task TakeInternalStill(int index) => GetTaker(index).TakePictureAsync(true, false);
 
-        private PictureTakingVM GetTaker(int index) => takePicture.ElementAtOrDefault(index) ?? throw HttpException.NotFound($"No picture source {index}");
+        private PictureTakingVM GetTaker(int index) => pictureTakers.ElementAtOrDefault(index) ?? throw HttpException.NotFound($"No picture source {index}");
     }
 }
