@@ -275,8 +275,8 @@ public class MultiRayfinControlVM : ObservableObject, ISetting, IId, IGridModeTr
 	/// This goes through the property rather than the field, so Set raises PropertyChanged and the
 	/// view follows the command.
 	/// </summary>
-	private void SetIsActive(bool e) {
-		this.IsActive = e;
+	private void SetIsActive(bool isActive) {
+		this.IsActive = isActive;
 	}
 
 	[JsonIgnore]
@@ -330,7 +330,7 @@ public class MultiRayfinControlVM : ObservableObject, ISetting, IId, IGridModeTr
 
 public class MultiRayfinRecordingVM : ObservableObject {
     private GalaSoft.MvvmLight.Command.RelayCommand startRecordingCmd;
-    private GalaSoft.MvvmLight.Command.RelayCommand stoptRecordingCmd;
+    private GalaSoft.MvvmLight.Command.RelayCommand stopRecordingCmd;
 	private readonly IDialogService dialog;
 	private readonly IEnumerable<RecordingSelectionService> recordings;
 	private IEnumerable<RecordingSelectionService> started = [];
