@@ -13,10 +13,10 @@ namespace DravaFen.Features.Rayfin
         /// <summary>
         /// Templates start from the stage defaults until the camera reports its own.
         /// </summary>
-        string recordingdirectory = StageConstants.RD;
-        string recordingfilename = StageConstants.RF;
-        string stilldirectory = StageConstants.SD;
-        string stillfilename = StageConstants.SF;
+        string recordingDirectory = StageConstants.RD;
+        string recordingFilename = StageConstants.RF;
+        string stillDirectory = StageConstants.SD;
+        string stillFilename = StageConstants.SF;
         #endregion
 
       
@@ -41,10 +41,10 @@ namespace DravaFen.Features.Rayfin
         }
 
         #region Properties
-        public string StillDirectory => stilldirectory;
-        public string StillFilename => stillfilename;
-        public string RecordingFilename => recordingfilename;
-        public string RecordingDirectory => recordingdirectory;
+        public string StillDirectory => stillDirectory;
+        public string StillFilename => stillFilename;
+        public string RecordingFilename => recordingFilename;
+        public string RecordingDirectory => recordingDirectory;
         public bool IsRefreshRequired => isRefreshRequired;
         #endregion
 
@@ -56,10 +56,10 @@ namespace DravaFen.Features.Rayfin
             Dictionary<string, string> templates = await restHelper.GetFileTemplatesAsync();
             if (templates != null)
             {
-                Take(templates, nameof(RecordingDirectory), ref recordingdirectory, RecordingDirectoryTemplateChanged);
-                Take(templates, nameof(RecordingFilename), ref recordingfilename, RecordingFilenameTemplateChanged);
-                Take(templates, nameof(StillDirectory), ref stilldirectory, StillDirectoryTemplateChanged);
-                Take(templates, nameof(StillFilename), ref stillfilename, StillFilenameTemplateChanged);
+                Take(templates, nameof(RecordingDirectory), ref recordingDirectory, RecordingDirectoryTemplateChanged);
+                Take(templates, nameof(RecordingFilename), ref recordingFilename, RecordingFilenameTemplateChanged);
+                Take(templates, nameof(StillDirectory), ref stillDirectory, StillDirectoryTemplateChanged);
+                Take(templates, nameof(StillFilename), ref stillFilename, StillFilenameTemplateChanged);
             }
 
             if (isRefreshRequired != (templates == null))

@@ -21,11 +21,11 @@ namespace DravaFen.Features.Rayfin
 
 
 
-        string recordingdirectory;
+        string recordingDirectory;
        
-        string recordingfilename;
-        string stilldirectory;
-        string stillfilename;
+        string recordingFilename;
+        string stillDirectory;
+        string stillFilename;
  
         RelayCommand updateCmd;
 
@@ -61,16 +61,16 @@ namespace DravaFen.Features.Rayfin
 
         public string RecordingDirectory
         {
-            get { return recordingdirectory; }
-            set { Set(ref recordingdirectory, value); }
+            get { return recordingDirectory; }
+            set { Set(ref recordingDirectory, value); }
         }
 
        
 
         public string RecordingFilename
         {
-            get { return recordingfilename; }
-            set { Set(ref recordingfilename, value); }
+            get { return recordingFilename; }
+            set { Set(ref recordingFilename, value); }
         }
         public RayfinFileService RayfinFileService => rayfinFileService;
 
@@ -87,14 +87,14 @@ namespace DravaFen.Features.Rayfin
 
         public string StillDirectory
         {
-            get { return stilldirectory; }
-            set { Set(ref stilldirectory, value); }
+            get { return stillDirectory; }
+            set { Set(ref stillDirectory, value); }
         }
    
          public string StillFilename
         {
-            get { return stillfilename; }
-            set { Set(ref stillfilename, value); }
+            get { return stillFilename; }
+            set { Set(ref stillFilename, value); }
         }
        
         /// <summary>
@@ -130,10 +130,10 @@ namespace DravaFen.Features.Rayfin
         {
             this.rayfinFileService = rayfinFileService;
             this.dialogService = dialogService;
-            recordingdirectory = rayfinFileService.RecordingDirectory;
-            recordingfilename = rayfinFileService.RecordingFilename;
-            stilldirectory = rayfinFileService.StillDirectory;
-            stillfilename = rayfinFileService.StillFilename;
+            recordingDirectory = rayfinFileService.RecordingDirectory;
+            recordingFilename = rayfinFileService.RecordingFilename;
+            stillDirectory = rayfinFileService.StillDirectory;
+            stillFilename = rayfinFileService.StillFilename;
             TagSuggestions = new ObservableCollection<TagSuggestion>();
             rayfinFileService.RecordingDirectoryTemplateChanged += RecordingDirectoryChanged;
             rayfinFileService.RecordingFilenameTemplateChanged += RecordingFilenameChanged;
