@@ -18,12 +18,12 @@ namespace DravaFen.Features.Rayfin
         public event EventHandler<RecordingStates>? RecordingStateChanged;
 
         private readonly IDispatcher dispatcher;
-        Timer isRecordingTimer;
+        Timer recordingCheckTimer;
         bool isRecordingStarted = false;
         private readonly IEnumerable<IPreviewInput> inputs;
         private readonly RestHelper restHelper;
         private string encoderValue;
-        int isRecordingCounter;
+        int notRecordingCounter;
         private RecordingStates recordingState = RecordingStates.Stopped;
         Timer recordingTimer;
         string resolution;
@@ -102,8 +102,8 @@ namespace DravaFen.Features.Rayfin
             this.restHelper = restHelper;
             this.inputs = inputs;
             this.dispatcher = dispatcher;
-            isRecordingTimer = new Timer(1000) { AutoReset = false };
-            isRecordingTimer.Elapsed += async (s, e) => await CheckRecordingAsync();
+            recordingCheckTimer = new Timer(1000) { AutoReset = false };
+            recordingCheckTimer.Elapsed += async (s, e) => await CheckRecordingAsync();
         }
 
         public async void StartRecording()
@@ -114,12 +114,12 @@ namespace DravaFen.Features.Rayfin
             }
 
             isRecordingStarted = true;
-            isRecordingCounter = 0;
+            notRecordingCounter = 0;
             responseCheckCounter = 0;
             RecordingDuration = TimeSpan.Zero;
             if (await restHelper.StartRecordingAsync())
             {
-                isRecordingTimer.Start();
+                recordingCheckTimer.Start();
             }
             else
             {
@@ -130,7 +130,7 @@ namespace DravaFen.Features.Rayfin
         public async void StopRecording()
         {
             isRecordingStarted = false;
-            isRecordingTimer.Stop();
+            recordingCheckTimer.Stop();
             await restHelper.StopRecordingAsync();
             SetRecordingState(RecordingStates.Stopped);
         }
@@ -164,14 +164,14 @@ namespace DravaFen.Features.Rayfin
             {
                 SetRecordingState(RecordingStates.Recording);
             }
-            else if (recorder == null ? ++responseCheckCounter >= 3 : recordingState == RecordingStates.Recording || ++isRecordingCounter >= 3)
+            else if (recorder == null ? ++responseCheckCounter >= 3 : recordingState == RecordingStates.Recording || ++notRecordingCounter >= 3)
             {
                 isRecordingStarted = false;
                 SetRecordingState(RecordingStates.Stopped);
                 return;
             }
 
-            isRecordingTimer.Start();
+            recordingCheckTimer.Start();
         }
 
         private void SetRecordingState(RecordingStates state)
