@@ -34,7 +34,7 @@ public class MultiRayfinStillVM : ObservableObject
     private readonly List<PathService> picturePathServices;
     private readonly MultiRayfinControlVM multiRayfinControlVM;
     private readonly IEnumerable<PictureTakingVM> pictureTakingVMs;
-    private readonly IEnumerable<RDIVM> rdivms;
+    private readonly IEnumerable<RDIVM> rdiVMs;
     private List<RDIVM> started = [];
     private readonly IEnumerable<MediaCaptureService> mediaCaptureServices;
     private readonly GridPathSourceService gridPathSourceService;
@@ -72,10 +72,10 @@ public class MultiRayfinStillVM : ObservableObject
     /// Stills and timed stills through each source's picture taking and RDI view models; the stills
     /// they take are told on here with their channel.
     /// </summary>
-    public MultiRayfinStillVM(IEnumerable<PictureTakingVM> pictureTakingVMs, IEnumerable<RDIVM> rdivms)
+    public MultiRayfinStillVM(IEnumerable<PictureTakingVM> pictureTakingVMs, IEnumerable<RDIVM> rdiVMs)
     {
         this.pictureTakingVMs = pictureTakingVMs;
-        this.rdivms = rdivms;
+        this.rdiVMs = rdiVMs;
         multiRDIRate = 1;
         foreach (PictureTakingVM vm in pictureTakingVMs)
         {
@@ -83,7 +83,7 @@ public class MultiRayfinStillVM : ObservableObject
             vm.PictureSaved += (s, e) => OnFileEvent?.Invoke(this, e.SavedFile.FullName);
         }
 
-        foreach (RDIVM vm in rdivms)
+        foreach (RDIVM vm in rdiVMs)
         {
             vm.RDITaken += (s, still) => StillTakenOnChannel?.Invoke(this, still);
         }
@@ -150,7 +150,7 @@ public class MultiRayfinStillVM : ObservableObject
     /// </summary>
     private void SetRDIing(bool isRDIing, Func<RDIVM, System.Windows.Input.ICommand> command)
     {
-        foreach (RDIVM vm in isRDIing ? started = rdivms.ToList() : started.Union(rdivms))
+        foreach (RDIVM vm in isRDIing ? started = rdiVMs.ToList() : started.Union(rdiVMs))
         {
             vm.RDIRate = multiRDIRate;
             command(vm).Execute(null);
