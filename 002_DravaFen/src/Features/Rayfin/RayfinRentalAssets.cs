@@ -14,7 +14,7 @@ namespace DravaFen.Features.Rayfin
         /// <summary>
         /// Loaded from rentalsFile, which is parsed with System.Text.Json.
         /// </summary>
-        List<string> rayfinsList;
+        List<string> rentalSerialNumbers;
         readonly FileInfo rentalsFile;
         readonly StreamFunctionsService streamFunctionsService;
         #endregion
@@ -24,9 +24,9 @@ namespace DravaFen.Features.Rayfin
         {
             this.rentalsFile = rentalsFile;
             this.streamFunctionsService = streamFunctionsService;
-            rayfinsList = rentalsFile.Exists ? JsonSerializer.Deserialize<List<string>>(File.ReadAllText(rentalsFile.FullName)) : new List<string>();
+            rentalSerialNumbers = rentalsFile.Exists ? JsonSerializer.Deserialize<List<string>>(File.ReadAllText(rentalsFile.FullName)) : new List<string>();
         }
 
-        public bool IsRentalAsset(string serialNumber) => rayfinsList.Contains(serialNumber);
+        public bool IsRentalAsset(string serialNumber) => rentalSerialNumbers.Contains(serialNumber);
     }
 }
