@@ -54,7 +54,7 @@ namespace DravaFen.Features.Rayfin
         /// Default shutter limit; ShutterLimit only raises change notification when the value
         /// actually differs.
         /// </summary>
-        long shutterLimit = 125_000;
+        long shutterLimit = DefaultShutterLimit;
         private string lensType = "n/a";
         bool isJpeg = true;
         bool isScriptRunning = false;
