@@ -811,7 +811,7 @@ namespace DravaFen.Features.Rayfin
             {
                 if (focusValue == value)
                 {
-                    return; ;
+                    return;
                 }
                 focusValue = value;
 
