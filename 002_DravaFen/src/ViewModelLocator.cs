@@ -457,17 +457,17 @@ namespace DravaFen
             // Returns the same management service instance on every resolve.
             ioc.Register(() => ManagementService);
 
-            StreamClientInfo streamClientInfo_MANAGE = new StreamClientInfo() { ClientName = DravaFenInfo.ClientName, SoftwareVersion = new DravaFenInfo().Version, State = StreamClientInfo.States.Settings, Port = DravaFenInfo.API_PORT };
+            StreamClientInfo streamClientInfo = new StreamClientInfo() { ClientName = DravaFenInfo.ClientName, SoftwareVersion = new DravaFenInfo().Version, State = StreamClientInfo.States.Settings, Port = DravaFenInfo.API_PORT };
             // The management presentation sources list the Edge, Control and Replay servers, and
             // loading fills the collection registered just below.
-            PresentationSourcesService presentationSourcesService_MANAGE = new PresentationSourcesService(new List<ServerId> { new ServerId("Edge", ManagementService.GetEdgeUrl()), new ServerId("Control", ClientHubConnectionService.FindControlURIString()), new ServerId("Replay", ClientHubConnectionService.FindReplayURIString()) }, streamClientInfo_MANAGE);
-            var presentationSources_MANAGE = new ObservableCollection<PresentationSources>();
-            presentationSourcesService_MANAGE.LoadAndRegisterSourcesInBackground(presentationSources_MANAGE);
+            PresentationSourcesService presentationSourcesService = new PresentationSourcesService(new List<ServerId> { new ServerId("Edge", ManagementService.GetEdgeUrl()), new ServerId("Control", ClientHubConnectionService.FindControlURIString()), new ServerId("Replay", ClientHubConnectionService.FindReplayURIString()) }, streamClientInfo);
+            var presentationSources = new ObservableCollection<PresentationSources>();
+            presentationSourcesService.LoadAndRegisterSourcesInBackground(presentationSources);
 
-            ioc.Register(() => presentationSources_MANAGE);
+            ioc.Register(() => presentationSources);
             SignInService signInService = new SignInService();
             ioc.Register(() => signInService);
-            this.CreateParts(presentationSourcesService_MANAGE, signInService);
+            this.CreateParts(presentationSourcesService, signInService);
 
             this.APIServer = new APIServer();
             LicenseService.ApplicationCallsServer();
@@ -487,14 +487,14 @@ namespace DravaFen
             SoldeNia.Standard.Models.ValidationResult validRes = Task.Run(() => signInService.ValidateFromIDPAsync()).GetAwaiter().GetResult();
             if (validRes.IsValid)
             {
-                streamClientInfo_MANAGE.Status = validRes.StatusMessage;
-                streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{o.Item2.Stream?.OutputURI}:{o.Item2.Stream?.IncomingPort}")];
+                streamClientInfo.Status = validRes.StatusMessage;
+                streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{o.Item2.Stream?.OutputURI}:{o.Item2.Stream?.IncomingPort}")];
                 StreamRegistrationManager registrationManager = new StreamRegistrationManager();
                 var ep = ManagementService.GetReceptionUri(DataRoutingsManagerVM.StatusListener);
 
                 registrationManager.OnStatusReceived += registration_OnStatusReceived;
 
-                _ = Task.Run(async () => await registrationManager.ConnectAndRegisterAsync(ep.Host, ep.Port, streamClientInfo_MANAGE));
+                _ = Task.Run(async () => await registrationManager.ConnectAndRegisterAsync(ep.Host, ep.Port, streamClientInfo));
             }
             else
             {
@@ -505,16 +505,16 @@ namespace DravaFen
                     ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {validUpdateMessage}");
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
-                        streamClientInfo_MANAGE.Status = validUpdateMessage;
+                        streamClientInfo.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
+                        streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                        streamClientInfo.Status = validUpdateMessage;
                         if (validUpdateMessage.StartsWith("Error:"))
                         {
-                            streamClientInfo_MANAGE.State = StreamClientInfo.States.Error;
+                            streamClientInfo.State = StreamClientInfo.States.Error;
                         }
                         else
                         {
-                            streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
+                            streamClientInfo.State = StreamClientInfo.States.Idle;
                         }
                     });
                 }
@@ -530,19 +530,19 @@ namespace DravaFen
                     ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {signInService.ValidationErrorMessage}");
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
-                        streamClientInfo_MANAGE.Status = signInService.ValidationErrorMessage;
-                        streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
+                        streamClientInfo.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
+                        streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                        streamClientInfo.Status = signInService.ValidationErrorMessage;
+                        streamClientInfo.State = StreamClientInfo.States.Idle;
                     });
                 }));
 
                 // Gives the unvalidated client an address, outbound list and Idle status right
                 // away, before either background callback fires.
-                streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
-                streamClientInfo_MANAGE.Status = signInService.ValidationErrorMessage;
-                streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
+                streamClientInfo.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
+                streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                streamClientInfo.Status = signInService.ValidationErrorMessage;
+                streamClientInfo.State = StreamClientInfo.States.Idle;
             }
 
 
