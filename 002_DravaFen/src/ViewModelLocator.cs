@@ -89,7 +89,7 @@ namespace DravaFen
         /// other user of SimpleIoc.Default.
         /// </summary>
         private readonly SoldeNia.Core.Desktop.IOC.SimpleIoc ioc = SoldeNia.Core.Desktop.IOC.SimpleIoc.Default;
-        private AccessCodeService accessCodeServicemyVar;
+        private AccessCodeService accessCodeService;
         private ActivationService activationService;
         private SoldeNiaRecorder anomaly;
         private FenreRiaSource audioInput;
@@ -123,7 +123,7 @@ namespace DravaFen
         private GlobalSettingsVM globalSettings;
         private GridService gridService;
         private GridVM gridVM;
-        private bool hasStartedLogginIn;
+        private bool hasStartedLoggingIn;
         private DataRelayService inputRelay;
         private InspectorService inspectorService;
         private bool isInitializing;
@@ -237,12 +237,12 @@ namespace DravaFen
         public bool IsInitializing => isInitializing;
         public RayfinDetectionService RayfinDetectionService => rayfinDetectionService;
         public SKUVM SKUVM => skuVM;
-        public AccessCodeService AccessCodeService => accessCodeServicemyVar;        
+        public AccessCodeService AccessCodeService => accessCodeService;        
         public EventsVM EventsVM => eventsVM;
         public PriorityVideoService PriorityVideoService => priorityVideoService;
         public ClientHubConnectionService ClientHubConnectionService => clientHubConnectionService;
         public GlobalSettingsVM GlobalSettingsVM => globalSettings;
-        public bool HasStartedLoggingIn => hasStartedLogginIn;        
+        public bool HasStartedLoggingIn => hasStartedLoggingIn;        
         public MultiChannelEdgeOutputVM MultiChannelEdgeOutputVM => multiChannelEdgeOutputVM;
         public AudioInputVM AudioInputVM => audioInputVM;
         public TransitionerService OverlaysTransitioner => overlaysTransitioner;        
@@ -567,7 +567,7 @@ namespace DravaFen
 
             this.timeSourceVM.AddTimeSource(this.timeSource);
 
-            accessCodeServicemyVar = new AccessCodeService();
+            accessCodeService = new AccessCodeService();
 
             SoldeNia.WPF.Infrastructure.Settings.AutoIncrementCRUD<SoldeNia.Core.Features.Client.Profile> crud = new(jsonCrud);
 
