@@ -360,21 +360,21 @@ namespace DravaFen
                             // with current selection "Cam1", the names looked up are "Cam1 Model
                             // Name", "Cam1 Certainty" and "Cam1 Warning Key".
                             string modelName = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Model Name").Field.Value;
-                            string Probability = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Certainty").Field.Value;
-                            string warningresourcekey = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Warning Key").Field.Value;
+                            string probability = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Certainty").Field.Value;
+                            string warningResourceKey = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Warning Key").Field.Value;
 
                             // A missing warning key is replaced by a single space before the
                             // message template is filled.
-                            if (warningresourcekey == null)
+                            if (warningResourceKey == null)
                             {
-                                warningresourcekey = " ";
+                                warningResourceKey = " ";
                             }
 
-                            message = SoldeNia.WPF.Infrastructure.Logging.LogMessageBuilder.FormatAIWarningDataMessageTemplate(message, modelName, Probability, warningresourcekey);
+                            message = SoldeNia.WPF.Infrastructure.Logging.LogMessageBuilder.FormatAIWarningDataMessageTemplate(message, modelName, probability, warningResourceKey);
                         }
 
-                        OverlayTransitioner transitionerTasks = new OverlayTransitioner(message, overlayName, this.OverlaysTransitioner);
-                        transitionerTasks.TransitionTask();
+                        OverlayTransitioner transitioner = new OverlayTransitioner(message, overlayName, this.OverlaysTransitioner);
+                        transitioner.TransitionTask();
                         break;
                 }
 
