@@ -500,15 +500,15 @@ namespace DravaFen
             {
                 // One handler serves the error, success and closed events. A status starting with
                 // "Error:" sets the Error state; any other status sets Idle.
-                void logDisplayErrors(object? s, string validUpdateMessage)
+                void reportStatus(object? s, string status)
                 {
-                    ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {validUpdateMessage}");
+                    ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {status}");
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         streamClientInfo.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
                         streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
-                        streamClientInfo.Status = validUpdateMessage;
-                        if (validUpdateMessage.StartsWith("Error:"))
+                        streamClientInfo.Status = status;
+                        if (status.StartsWith("Error:"))
                         {
                             streamClientInfo.State = StreamClientInfo.States.Error;
                         }
@@ -519,9 +519,9 @@ namespace DravaFen
                     });
                 }
 
-                signInService.ValidationError += logDisplayErrors;
-                signInService.ValidationSuccess += logDisplayErrors;
-                signInService.ConnectionClosed += logDisplayErrors;
+                signInService.ValidationError += reportStatus;
+                signInService.ValidationSuccess += reportStatus;
+                signInService.ConnectionClosed += reportStatus;
 
                 // Runs in the background and reports the sign-in service's error message as the
                 // status once licence validation dispatches its callback.
