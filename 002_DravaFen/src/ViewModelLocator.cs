@@ -583,7 +583,7 @@ namespace DravaFen
                 // than 3 channels, otherwise 3.
                 WaveformPlotModel waveformPlot = WaveformPlotModel.SetupResetModel(this.AudioInputVM.SelectedAudioInput.MaxChannels < 3 ? 0 : 3);
 
-                WaveformGraphSettings waveformSettingsHub = new()
+                WaveformGraphSettings waveformSettings = new()
                 {
                     WaveformPlotModel = waveformPlot,
                     MinPage = 2,
@@ -594,7 +594,7 @@ namespace DravaFen
                     ShowName = "Normal Mode",
                     Channel = this.AppInfo.Channel,
                     Color = 5,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
                 ShowConfiguration.AddShowConfiguration(new()
@@ -602,7 +602,7 @@ namespace DravaFen
                     ShowName = "Monochrome 1",
                     Channel = this.AppInfo.Channel,
                     Color = 6,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
                 ShowConfiguration.AddShowConfiguration(new()
@@ -610,7 +610,7 @@ namespace DravaFen
                     ShowName = "Monochrome 2",
                     Channel = this.AppInfo.Channel,
                     Color = 7,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
                 ShowConfiguration.AddShowConfiguration(new()
@@ -618,7 +618,7 @@ namespace DravaFen
                     ShowName = "High Noon",
                     Channel = this.AppInfo.Channel,
                     Color = 9,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
             }
