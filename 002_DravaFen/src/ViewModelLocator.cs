@@ -933,9 +933,7 @@ namespace DravaFen
         {
             var ep = ManagementService.GetReceptionUri(DataRoutingsManagerVM.ClientHubConnection);
 
-            string ip_address_for_connection = ep.Host.ToString();
-
-            _ = System.Windows.Application.Current.Dispatcher.Invoke(() => this.ClientHubConnectionService.CreateMainHubConnection($"http://{ip_address_for_connection}:{ep.Port}/{DataRoutingsManagerVM.ClientHubConnection}", null));
+            _ = System.Windows.Application.Current.Dispatcher.Invoke(() => this.ClientHubConnectionService.CreateMainHubConnection($"http://{ep.Host}:{ep.Port}/{DataRoutingsManagerVM.ClientHubConnection}", null));
         }
     }
 }
