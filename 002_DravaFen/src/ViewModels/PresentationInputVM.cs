@@ -323,7 +323,7 @@ namespace DravaFen.ViewModels {
         /// Whether the input was told to play and not to stop since.
         /// </summary>
         [JsonIgnore]
-        public bool IsSended { get; set; }
+        public bool IsPlayRequested { get; set; }
 
         public event EventHandler UserStopped;
 
@@ -354,14 +354,14 @@ namespace DravaFen.ViewModels {
             this.Channel = toPlay;
             this.Address = toPlay.Address;
             this.Set(ref this.summary, $"{this.selectedPresentation?.Presentation?.Name} {toPlay.Name}".Trim(), nameof(this.Summary));
-            this.IsSended = true;
+            this.IsPlayRequested = true;
             this.Input = toPlay;
         }
 
         private void Stop()
         {
             this.UserStopped?.Invoke(this, EventArgs.Empty);
-            this.IsSended = false;
+            this.IsPlayRequested = false;
             var playing = this.input;
             this.Input = null;
             _ = playing?.StopAsync();

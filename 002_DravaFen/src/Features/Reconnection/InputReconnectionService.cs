@@ -62,7 +62,7 @@ public class InputReconnectionService : ObservableObject
   /// </summary>
   private void StartReconnection()
   {
-    if (this.Input != null && this.Input.IsSended && this.isReconnecting is false && this.userStopped is false)
+    if (this.Input != null && this.Input.IsPlayRequested && this.isReconnecting is false && this.userStopped is false)
     {
       // The first call creates a timer with AutoReset left at its default, so it keeps firing
       // every 5000 ms until stopped.
@@ -103,7 +103,7 @@ public class InputReconnectionService : ObservableObject
   {
     // Plays the channel that dropped again.
     this.Input.Input = this.presentationSourcesService.Channels.First(c => c.Index == this.Input.Channel.Index);
-    if (this.Input.IsSended)
+    if (this.Input.IsPlayRequested)
     {
       // Raises the event only on a change from false to true, so subscribers never see the same
       // value twice in a row.
