@@ -158,7 +158,7 @@ namespace DravaFen.ViewModels
         /// <summary>
         /// MPlatform COM plugin collections for the source and output video paths.
         /// </summary>
-        private MPLATFORMLib.IMPlugins videoDeliverable;
+        private MPLATFORMLib.IMPlugins videoOutput;
 
         private MPLATFORMLib.IMPlugins videoSource;
 
@@ -221,9 +221,9 @@ namespace DravaFen.ViewModels
             this.watermark = new MLCHARGENLib.CoMLCharGenClass();
             this.watermark.AddNewItem(this.channelNameVM.ChannelName, 0, 0, 0, 1, ref this.watermarkId);
             this.mixer.Mixer.PluginsAdd(this.watermark, 0);
-            this.videoDeliverable = this.mixer.Mixer;
+            this.videoOutput = this.mixer.Mixer;
             this.selectedStreamer = this.Streamers.FirstOrDefault(s => s.TransmissionType == this.SelectedStreamerType) ?? this.Streamers.First();
-            await this.selectedStreamer.StartAsync(this.videoDeliverable);
+            await this.selectedStreamer.StartAsync(this.videoOutput);
             // The stream's data goes over the client hub under the address it is watched at, the one a receiver plays.
             this.streamId = this.Url;
             this.SetIsStreaming(true);
