@@ -37,7 +37,7 @@ namespace DravaFen.ViewModels {
         private readonly int numberOfChannels;
         private readonly IEnumerable<PresentationInputVM> presentationInputs;
         private readonly PreviewVM[] previewVMs;
-        private readonly SoldeNiaRecorder[] recordingVMs;
+        private readonly SoldeNiaRecorder[] recorders;
         private readonly IEnumerable<SoldeNiaMultiStreamingVM> streamingVMs;
 
         /// <summary>
