@@ -9,7 +9,6 @@ namespace DravaFen.ViewModels {
     using System.Collections.Generic;
     using DravaFen.Features.Grid;
     using SoldeNia.WPF.Shared.Dispatch;
-    using System.Collections.Generic;
     using SymeBex.FenreRia.ViewModels;
     using DravaFen.Features.Recording;
     using SymeBex.DVR.Features.Encoding;
