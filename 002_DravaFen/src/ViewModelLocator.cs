@@ -672,7 +672,6 @@ namespace DravaFen
             ToasterService toaster = new(Application.Current?.Dispatcher);
 
 
-            bool showSettingsError = false;
             dataRoutingService = new DataRoutingService(hub);
             this.CreateChannelParts(jsonCrud, definedDataRepo, hub, dataDefiningService);
 
