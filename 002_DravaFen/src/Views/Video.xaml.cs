@@ -55,14 +55,14 @@ namespace DravaFen.Views {
                         // The pattern match guards the callback, so a dependency object other than
                         // a Video is ignored.
                         switch (o) {
-                            case Video m:
+                            case Video video:
                                 // Only enum members with an underlying value above zero are set
                                 // up; zero and negative members get no filter animation.
                                 Enum.GetValues(typeof(VidType))
                                     .Cast<VidType>()
                                     .Where(type => (int)type > 0)
                                     .ToList()
-                                    .ForEach(type => m.SetupFilterAnimation(type));
+                                    .ForEach(type => video.SetupFilterAnimation(type));
                                 break;
                         }
                     }));
