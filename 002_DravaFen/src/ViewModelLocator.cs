@@ -89,7 +89,7 @@ namespace DravaFen
         /// other user of SimpleIoc.Default.
         /// </summary>
         private readonly SoldeNia.Core.Desktop.IOC.SimpleIoc ioc = SoldeNia.Core.Desktop.IOC.SimpleIoc.Default;
-        private AccessCodeService accessCodeServicemyVar;
+        private AccessCodeService accessCodeService;
         private ActivationService activationService;
         private SoldeNiaRecorder anomaly;
         private FenreRiaSource audioInput;
@@ -123,7 +123,7 @@ namespace DravaFen
         private GlobalSettingsVM globalSettings;
         private GridService gridService;
         private GridVM gridVM;
-        private bool hasStartedLogginIn;
+        private bool hasStartedLoggingIn;
         private DataRelayService inputRelay;
         private InspectorService inspectorService;
         private bool isInitializing;
@@ -237,12 +237,12 @@ namespace DravaFen
         public bool IsInitializing => isInitializing;
         public RayfinDetectionService RayfinDetectionService => rayfinDetectionService;
         public SKUVM SKUVM => skuVM;
-        public AccessCodeService AccessCodeService => accessCodeServicemyVar;        
+        public AccessCodeService AccessCodeService => accessCodeService;        
         public EventsVM EventsVM => eventsVM;
         public PriorityVideoService PriorityVideoService => priorityVideoService;
         public ClientHubConnectionService ClientHubConnectionService => clientHubConnectionService;
         public GlobalSettingsVM GlobalSettingsVM => globalSettings;
-        public bool HasStartedLoggingIn => hasStartedLogginIn;        
+        public bool HasStartedLoggingIn => hasStartedLoggingIn;        
         public MultiChannelEdgeOutputVM MultiChannelEdgeOutputVM => multiChannelEdgeOutputVM;
         public AudioInputVM AudioInputVM => audioInputVM;
         public TransitionerService OverlaysTransitioner => overlaysTransitioner;        
@@ -360,21 +360,21 @@ namespace DravaFen
                             // with current selection "Cam1", the names looked up are "Cam1 Model
                             // Name", "Cam1 Certainty" and "Cam1 Warning Key".
                             string modelName = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Model Name").Field.Value;
-                            string Probability = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Certainty").Field.Value;
-                            string warningresourcekey = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Warning Key").Field.Value;
+                            string probability = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Certainty").Field.Value;
+                            string warningResourceKey = DataSelectionVM.DataSelections.First(d => d.Field.Name == $"{selectedDataSelectionName} Warning Key").Field.Value;
 
                             // A missing warning key is replaced by a single space before the
                             // message template is filled.
-                            if (warningresourcekey == null)
+                            if (warningResourceKey == null)
                             {
-                                warningresourcekey = " ";
+                                warningResourceKey = " ";
                             }
 
-                            message = SoldeNia.WPF.Infrastructure.Logging.LogMessageBuilder.FormatAIWarningDataMessageTemplate(message, modelName, Probability, warningresourcekey);
+                            message = SoldeNia.WPF.Infrastructure.Logging.LogMessageBuilder.FormatAIWarningDataMessageTemplate(message, modelName, probability, warningResourceKey);
                         }
 
-                        OverlayTransitioner transitionerTasks = new OverlayTransitioner(message, overlayName, this.OverlaysTransitioner);
-                        transitionerTasks.TransitionTask();
+                        OverlayTransitioner transitioner = new OverlayTransitioner(message, overlayName, this.OverlaysTransitioner);
+                        transitioner.TransitionTask();
                         break;
                 }
 
@@ -457,17 +457,17 @@ namespace DravaFen
             // Returns the same management service instance on every resolve.
             ioc.Register(() => ManagementService);
 
-            StreamClientInfo streamClientInfo_MANAGE = new StreamClientInfo() { ClientName = DravaFenInfo.ClientName, SoftwareVersion = new DravaFenInfo().Version, State = StreamClientInfo.States.Settings, Port = DravaFenInfo.API_PORT };
+            StreamClientInfo streamClientInfo = new StreamClientInfo() { ClientName = DravaFenInfo.ClientName, SoftwareVersion = new DravaFenInfo().Version, State = StreamClientInfo.States.Settings, Port = DravaFenInfo.API_PORT };
             // The management presentation sources list the Edge, Control and Replay servers, and
             // loading fills the collection registered just below.
-            PresentationSourcesService presentationSourcesService_MANAGE = new PresentationSourcesService(new List<ServerId> { new ServerId("Edge", ManagementService.GetEdgeUrl()), new ServerId("Control", ClientHubConnectionService.FindControlURIString()), new ServerId("Replay", ClientHubConnectionService.FindReplayURIString()) }, streamClientInfo_MANAGE);
-            var presentationSources_MANAGE = new ObservableCollection<PresentationSources>();
-            presentationSourcesService_MANAGE.LoadAndRegisterSourcesInBackground(presentationSources_MANAGE);
+            PresentationSourcesService presentationSourcesService = new PresentationSourcesService(new List<ServerId> { new ServerId("Edge", ManagementService.GetEdgeUrl()), new ServerId("Control", ClientHubConnectionService.FindControlURIString()), new ServerId("Replay", ClientHubConnectionService.FindReplayURIString()) }, streamClientInfo);
+            var presentationSources = new ObservableCollection<PresentationSources>();
+            presentationSourcesService.LoadAndRegisterSourcesInBackground(presentationSources);
 
-            ioc.Register(() => presentationSources_MANAGE);
+            ioc.Register(() => presentationSources);
             SignInService signInService = new SignInService();
             ioc.Register(() => signInService);
-            this.CreateParts(presentationSourcesService_MANAGE, signInService);
+            this.CreateParts(presentationSourcesService, signInService);
 
             this.APIServer = new APIServer();
             LicenseService.ApplicationCallsServer();
@@ -487,41 +487,41 @@ namespace DravaFen
             SoldeNia.Standard.Models.ValidationResult validRes = Task.Run(() => signInService.ValidateFromIDPAsync()).GetAwaiter().GetResult();
             if (validRes.IsValid)
             {
-                streamClientInfo_MANAGE.Status = validRes.StatusMessage;
-                streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{o.Item2.Stream?.OutputURI}:{o.Item2.Stream?.IncomingPort}")];
+                streamClientInfo.Status = validRes.StatusMessage;
+                streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{o.Item2.Stream?.OutputURI}:{o.Item2.Stream?.IncomingPort}")];
                 StreamRegistrationManager registrationManager = new StreamRegistrationManager();
                 var ep = ManagementService.GetReceptionUri(DataRoutingsManagerVM.StatusListener);
 
                 registrationManager.OnStatusReceived += registration_OnStatusReceived;
 
-                _ = Task.Run(async () => await registrationManager.ConnectAndRegisterAsync(ep.Host, ep.Port, streamClientInfo_MANAGE));
+                _ = Task.Run(async () => await registrationManager.ConnectAndRegisterAsync(ep.Host, ep.Port, streamClientInfo));
             }
             else
             {
                 // One handler serves the error, success and closed events. A status starting with
                 // "Error:" sets the Error state; any other status sets Idle.
-                void logDisplayErrors(object? s, string validUpdateMessage)
+                void reportStatus(object? s, string status)
                 {
-                    ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {validUpdateMessage}");
+                    ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {status}");
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
-                        streamClientInfo_MANAGE.Status = validUpdateMessage;
-                        if (validUpdateMessage.StartsWith("Error:"))
+                        streamClientInfo.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
+                        streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                        streamClientInfo.Status = status;
+                        if (status.StartsWith("Error:"))
                         {
-                            streamClientInfo_MANAGE.State = StreamClientInfo.States.Error;
+                            streamClientInfo.State = StreamClientInfo.States.Error;
                         }
                         else
                         {
-                            streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
+                            streamClientInfo.State = StreamClientInfo.States.Idle;
                         }
                     });
                 }
 
-                signInService.ValidationError += logDisplayErrors;
-                signInService.ValidationSuccess += logDisplayErrors;
-                signInService.ConnectionClosed += logDisplayErrors;
+                signInService.ValidationError += reportStatus;
+                signInService.ValidationSuccess += reportStatus;
+                signInService.ConnectionClosed += reportStatus;
 
                 // Runs in the background and reports the sign-in service's error message as the
                 // status once licence validation dispatches its callback.
@@ -530,19 +530,19 @@ namespace DravaFen
                     ioc.GetService<ILogger>().LogEvent(SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogCategory.AppEvent, SoldeNia.WPF.Infrastructure.Logging.Data.SoldeNiaLogSeverity.Info, $"Status {signInService.ValidationErrorMessage}");
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                        streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
-                        streamClientInfo_MANAGE.Status = signInService.ValidationErrorMessage;
-                        streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
+                        streamClientInfo.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
+                        streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                        streamClientInfo.Status = signInService.ValidationErrorMessage;
+                        streamClientInfo.State = StreamClientInfo.States.Idle;
                     });
                 }));
 
                 // Gives the unvalidated client an address, outbound list and Idle status right
                 // away, before either background callback fires.
-                streamClientInfo_MANAGE.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
-                streamClientInfo_MANAGE.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
-                streamClientInfo_MANAGE.Status = signInService.ValidationErrorMessage;
-                streamClientInfo_MANAGE.State = StreamClientInfo.States.Idle;
+                streamClientInfo.IP = Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "");
+                streamClientInfo.OutboundConnections = [.. this.edgeSourcesService.ExportedOutputs.Where(o => o.Item2 is not null).Select(o => $"{o.Item1}:{(o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.SRT ? "SRT" : o.Item2.Stream?.OutputProtocol == SymeBex.FenreRia.Models.StreamFormats.RTSP ? "RTSP" : "UDP")}://{Regex.Replace(LicenseService.IDPValidation, "[^0-9]*$", "")}:{o.Item2.Stream?.IncomingPort}")];
+                streamClientInfo.Status = signInService.ValidationErrorMessage;
+                streamClientInfo.State = StreamClientInfo.States.Idle;
             }
 
 
@@ -567,7 +567,7 @@ namespace DravaFen
 
             this.timeSourceVM.AddTimeSource(this.timeSource);
 
-            accessCodeServicemyVar = new AccessCodeService();
+            accessCodeService = new AccessCodeService();
 
             SoldeNia.WPF.Infrastructure.Settings.AutoIncrementCRUD<SoldeNia.Core.Features.Client.Profile> crud = new(jsonCrud);
 
@@ -583,7 +583,7 @@ namespace DravaFen
                 // than 3 channels, otherwise 3.
                 WaveformPlotModel waveformPlot = WaveformPlotModel.SetupResetModel(this.AudioInputVM.SelectedAudioInput.MaxChannels < 3 ? 0 : 3);
 
-                WaveformGraphSettings waveformSettingsHub = new()
+                WaveformGraphSettings waveformSettings = new()
                 {
                     WaveformPlotModel = waveformPlot,
                     MinPage = 2,
@@ -594,7 +594,7 @@ namespace DravaFen
                     ShowName = "Normal Mode",
                     Channel = this.AppInfo.Channel,
                     Color = 5,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
                 ShowConfiguration.AddShowConfiguration(new()
@@ -602,7 +602,7 @@ namespace DravaFen
                     ShowName = "Monochrome 1",
                     Channel = this.AppInfo.Channel,
                     Color = 6,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
                 ShowConfiguration.AddShowConfiguration(new()
@@ -610,7 +610,7 @@ namespace DravaFen
                     ShowName = "Monochrome 2",
                     Channel = this.AppInfo.Channel,
                     Color = 7,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
                 ShowConfiguration.AddShowConfiguration(new()
@@ -618,7 +618,7 @@ namespace DravaFen
                     ShowName = "High Noon",
                     Channel = this.AppInfo.Channel,
                     Color = 9,
-                    WaveformGraphSettings = waveformSettingsHub,
+                    WaveformGraphSettings = waveformSettings,
                     DataTimeSourceSettings = this.DataTimeSourceVM.SettingsModel
                 });
             }
@@ -672,7 +672,6 @@ namespace DravaFen
             ToasterService toaster = new(Application.Current?.Dispatcher);
 
 
-            bool showSettingsError = false;
             dataRoutingService = new DataRoutingService(hub);
             this.CreateChannelParts(jsonCrud, definedDataRepo, hub, dataDefiningService);
 
@@ -933,9 +932,7 @@ namespace DravaFen
         {
             var ep = ManagementService.GetReceptionUri(DataRoutingsManagerVM.ClientHubConnection);
 
-            string ip_address_for_connection = ep.Host.ToString();
-
-            _ = System.Windows.Application.Current.Dispatcher.Invoke(() => this.ClientHubConnectionService.CreateMainHubConnection($"http://{ip_address_for_connection}:{ep.Port}/{DataRoutingsManagerVM.ClientHubConnection}", null));
+            _ = System.Windows.Application.Current.Dispatcher.Invoke(() => this.ClientHubConnectionService.CreateMainHubConnection($"http://{ep.Host}:{ep.Port}/{DataRoutingsManagerVM.ClientHubConnection}", null));
         }
     }
 }

@@ -9,7 +9,6 @@ namespace DravaFen.ViewModels {
     using System.Collections.Generic;
     using DravaFen.Features.Grid;
     using SoldeNia.WPF.Shared.Dispatch;
-    using System.Collections.Generic;
     using SymeBex.FenreRia.ViewModels;
     using DravaFen.Features.Recording;
     using SymeBex.DVR.Features.Encoding;
@@ -37,7 +36,7 @@ namespace DravaFen.ViewModels {
         private readonly int numberOfChannels;
         private readonly IEnumerable<PresentationInputVM> presentationInputs;
         private readonly PreviewVM[] previewVMs;
-        private readonly SoldeNiaRecorder[] recordingVMs;
+        private readonly SoldeNiaRecorder[] recorders;
         private readonly IEnumerable<SoldeNiaMultiStreamingVM> streamingVMs;
 
         /// <summary>
