@@ -28,7 +28,7 @@ public partial class ExpansionVM : ObservableObject
                                       this.Outputs.Clear();
                                       // Replays the port change notification directly instead of
                                       // waiting for the helper to raise it again.
-                                      this.rest.RestHelper_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(this.rest.ReceivedExpansionPorts)));
+                                      this.rest.ReplayPropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(this.rest.ReceivedExpansionPorts)));
                                     }));
 
   public System.Collections.ObjectModel.ObservableCollection<ExpansionOutputService> Outputs { get; } = new();

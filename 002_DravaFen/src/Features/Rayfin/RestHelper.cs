@@ -48,7 +48,7 @@ namespace DravaFen.Features.Rayfin
         /// <summary>
         /// Raises the change again on this helper, so its listeners act as if the camera had sent it.
         /// </summary>
-        public void RestHelper_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        public void ReplayPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             RaisePropertyChanged(e.PropertyName);
         }
